@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class BlinkAlpha : MonoBehaviour 
+{
+	#region Private fields
+
+	TweenAlpha tweenObject;
+
+	public float BlinkSpeed;
+
+	#endregion
+
+	#region Unity
+
+	/// <summary>
+	/// Show and Hide chain each other, so the widget fades in and out every BlinkSpeed seconds,
+	/// starting with a fade out.
+	/// </summary>
+	void Start()
+	{
+		Hide();
+	}
+
+	#endregion
+	void Show()
+	{
+		tweenObject = TweenAlpha.Begin(this.gameObject, BlinkSpeed, 1f);
+		tweenObject.AddOnFinished(Hide);
+	}
+	
+	void Hide()
+	{
+		tweenObject = TweenAlpha.Begin(this.gameObject, BlinkSpeed, 0f);
+		tweenObject.AddOnFinished(Show);
+	}
+
+}

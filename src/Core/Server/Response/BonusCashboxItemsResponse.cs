@@ -1,0 +1,33 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Core.Server.Response
+{
+	public sealed class BonusCashboxItemsResponse: BaseResponse
+	{
+		public BonusCashboxItemsResponse(JObject o)
+			: base(o)
+		{
+			// Assigning Version writes it to GamePrefs straight away.
+			Version = JsonUtil.GetInt(o, "version");
+			BonusCashboxItems = JsonConvert.DeserializeObject<CashboxItemsList>(o.ToString());
+		}
+		
+		public long Version
+		{
+			// Reads -1 until a version has been stored.
+			get { return GamePrefs.GetInt(GetType(), -1);}
+			set { GamePrefs.Add(GetType(), (int)value); }
+		}
+
+		string GetType()
+		{
+			return "bonusCashboxItemVersion";
+		}
+
+		public CashboxItemsList BonusCashboxItems
+		{
+			get; set;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class InfoSound : MonoBehaviour
+{
+
+	void OnEnable ()
+	{
+	}
+
+	void OnDisable ()
+	{
+	}
+}
