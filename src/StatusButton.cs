@@ -17,7 +17,7 @@ public class StatusButtonSetting {
 public class StatusButton : MonoBehaviour {
     public List<StatusButtonSetting> statusButtonSetting;
     public ChangeStatusAnimation changeStatusAnimation;
-    [HideInInspector]
+    [field: HideInInspector]
     public StatusType CurrentStatus { get; set; }
     private UIButton uiButton;
 

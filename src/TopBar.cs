@@ -261,7 +261,7 @@ public class TopBar : MonoBehaviour
 		return coins.Equals(0) ? "Банкрот" : StringUtil.FormatMoney (coins);
 	}
 
-	public void ShowBlink (bool isLoop)
+	public void ShowBlink (bool isLoop = false)
 	{
 		if (BlinkAnimation != null)
 		{

@@ -607,7 +607,7 @@ Loom.DispatchToMainThread(() =>
             handler.DoRequest();
         }
 
-        public static void GetUserData(Action<UserDataResponse> successListener, Action<Exception> failedListener)
+        public static void GetUserData(Action<UserDataResponse> successListener = null, Action<Exception> failedListener = null)
         {
             SessionData.Instance.Credential = GamePrefs.GetString("credential");
             var userDataHandler = new UserDataHandler(new EmptyRequest()).AddOkListener(response =>
@@ -720,7 +720,7 @@ Loom.DispatchToMainThread(() =>
             userDataHandler.DoRequest();
         }
 
-        public static void BindSocialProfile(Provider provider, string afterMergePopup, Action mergeCompleteAction)
+        public static void BindSocialProfile(Provider provider, string afterMergePopup = null, Action mergeCompleteAction = null)
         {
             Loom.DispatchToMainThread(() =>
             {
@@ -858,7 +858,7 @@ Loom.DispatchToMainThread(() =>
                 }
             }
 
-        public static void GetCumulativeBonus(Action action, Action errorAction, bool isScheduleNotification)
+        public static void GetCumulativeBonus(Action action, Action errorAction, bool isScheduleNotification = true)
         {
             var request = new CumulativeBonusHandler();
             request.AddOkListener(response =>

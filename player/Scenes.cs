@@ -1,0 +1,41 @@
+using UnityEngine;
+using UnityEngine.Hosting;
+using static Player.Build;
+
+namespace Player
+{
+    /// <summary>
+    /// The scenes and prefabs the game loads by name, with just the objects its scripts look up.
+    /// </summary>
+    public static class Scenes
+    {
+        public static void Register()
+        {
+            Engine.RegisterScene("SplashScreen", SplashScreen);
+            Engine.RegisterScene("GameHallLoader", GameHallLoader);
+        }
+
+        /// <summary>
+        /// The start: PrepareApplication (enabled by PrepareGameCenter) next to the loading bar on
+        /// "UI Root (2D)", the Game Center object and the Loom scheduler's owner.
+        /// </summary>
+        private static void SplashScreen()
+        {
+            Node("GameHallMTH").AddComponent<GameHallMTH>();
+            var root = Node("UI Root (2D)", tag: "UIRoot");
+            var bar = LoadingBar(root);
+            var prepare = root.AddComponent<PrepareApplication>();
+            prepare.enabled = false;
+            var gameCenter = Node("GameCenter").AddComponent<PrepareGameCenter>();
+            gameCenter.PrerapeApplicationController = prepare;
+            gameCenter.LoadingProgressBarController = bar;
+        }
+
+        private static void GameHallLoader()
+        {
+            var root = Node("UI Root (2D)", tag: "UIRoot");
+            LoadingBar(root);
+            root.AddComponent<LoadGameHall>();
+        }
+    }
+}

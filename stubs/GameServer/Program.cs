@@ -1,0 +1,31 @@
+// Stand-in for the game's server: the command line host (--port 5080 --seed 1).
+using System;
+using System.Threading;
+
+namespace GameServer
+{
+    /// <summary>Runs the server until Ctrl+C or the end of the process.</summary>
+    static class Program
+    {
+        static void Main(string[] args)
+        {
+            int port = 5080, seed = 1;
+            for (int i = 0; i + 1 < args.Length; i++)
+            {
+                if (args[i] == "--port") port = int.Parse(args[i + 1]);
+                if (args[i] == "--seed") seed = int.Parse(args[i + 1]);
+            }
+            using var server = new Server(port, seed);
+            server.Start();
+            Console.WriteLine("GameServer listening on " + server.BaseUrl);
+            var stop = new ManualResetEventSlim();
+            Console.CancelKeyPress += (s, e) =>
+            {
+                e.Cancel = true;
+                stop.Set();
+            };
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.Set();
+            stop.Wait();
+        }
+    }
+}

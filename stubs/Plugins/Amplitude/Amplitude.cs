@@ -1,0 +1,59 @@
+// Stand-in for the Amplitude analytics SDK.
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+public sealed record AmplitudeEvent(string Name, IDictionary<string, object> Properties);
+
+public class Amplitude
+{
+    public static Amplitude Instance { get; } = new Amplitude();
+
+    public bool logging;
+    public string ApiKey { get; private set; }
+    public bool SessionStarted { get; private set; }
+    public readonly Dictionary<string, object> UserProperties = new Dictionary<string, object>();
+    public readonly List<AmplitudeEvent> Events = new List<AmplitudeEvent>();
+
+    public void init(string apiKey)
+    {
+        ApiKey = apiKey;
+        UnityEngine.Debug.Log("Amplitude: init " + apiKey);
+    }
+
+    public string getDeviceId()
+    {
+        return Device.Phone.DeviceId;
+    }
+
+    public void startSession()
+    {
+        SessionStarted = true;
+        UnityEngine.Debug.Log("Amplitude: session started");
+    }
+
+    public void endSession()
+    {
+        SessionStarted = false;
+        UnityEngine.Debug.Log("Amplitude: session ended");
+    }
+
+    public void setUserProperties(IDictionary<string, object> properties)
+    {
+        foreach (var pair in properties)
+        {
+            UserProperties[pair.Key] = pair.Value;
+        }
+        UnityEngine.Debug.Log("Amplitude: user properties " + JsonConvert.SerializeObject(properties));
+    }
+
+    public void logEvent(string name)
+    {
+        logEvent(name, null);
+    }
+
+    public void logEvent(string name, IDictionary<string, object> properties)
+    {
+        Events.Add(new AmplitudeEvent(name, properties));
+        UnityEngine.Debug.Log("Amplitude: event " + name + (properties == null ? "" : " " + JsonConvert.SerializeObject(properties)));
+    }
+}

@@ -1,0 +1,170 @@
+// Stand-in for NGUI: EventDelegate (a callback kept as target and method name, so Instantiate remaps it).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+[Serializable]
+public class EventDelegate
+{
+    public delegate void Callback();
+
+    [SerializeField] private MonoBehaviour mTarget;
+    [SerializeField] private string mMethodName;
+    public bool oneShot;
+    [NonSerialized] private Callback mCachedCallback;
+    [NonSerialized] private bool mRawDelegate;
+
+    public EventDelegate()
+    {
+    }
+
+    public EventDelegate(Callback call)
+    {
+        Set(call);
+    }
+
+    public EventDelegate(MonoBehaviour target, string methodName)
+    {
+        mTarget = target;
+        mMethodName = methodName;
+    }
+
+    public MonoBehaviour target { get { return mTarget; } }
+
+    public string methodName { get { return mMethodName; } }
+
+    public bool isValid { get { return mRawDelegate ? mCachedCallback != null : mTarget != null && !string.IsNullOrEmpty(mMethodName); } }
+
+    private void Set(Callback call)
+    {
+        mCachedCallback = call;
+        mTarget = call?.Target as MonoBehaviour;
+        mRawDelegate = call != null && ReferenceEquals(mTarget, null);
+        mMethodName = mRawDelegate || call == null ? null : call.Method.Name;
+    }
+
+    /// <summary>Calls the callback; false when it has no live target.</summary>
+    public bool Execute()
+    {
+        if (!mRawDelegate)
+        {
+            if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
+            if (mCachedCallback == null || !ReferenceEquals(mCachedCallback.Target, mTarget))
+            {
+                MethodInfo m = FindMethod(mTarget.GetType(), mMethodName);
+                if (m == null)
+                {
+                    Debug.LogError("Could not find method '" + mMethodName + "' on " + mTarget.GetType());
+                    return false;
+                }
+                mCachedCallback = (Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, m);
+            }
+        }
+        if (mCachedCallback == null) return false;
+        mCachedCallback();
+        return true;
+    }
+
+    private static MethodInfo FindMethod(Type type, string name)
+    {
+        for (Type t = type; t != null; t = t.BaseType)
+        {
+            MethodInfo m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+            if (m != null && m.ReturnType == typeof(void)) return m;
+        }
+        return null;
+    }
+
+    public override bool Equals(object obj)
+    {
+        if (obj is Callback call)
+        {
+            if (mRawDelegate) return mCachedCallback == call;
+            return ReferenceEquals(call.Target, mTarget) && call.Method.Name == mMethodName;
+        }
+        if (obj is EventDelegate del) return ReferenceEquals(del.mTarget, mTarget) && del.mMethodName == mMethodName && (!mRawDelegate || del.mCachedCallback == mCachedCallback);
+        return false;
+    }
+
+    public override int GetHashCode() { return mMethodName != null ? mMethodName.GetHashCode() : 0; }
+
+    /// <summary>Runs every delegate of the list; one-shot ones are removed; exceptions are logged.</summary>
+    public static void Execute(List<EventDelegate> list)
+    {
+        if (list == null) return;
+        for (int i = 0; i < list.Count;)
+        {
+            EventDelegate del = list[i];
+            if (del != null)
+            {
+                try
+                {
+                    del.Execute();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+                }
+                if (i >= list.Count) break;
+                if (list[i] != del) continue;
+                if (del.oneShot)
+                {
+                    list.RemoveAt(i);
+                    continue;
+                }
+            }
+            i++;
+        }
+    }
+
+    public static bool IsValid(List<EventDelegate> list)
+    {
+        return list != null && list.Exists(d => d != null && d.isValid);
+    }
+
+    /// <summary>Replaces the list's delegates with this callback.</summary>
+    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
+    {
+        if (list == null) return null;
+        var del = new EventDelegate(callback);
+        list.Clear();
+        list.Add(del);
+        return del;
+    }
+
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
+
+    /// <summary>Adds the callback unless the list already holds it.</summary>
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+    {
+        if (list == null) return null;
+        foreach (EventDelegate d in list)
+        {
+            if (d != null && d.Equals(callback)) return d;
+        }
+        var del = new EventDelegate(callback) { oneShot = oneShot };
+        list.Add(del);
+        return del;
+    }
+
+    public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+    {
+        if (list == null || ev == null) return;
+        foreach (EventDelegate d in list)
+        {
+            if (d != null && d.Equals(ev)) return;
+        }
+        var copy = new EventDelegate { mTarget = ev.mTarget, mMethodName = ev.mMethodName, mCachedCallback = ev.mCachedCallback, mRawDelegate = ev.mRawDelegate, oneShot = oneShot };
+        list.Add(copy);
+    }
+
+    public static bool Remove(List<EventDelegate> list, Callback callback)
+    {
+        if (list == null) return false;
+        int i = list.FindIndex(d => d != null && d.Equals(callback));
+        if (i < 0) return false;
+        list.RemoveAt(i);
+        return true;
+    }
+}

@@ -1,0 +1,275 @@
+// Stand-in for NGUI: buttons, toggles and progress bars.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIWidgetContainer : MonoBehaviour
+{
+}
+
+public class UIButtonColor : UIWidgetContainer
+{
+    public enum State { Normal, Hover, Pressed, Disabled }
+
+    public GameObject tweenTarget;
+    [NonSerialized] protected State mState = State.Normal;
+
+    public State state
+    {
+        get { return mState; }
+        set { SetState(value, false); }
+    }
+
+    public virtual bool isEnabled
+    {
+        get { return enabled; }
+        set { enabled = value; }
+    }
+
+    public virtual void SetState(State state, bool instant) { mState = state; }
+}
+
+public class UIButton : UIButtonColor
+{
+    public static UIButton current;
+
+    public string hoverSprite;
+    public string pressedSprite;
+    public string disabledSprite;
+    public Sprite hoverSprite2D;
+    public Sprite pressedSprite2D;
+    public Sprite disabledSprite2D;
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+
+    [NonSerialized] private bool initDone;
+    [NonSerialized] private UISprite mSprite;
+    [NonSerialized] private UI2DSprite mSprite2D;
+    [NonSerialized] private string mNormalSprite;
+    [NonSerialized] private Sprite mNormalSprite2D;
+
+    /// <summary>False when the button or its collider is disabled; setting it switches the collider
+    /// (or the button when it has none) and shows the disabled or normal sprite.</summary>
+    public override bool isEnabled
+    {
+        get
+        {
+            if (!enabled) return false;
+            Collider c = GetComponent<Collider>();
+            return c == null || c.enabled;
+        }
+        set
+        {
+            if (isEnabled == value) return;
+            Collider c = GetComponent<Collider>();
+            if (c == null)
+            {
+                enabled = value;
+                return;
+            }
+            c.enabled = value;
+            foreach (UIButton b in GetComponents<UIButton>()) b.SetState(value ? State.Normal : State.Disabled, false);
+        }
+    }
+
+    public string normalSprite
+    {
+        get
+        {
+            Init();
+            return mNormalSprite;
+        }
+        set
+        {
+            Init();
+            mNormalSprite = value;
+            if (mState == State.Normal) SetSprite(value);
+        }
+    }
+
+    public Sprite normalSprite2D
+    {
+        get
+        {
+            Init();
+            return mNormalSprite2D;
+        }
+        set
+        {
+            Init();
+            mNormalSprite2D = value;
+            if (mState == State.Normal) SetSprite(value);
+        }
+    }
+
+    private void Init()
+    {
+        if (initDone) return;
+        initDone = true;
+        GameObject target = tweenTarget != null ? tweenTarget : gameObject;
+        mSprite = target.GetComponent<UISprite>();
+        mSprite2D = target.GetComponent<UI2DSprite>();
+        if (mSprite != null) mNormalSprite = mSprite.spriteName;
+        if (mSprite2D != null) mNormalSprite2D = mSprite2D.sprite2D;
+    }
+
+    private void Awake() { Init(); }
+
+    private void OnEnable()
+    {
+        if (!isEnabled) SetState(State.Disabled, true);
+    }
+
+    /// <summary>What a click does (sent as the OnClick message): runs onClick when enabled.</summary>
+    protected virtual void OnClick()
+    {
+        if (current != null || !isEnabled) return;
+        current = this;
+        try
+        {
+            EventDelegate.Execute(onClick);
+        }
+        finally
+        {
+            current = null;
+        }
+    }
+
+    public override void SetState(State state, bool immediate)
+    {
+        base.SetState(state, immediate);
+        Init();
+        if (mSprite != null)
+        {
+            string name = state == State.Hover ? hoverSprite : state == State.Pressed ? pressedSprite : state == State.Disabled ? disabledSprite : null;
+            SetSprite(string.IsNullOrEmpty(name) ? mNormalSprite : name);
+        }
+        else if (mSprite2D != null)
+        {
+            Sprite sprite = state == State.Hover ? hoverSprite2D : state == State.Pressed ? pressedSprite2D : state == State.Disabled ? disabledSprite2D : null;
+            SetSprite(sprite != null ? sprite : mNormalSprite2D);
+        }
+    }
+
+    private void SetSprite(string name)
+    {
+        if (mSprite != null && !string.IsNullOrEmpty(name)) mSprite.spriteName = name;
+    }
+
+    private void SetSprite(Sprite sprite)
+    {
+        if (mSprite2D != null && sprite != null) mSprite2D.sprite2D = sprite;
+    }
+}
+
+public class UIToggle : UIWidgetContainer
+{
+    public static UIToggle current;
+
+    public UIWidget activeSprite;
+    public bool startsActive;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    [NonSerialized] private bool mIsActive = true;
+    [NonSerialized] private bool mStarted;
+
+    /// <summary>The checked state; before Start it is startsActive.</summary>
+    public bool value
+    {
+        get { return mStarted ? mIsActive : startsActive; }
+        set
+        {
+            if (!mStarted) startsActive = value;
+            else Set(value);
+        }
+    }
+
+    public bool isChecked
+    {
+        get { return value; }
+        set { this.value = value; }
+    }
+
+    private void Start()
+    {
+        if (mStarted) return;
+        mIsActive = !startsActive;
+        mStarted = true;
+        Set(startsActive);
+    }
+
+    private void OnClick()
+    {
+        Collider c = GetComponent<Collider>();
+        if (enabled && (c == null || c.enabled)) value = !value;
+    }
+
+    /// <summary>Sets the state; after Start a change runs onChange.</summary>
+    public void Set(bool state, bool notify = true)
+    {
+        if (!mStarted)
+        {
+            mIsActive = state;
+            startsActive = state;
+            if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
+            return;
+        }
+        if (mIsActive == state) return;
+        mIsActive = state;
+        if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
+        if (notify && current == null)
+        {
+            current = this;
+            try
+            {
+                EventDelegate.Execute(onChange);
+            }
+            finally
+            {
+                current = null;
+            }
+        }
+    }
+}
+
+public class UIProgressBar : UIWidgetContainer
+{
+    public static UIProgressBar current;
+
+    [HideInInspector] [SerializeField] protected UIWidget mFG;
+    [HideInInspector] [SerializeField] protected float mValue = 1f;
+    public int numberOfSteps;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    [NonSerialized] private bool mStarted;
+
+    public UIWidget foregroundWidget
+    {
+        get { return mFG; }
+        set { mFG = value; }
+    }
+
+    /// <summary>0..1 (in steps when numberOfSteps > 1); a change after Start runs onChange.</summary>
+    public float value
+    {
+        get { return numberOfSteps > 1 ? Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : mValue; }
+        set
+        {
+            float v = Mathf.Clamp01(value);
+            if (mValue == v) return;
+            float before = this.value;
+            mValue = v;
+            if (!mStarted || before == this.value || !enabled || !gameObject.activeInHierarchy) return;
+            current = this;
+            try
+            {
+                EventDelegate.Execute(onChange);
+            }
+            finally
+            {
+                current = null;
+            }
+        }
+    }
+
+    protected virtual void Start() { mStarted = true; }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the SimpleJSON library: only its namespace is imported.
+namespace SimpleJSON
+{
+    internal static class JSON
+    {
+    }
+}

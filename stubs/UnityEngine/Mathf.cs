@@ -1,0 +1,63 @@
+// Stand-in for the Unity engine: Mathf.
+using System;
+
+namespace UnityEngine
+{
+    public static class Mathf
+    {
+        public const float PI = (float)Math.PI;
+        public const float Infinity = float.PositiveInfinity;
+        public const float NegativeInfinity = float.NegativeInfinity;
+
+        public static float Abs(float f) { return Math.Abs(f); }
+
+        public static int Abs(int value) { return Math.Abs(value); }
+
+        public static float Min(float a, float b) { return a < b ? a : b; }
+
+        public static int Min(int a, int b) { return a < b ? a : b; }
+
+        public static float Max(float a, float b) { return a > b ? a : b; }
+
+        public static int Max(int a, int b) { return a > b ? a : b; }
+
+        public static float Sin(float f) { return (float)Math.Sin(f); }
+
+        public static float Cos(float f) { return (float)Math.Cos(f); }
+
+        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+
+        public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+
+        public static float Floor(float f) { return (float)Math.Floor(f); }
+
+        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+
+        /// <summary>Halves round to even, as in Unity.</summary>
+        public static float Round(float f) { return (float)Math.Round(f); }
+
+        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+
+        public static int RoundToInt(float f) { return (int)Math.Round(f); }
+
+        /// <summary>1 for zero and positive values, -1 otherwise.</summary>
+        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+
+        public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+
+        public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+
+        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+
+        public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
+
+        /// <summary>Shortest difference between two angles in degrees, in -180..180.</summary>
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = Repeat(target - current, 360f);
+            return delta > 180f ? delta - 360f : delta;
+        }
+    }
+}
