@@ -1,12 +1,15 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using UnityEngine;
 using UnityEngine.Hosting;
 
 namespace Player
 {
     /// <summary>
-    /// The typed commands: wait &lt;seconds&gt;, show and quit.
+    /// The typed commands: wait &lt;seconds&gt;, show, click &lt;object name or path&gt;,
+    /// key &lt;KeyCode&gt;, answer &lt;button&gt; and quit.
     /// </summary>
     public sealed class Commands
     {
@@ -36,6 +39,17 @@ namespace Player
                 case "show":
                     Screen.Print(output);
                     break;
+                case "click":
+                    Report(Click(argument));
+                    break;
+                case "key":
+                    Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));
+                    Engine.Step();
+                    break;
+                case "answer":
+                    Report(NativeDialogs.Answer(argument) ? null : "no dialog with the button " + argument);
+                    Engine.Step();
+                    break;
                 case "quit":
                     return false;
                 default:
@@ -43,6 +57,46 @@ namespace Player
                     break;
             }
             return !Engine.QuitRequested;
+        }
+
+        /// <summary>
+        /// What NGUI does on a touch: OnClick to the object's scripts (its UIButton runs its
+        /// onClick list), then one frame. A hidden object, a disabled button or a switched-off
+        /// collider takes no touch.
+        /// </summary>
+        public static string Click(string nameOrPath)
+        {
+            var target = Find(nameOrPath);
+            if (target == null)
+                return "nothing visible named " + nameOrPath;
+            var button = target.GetComponent<UIButton>();
+            var collider = target.GetComponent<Collider>();
+            if ((button != null && !button.isEnabled) || (collider != null && !collider.enabled))
+                return nameOrPath + " is disabled";
+            target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            Engine.Step();
+            return null;
+        }
+
+        /// <summary>
+        /// An active object by path (a/b/c, matched at its end) or by name; the last made wins.
+        /// </summary>
+        public static GameObject Find(string nameOrPath)
+        {
+            var found = GameObject.Find(nameOrPath);
+            if (found != null)
+                return found;
+            return Engine.RootObjects.SelectMany(r => r.GetComponentsInChildren<Transform>())
+                .Where(t => t.gameObject.activeInHierarchy && (Screen.PathOf(t) + "/").EndsWith("/" + nameOrPath + "/"))
+                .Select(t => t.gameObject).LastOrDefault();
+        }
+
+        private void Report(string error)
+        {
+            if (error != null)
+            {
+                output.WriteLine(error);
+            }
         }
     }
 }

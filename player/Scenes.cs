@@ -7,12 +7,13 @@ namespace Player
     /// <summary>
     /// The scenes and prefabs the game loads by name, with just the objects its scripts look up.
     /// </summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Register()
         {
             Engine.RegisterScene("SplashScreen", SplashScreen);
             Engine.RegisterScene("GameHallLoader", GameHallLoader);
+            RegisterHall();
         }
 
         /// <summary>

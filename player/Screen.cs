@@ -5,17 +5,29 @@ using UnityEngine.Hosting;
 namespace Player
 {
     /// <summary>
-    /// Prints what a player would see: the active scene, then every visible label, sprite, button
-    /// and progress bar with its path, then the phone's toasts.
+    /// Prints what a player would see: the active scene, the open popups and native dialog, every
+    /// visible label, sprite, button and bar with its path, then the phone's toasts.
     /// </summary>
     public static class Screen
     {
         public static void Print(TextWriter output)
         {
             output.WriteLine("scene: " + Engine.ActiveScene);
+            if (PopupManager.Instance != null)
+            {
+                foreach (Transform popup in PopupManager.Instance.transform)
+                {
+                    output.WriteLine("popup: " + popup.name.Replace("(Clone)", string.Empty));
+                }
+            }
+            var dialog = NativeDialogs.Current;
+            if (dialog != null)
+            {
+                output.WriteLine("dialog: " + dialog.Title + " | " + dialog.Message + " [" + string.Join(", ", dialog.Buttons) + "]");
+            }
             foreach (var root in Engine.RootObjects)
             {
-                Print(output, root.transform, root.name);
+                Print(output, root.transform);
             }
             foreach (var toast in Device.Phone.Toasts)
             {
@@ -25,19 +37,25 @@ namespace Player
             output.WriteLine("--");
         }
 
-        private static void Print(TextWriter output, Transform node, string path)
+        public static string PathOf(Transform node)
+        {
+            return node.parent == null ? node.name : PathOf(node.parent) + "/" + node.name;
+        }
+
+        private static void Print(TextWriter output, Transform node)
         {
             if (!node.gameObject.activeInHierarchy)
             {
                 return;
             }
+            var path = PathOf(node);
             foreach (var label in node.GetComponents<UILabel>())
             {
-                if (label.enabled) output.WriteLine("label " + path + ": " + label.text);
+                if (label.enabled && !string.IsNullOrEmpty(label.text)) output.WriteLine("label " + path + ": " + label.text);
             }
             foreach (var sprite in node.GetComponents<UISprite>())
             {
-                if (sprite.enabled) output.WriteLine("sprite " + path + ": " + sprite.spriteName);
+                if (sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) output.WriteLine("sprite " + path + ": " + sprite.spriteName);
             }
             foreach (var sprite in node.GetComponents<UI2DSprite>())
             {
@@ -53,8 +71,7 @@ namespace Player
             }
             for (var i = 0; i < node.childCount; i++)
             {
-                var child = node.GetChild(i);
-                Print(output, child, path + "/" + child.name);
+                Print(output, node.GetChild(i));
             }
         }
     }

@@ -54,10 +54,10 @@ public class SlotsList : MonoBehaviour
         }
         
         slots = new List<GameObject>();
-        slotsInfo = Server.SessionData.Instance.SlotList;
+        slotsInfo = Core.Server.SessionData.Instance.SlotList;
         if (slotsInfo == null || slotsInfo.Count < 1)
         {
-            slotsInfo = Server.SessionData.Instance.DefaultSlotList;
+            slotsInfo = Core.Server.SessionData.Instance.DefaultSlotList;
         }
 
         // Sorting happens before the grid is filled, so list index, ItemIndex and counter position
@@ -98,7 +98,7 @@ public class SlotsList : MonoBehaviour
     private IEnumerator FillSlotsGrid()
     {
         _rootGrid.SetActive(false);
-        while (!Server.SessionData.Instance.IsLoggedIn)
+        while (!Core.Server.SessionData.Instance.IsLoggedIn)
         {
             yield return new WaitForEndOfFrame();
         }

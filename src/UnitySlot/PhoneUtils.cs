@@ -1,4 +1,6 @@
 using Device;
+using MintSocial;
+using UnityEngine;
 
 namespace UnitySlot
 {
@@ -35,6 +37,39 @@ namespace UnitySlot
         public static void SendSmsMessage(string text)
         {
             Phone.Share("sms", text, null);
+        }
+    
+        /// <summary>
+        /// The phone's Google+ "+1" view; its answer ("success", or "AlreadyJoined" after a
+        /// first +1) goes back to the named object's onGetGooglePlusResult.
+        /// </summary>
+        public static void ShowGooglePlusPopup(string objectName)
+        {
+            var already = Phone.Shares.Exists(s => s.Kind == "g+");
+            Phone.Share("g+", "+1", objectName);
+            Answer(objectName, "onGetGooglePlusResult", already ? "AlreadyJoined" : "success");
+        }
+
+        /// <summary>
+        /// The Odnoklassniki app's join-group view; its answer ("success", "AlreadyJoined" or
+        /// "close") goes back to the named object's callback method.
+        /// </summary>
+        public static void ShowOkJoinGroup(string objectName, string groupId, string callbackMethod)
+        {
+            Phone.Share("ok-group", groupId, objectName);
+            var provider = Provider.ODNOKLASSNIKI;
+            var result = SocialProfile.IsAlreadyJoinedGroup(provider, provider.GroupId) ? "AlreadyJoined"
+                : SocialProfile.JoinGroup(provider) ? "success" : "close";
+            Answer(objectName, callbackMethod, result);
+        }
+
+        private static void Answer(string objectName, string method, string result)
+        {
+            var target = GameObject.Find(objectName);
+            if (target != null)
+            {
+                target.SendMessage(method, result);
+            }
         }
     }
 }

@@ -146,7 +146,7 @@ namespace GameServer
                         if (--fault.Times <= 0) faults.Remove(fault);
                         if (fault.Status <= 0)
                         {
-                            ctx.Response.Abort();
+                            Drop(ctx.Response);
                             return;
                         }
                         throw new ApiException(fault.Status, fault.SysName, fault.Message);
@@ -177,6 +177,19 @@ namespace GameServer
                 resp.ContentLength64 = data.Length;
                 if (call.Method != "HEAD") resp.OutputStream.Write(data, 0, data.Length);
                 resp.Close();
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        static void Drop(HttpListenerResponse resp)
+        {
+            try
+            {
+                resp.ContentLength64 = 64;
+                resp.OutputStream.Write(new byte[1], 0, 1);
+                resp.Abort();
             }
             catch (Exception)
             {

@@ -1,0 +1,7 @@
+/// <summary>
+/// Scene tags looked up by name.
+/// </summary>
+public enum Tags
+{
+    AdColonyController
+}

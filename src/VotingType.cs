@@ -1,0 +1,8 @@
+/// <summary>
+/// What a rate button asks for: a store rating or a Google+ "+1".
+/// </summary>
+public enum VotingType
+{
+    RateUs,
+    GooglePlus
+}
