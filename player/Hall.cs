@@ -11,6 +11,11 @@ namespace Player
     /// </summary>
     public static partial class Scenes
     {
+        /// <summary>
+        /// What other parts add to the hall scene, run before GameHallController is added.
+        /// </summary>
+        private static readonly List<System.Action> HallAdditions = new List<System.Action>();
+
         private static readonly StatusType[] Statuses = { StatusType.Bronze, StatusType.Silver, StatusType.Gold, StatusType.Ruby, StatusType.Emerald, StatusType.Diamond };
 
         private static void RegisterHall()
@@ -95,6 +100,7 @@ namespace Player
 
             var root = Node("UI Root (2D)", tag: "UIRoot");
             root.AddComponent<AmplitudeController>().AndroidAPIKey = "amplitude-stand-in";
+            HallAdditions.ForEach(add => add());
             root.AddComponent<GameHallController>();
             foreach (var node in Engine.RootObjects)
             {
