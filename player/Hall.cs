@@ -29,10 +29,11 @@ namespace Player
             Engine.RegisterPrefab("Prefabs/Popup/SystemPreloader", () => { var popup = Node("SystemPreloader"); popup.AddComponent<UIWidget>(); Label(popup, "Text", "Загрузка..."); return popup; });
             Engine.RegisterPrefab("Prefabs/Popup/Logout", () => AutoFill(WithButton<AppQuitButton>(Popup("Logout", "Вы действительно хотите выйти из игры?"), "QuitButton")));
             Engine.RegisterPrefab("Prefabs/Popup/Welcome", () => WelcomePopup("Welcome", "Добро пожаловать в клуб! Попробуйте новый автомат."));
-            Engine.RegisterPrefab("Prefabs/Popup/FirstRegisterWelcome", () => WelcomePopup("FirstRegisterWelcome", "Добро пожаловать! Вам начислены приветственные монеты."));
+            Engine.RegisterPrefab("Prefabs/Popup/FirstRegisterWelcome", () => AutoFill(Popup("FirstRegisterWelcome", "Добро пожаловать! Вам начислены приветственные монеты.")));
             Engine.RegisterPrefab("Prefabs/Popup/RateUs", () => RatePopup("RateUs", "Понравилась игра? Оцените нас!", VotingType.RateUs));
             Engine.RegisterPrefab("Prefabs/Popup/GooglePlusRate", () => RatePopup("GooglePlusRate", "Поставьте +1 и получите бонус!", VotingType.GooglePlus));
-            Engine.RegisterPrefab("Prefabs/Popup/FollowGroup", FollowGroup);
+            Engine.RegisterPrefab("Prefabs/Popup/FollowGroup", () => FollowGroup("FollowGroup", "Вступайте в нашу группу и получите бонус!"));
+            Engine.RegisterPrefab("Prefabs/Popup/FollowSlot", FollowSlot);
             Engine.RegisterPrefab("Prefabs/Popup/Authorization", Authorization);
             Engine.RegisterPrefab("Prefabs/Popup/EnableNotification", EnableNotification);
             Engine.RegisterPrefab("Prefabs/Popup/StatusUpdateInfo", StatusUpdateInfo);
@@ -225,13 +226,23 @@ namespace Player
             return AutoFill(popup);
         }
 
-        private static GameObject FollowGroup()
+        private static GameObject FollowGroup(string name, string text)
         {
-            var popup = Popup("FollowGroup", "Вступайте в нашу группу и получите бонус!");
+            var popup = Popup(name, text);
             popup.AddComponent<JoinToSocialNetworkGroup>();
             var join = popup.AddComponent<JoinGroupController>();
             Button(popup, "JoinButton", join.Send);
             return AutoFill(popup);
+        }
+
+        /// <summary>
+        /// A coming-soon slot's popup: its title, and joining the group for news of it.
+        /// </summary>
+        private static GameObject FollowSlot()
+        {
+            var popup = FollowGroup("FollowSlot", "Этот автомат скоро появится. Вступайте в группу, чтобы не пропустить!");
+            Label(popup, "SlotTitle").gameObject.AddComponent<SoonSlotLabel>();
+            return popup;
         }
 
         private static GameObject Authorization()

@@ -70,12 +70,12 @@ namespace GameServer
         public static readonly IReadOnlyList<GameDef> Games = new[]
         {
             new GameDef { Id = "gnome", Title = "Gnome", MinLevel = 1, Supers = new[] { (9, "safe") }, Door = true },
-            new GameDef { Id = "bookofra", Title = "Book of Ra", MinLevel = 1, Scatter = 10, FreeSpins = 10, Expanding = true },
+            new GameDef { Id = "bookofra", Title = "Book of Ra", MinLevel = 1, Scatter = 10, FreeSpins = 10, Expanding = true, State = 1 },
             new GameDef { Id = "justjewels", Title = "Just Jewels", MinLevel = 1, Symbols = 8, Scatter = 8 },
             new GameDef { Id = "angel", Title = "Angel", MinLevel = 1, Scatter = 10, FreeSpins = 10, Wild = 11 },
             new GameDef { Id = "sizzlinghotdeluxe", Title = "Sizzling Hot Deluxe", MinLevel = 2, Symbols = 8, Scatter = 8 },
             new GameDef { Id = "columbus", Title = "Columbus", MinLevel = 3, Symbols = 12, Scatter = 10, FreeSpins = 10 },
-            new GameDef { Id = "fruit", Title = "Fruit Cocktail", MinLevel = 3, Scatter = 10, FreeSpins = 2, Supers = new[] { (9, "preDesignedBonus") }, State = 1 },
+            new GameDef { Id = "fruit", Title = "Fruit Cocktail", MinLevel = 1, Scatter = 10, FreeSpins = 2, Supers = new[] { (9, "preDesignedBonus") }, State = 2 },
             new GameDef { Id = "luckylady", Title = "Lucky Lady", MinLevel = 4, Symbols = 13, Scatter = 13, FreeSpins = 15 },
             new GameDef { Id = "bananas", Title = "Bananas", MinLevel = 5, Symbols = 13, Scatter = 13, FreeSpins = 45 },
             new GameDef { Id = "sharky", Title = "Sharky", MinLevel = 6, Symbols = 13, Scatter = 12, FreeSpins = 10 },

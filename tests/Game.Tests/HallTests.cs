@@ -1,0 +1,223 @@
+using System;
+using System.Linq;
+using Core.Server;
+using Player;
+using UnityEngine;
+using UnityEngine.Hosting;
+using UnitySlot;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The game hall as the program loads it after login: its load chain, top bar, carousel and
+    /// popups.
+    /// </summary>
+    public class HallTests
+    {
+        /// <summary>
+        /// Starts the program and waits until the hall's carousel is filled and positioned.
+        /// </summary>
+        internal static void EnterHall(TestGame game)
+        {
+            game.Start();
+            Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall" && GameObject.Find("SlotPosition") != null
+                && GameObject.Find("SlotPosition").GetComponent<UILabel>().text != ""));
+            Engine.Run(0.5f);
+        }
+
+        private static string Text(string path)
+        {
+            return Commands.Find(path).GetComponent<UILabel>().text;
+        }
+
+        private static bool Visible(string path)
+        {
+            return Commands.Find(path) != null;
+        }
+
+        private static string[] Popups()
+        {
+            return PopupManager.Instance.transform.Cast<Transform>().Select(t => t.name.Replace("(Clone)", "")).ToArray();
+        }
+
+        [Fact]
+        public void TheHallShowsTheUsersCoinsLevelStatusBonusTimerAndSlots()
+        {
+            using (var game = new TestGame())
+            {
+                var user = game.Server.AddUser(Device.Phone.Login);
+                user.Balance = 1234567;
+                user.BonusDue = DateTime.UtcNow.AddMinutes(5);
+                EnterHall(game);
+                Assert.Equal("1 234 567", Text("TopBar/CoinLabel"));
+                Assert.Equal("1 уровень", Text("TopBar/LevelLabel"));
+                Assert.Equal("status_bronze", Commands.Find("TopBar/StatusButton").GetComponent<UISprite>().spriteName);
+                Assert.Equal("Бронза", Text("StatusText/Bronze"));
+                Assert.Matches(@"00:0[45]:\d\d", Text("BonusContainer/TimerLabel"));
+                Assert.Equal(new[] { "angel", "gnome", "bookofra", "fruit", "columbus" },
+                    GameObject.Find("Grid").transform.Cast<Transform>().Select(t => t.name).ToArray());
+                Assert.Equal("1/5", Text("SlotPosition"));
+            }
+        }
+
+        [Fact]
+        public void TheLoadChainRunsInOrderAndKeepsTheCatalogueVersions()
+        {
+            using (var game = new TestGame())
+            {
+                var user = game.Server.AddUser(Device.Phone.Login);
+                user.References.Add("ok");
+                user.ProfileRefs["ok"] = "500100";
+                EnterHall(game);
+                var hall = game.Server.RequestLog.SkipWhile(c => !c.StartsWith("GET /mobile/users/info")).Skip(1)
+                    .SkipWhile(c => !c.StartsWith("GET /mobile/users/info")).Where(c => !c.Contains("/advert/")).Select(c => c.Split(' ')[0] + " " + c.Split(' ')[1]).ToList();
+                Assert.Equal(new[]
+                {
+                    "GET /mobile/users/info", "GET /mobile/gift/v2/count", "GET /mobile/bonuses/list?version=-1",
+                    "GET /mobile/products/list?version=-1", "GET /mobile/products/bonuses?version=-1",
+                    "GET /mobile/products/specials?version=-1", "POST /mobile/users/bundle-version"
+                }, hall);
+                Assert.True(AppStore.Store.IsConnected);
+                Assert.True(Slots.Billing.IAPManager.Instance.Initialized);
+                Assert.NotEmpty(SessionData.Instance.CashboxItemsList);
+
+                game.Restart();
+                EnterHall(game);
+                foreach (var (path, key) in new[] { ("bonuses/list", "bonusesVersion"), ("products/list", "cashboxItemVersion"), ("products/bonuses", "bonusCashboxItemVersion"), ("products/specials", "specialOfferItemVersion") })
+                {
+                    Assert.Contains("GET /mobile/" + path + "?version=" + GamePrefs.GetInt(key, -1), game.Server.RequestLog);
+                }
+                Assert.NotEmpty(SessionData.Instance.CashboxItemsList);
+            }
+        }
+
+        [Fact]
+        public void TheWelcomePopupOpensOnANewVersionAndItsPlayButtonCentresItsSlot()
+        {
+            using (var game = new TestGame())
+            {
+                game.Server.AddUser(Device.Phone.Login);
+                EnterHall(game);
+                Assert.Equal(new[] { "Welcome" }, Popups());
+                Assert.Null(Commands.Click("PlayButton"));
+                Assert.Equal("2/5", Text("SlotPosition"));
+                Assert.Empty(Popups());
+            }
+        }
+
+        [Theory]
+        [InlineData(3, 1, "Authorization")]
+        [InlineData(6, 5, "RateUs")]
+        [InlineData(16, 10, "FollowGroup")]
+        [InlineData(30, 20, "StatusUpdateInfo")]
+        public void AutomaticPopupsFollowTheLaunchCount(int launch, int level, string popup)
+        {
+            using (var game = new TestGame())
+            {
+                game.Server.AddUser(Device.Phone.Login).Level = level;
+                GamePrefs.Add("launchCount", (long)launch - 1);
+                GamePrefs.Add("buildVersion", "1.0.0");
+                GamePrefs.Add("ratingLastShowCount", 1L);
+                GamePrefs.Add("followGroupLastShowCount", 1L);
+                GamePrefs.Add("statusesInfoLastShowCount", 1L);
+                EnterHall(game);
+                Assert.Equal(new[] { popup }, Popups());
+
+                game.Restart();
+                EnterHall(game);
+                Assert.Empty(Popups());
+            }
+        }
+
+        [Fact]
+        public void AServerErrorInTheChainShowsTheReconnectDialogAndItsAnswerRetries()
+        {
+            using (var game = new TestGame())
+            {
+                game.Server.InjectFault("/mobile/products/list", 500, "INTERNAL_ERROR", "down");
+                EnterHall(game);
+                Assert.Equal("Возникли проблемы при обращении к серверу", NativeDialogs.Current.Message);
+                Assert.Null(SessionData.Instance.CashboxItemsList);
+                Assert.True(NativeDialogs.Answer("Повторить"));
+                Assert.True(game.RunUntil(() => SessionData.Instance.CashboxItemsList != null));
+                Assert.Null(NativeDialogs.Current);
+            }
+        }
+
+        [Fact]
+        public void TheCarouselMovesAndItsTilesShowTheirState()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game);
+                Assert.Null(Commands.Click("CloseButton"));
+                Assert.Equal("LeftControl is disabled", Commands.Click("LeftControl"));
+                Assert.True(Visible("angel/DownloadButton"));
+                Assert.Null(Commands.Click("RightControl"));
+                Assert.Null(Commands.Click("RightControl"));
+                Assert.Equal("3/5", Text("SlotPosition"));
+                Assert.True(Visible("bookofra/DownloadButton"));
+                Assert.False(Visible("bookofra/New"));
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(AsyncHttpClient.GetSlotPath("bookofra")));
+                System.IO.File.WriteAllText(AsyncHttpClient.GetSlotPath("bookofra"), "bundle");
+                Assert.Null(Commands.Click("RightControl"));
+                Assert.Null(Commands.Click("LeftControl"));
+                Assert.True(Visible("bookofra/New"));
+                Assert.Null(Commands.Click("Grid/columbus"));
+                Assert.Equal("5/5", Text("SlotPosition"));
+                Assert.Equal("3", Text("columbus/Locked/RequiredLevel"));
+                Assert.Equal("RightControl is disabled", Commands.Click("RightControl"));
+                Assert.Null(Commands.Click("LeftControl"));
+                Assert.Equal("4/5", Text("SlotPosition"));
+                Assert.Null(Commands.Click("fruit/Soon"));
+                Assert.Equal(new[] { "FollowSlot" }, Popups());
+                Assert.Equal("Fruit Cocktail", Text("FollowSlot(Clone)/SlotTitle"));
+            }
+        }
+
+        [Fact]
+        public void PopupsOpenCloseReopenFromHistoryAndStackTheirDepth()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game);
+                PopupManager.CloseAllPopups();
+                PopupManager.Open("Logout");
+                PopupManager.Open("RateUs");
+                PopupManager.Open("Logout");
+                Assert.Equal(new[] { "Logout", "RateUs" }, Popups());
+                var depths = PopupManager.Instance.transform.Cast<Transform>().Select(t => t.GetComponent<UIWidget>().depth).ToArray();
+                Assert.Equal(new[] { 0, 100 }, depths);
+                PopupManager.OpenSystemPopup();
+                Assert.Equal(400, Commands.Find("SystemPreloader(Clone)").GetComponent<UIWidget>().depth);
+                PopupManager.CloseSystemPopup();
+
+                PopupManager.CloseAllPopups();
+                Engine.Step();
+                Assert.Empty(Popups());
+                PopupManager.Close("RateUs");
+                Engine.Step();
+                Assert.Equal(new[] { "Logout" }, Popups());
+                Assert.Null(Commands.Click("Logout(Clone)/CloseButton"));
+                Assert.Equal(new[] { "FirstRegisterWelcome" }, Popups());
+                Assert.Null(Commands.Click("CloseButton"));
+                Assert.Empty(Popups());
+            }
+        }
+
+        [Fact]
+        public void EscapeOpensTheLogoutPopupWhoseQuitButtonQuits()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game);
+                Engine.PressKey(KeyCode.Escape);
+                Engine.Step();
+                Assert.Equal(new[] { "Logout" }, Popups());
+                Assert.Null(Commands.Click("QuitButton"));
+                Assert.True(Engine.QuitRequested);
+            }
+        }
+    }
+}
