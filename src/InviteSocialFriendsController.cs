@@ -8,6 +8,7 @@ using Core.Server.Handlers;
 using System;
 using System.Text;
 using Frankfort.Threading;
+using UnitySlot;
 
 /// <summary>
 /// Friend picker for the social network: it loads friends, filters them by name, and sends invites
