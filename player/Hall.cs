@@ -141,7 +141,7 @@ namespace Player
 
             var buttons = container.AddComponent<TopContainerButtons>();
             buttons.infoButton = Button<OpenPopup>(container, "InfoButton").gameObject;
-            buttons.infoButton.GetComponent<OpenPopup>().popupName = "Settings";
+            buttons.infoButton.GetComponent<OpenPopup>().popupName = "Setting";
             buttons.backButton = Button<BackButton>(container, "BackButton").gameObject;
             Button<OpenPopup>(container, "CashboxButton").popupName = "Cashbox";
 

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Hosting;
 
@@ -6,10 +7,13 @@ namespace Player
 {
     /// <summary>
     /// Prints what a player would see: the active scene, the open popups and native dialog, every
-    /// visible label, sprite, button and bar with its path, then the phone's toasts.
+    /// visible label, sprite, texture, toggle, button and bar with its path, then the phone's toasts,
+    /// its new shares and the links opened.
     /// </summary>
     public static class Screen
     {
+        private static int sharesShown;
+
         public static void Print(TextWriter output)
         {
             output.WriteLine("scene: " + Engine.ActiveScene);
@@ -34,6 +38,16 @@ namespace Player
                 output.WriteLine("toast: " + toast);
             }
             Device.Phone.Toasts.Clear();
+            foreach (var share in Device.Phone.Shares.Skip(sharesShown))
+            {
+                output.WriteLine("share " + share.Kind + (share.Recipient == null ? "" : " to " + share.Recipient) + ": " + share.Text.Replace("\n", " "));
+            }
+            sharesShown = Device.Phone.Shares.Count;
+            foreach (var url in Engine.OpenedUrls)
+            {
+                output.WriteLine("url: " + url);
+            }
+            Engine.OpenedUrls.Clear();
             output.WriteLine("--");
         }
 
@@ -60,6 +74,14 @@ namespace Player
             foreach (var sprite in node.GetComponents<UI2DSprite>())
             {
                 if (sprite.enabled && sprite.sprite2D != null) output.WriteLine("sprite " + path + ": " + sprite.sprite2D.name);
+            }
+            foreach (var texture in node.GetComponents<UITexture>())
+            {
+                if (texture.enabled && texture.mainTexture != null) output.WriteLine("texture " + path + ": " + texture.mainTexture.name);
+            }
+            foreach (var toggle in node.GetComponents<UIToggle>())
+            {
+                output.WriteLine("toggle " + path + ": " + (toggle.value ? "on" : "off"));
             }
             foreach (var button in node.GetComponents<UIButton>())
             {

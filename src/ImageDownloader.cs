@@ -52,7 +52,7 @@ public class ImageDownloader
         }
         if (data != null)
         {
-            var image = new Texture2D(2, 2);
+            var image = new Texture2D(2, 2) { name = url };
             image.LoadImage(data);
             cache[url] = image;
             texture.mainTexture = image;

@@ -107,7 +107,7 @@ public class MergeAccountController : BaseController
                                 });
                 }));
 
-            handler.AddErrorListener(new Action<Exception>((Exception exception) =>
+            handler.AddErrorListener(new Action<Exception>((Exception exception) => Loom.DispatchToMainThread(() =>
                 {
                     PopupManager.CloseSystemPopup();
 
@@ -129,7 +129,7 @@ public class MergeAccountController : BaseController
                     {
                         PhoneUtils.ShowToast("Возникла ошибка, попробуйте позже.", false);
                     }
-                }));
+                })));
 
             handler.DoRequest();
         }

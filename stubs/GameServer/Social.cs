@@ -13,8 +13,12 @@ namespace GameServer
     /// </summary>
     public sealed partial class Server
     {
+        /// <summary>A blank 1x1 PNG, served as the avatar image of the social network's profiles.</summary>
+        static readonly byte[] Avatar = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+
         void MapSocial()
         {
+            Map("GET", "/avatar.png", NoAuth, c => Avatar);
             Map("POST", "/mobile/users/merge-profile", AnyAuth, c => Bind(c, true));
             Map("POST", "/mobile/users/bind-social-info", AnyAuth, c => Bind(c, false));
             Map("GET", "/mobile/users/social-friends/", AnyAuth, SocialFriends);

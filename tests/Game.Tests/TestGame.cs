@@ -75,7 +75,7 @@ namespace Game.Tests
 
     /// <summary>
     /// Puts the static state of the game and its stand-ins back as it was when the process
-    /// started: fields to their first values, empty read-only collections emptied, and the game
+    /// started: fields to their first values, empty collections emptied or made anew, and the game
     /// state objects cleared. Loom keeps its own state across engine resets.
     /// </summary>
     internal static class Statics
@@ -111,14 +111,13 @@ namespace Game.Tests
                     continue;
                 }
                 var value = field.GetValue(null);
+                var clear = value is IEnumerable items && !(value is Array) && !items.GetEnumerator().MoveNext() ? value.GetType().GetMethod("Clear", Type.EmptyTypes) : null;
                 if (field.IsInitOnly)
                 {
-                    if (value is IList list && list.Count == 0 && !list.IsFixedSize)
-                        resets.Add(list.Clear);
-                    else if (value is IDictionary dictionary && dictionary.Count == 0)
-                        resets.Add(dictionary.Clear);
+                    if (clear != null)
+                        resets.Add(() => clear.Invoke(value, null));
                 }
-                else if ((value is IList || value is IDictionary) && ((ICollection)value).Count == 0 && !(value is Array))
+                else if (clear != null)
                 {
                     var collectionType = value.GetType();
                     resets.Add(() => field.SetValue(null, Activator.CreateInstance(collectionType)));

@@ -1,0 +1,164 @@
+using System.Linq;
+using MintSocial;
+using Player;
+using UnityEngine;
+using UnityEngine.Hosting;
+using UnitySlot;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The lobby's social jobs and settings, played through the hall's popups.
+    /// </summary>
+    public class SocialTests
+    {
+        internal static void EnterHall(TestGame game)
+        {
+            game.Start();
+            Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall" && !PopupManager.IsPopupOpened("SystemPreloader")));
+            PopupManager.CloseAllPopups();
+            PopupManager.ClearPreviousList();
+            Engine.Step();
+        }
+
+        internal static void Click(string name)
+        {
+            Assert.Null(Commands.Click(name));
+        }
+
+        internal static string Text(string name)
+        {
+            return Commands.Find(name).GetComponent<UILabel>().text;
+        }
+
+        internal static void SignIn(TestGame game)
+        {
+            PopupManager.Open("Authorization");
+            Click("OkAuthButton");
+            Assert.True(game.RunUntil(() => !PopupManager.IsPopupOpened("Authorization") && !PopupManager.IsPopupOpened("SystemPreloader")));
+        }
+
+        private static bool Toasted(string text)
+        {
+            return Device.Phone.Toasts.Contains(text);
+        }
+
+        [Fact]
+        public void SignInFromSettingsShowsTheProfileAndSignOutGoesThroughSocialLogout()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game);
+                Click("InfoButton");
+                Click("OkAuthButton");
+                Assert.True(game.RunUntil(() => User.MergedReferences.Contains("ok")));
+                Assert.Equal("500100", game.Server.GetUser(Device.Phone.Login).ProfileRefs["ok"]);
+
+                Click("Setting(Clone)/CloseButton");
+                Click("InfoButton");
+                Assert.True(game.RunUntil(() => Commands.Find("OkLogout/Avatar") != null && Commands.Find("OkLogout/Avatar").GetComponent<UITexture>().enabled));
+                Assert.Equal("Иван Петров", Text("NameLabel"));
+                Assert.Equal(game.Server.BaseUrl + "/avatar.png", Commands.Find("OkLogout/Avatar").GetComponent<UITexture>().mainTexture.name);
+
+                Click("OkLogoutButton");
+                Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("SocialLogout")));
+                Click("LogoutButton");
+                Assert.False(SocialProfile.IsSessionValid(Provider.ODNOKLASSNIKI));
+                Assert.Equal("Setting", PopupManager.GetOpenedPopupName());
+                Engine.Step();
+                Assert.NotNull(Commands.Find("OkAuth/OkAuthButton"));
+            }
+        }
+
+        [Fact]
+        public void SignInFromTheAuthorizationPopupBindsTheAccountAndClosesIt()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game);
+                SignIn(game);
+                Assert.True(SocialProfile.IsSessionValid(Provider.ODNOKLASSNIKI));
+                Assert.Contains(game.Server.RequestLog, c => c.StartsWith("POST /mobile/users/merge-profile"));
+                Assert.Equal("500100", User.ProfileReferences["ok"]);
+                Assert.False(PopupManager.IsOpenedPopupExist());
+            }
+        }
+
+        [Fact]
+        public void MergeOutcomes()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game);
+                var other = game.Server.AddUser("other-device");
+                other.ProfileRefs["ok"] = "500100";
+                SignIn(game);
+                Assert.True(PopupManager.IsPopupOpened("MergeDenied"));
+                Assert.False(SocialProfile.IsSessionValid(Provider.ODNOKLASSNIKI));
+                Click("MergeDenied(Clone)/CloseButton");
+
+                other.ProfileRefs.Remove("ok");
+                SocialProfile.Login(Provider.ODNOKLASSNIKI, null, null);
+                foreach (var fault in new[] { (404, "NOT_FOUND", "Пожалуйста, установите приложение в Одноклассниках."), (500, "INTERNAL_ERROR", "Возникла ошибка, попробуйте позже.") })
+                {
+                    game.Server.InjectFault("/mobile/users/merge-profile", fault.Item1, fault.Item2, fault.Item2);
+                    PopupManager.Open("MergeAccounts");
+                    Assert.Equal("ИВАН!", Text("MergeAccounts(Clone)/NameLabel"));
+                    Click("MergeButton");
+                    Assert.True(game.RunUntil(() => Toasted(fault.Item3)));
+                    Assert.Equal(fault.Item1 == 500, PopupManager.IsPopupOpened("MergeAccounts"));
+                }
+                Click("MergeButton");
+                Assert.True(game.RunUntil(() => !PopupManager.IsPopupOpened("MergeAccounts") && User.MergedReferences.Contains("ok")));
+
+                SocialProfile.Logout(Provider.ODNOKLASSNIKI);
+                SocialSettings.Profile = SocialSettings.Friends[0];
+                SocialProfile.Login(Provider.ODNOKLASSNIKI, null, null);
+                PopupManager.Open("MergeAccounts");
+                Click("MergeButton");
+                Assert.True(game.RunUntil(() => Toasted("Данная учетная запись ранее была объединена.")));
+                Assert.False(PopupManager.IsPopupOpened("MergeAccounts"));
+
+                SocialProfile.Logout(Provider.ODNOKLASSNIKI);
+                SignInWithoutClosing(game);
+                Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("MergedAlready")));
+                Assert.False(SocialProfile.IsSessionValid(Provider.ODNOKLASSNIKI));
+                Assert.Equal("500100", game.Server.GetUser(Device.Phone.Login).ProfileRefs["ok"]);
+            }
+        }
+
+        private static void SignInWithoutClosing(TestGame game)
+        {
+            PopupManager.Open("Authorization");
+            Click("OkAuthButton");
+        }
+
+        [Fact]
+        public void SettingsAreKeptInThePrefsAndReadBackOnTheNextStart()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game);
+                Click("InfoButton");
+                Assert.Equal(StringUtil.FormatUserID(User.ID), Text("IDLabel"));
+                Assert.Equal("Версия [b]1.0.0[-]", Text("BuildVersionLabel"));
+                Click("MusicToggle");
+                Click("SoundToggle");
+                Click("NotificationToggle");
+                Assert.Equal("sound_off", Commands.Find("VolumeButton").GetComponent<UI2DSprite>().sprite2D.name);
+
+                game.Restart();
+                EnterHall(game);
+                Click("InfoButton");
+                Assert.Equal(new[] { false, false, false }, new[] { "MusicToggle", "SoundToggle", "NotificationToggle" }.Select(t => Commands.Find(t).GetComponent<UIToggle>().value));
+                Assert.False(GamePrefs.GetBool("isShowNotification", true));
+                Assert.Equal("sound_off", Commands.Find("VolumeButton").GetComponent<UI2DSprite>().sprite2D.name);
+                Click("Setting(Clone)/CloseButton");
+                Click("VolumeButton");
+                Assert.True(GamePrefs.GetBool("isPlayMusic", false) && GamePrefs.GetBool("isPlaySound", false));
+                Assert.Equal("sound_on", Commands.Find("VolumeButton").GetComponent<UI2DSprite>().sprite2D.name);
+            }
+        }
+    }
+}
