@@ -9,7 +9,7 @@ namespace Player
 {
     /// <summary>
     /// The typed commands: wait &lt;seconds&gt;, show, click &lt;object name or path&gt;,
-    /// key &lt;KeyCode&gt;, answer &lt;button&gt; and quit.
+    /// type &lt;field&gt; &lt;text&gt;, key &lt;KeyCode&gt;, answer &lt;button&gt; and quit.
     /// </summary>
     public sealed class Commands
     {
@@ -41,6 +41,9 @@ namespace Player
                     break;
                 case "click":
                     Report(Click(argument));
+                    break;
+                case "type":
+                    Report(Type(argument));
                     break;
                 case "key":
                     Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));
@@ -75,6 +78,20 @@ namespace Player
                 return nameOrPath + " is disabled";
             target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
             Engine.Step();
+            return null;
+        }
+
+        /// <summary>
+        /// What the keyboard does in an input field: the text (the rest of the line, maybe
+        /// empty) goes into the field's label.
+        /// </summary>
+        public static string Type(string argument)
+        {
+            var parts = argument.Split(new[] { ' ' }, 2);
+            var field = Find(parts[0]);
+            if (field == null || field.GetComponent<UILabel>() == null)
+                return "no text field named " + parts[0];
+            field.GetComponent<UILabel>().text = parts.Length > 1 ? parts[1] : string.Empty;
             return null;
         }
 

@@ -36,6 +36,7 @@ namespace Player
                 var started = DateTime.UtcNow;
                 gameServer.Clock = () => started.AddSeconds(Time.realtimeSinceStartup);
                 gameServer.Start();
+                Scenes.AddSocialFriends(gameServer);
                 server = gameServer.BaseUrl;
             }
             var logFile = new StreamWriter(Path.Combine(Directory.CreateDirectory(data).FullName, "log.txt"), true) { AutoFlush = true };

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using MintSocial;
 using UnityEngine;
@@ -26,6 +27,43 @@ namespace Player
             Engine.RegisterPrefab("Prefabs/Popup/MergeAccounts", MergeAccounts);
             Engine.RegisterPrefab("Prefabs/Popup/MergeDenied", () => AutoFill(Popup("MergeDenied", "Этот профиль Одноклассников уже привязан к другому игроку.")));
             Engine.RegisterPrefab("Prefabs/Popup/MergedAlready", () => AutoFill(Popup("MergedAlready", "Ваш игровой аккаунт уже привязан к другому профилю Одноклассников.")));
+            Engine.RegisterPrefab("Prefabs/Popup/Gifts", Gifts);
+            Engine.RegisterPrefab("Prefabs/Popup/Friends", Friends);
+            Engine.RegisterPrefab("Prefabs/Popup/InviteSocialFriends", InviteSocialFriends);
+            Engine.RegisterPrefab("Prefabs/Popup/InviteFriends", InviteFriends);
+            Engine.RegisterPrefab("Prefabs/Common/GiftFriendItem", () => GiftRow("GiftFriendItem", "CollectButton", item => item.GetGiftFromFriend));
+            Engine.RegisterPrefab("Prefabs/Common/SendGiftItem", () => GiftRow("SendGiftItem", "SendButton", item => item.SendGiftForFriend));
+            Engine.RegisterPrefab("Prefabs/Common/GiftLabel", () =>
+            {
+                var label = Node("GiftLabel");
+                label.AddComponent<UIWidget>();
+                label.AddComponent<GiftLabelAnimation>().SumLabel = Label(label, "Sum");
+                return label;
+            });
+            Engine.RegisterPrefab("Prefabs/Common/LeaderBoardsItem", LeaderBoardsItem);
+            Engine.RegisterPrefab("Prefabs/Common/SocialFriendItem", () =>
+            {
+                var item = UserRow<SocialFriendItemController>("SocialFriendItem");
+                item.Surname = Label(item.gameObject, "Surname");
+                item.Checkbox = Toggle(item.gameObject, "Checkbox", string.Empty);
+                return AutoFill(item.gameObject);
+            });
+        }
+
+        /// <summary>
+        /// Makes the social network's friends players on the server stand-in, bound to their
+        /// profiles, so that the friends, gifts and invite lists of a run have someone in them.
+        /// </summary>
+        public static void AddSocialFriends(GameServer.Server server)
+        {
+            for (var i = 0; i < SocialSettings.Friends.Count; i++)
+            {
+                var user = server.AddUser(SocialSettings.Friends[i].Email);
+                user.ProfileRefs["ok"] = SocialSettings.Friends[i].ProfileId;
+                user.References.Add("ok");
+                user.Level = 3 + 4 * i;
+                user.Balance = 30000 + 45000 * i;
+            }
         }
 
         private static UserProfile AvatarAt(UserProfile profile, string server)
@@ -35,10 +73,14 @@ namespace Player
         }
 
         /// <summary>
-        /// The hall's volume button (tagged VolumeButton, as the settings look it up).
+        /// The hall's friends and invite buttons and its volume button (tagged VolumeButton, as
+        /// the settings look it up).
         /// </summary>
         private static void SocialHall()
         {
+            var buttons = Node("SocialButtons");
+            Button<OpenPopup>(buttons, "FriendsButton").popupName = "Friends";
+            Button<OpenPopup>(buttons, "InviteFriendsButton").popupName = "InviteFriends";
             var volume = Node("VolumeButton", tag: "VolumeButton");
             volume.AddComponent<UI2DSprite>().sprite2D = Sprite.Create("sound_on");
             volume.AddComponent<BoxCollider>();
@@ -113,6 +155,209 @@ namespace Player
             merge.NameLabel = Label(popup, "NameLabel");
             Button(popup, "MergeButton", merge.MergeAccount);
             Button(popup, "LaterButton", merge.CloseMergeAccountPopup);
+            return AutoFill(popup);
+        }
+    
+        /// <summary>
+        /// The social sign-in prompt that replaces a list without a session.
+        /// </summary>
+        private static GameObject AuthPanel(GameObject parent, AuthorizationType type)
+        {
+            var panel = Node("AuthContainer", parent);
+            Label(panel, "Text", "Войдите через Одноклассники, чтобы играть с друзьями.");
+            var authorization = panel.AddComponent<SocialAuthorization>();
+            authorization.authorizationType = type;
+            Button(panel, "OkAuthButton", authorization.OkAuth);
+            return panel;
+        }
+
+        /// <summary>
+        /// A tab: the button that opens it (name + "Tab") and the title shown while it is open
+        /// (name + "ActiveTab").
+        /// </summary>
+        private static GameObject Tab(GameObject popup, string name, string title, EventDelegate.Callback open, out GameObject active)
+        {
+            active = Label(popup, name + "ActiveTab", title).gameObject;
+            return Button(popup, name + "Tab", open).gameObject;
+        }
+
+        private static UIButton Done(UIButton button)
+        {
+            Label(button.gameObject, "Done", "Получено").gameObject.SetActive(false);
+            return button;
+        }
+
+        private static T UserRow<T>(string name) where T : AbstractUserItem
+        {
+            var row = Node(name);
+            row.AddComponent<UIWidget>();
+            var item = row.AddComponent<T>();
+            item.Name = Label(row, "Name");
+            item.DefaultAvatar = Icon(row, "DefaultAvatar", "avatar_default", false);
+            item.SystemAvatar = Icon(row, "SystemAvatar", "avatar_system", false);
+            item.Avatar = Avatar(row);
+            return item;
+        }
+
+        private static GameObject GiftRow(string name, string button, Func<GiftFriendItem, EventDelegate.Callback> onClick)
+        {
+            var item = UserRow<GiftFriendItem>(name);
+            item.GiftSum = Label(item.gameObject, "GiftSum");
+            item.Button = Button(item.gameObject, button, onClick(item));
+            item.BonusLabelAnimation = Prefab("Prefabs/Common/GiftLabel");
+            return AutoFill(item.gameObject);
+        }
+
+        private static GiftsFriendsList GiftList(GameObject parent, string name, string row, string empty)
+        {
+            var list = Node(name, parent).AddComponent<GiftsFriendsList>();
+            list.NoGiftsObject = Label(list.gameObject, "Empty", empty).gameObject;
+            list.ScrollContainer = Node("Scroll", list.gameObject);
+            list.ScrollView = list.ScrollContainer.AddComponent<UIScrollView>();
+            list.TableObject = Child<UITable>(list.ScrollContainer, "Table").gameObject;
+            list.FriendItemObject = Prefab(row);
+            return list;
+        }
+
+        /// <summary>
+        /// Gifts: the received and the to-send lists in the "Container" the collected sum flies
+        /// in, the community tab with the group, +1 and invitation buttons, and the tabs' badge.
+        /// </summary>
+        private static GameObject Gifts()
+        {
+            var popup = Popup("Gifts", "Подарки");
+            var gifts = popup.AddComponent<GiftsController>();
+            gifts.GetGiftsTab = Tab(popup, "GetGifts", "Получить", gifts.OpenGetGiftsTab, out gifts.GetGiftsActiveTab);
+            gifts.SendGiftsTab = Tab(popup, "SendGifts", "Подарить", gifts.OpenSendGiftsTab, out gifts.SendGiftsActiveTab);
+            gifts.CommunityTab = Tab(popup, "Community", "Сообщество", gifts.OpenCommunityTab, out gifts.CommunityActiveTab);
+            var badge = Node("GiftsBadge", popup).AddComponent<GetGiftsTab>();
+            badge.DefaultLabel = Label(badge.gameObject, "NoNewGifts", "Нет новых подарков").gameObject;
+            badge.GiftsSumIcon = Node("GiftsSumIcon", badge.gameObject);
+            badge.GiftsSumLabel = Label(badge.GiftsSumIcon, "GetGiftsSumLabel");
+
+            var container = Node("Container", popup);
+            gifts.AuthContainer = AuthPanel(container, AuthorizationType.Gifts);
+            gifts.GetGiftsFriends = GiftList(container, "GetGiftsContainer", "Prefabs/Common/GiftFriendItem", "Подарков пока нет");
+            gifts.GetGiftsContainer = gifts.GetGiftsFriends.gameObject;
+            gifts.SendGiftsFriends = GiftList(container, "SendGiftsContainer", "Prefabs/Common/SendGiftItem", "Подарки отправлены всем друзьям");
+            gifts.SendGiftsContainer = gifts.SendGiftsFriends.gameObject;
+
+            var community = gifts.CommunityAndroidContainer = Node("GiftsCommunity", container);
+            var join = community.AddComponent<GiftsCommunity>();
+            community.AddComponent<JoinToSocialNetworkGroup>();
+            community.AddComponent<AddGplusOne>();
+            join.AndroidOkFollowButton = Done(Button(community, "OkFollowButton", join.AddOKFollowInvite));
+            Label(join.AndroidOkFollowButton.gameObject, "Bonus").gameObject.AddComponent<PrintBonusLabel>().BonusesType = BonusesType.FollowSocial;
+            join.GooglePlusButton = Done(Button(community, "GooglePlusButton", join.AddGPlus));
+            Label(join.GooglePlusButton.gameObject, "Bonus").gameObject.AddComponent<PrintBonusLabel>().BonusesType = BonusesType.LikeGplus;
+            var okInvite = Button<OpenInviteSocialFriendPopup>(community, "OkInviteButton");
+            okInvite.PreviousPopup = "Gifts";
+            okInvite.GetComponent<UIButton>().onClick.Add(new EventDelegate(gifts.AddOKInvite));
+            Button(community, "EmailInviteButton", gifts.AddEmailInvite);
+            Button(community, "SmsInviteButton", gifts.AddSMSInvite);
+            gifts.CommunityIOSContainer = Node("CommunityIOS", container);
+            join.IOsOkFollowButton = Done(Button(gifts.CommunityIOSContainer, "IOsOkFollowButton", join.AddOKFollowInvite));
+            return AutoFill(popup);
+        }
+
+        private static FriendsList RankList(GameObject parent, string name)
+        {
+            var list = Node(name, parent).AddComponent<FriendsList>();
+            list.ScrollView = list.gameObject.AddComponent<UIScrollView>();
+            list.TableObject = Child<UITable>(list.gameObject, "Table").gameObject;
+            list.FriendItemObject = Prefab("Prefabs/Common/LeaderBoardsItem");
+            return list;
+        }
+
+        /// <summary>
+        /// Friends: the friends' and all players' rankings, and the invitation of more friends.
+        /// </summary>
+        private static GameObject Friends()
+        {
+            var popup = Popup("Friends", "Друзья");
+            var friends = popup.AddComponent<FriendsController>();
+            friends.FriendsTab = Tab(popup, "Friends", "Друзья", friends.OpenFriendsTab, out friends.FriendsActiveTab);
+            friends.AllGamersTab = Tab(popup, "AllGamers", "Все игроки", friends.OpenAllGamersTab, out friends.AllGamersActiveTab);
+            friends.AuthContainer = AuthPanel(popup, AuthorizationType.Friends);
+            friends.friendsList = RankList(popup, "FriendsContainer");
+            friends.FriendsContainer = friends.friendsList.gameObject;
+            Button<OpenInviteSocialFriendPopup>(friends.FriendsContainer, "InviteButton").PreviousPopup = "Friends";
+            friends.allGamersList = RankList(popup, "AllGamersContainer");
+            friends.AllGamersContainer = friends.allGamersList.gameObject;
+            return AutoFill(popup);
+        }
+
+        private static GameObject LeaderBoardsItem()
+        {
+            var item = UserRow<LeaderBoardsItem>("LeaderBoardsItem");
+            var row = item.gameObject;
+            item.FirstPosition = Label(row, "FirstPosition");
+            item.SecondPosition = Label(row, "SecondPosition");
+            item.ThirdPosition = Label(row, "ThirdPosition");
+            item.DefaultPosition = Label(row, "DefaultPosition");
+            item.YoursLabel = Label(row, "YoursLabel", "Вы").gameObject;
+            item.YoursHighlight = Icon(row, "YoursHighlight", "row_highlight").gameObject;
+            item.StatusIcon = Child<UISprite>(row, "StatusIcon").gameObject.AddComponent<SetStatusIcon>();
+            item.StatusIcon.statusIconSetting = Statuses.Select(status => new StatusIconSetting { statusType = status, texture = new Texture2D(1, 1) { name = "status_" + status.ToString().ToLower() } }).ToList();
+            item.Level = Label(row, "Level");
+            item.Coins = Label(row, "Coins");
+            item.SendGiftButton = Button(row, "SendGiftButton", item.SendGiftForFriend);
+            item.SendGiftComplete = Label(row, "SendGiftComplete", "Подарок отправлен").gameObject;
+            return AutoFill(row);
+        }
+
+        /// <summary>
+        /// The Odnoklassniki friends to invite: search field and button, select-all, the list and
+        /// the invite button.
+        /// </summary>
+        private static GameObject InviteSocialFriends()
+        {
+            var popup = Node("InviteSocialFriends");
+            popup.AddComponent<UIWidget>();
+            Label(popup, "Text", "Пригласите друзей из Одноклассников и получите бонус!");
+            var invite = popup.AddComponent<InviteSocialFriendsController>();
+            Button(popup, "CloseButton", invite.ClosePopup);
+            invite.SearchLabel = Label(popup, "SearchLabel", "Поиск друзей");
+            Button(popup, "SearchButton", invite.Search);
+            invite.SelectAllCheckbox = Toggle(popup, "SelectAll", "Выбрать всех", invite.SelectAll);
+            invite.ScrollContainer = Node("Scroll", popup);
+            invite.ScrollView = invite.ScrollContainer.AddComponent<UIScrollView>();
+            invite.SocialFriendsTable = Child<UITable>(invite.ScrollContainer, "Table").gameObject;
+            invite.SocialFriendItemPrefab = Prefab("Prefabs/Common/SocialFriendItem");
+            invite.EmptyDescriptionContainer = Label(popup, "Empty", "Нет друзей для приглашения.").gameObject;
+            invite.InviteButton = Button(popup, "InviteButton", invite.Send);
+            invite.InviteButtonCollider = invite.InviteButton.GetComponent<BoxCollider>();
+            return AutoFill(popup);
+        }
+
+        /// <summary>
+        /// Invitations: the invite, community and mailing tabs with their buttons.
+        /// </summary>
+        private static GameObject InviteFriends()
+        {
+            var popup = Popup("InviteFriends", "Пригласите друзей");
+            var invite = popup.AddComponent<InviteController>();
+            popup.AddComponent<JoinToSocialNetworkGroup>();
+            popup.AddComponent<AddGplusOne>();
+            Button(popup, "InviteTab", invite.ShowInviteContainer);
+            Button(popup, "CommunityTab", invite.ShowCommunityContainer);
+            Button(popup, "MaillingTab", invite.ShowMaillingContainer);
+            invite.InviteContainer = Node("InviteContainer", popup);
+            var okInvite = Button<OpenInviteSocialFriendPopup>(invite.InviteContainer, "OkInviteButton");
+            okInvite.PreviousPopup = "InviteFriends";
+            invite.OkInviteButton = okInvite.GetComponent<UIButton>();
+            invite.OkInviteButton.onClick.Add(new EventDelegate(invite.AddOKInvite));
+            Button(invite.InviteContainer, "VkInviteButton", invite.AddVKInvite);
+            Button(invite.InviteContainer, "WhatsAppInviteButton", invite.AddWhatsAppInvite);
+            invite.CommunityAndroidContainer = Node("CommunityAndroid", popup);
+            invite.AndroidOkFollowButton = Done(Button(invite.CommunityAndroidContainer, "OkFollowButton", invite.AddOKFollowInvite));
+            Button(invite.CommunityAndroidContainer, "VkFollowButton", invite.AddVKFollowInvite);
+            invite.GooglePlusButton = Done(Button(invite.CommunityAndroidContainer, "GooglePlusButton", invite.AddGPlus));
+            invite.CommunityIOSContainer = Node("CommunityIOS", popup);
+            invite.IOsOkFollowButton = Done(Button(invite.CommunityIOSContainer, "IOsOkFollowButton", invite.AddOKFollowInvite));
+            invite.MaillingContainer = Node("MaillingContainer", popup);
+            invite.EmailInviteButton = Button(invite.MaillingContainer, "EmailInviteButton", invite.AddEmailInvite);
+            invite.SmsInviteButton = Button(invite.MaillingContainer, "SmsInviteButton", invite.AddSMSInvite);
             return AutoFill(popup);
         }
     }

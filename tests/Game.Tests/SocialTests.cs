@@ -29,7 +29,7 @@ namespace Game.Tests
 
         internal static string Text(string name)
         {
-            return Commands.Find(name).GetComponent<UILabel>().text;
+            return Commands.Find(name)?.GetComponent<UILabel>().text;
         }
 
         internal static void SignIn(TestGame game)
