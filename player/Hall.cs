@@ -34,7 +34,7 @@ namespace Player
             Engine.RegisterPrefab("Prefabs/Popup/GooglePlusRate", () => RatePopup("GooglePlusRate", "Поставьте +1 и получите бонус!", VotingType.GooglePlus));
             Engine.RegisterPrefab("Prefabs/Popup/FollowGroup", FollowGroup);
             Engine.RegisterPrefab("Prefabs/Popup/Authorization", Authorization);
-            Engine.RegisterPrefab("Prefabs/Popup/EnableNotification", EnableNotification);
+            Engine.RegisterPrefab("Prefabs/Popup/EnableNotification", () => EnableNotification("EnableNotification", "Включите уведомления, чтобы не пропустить бонус.", LogPopupType.NOTIFICATION));
             Engine.RegisterPrefab("Prefabs/Popup/StatusUpdateInfo", StatusUpdateInfo);
         }
 
@@ -244,11 +244,11 @@ namespace Player
             return AutoFill(popup);
         }
 
-        private static GameObject EnableNotification()
+        private static GameObject EnableNotification(string name, string text, LogPopupType type)
         {
-            var popup = Popup("EnableNotification", "Включите уведомления, чтобы не пропустить бонус.");
+            var popup = Popup(name, text);
             var log = popup.AddComponent<LogPopup>();
-            log.LogPopupType = LogPopupType.NOTIFICATION;
+            log.LogPopupType = type;
             var allow = popup.AddComponent<AllowNotificationController>();
             Button(popup, "AllowButton", log.AllowNotification, allow.AllowNotification);
             popup.transform.Find("CloseButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(log.DeniedNotification));

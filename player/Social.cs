@@ -8,8 +8,9 @@ using static Player.Build;
 namespace Player
 {
     /// <summary>
-    /// The lobby's social side: settings, sign-in and merge popups, the volume button, and the social
-    /// network's avatars on the server stand-in.
+    /// The lobby's social side: settings, sign-in and merge popups, gifts, friends, invitations,
+    /// groups and notification prompts, the push registration and the popups of the start, and
+    /// the social network's avatars on the server stand-in.
     /// </summary>
     public static partial class Scenes
     {
@@ -27,6 +28,21 @@ namespace Player
             Engine.RegisterPrefab("Prefabs/Popup/MergeAccounts", MergeAccounts);
             Engine.RegisterPrefab("Prefabs/Popup/MergeDenied", () => AutoFill(Popup("MergeDenied", "Этот профиль Одноклассников уже привязан к другому игроку.")));
             Engine.RegisterPrefab("Prefabs/Popup/MergedAlready", () => AutoFill(Popup("MergedAlready", "Ваш игровой аккаунт уже привязан к другому профилю Одноклассников.")));
+            Engine.RegisterScene("SplashScreen", () =>
+            {
+                Node("Popups").AddComponent<PopupManager>();
+                var oneSignal = Node("OneSignal").AddComponent<OneSignalController>();
+                oneSignal.ProjectIdAndroid = "onesignal-app-stand-in";
+                oneSignal.GoogleProjectNumber = "100200300";
+                SplashScreen();
+            });
+            Engine.RegisterPrefab("Prefabs/Popup/FollowSlot", FollowSlot);
+            Engine.RegisterPrefab("Prefabs/Popup/EnableBonusNotification", () =>
+            {
+                var popup = EnableNotification("EnableBonusNotification", "Включите уведомления в настройках телефона, чтобы знать, когда бонус готов.", LogPopupType.BONUS_NOTIFICATION);
+                Button(popup, "SettingsButton", popup.GetComponent<AllowNotificationController>().OpenApplicationSetting);
+                return popup;
+            });
             Engine.RegisterPrefab("Prefabs/Popup/Gifts", Gifts);
             Engine.RegisterPrefab("Prefabs/Popup/Friends", Friends);
             Engine.RegisterPrefab("Prefabs/Popup/InviteSocialFriends", InviteSocialFriends);
@@ -145,6 +161,15 @@ namespace Player
             var merge = Button<OpenPopup>(profile, "MergeButton");
             merge.popupName = "MergeAccounts";
             merge.CheckOpenedPopup = false;
+            return AutoFill(popup);
+        }
+
+        private static GameObject FollowSlot()
+        {
+            var popup = Popup("FollowSlot", "Этот автомат скоро появится! Вступайте в группу, чтобы узнать первыми.");
+            Label(popup, "SlotName").gameObject.AddComponent<SoonSlotLabel>();
+            popup.AddComponent<JoinToSocialNetworkGroup>();
+            Button(popup, "JoinButton", popup.AddComponent<JoinGroupController>().Send);
             return AutoFill(popup);
         }
 

@@ -20,6 +20,7 @@ public class OneSignalController : MonoBehaviour {
 		// Only the Android project ID is passed in. Received notifications go to
 		// HandleNotification, which does nothing with them.
 		OneSignal.Init(ProjectIdAndroid, GoogleProjectNumber, HandleNotification);
+		OneSignal.IdsAvailable((playerId, pushToken) => GamePrefs.Add("oneSignalID", playerId));
 	}
 
 	#endregion

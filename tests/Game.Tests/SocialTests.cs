@@ -1,4 +1,5 @@
 using System.Linq;
+using Core.Server;
 using MintSocial;
 using Player;
 using UnityEngine;
@@ -158,6 +159,71 @@ namespace Game.Tests
                 Click("VolumeButton");
                 Assert.True(GamePrefs.GetBool("isPlayMusic", false) && GamePrefs.GetBool("isPlaySound", false));
                 Assert.Equal("sound_on", Commands.Find("VolumeButton").GetComponent<UI2DSprite>().sprite2D.name);
+            }
+        }
+
+        [Fact]
+        public void GroupsAndThePlusOnePayOnceAndRateUsOpensTheStore()
+        {
+            using (var game = new TestGame())
+            {
+                SessionData.Instance.DefaultSlotList.Add(new SlotInfo { Id = "pirate", Name = "pirate", Title = "Пират", MinLevel = 1, ComingSoon = true });
+                EnterHall(game);
+                SignIn(game);
+                var bonus = GameServer.Server.BonusValues;
+                var coins = User.Coins;
+                Click("Soon");
+                Assert.Equal("Пират", Text("FollowSlot(Clone)/SlotName"));
+                Click("JoinButton");
+                Assert.True(game.RunUntil(() => Toasted("Вы успешно вступили в группу.") && !PopupManager.IsOpenedPopupExist()));
+                Assert.Equal(coins + bonus["like_ok"], User.Coins);
+                PopupManager.Open("FollowGroup");
+                Click("JoinButton");
+                Assert.True(game.RunUntil(() => Toasted("Вы уже являетесь участником группы.") && !PopupManager.IsOpenedPopupExist()));
+
+                Click("InviteFriendsButton");
+                Click("CommunityTab");
+                Assert.Equal("OkFollowButton is disabled", Commands.Click("OkFollowButton"));
+                Click("VkFollowButton");
+                Assert.True(game.RunUntil(() => User.Coins == coins + bonus["like_ok"] + bonus["like_vk"]));
+                Device.Phone.Toasts.Clear();
+                Click("VkFollowButton");
+                Assert.True(game.RunUntil(() => Toasted("Вы уже являетесь участником группы.")));
+                Click("GooglePlusButton");
+                Assert.True(game.RunUntil(() => User.Coins == coins + bonus["like_ok"] + bonus["like_vk"] + bonus["like_gplus"]));
+                Engine.Step();
+                Assert.Equal("GooglePlusButton is disabled", Commands.Click("GooglePlusButton"));
+                Assert.Equal(new[] { "likeOK", "likeVK", "likeGPlus" }, game.Server.GetUser(Device.Phone.Login).ObtainedBonuses);
+
+                PopupManager.CloseAllPopups();
+                PopupManager.Open("RateUs");
+                Click("RateButton");
+                Assert.Contains("https://goo.gl/KL9xDc", Engine.OpenedUrls);
+                Assert.True(GamePrefs.GetBool("ratingSuccess"));
+            }
+        }
+
+        [Fact]
+        public void NotificationPromptsAndThePushRegistration()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game);
+                Assert.Equal(OneSignal.PlayerId, GamePrefs.GetString("oneSignalID"));
+                Assert.Equal(User.ID.ToString(), OneSignal.Tags["User_ID"]);
+
+                GamePrefs.Add("isShowNotification", false);
+                game.Restart();
+                game.Start();
+                Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("EnableNotification")));
+                Engine.Step();
+                Click("AllowButton");
+                Assert.True(SessionData.Instance.IsShowNotification && SessionData.Instance.IsNotificationSettingChanged);
+                Assert.Equal(new[] { "POPUP_NOT_OPEN", "POPUP_NOT_ACCEPT" }, Amplitude.Instance.Events.Select(e => e.Name).Where(n => n.StartsWith("POPUP_")));
+
+                PopupManager.Open("EnableBonusNotification");
+                Click("SettingsButton");
+                Assert.Equal(1, Device.Phone.AppSettingsOpened);
             }
         }
     }

@@ -75,8 +75,9 @@ namespace Game.Tests
 
     /// <summary>
     /// Puts the static state of the game and its stand-ins back as it was when the process
-    /// started: fields to their first values, empty collections emptied or made anew, and the game
-    /// state objects cleared. Loom keeps its own state across engine resets.
+    /// started: fields to their first values (those of generic bases such as singletons too),
+    /// empty collections emptied or made anew, and the game state objects cleared. Loom keeps its
+    /// own state across engine resets.
     /// </summary>
     internal static class Statics
     {
@@ -92,6 +93,10 @@ namespace Game.Tests
                     foreach (var type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters && t != typeof(Loom)))
                     {
                         Snapshot(type);
+                        if (type.BaseType != null && type.BaseType.IsConstructedGenericType)
+                        {
+                            Snapshot(type.BaseType);
+                        }
                     }
                 }
             }
