@@ -9,7 +9,8 @@ namespace Player
 {
     /// <summary>
     /// The typed commands: wait &lt;seconds&gt;, show, click &lt;object name or path&gt;,
-    /// type &lt;field&gt; &lt;text&gt;, key &lt;KeyCode&gt;, answer &lt;button&gt; and quit.
+    /// type &lt;field&gt; &lt;text&gt;, key &lt;KeyCode&gt;, answer &lt;button&gt;,
+    /// server stop|start|close-sessions and quit.
     /// </summary>
     public sealed class Commands
     {
@@ -19,6 +20,11 @@ namespace Player
         {
             this.output = output;
         }
+
+        /// <summary>
+        /// The server stand-in of the run, when the player started it.
+        /// </summary>
+        public GameServer.Server Server { get; set; }
 
         /// <summary>
         /// Runs one command line; false when the player should stop.
@@ -53,6 +59,10 @@ namespace Player
                     Report(NativeDialogs.Answer(argument) ? null : "no dialog with the button " + argument);
                     Engine.Step();
                     break;
+                case "server":
+                    Report(ServerCommand(argument));
+                    Engine.Step();
+                    break;
                 case "quit":
                     return false;
                 default:
@@ -78,6 +88,24 @@ namespace Player
                 return nameOrPath + " is disabled";
             target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
             Engine.Step();
+            return null;
+        }
+
+        /// <summary>
+        /// Stops or starts the server stand-in (a lost connection), or makes it forget every
+        /// session (a broken one).
+        /// </summary>
+        private string ServerCommand(string argument)
+        {
+            if (Server == null)
+                return "no server stand-in in this run";
+            switch (argument)
+            {
+                case "stop": Server.Stop(); break;
+                case "start": Server.Start(); break;
+                case "close-sessions": Server.CloseSessions(); break;
+                default: return "server stop|start|close-sessions";
+            }
             return null;
         }
 

@@ -43,7 +43,7 @@ namespace Player
             Engine.LogSink = line => { lock (logFile) logFile.WriteLine(line); };
             Host.Configure(data, server);
             Host.Start();
-            var commands = new Commands(Console.Out);
+            var commands = new Commands(Console.Out) { Server = gameServer };
             string line;
             while ((line = Console.ReadLine()) != null && commands.Execute(line))
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using MintSocial;
 using UnityEngine;
@@ -36,6 +37,8 @@ namespace Player
                 oneSignal.GoogleProjectNumber = "100200300";
                 SplashScreen();
             });
+            Engine.RegisterPrefab("Prefabs/Popup/LostConnection", () => SessionLost("LostConnection", "Нет соединения с сервером. Проверьте подключение к интернету."));
+            Engine.RegisterPrefab("Prefabs/Popup/RuptureSession", () => SessionLost("RuptureSession", "Сессия прервана. Войдите в игру снова."));
             Engine.RegisterPrefab("Prefabs/Popup/FollowSlot", FollowSlot);
             Engine.RegisterPrefab("Prefabs/Popup/EnableBonusNotification", () =>
             {
@@ -161,6 +164,27 @@ namespace Player
             var merge = Button<OpenPopup>(profile, "MergeButton");
             merge.popupName = "MergeAccounts";
             merge.CheckOpenedPopup = false;
+            return AutoFill(popup);
+        }
+
+        /// <summary>
+        /// A lost connection or broken session: its text, the icon of the kind and the reconnect
+        /// button, in the container Reconnect hides while it tries.
+        /// </summary>
+        private static GameObject SessionLost(string name, string text)
+        {
+            var popup = Node(name);
+            popup.AddComponent<UIWidget>();
+            var reconnect = popup.AddComponent<Reconnect>();
+            var container = reconnect.PopupContainer = Node("Container", popup);
+            Label(container, "Text", text);
+            var icon = Child<UISprite>(container, "Icon").gameObject.AddComponent<RuptureSessionIcon>();
+            icon.ruptureSessionIconSetting = new List<RuptureSessionIconSetting>
+            {
+                new RuptureSessionIconSetting { invalidSessionType = InvalidSessionType.LostConnection, texture = new Texture2D(1, 1) { name = "no_connection" } },
+                new RuptureSessionIconSetting { invalidSessionType = InvalidSessionType.RuptureSession, texture = new Texture2D(1, 1) { name = "session_broken" } }
+            };
+            Button(container, "ReconnectButton", reconnect.TryReconnect);
             return AutoFill(popup);
         }
 

@@ -37,7 +37,8 @@ public class PrepareApplication : BaseController
     }
 
     /// <summary>
-    /// The bar creeps towards 90% while the login chain runs and fills when it is done.
+    /// The bar creeps towards 90% while the login chain runs and fills when it is done; the
+    /// start's popups (a lost connection) close as the next scene loads, as before a slot loads.
     /// </summary>
     private IEnumerator WaitForLogin()
     {
@@ -48,6 +49,10 @@ public class PrepareApplication : BaseController
         }
         progressBar.SceneLoadProgress = 1f;
         LogUtil.D(this, "Logged in, loading " + NEXT_SCENE);
+        if (PopupManager.Instance != null)
+        {
+            PopupManager.CloseAllPopups();
+        }
         SceneManager.LoadScene(NEXT_SCENE);
     }
 }

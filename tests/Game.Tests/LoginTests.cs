@@ -19,9 +19,22 @@ namespace Game.Tests
     /// </summary>
     public class LoginTests
     {
+        /// <summary>
+        /// The calls made; users/info and config/ftp go out together, in no fixed order, so an ftp
+        /// call just before users/info is put after it.
+        /// </summary>
         private static string[] Calls(TestGame game)
         {
-            return game.Server.RequestLog.Select(c => string.Join(" ", c.Split(' ').Take(2)).Split('?')[0]).ToArray();
+            var calls = game.Server.RequestLog.Select(c => string.Join(" ", c.Split(' ').Take(2)).Split('?')[0]).ToArray();
+            for (var i = 0; i + 1 < calls.Length; i++)
+            {
+                if (calls[i] == "GET /mobile/config/ftp" && calls[i + 1] == "GET /mobile/users/info")
+                {
+                    calls[i] = calls[i + 1];
+                    calls[i + 1] = "GET /mobile/config/ftp";
+                }
+            }
+            return calls;
         }
 
         private static string Basic(string login, string secret)

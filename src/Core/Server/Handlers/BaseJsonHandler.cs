@@ -53,13 +53,14 @@ namespace Core.Server.Handlers {
             var httpRequest = new HttpRequest();
             Request.FillRequest(httpRequest);
             var body = httpRequest.ToFormBody();
-            var credential = session.IsLoggedIn ? session.SessionTokenCredential : session.Credential;
+            var inSession = session.IsLoggedIn;
+            var credential = inSession ? session.SessionTokenCredential : session.Credential;
             var userAgent = session.UserAgentHeaderVal;
             LogUtil.D(this, string.Format("{0} {1}", type, url));
-            Loom.StartSingleThread(() => Send(url, type, body, credential, userAgent));
+            Loom.StartSingleThread(() => Send(url, type, body, credential, userAgent, inSession));
         }
 
-        private void Send(string url, RequestType type, string body, string credential, string userAgent) {
+        private void Send(string url, RequestType type, string body, string credential, string userAgent, bool inSession) {
             WebException transportError = null;
             string answer;
             try {
@@ -74,11 +75,11 @@ namespace Core.Server.Handlers {
                 }
             }
             catch (Exception e) {
-                NotifyError(transportError ?? e);
+                NotifyError(transportError ?? e, inSession);
                 return;
             }
             if (transportError != null) {
-                NotifyError(ParseError(answer, transportError));
+                NotifyError(ParseError(answer, transportError), inSession);
                 return;
             }
             TResponse response;
@@ -86,7 +87,7 @@ namespace Core.Server.Handlers {
                 response = Deserialize(string.IsNullOrEmpty(answer) ? new JObject() : JObject.Parse(answer));
             }
             catch (Exception e) {
-                NotifyError(new ParseResponseException("Unreadable server answer", 0, null, e));
+                NotifyError(new ParseResponseException("Unreadable server answer", 0, null, e), inSession);
                 return;
             }
             foreach (var listener in okListeners) {
@@ -110,10 +111,32 @@ namespace Core.Server.Handlers {
             }
         }
 
-        private void NotifyError(Exception exception) {
+        private void NotifyError(Exception exception, bool inSession) {
             LogUtil.W(this, "Request failed: " + exception.Message);
+            OpenInvalidSessionPopup(exception, inSession);
             foreach (var listener in errorListeners) {
                 Call(() => listener(exception));
+            }
+        }
+
+        /// <summary>
+        /// A request that reaches no server loses the connection; one whose session the server no
+        /// longer knows (401 on the session credential) breaks the session. Either opens the popup
+        /// of that name, whose Reconnect logs in again.
+        /// </summary>
+        private static void OpenInvalidSessionPopup(Exception exception, bool inSession) {
+            var serverError = exception as ParseResponseException;
+            var transportError = exception as WebException;
+            var type = serverError != null && serverError.ServerCode == 401 && inSession ? InvalidSessionType.RuptureSession
+                : transportError != null && transportError.Response == null ? InvalidSessionType.LostConnection
+                : InvalidSessionType.None;
+            if (type != InvalidSessionType.None) {
+                Loom.DispatchToMainThread(() => {
+                    if (PopupManager.Instance != null) {
+                        SessionData.Instance.InvalidSessionType = type;
+                        PopupManager.Open(type.ToString());
+                    }
+                });
             }
         }
 
