@@ -32,6 +32,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheGameCenterPathOfTheStartStaysOffOnAndroid()
+        {
+            using (var game = new TestGame())
+            {
+                game.Start();
+                Assert.True(Commands.Find("UI Root (2D)").GetComponent<PrepareApplication>().enabled);
+                Assert.True(game.RunUntil(() => Engine.ActiveScene == "GameHallLoader"));
+                Assert.Equal("android", SessionData.Instance.UserAgentHeaderVal);
+                Assert.False(GameCenterManager.IsInitialized || iCloudManager.HasInstance);
+            }
+        }
+
+        [Fact]
         public void ABrokenSessionInTheHallLogsInAgainAndReloadsTheHall()
         {
             using (var game = new TestGame())
@@ -62,7 +75,6 @@ namespace Game.Tests
                 game.Server.Start();
                 Click("ReconnectButton");
                 Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall"));
-                Assert.False(GameCenterManager.IsInitialized || iCloudManager.HasInstance);
 
                 Assert.True(game.RunUntil(() => !PopupManager.IsPopupOpened("SystemPreloader")));
                 game.Server.Stop();
