@@ -7,8 +7,8 @@ namespace Player
 {
     /// <summary>
     /// Prints what a player would see: the active scene, the open popups and native dialog, every
-    /// visible label, sprite, texture, toggle, button and bar with its path, then the phone's toasts,
-    /// its new shares and the links opened.
+    /// visible label, sprite, texture, toggle, button and bar with its path, then the phone's
+    /// toasts, its new shares and the links opened.
     /// </summary>
     public static class Screen
     {

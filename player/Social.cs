@@ -20,6 +20,7 @@ namespace Player
             var server = JsonUtil.DeserializeFromFile<SlotVariables>("variables").ServerUrl;
             SocialSettings.Profile = AvatarAt(SocialSettings.Profile, server);
             SocialSettings.Friends = SocialSettings.Friends.Select(friend => AvatarAt(friend, server)).ToList();
+            Engine.RegisterScene("SplashScreen", StartScene);
             if (!HallAdditions.Contains(SocialHall))
             {
                 HallAdditions.Add(SocialHall);
@@ -29,16 +30,10 @@ namespace Player
             Engine.RegisterPrefab("Prefabs/Popup/MergeAccounts", MergeAccounts);
             Engine.RegisterPrefab("Prefabs/Popup/MergeDenied", () => AutoFill(Popup("MergeDenied", "Этот профиль Одноклассников уже привязан к другому игроку.")));
             Engine.RegisterPrefab("Prefabs/Popup/MergedAlready", () => AutoFill(Popup("MergedAlready", "Ваш игровой аккаунт уже привязан к другому профилю Одноклассников.")));
-            Engine.RegisterScene("SplashScreen", () =>
-            {
-                Node("Popups").AddComponent<PopupManager>();
-                var oneSignal = Node("OneSignal").AddComponent<OneSignalController>();
-                oneSignal.ProjectIdAndroid = "onesignal-app-stand-in";
-                oneSignal.GoogleProjectNumber = "100200300";
-                SplashScreen();
-            });
-            Engine.RegisterPrefab("Prefabs/Popup/LostConnection", () => SessionLost("LostConnection", "Нет соединения с сервером. Проверьте подключение к интернету."));
-            Engine.RegisterPrefab("Prefabs/Popup/RuptureSession", () => SessionLost("RuptureSession", "Сессия прервана. Войдите в игру снова."));
+            Engine.RegisterPrefab("Prefabs/Popup/Gifts", Gifts);
+            Engine.RegisterPrefab("Prefabs/Popup/Friends", Friends);
+            Engine.RegisterPrefab("Prefabs/Popup/InviteSocialFriends", InviteSocialFriends);
+            Engine.RegisterPrefab("Prefabs/Popup/InviteFriends", InviteFriends);
             Engine.RegisterPrefab("Prefabs/Popup/FollowSlot", FollowSlot);
             Engine.RegisterPrefab("Prefabs/Popup/EnableBonusNotification", () =>
             {
@@ -46,10 +41,8 @@ namespace Player
                 Button(popup, "SettingsButton", popup.GetComponent<AllowNotificationController>().OpenApplicationSetting);
                 return popup;
             });
-            Engine.RegisterPrefab("Prefabs/Popup/Gifts", Gifts);
-            Engine.RegisterPrefab("Prefabs/Popup/Friends", Friends);
-            Engine.RegisterPrefab("Prefabs/Popup/InviteSocialFriends", InviteSocialFriends);
-            Engine.RegisterPrefab("Prefabs/Popup/InviteFriends", InviteFriends);
+            Engine.RegisterPrefab("Prefabs/Popup/LostConnection", () => SessionLost("LostConnection", "Нет соединения с сервером. Проверьте подключение к интернету."));
+            Engine.RegisterPrefab("Prefabs/Popup/RuptureSession", () => SessionLost("RuptureSession", "Сессия прервана. Войдите в игру снова."));
             Engine.RegisterPrefab("Prefabs/Common/GiftFriendItem", () => GiftRow("GiftFriendItem", "CollectButton", item => item.GetGiftFromFriend));
             Engine.RegisterPrefab("Prefabs/Common/SendGiftItem", () => GiftRow("SendGiftItem", "SendButton", item => item.SendGiftForFriend));
             Engine.RegisterPrefab("Prefabs/Common/GiftLabel", () =>
@@ -67,6 +60,18 @@ namespace Player
                 item.Checkbox = Toggle(item.gameObject, "Checkbox", string.Empty);
                 return AutoFill(item.gameObject);
             });
+        }
+
+        /// <summary>
+        /// The start with a popup container for a lost connection, and the push registration.
+        /// </summary>
+        private static void StartScene()
+        {
+            Node("Popups").AddComponent<PopupManager>();
+            var oneSignal = Node("OneSignal").AddComponent<OneSignalController>();
+            oneSignal.ProjectIdAndroid = "onesignal-app-stand-in";
+            oneSignal.GoogleProjectNumber = "100200300";
+            SplashScreen();
         }
 
         /// <summary>
@@ -206,7 +211,7 @@ namespace Player
             Button(popup, "LaterButton", merge.CloseMergeAccountPopup);
             return AutoFill(popup);
         }
-    
+
         /// <summary>
         /// The social sign-in prompt that replaces a list without a session.
         /// </summary>
@@ -228,6 +233,19 @@ namespace Player
         {
             active = Label(popup, name + "ActiveTab", title).gameObject;
             return Button(popup, name + "Tab", open).gameObject;
+        }
+
+        /// <summary>
+        /// The Odnoklassniki invitation: it opens InviteSocialFriends, coming back to the popup
+        /// it was opened from, and counts the invitation.
+        /// </summary>
+        private static UIButton OkInvite(GameObject parent, string previousPopup, EventDelegate.Callback count)
+        {
+            var open = Button<OpenInviteSocialFriendPopup>(parent, "OkInviteButton");
+            open.PreviousPopup = previousPopup;
+            var button = open.GetComponent<UIButton>();
+            button.onClick.Add(new EventDelegate(count));
+            return button;
         }
 
         private static UIButton Done(UIButton button)
@@ -299,9 +317,7 @@ namespace Player
             Label(join.AndroidOkFollowButton.gameObject, "Bonus").gameObject.AddComponent<PrintBonusLabel>().BonusesType = BonusesType.FollowSocial;
             join.GooglePlusButton = Done(Button(community, "GooglePlusButton", join.AddGPlus));
             Label(join.GooglePlusButton.gameObject, "Bonus").gameObject.AddComponent<PrintBonusLabel>().BonusesType = BonusesType.LikeGplus;
-            var okInvite = Button<OpenInviteSocialFriendPopup>(community, "OkInviteButton");
-            okInvite.PreviousPopup = "Gifts";
-            okInvite.GetComponent<UIButton>().onClick.Add(new EventDelegate(gifts.AddOKInvite));
+            OkInvite(community, "Gifts", gifts.AddOKInvite);
             Button(community, "EmailInviteButton", gifts.AddEmailInvite);
             Button(community, "SmsInviteButton", gifts.AddSMSInvite);
             gifts.CommunityIOSContainer = Node("CommunityIOS", container);
@@ -392,10 +408,7 @@ namespace Player
             Button(popup, "CommunityTab", invite.ShowCommunityContainer);
             Button(popup, "MaillingTab", invite.ShowMaillingContainer);
             invite.InviteContainer = Node("InviteContainer", popup);
-            var okInvite = Button<OpenInviteSocialFriendPopup>(invite.InviteContainer, "OkInviteButton");
-            okInvite.PreviousPopup = "InviteFriends";
-            invite.OkInviteButton = okInvite.GetComponent<UIButton>();
-            invite.OkInviteButton.onClick.Add(new EventDelegate(invite.AddOKInvite));
+            invite.OkInviteButton = OkInvite(invite.InviteContainer, "InviteFriends", invite.AddOKInvite);
             Button(invite.InviteContainer, "VkInviteButton", invite.AddVKInvite);
             Button(invite.InviteContainer, "WhatsAppInviteButton", invite.AddWhatsAppInvite);
             invite.CommunityAndroidContainer = Node("CommunityAndroid", popup);

@@ -122,17 +122,12 @@ namespace Game.Tests
                 Assert.False(PopupManager.IsPopupOpened("MergeAccounts"));
 
                 SocialProfile.Logout(Provider.ODNOKLASSNIKI);
-                SignInWithoutClosing(game);
+                PopupManager.Open("Authorization");
+                Click("OkAuthButton");
                 Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("MergedAlready")));
                 Assert.False(SocialProfile.IsSessionValid(Provider.ODNOKLASSNIKI));
                 Assert.Equal("500100", game.Server.GetUser(Device.Phone.Login).ProfileRefs["ok"]);
             }
-        }
-
-        private static void SignInWithoutClosing(TestGame game)
-        {
-            PopupManager.Open("Authorization");
-            Click("OkAuthButton");
         }
 
         [Fact]
