@@ -9,7 +9,8 @@ namespace Player
 {
     /// <summary>
     /// The typed commands: wait &lt;seconds&gt;, show, click &lt;object name or path&gt;,
-    /// key &lt;KeyCode&gt;, answer &lt;button&gt; and quit.
+    /// type &lt;field&gt; &lt;text&gt;, key &lt;KeyCode&gt;, answer &lt;button&gt;,
+    /// server stop|start|close-sessions and quit.
     /// </summary>
     public sealed class Commands
     {
@@ -19,6 +20,11 @@ namespace Player
         {
             this.output = output;
         }
+
+        /// <summary>
+        /// The server stand-in of the run, when the player started it.
+        /// </summary>
+        public GameServer.Server Server { get; set; }
 
         /// <summary>
         /// Runs one command line; false when the player should stop.
@@ -42,12 +48,19 @@ namespace Player
                 case "click":
                     Report(Click(argument));
                     break;
+                case "type":
+                    Report(Type(argument));
+                    break;
                 case "key":
                     Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));
                     Engine.Step();
                     break;
                 case "answer":
                     Report(NativeDialogs.Answer(argument) ? null : "no dialog with the button " + argument);
+                    Engine.Step();
+                    break;
+                case "server":
+                    Report(ServerCommand(argument));
                     Engine.Step();
                     break;
                 case "quit":
@@ -75,6 +88,38 @@ namespace Player
                 return nameOrPath + " is disabled";
             target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
             Engine.Step();
+            return null;
+        }
+
+        /// <summary>
+        /// Stops or starts the server stand-in (a lost connection), or makes it forget every
+        /// session (a broken one).
+        /// </summary>
+        private string ServerCommand(string argument)
+        {
+            if (Server == null)
+                return "no server stand-in in this run";
+            switch (argument)
+            {
+                case "stop": Server.Stop(); break;
+                case "start": Server.Start(); break;
+                case "close-sessions": Server.CloseSessions(); break;
+                default: return "server stop|start|close-sessions";
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// What the keyboard does in an input field: the text (the rest of the line, maybe
+        /// empty) goes into the field's label.
+        /// </summary>
+        public static string Type(string argument)
+        {
+            var parts = argument.Split(new[] { ' ' }, 2);
+            var field = Find(parts[0]);
+            if (field == null || field.GetComponent<UILabel>() == null)
+                return "no text field named " + parts[0];
+            field.GetComponent<UILabel>().text = parts.Length > 1 ? parts[1] : string.Empty;
             return null;
         }
 

@@ -20,6 +20,7 @@ namespace Player
 
         private static void RegisterHall()
         {
+            HallAdditions.Clear();
             Engine.RegisterScene("Gamehall", Gamehall);
             Engine.RegisterPrefab("Prefabs/Common/TopContainer", TopContainer);
             Engine.RegisterPrefab("Prefabs/Common/SlotItem", SlotItem);
@@ -35,7 +36,7 @@ namespace Player
             Engine.RegisterPrefab("Prefabs/Popup/FollowGroup", () => FollowGroup("FollowGroup", "Вступайте в нашу группу и получите бонус!"));
             Engine.RegisterPrefab("Prefabs/Popup/FollowSlot", FollowSlot);
             Engine.RegisterPrefab("Prefabs/Popup/Authorization", Authorization);
-            Engine.RegisterPrefab("Prefabs/Popup/EnableNotification", EnableNotification);
+            Engine.RegisterPrefab("Prefabs/Popup/EnableNotification", () => EnableNotification("EnableNotification", "Включите уведомления, чтобы не пропустить бонус.", LogPopupType.NOTIFICATION));
             Engine.RegisterPrefab("Prefabs/Popup/StatusUpdateInfo", StatusUpdateInfo);
         }
 
@@ -142,7 +143,7 @@ namespace Player
 
             var buttons = container.AddComponent<TopContainerButtons>();
             buttons.infoButton = Button<OpenPopup>(container, "InfoButton").gameObject;
-            buttons.infoButton.GetComponent<OpenPopup>().popupName = "Settings";
+            buttons.infoButton.GetComponent<OpenPopup>().popupName = "Setting";
             buttons.backButton = Button<BackButton>(container, "BackButton").gameObject;
             Button<OpenPopup>(container, "CashboxButton").popupName = "Cashbox";
 
@@ -255,11 +256,11 @@ namespace Player
             return AutoFill(popup);
         }
 
-        private static GameObject EnableNotification()
+        private static GameObject EnableNotification(string name, string text, LogPopupType type)
         {
-            var popup = Popup("EnableNotification", "Включите уведомления, чтобы не пропустить бонус.");
+            var popup = Popup(name, text);
             var log = popup.AddComponent<LogPopup>();
-            log.LogPopupType = LogPopupType.NOTIFICATION;
+            log.LogPopupType = type;
             var allow = popup.AddComponent<AllowNotificationController>();
             Button(popup, "AllowButton", log.AllowNotification, allow.AllowNotification);
             popup.transform.Find("CloseButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(log.DeniedNotification));

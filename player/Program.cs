@@ -36,13 +36,14 @@ namespace Player
                 var started = DateTime.UtcNow;
                 gameServer.Clock = () => started.AddSeconds(Time.realtimeSinceStartup);
                 gameServer.Start();
+                Scenes.AddSocialFriends(gameServer);
                 server = gameServer.BaseUrl;
             }
             var logFile = new StreamWriter(Path.Combine(Directory.CreateDirectory(data).FullName, "log.txt"), true) { AutoFlush = true };
             Engine.LogSink = line => { lock (logFile) logFile.WriteLine(line); };
             Host.Configure(data, server);
             Host.Start();
-            var commands = new Commands(Console.Out);
+            var commands = new Commands(Console.Out) { Server = gameServer };
             string line;
             while ((line = Console.ReadLine()) != null && commands.Execute(line))
             {

@@ -14,14 +14,20 @@ namespace Player
             Engine.RegisterScene("SplashScreen", SplashScreen);
             Engine.RegisterScene("GameHallLoader", GameHallLoader);
             RegisterHall();
+            RegisterSocial();
         }
 
         /// <summary>
         /// The start: PrepareApplication (enabled by PrepareGameCenter) next to the loading bar on
-        /// "UI Root (2D)", the Game Center object and the Loom scheduler's owner.
+        /// "UI Root (2D)", the Game Center object, the Loom scheduler's owner, a popup container for
+        /// a lost connection and the push registration.
         /// </summary>
         private static void SplashScreen()
         {
+            Node("Popups").AddComponent<PopupManager>();
+            var oneSignal = Node("OneSignal").AddComponent<OneSignalController>();
+            oneSignal.ProjectIdAndroid = "onesignal-app-stand-in";
+            oneSignal.GoogleProjectNumber = "100200300";
             Node("GameHallMTH").AddComponent<GameHallMTH>();
             var root = Node("UI Root (2D)", tag: "UIRoot");
             var bar = LoadingBar(root);
