@@ -111,6 +111,7 @@ namespace GameServer
                 ?? throw NotFound("No product " + productId);
             if (!orders.Add(orderId)) throw Conflict("ORDER_ALREADY_HANDLED");
             var u = c.User;
+            u.Purchases++;
             long points = (long)item["points"], bonus = (long?)item["bonus"] ?? 0;
             u.Balance += points + points * bonus / 100;
             u.StatusPoints += (long?)item["statusPoints"] ?? (long)Math.Round((double)item["price"] * 100);

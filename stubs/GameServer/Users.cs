@@ -22,6 +22,7 @@ namespace GameServer
         public int BonusStep { get; set; } = 1;
         public DateTime BonusDue { get; set; }
         public bool MergeRewarded { get; set; }
+        public int Purchases { get; set; }
         public List<string> ObtainedBonuses { get; } = new List<string>();
         public List<string> References { get; } = new List<string>();
         public Dictionary<string, string> ProfileRefs { get; } = new Dictionary<string, string>();
@@ -110,7 +111,7 @@ namespace GameServer
             o["id"] = u.Id;
             o["accBonusData"] = AccData(u, c.Now);
             o["obtainedBonuses"] = JArray.FromObject(u.ObtainedBonuses);
-            o["bonusProductsUnavailable"] = false;
+            o["bonusProductsUnavailable"] = u.Purchases > 0;
             o["newYearProductsUnavailable"] = false;
             o["references"] = JArray.FromObject(u.References);
             o["profileRefs"] = JObject.FromObject(u.ProfileRefs);

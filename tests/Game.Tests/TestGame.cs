@@ -96,6 +96,7 @@ namespace Game.Tests
                 }
             }
             resets.ForEach(reset => reset());
+            typeof(Slots.Util.Singleton<Slots.Billing.IAPManager>).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             UnitySlot.GameState.CurrentGame.Clear();
             UnitySlot.GameState.FreeGame.Clear();
             UnitySlot.GameState.BonusGame.Clear();

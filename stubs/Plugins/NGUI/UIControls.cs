@@ -164,7 +164,10 @@ public class UIButton : UIButtonColor
 public class UIToggle : UIWidgetContainer
 {
     public static UIToggle current;
+    private static readonly List<UIToggle> list = new List<UIToggle>();
 
+    /// <summary>Toggles sharing a non-zero group act as radio buttons: one is on, and a click cannot turn it off.</summary>
+    public int group;
     public UIWidget activeSprite;
     public bool startsActive;
     public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -179,7 +182,7 @@ public class UIToggle : UIWidgetContainer
         set
         {
             if (!mStarted) startsActive = value;
-            else Set(value);
+            else if (group == 0 || value) Set(value);
         }
     }
 
@@ -188,6 +191,10 @@ public class UIToggle : UIWidgetContainer
         get { return value; }
         set { this.value = value; }
     }
+
+    private void OnEnable() { list.Add(this); }
+
+    private void OnDisable() { list.Remove(this); }
 
     private void Start()
     {
@@ -214,6 +221,13 @@ public class UIToggle : UIWidgetContainer
             return;
         }
         if (mIsActive == state) return;
+        if (state && group != 0)
+        {
+            foreach (UIToggle other in list.ToArray())
+            {
+                if (other != this && other.group == group) other.Set(false);
+            }
+        }
         mIsActive = state;
         if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
         if (notify && current == null)
