@@ -20,6 +20,7 @@ namespace Player
             variables["ServerUrl"] = serverUrl;
             variables["ProductionSlotsUrl"] = serverUrl + "/slots/";
             File.WriteAllText(Path.Combine(overrides, "variables.json"), variables.ToString());
+            AdColony.RewardCallbackUrl = serverUrl + "/adcolony/v4vc";
             Engine.ResourceFolders.Clear();
             Engine.ResourceFolders.Add(overrides);
             Engine.ResourceFolders.Add(shipped);
