@@ -36,7 +36,10 @@ namespace Player
             {
                 Engine.RegisterSprites("cache/" + slot.Id, slot.Id);
             }
-            HallAdditions.Add(HallMoney);
+            if (!HallAdditions.Contains(HallMoney))
+            {
+                HallAdditions.Add(HallMoney);
+            }
         }
 
         /// <summary>
@@ -55,8 +58,8 @@ namespace Player
         }
 
         /// <summary>
-        /// The hall's top container with the experience bar's level-up stripe and the status
-        /// button's change animation.
+        /// The hall's top container with the experience bar's level-up stripe, the frames of the
+        /// coins' blink and the status button's change animation.
         /// </summary>
         private static GameObject LevelAndStatus(GameObject container)
         {
@@ -66,6 +69,8 @@ namespace Player
             bar.stripe.speed = 0.5f;
             bar.stripe.blickAnimation = Child<UI2DSpriteAnimation>(bar.stripe.gameObject, "Blick");
             bar.stripe.gameObject.SetActive(false);
+            var blink = container.GetComponentInChildren<TopBar>().BlinkAnimation;
+            blink.frames = new[] { Sprite.Create("blink_1"), Sprite.Create("blink_2") };
             var status = container.GetComponentInChildren<StatusButton>();
             status.changeStatusAnimation = status.gameObject.AddComponent<ChangeStatusAnimation>();
             return container;
@@ -107,6 +112,16 @@ namespace Player
                 Child<UISprite>(item, "ProfitSprite").spriteName = "profit";
             }
             return container;
+        }
+
+        /// <summary>
+        /// A button that also closes its popup.
+        /// </summary>
+        private static UIButton Closing(GameObject popup, string name)
+        {
+            var button = Button(popup, name);
+            button.gameObject.AddComponent<ClosePopup>().Popup = popup;
+            return button;
         }
 
         private static GameObject CashboxLink(GameObject popup)
@@ -155,7 +170,7 @@ namespace Player
             var log = popup.AddComponent<LogPopup>();
             log.LogPopupType = LogPopupType.BONUS_NOTIFICATION;
             var allow = popup.AddComponent<AllowNotificationController>();
-            var button = Button<ClosePopup>(popup, "AllowButton").GetComponent<UIButton>();
+            var button = Closing(popup, "AllowButton");
             button.onClick.Add(new EventDelegate(log.AllowNotification));
             button.onClick.Add(new EventDelegate(allow.AllowNotification));
             popup.transform.Find("CloseButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(log.DeniedNotification));
@@ -292,8 +307,7 @@ namespace Player
             var popup = Popup("NewStatus", "Поздравляем! У вас новый статус:");
             StatusIcon(popup, "StatusIcon", true);
             Label(popup, "StatusLabel").gameObject.AddComponent<StatusLabel>();
-            Button<PlayAnimateAfterNewLevelOrStatus>(popup, "OkButton").popupType = PopupType.NewStatus;
-            popup.transform.Find("OkButton").gameObject.AddComponent<ClosePopup>();
+            Closing(popup, "OkButton").gameObject.AddComponent<PlayAnimateAfterNewLevelOrStatus>().popupType = PopupType.NewStatus;
             return AutoFill(popup);
         }
 
@@ -310,10 +324,9 @@ namespace Player
             level.BonusLabel = Label(popup, "Bonus");
             level.BetLabel = Label(popup, "MaxBet");
             level.SlotIconScale = Vector3.one;
-            var take = Button<PlayAnimateAfterNewLevelOrStatus>(popup, "TakeButton");
-            take.popupType = PopupType.NewLevel;
-            take.gameObject.AddComponent<ClosePopup>();
-            take.GetComponent<UIButton>().onClick.Add(new EventDelegate(level.AddBonusCoins));
+            var take = Closing(popup, "TakeButton");
+            take.gameObject.AddComponent<PlayAnimateAfterNewLevelOrStatus>().popupType = PopupType.NewLevel;
+            take.onClick.Add(new EventDelegate(level.AddBonusCoins));
             if (newSlot)
             {
                 level.SlotIcon = Child<UI2DSprite>(popup, "SlotIcon");

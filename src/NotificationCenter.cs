@@ -30,9 +30,12 @@ public class NotificationCenter
         Phone.Schedule((int)step, DateTime.Now.AddSeconds(seconds), "Бонус готов!", "Заберите свой бонус в клубе.");
     }
 
-    public void ScheduleFunSpecial(long seconds)
+    /// <summary>
+    /// The offer's end, given as the offer's duration in milliseconds.
+    /// </summary>
+    public void ScheduleFunSpecial(long milliseconds)
     {
-        Phone.Schedule(SPECIAL_OFFER_ID, DateTime.Now.AddSeconds(seconds), "Специальное предложение", "Успейте купить монеты со скидкой!");
+        Phone.Schedule(SPECIAL_OFFER_ID, DateTime.Now.AddMilliseconds(milliseconds), "Специальное предложение", "Успейте купить монеты со скидкой!");
     }
 
     public void CancelFunSpecial()

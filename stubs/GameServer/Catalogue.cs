@@ -16,7 +16,6 @@ namespace GameServer
     public sealed partial class Server
     {
         public const long MergeReward = 20000;
-        public const long SpecialDuration = 24 * 3600 * 1000;
         public static readonly string[] StatusNames = { "Bronze", "Silver", "Gold", "Ruby", "Emerald", "Diamond" };
         public static readonly long[] StatusThresholds = { 0, 1000, 25000, 100000, 500000, 1500000 };
 
@@ -41,6 +40,9 @@ namespace GameServer
             .Select((s, i) => new JObject { ["productId"] = "special_" + (i + 1), ["price"] = s.Item1, ["oldPrice"] = s.Item2, ["points"] = s.Item3 }).ToList();
 
         readonly HashSet<string> orders = new HashSet<string>();
+
+        /// <summary>How long a special offer lasts, in milliseconds.</summary>
+        public long SpecialDuration { get; set; } = 24 * 3600 * 1000;
 
         public Dictionary<string, int> Versions { get; } = new Dictionary<string, int>
         {
