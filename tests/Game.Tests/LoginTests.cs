@@ -19,9 +19,21 @@ namespace Game.Tests
     /// </summary>
     public class LoginTests
     {
+        /// <summary>
+        /// The calls in order, the user data and the FTP address (sent together) in a fixed order.
+        /// </summary>
         private static string[] Calls(TestGame game)
         {
-            return game.Server.RequestLog.Select(c => string.Join(" ", c.Split(' ').Take(2)).Split('?')[0]).ToArray();
+            var calls = game.Server.RequestLog.Select(c => string.Join(" ", c.Split(' ').Take(2)).Split('?')[0]).ToArray();
+            for (var i = 1; i < calls.Length; i++)
+            {
+                if (calls[i] == "GET /mobile/users/info" && calls[i - 1] == "GET /mobile/config/ftp")
+                {
+                    calls[i - 1] = calls[i];
+                    calls[i] = "GET /mobile/config/ftp";
+                }
+            }
+            return calls;
         }
 
         private static string Basic(string login, string secret)
