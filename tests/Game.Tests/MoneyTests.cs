@@ -343,5 +343,129 @@ namespace Game.Tests
                 Assert.Null(Commands.Find("BankruptCoin/Background"));
             }
         }
+
+        [Theory]
+        [InlineData("1", 0, 60000)]
+        [InlineData("100000,80000", 0, 180000)]
+        [InlineData("120000", 0, 180000)]
+        [InlineData("300000", 0, 400000)]
+        [InlineData("1", 60000, 180000)]
+        public void TheOfferIsTheOneNearestTheSavedBetsAboveTheBonusAndStaysForTheDay(string bets, int cumulativeBonus, long points)
+        {
+            using (new TestGame())
+            {
+                SessionData.Instance.SpecialOfferItemsList = new[] { 60000L, 180000, 400000 }.Select(p => new SpecialOfferItem { ProductId = "special_" + p, Points = p }).ToList();
+                GamePrefs.Add("savedLastBets", bets);
+                GamePrefs.Add("funCumulativeBonus", cumulativeBonus);
+                Assert.Equal(points, SpecialOfferContentController.findLimitedOffer().Points);
+                GamePrefs.Add("savedLastBets", "1000000");
+                Assert.Equal(points, SpecialOfferContentController.findLimitedOffer().Points);
+            }
+        }
+
+        [Theory]
+        [InlineData(5, 2, 0, false, false, -1, true)]
+        [InlineData(4, 2, 0, false, false, -1, false)]
+        [InlineData(5, 1, 0, false, false, -1, false)]
+        [InlineData(5, 2, 0, false, true, -1, false)]
+        [InlineData(5, 2, 0, false, false, 0, false)]
+        [InlineData(5, 2, 0, false, false, 1, true)]
+        [InlineData(5, 1, 2, true, false, -1, true)]
+        [InlineData(5, 1, 1, true, false, -1, false)]
+        [InlineData(5, 1, 2, true, false, 0, false)]
+        public void TheOfferShowsFromLevelFiveAfterAVisitWithoutDepositOnRepeatedCasesOncePerDay(int level, int visits, int bankrupts, bool bankrupt, bool deposit, int stampDaysAgo, bool shown)
+        {
+            using (new TestGame())
+            {
+                User.Level = level;
+                SessionData.Instance.SpecialOfferItemsList = new[] { new SpecialOfferItem { ProductId = "special_1", Points = 60000 } }.ToList();
+                for (var i = 0; i < visits; i++)
+                {
+                    SpecialOfferController.IncreaseBillingShowCount();
+                }
+                GamePrefs.Add("funBankruptShowCount", bankrupts);
+                GamePrefs.Add("funDidDeposit", deposit);
+                if (stampDaysAgo >= 0)
+                {
+                    GamePrefs.Add(bankrupt ? "funBankruptLastDayShowOffer" : "funBillingLastDayShowOffer", DateTimeOffset.Now.AddDays(-stampDaysAgo).ToUnixTimeMilliseconds());
+                }
+                Assert.Equal(shown, SpecialOfferController.IsShowLimitedOffer(bankrupt));
+                Assert.False(SpecialOfferController.IsShowLimitedOffer(bankrupt));
+            }
+        }
+
+        [Fact]
+        public void CashboxesShowTheirItemsLargestFirstInTheLayoutForTheirCount()
+        {
+            using (new TestGame())
+            {
+                Build.Node("Popups").AddComponent<PopupManager>();
+                User.CurrentStatus = StatusType.Gold;
+                Func<string, StatusType, long, CashboxItem> item = (id, status, points) => new CashboxItem { ProductId = id, Status = status, Points = points, Bonus = 30 };
+                SessionData.Instance.CashboxItemsList = new[] { 30L, 10, 50, 20, 40 }.Select(p => item("gold_" + p, StatusType.Gold, p))
+                    .Concat(new[] { item("silver_1", StatusType.Silver, 100), item("ruby_1", StatusType.Ruby, 70) }).ToList();
+                SessionData.Instance.BonusCashboxItemsList = new[] { item("bonus_1", StatusType.Bronze, 600), item("bonus_2", StatusType.Diamond, 900), item("bonus_3", StatusType.Gold, 700) }.ToList();
+                SessionData.Instance.AllPurchaseItems = SessionData.Instance.CashboxItemsList.Concat(SessionData.Instance.BonusCashboxItemsList)
+                    .ToDictionary(i => i.ProductId, i => new IAPProduct { productId = i.ProductId, formattedPrice = i.ProductId });
+                foreach (var (popup, exp, coins) in new[] { ("Cashbox", "50,40,30,20,10", "65,52,39,26,13"), ("FPOCashbox", "900,700,600,,", "1 170,910,780,,") })
+                {
+                    PopupManager.Open(popup);
+                    Engine.Step();
+                    Assert.Null(Commands.Find("Container6Items"));
+                    Assert.Equal(exp, string.Join(",", Enumerable.Range(1, 5).Select(i => Text("Container5Items/Item_" + i + "/Exp"))));
+                    Assert.Equal(coins, string.Join(",", Enumerable.Range(1, 5).Select(i => Text("Container5Items/Item_" + i + "/Coins"))));
+                    PopupManager.CloseAllPopups();
+                    Engine.Step();
+                }
+                PopupManager.Open("StatusFullInfo");
+                Engine.Step();
+                Assert.Equal("50,40,30,20,10", string.Join(",", Enumerable.Range(1, 5).Select(i => Text("Coins_" + i))));
+            }
+        }
+
+        [Fact]
+        public void TheBonusTimerCountsWholeSecondsLightsItsStepsAndShowsItsButtonAtZero()
+        {
+            using (var game = new TestGame())
+            {
+                Enter(game);
+                for (var step = 1; step <= 5; step++)
+                {
+                    CumulativeBonus.Instance.SetCumulativeBonus(step, 86400000 + 3725000, 1000);
+                    Assert.Equal("01:02:05", Text("BonusContainer/TimerLabel"));
+                    Assert.Equal(step, Enumerable.Range(1, 5).Count(i => Commands.Find("BonusContainer/Step" + i) != null));
+                    Assert.Equal(step == 5 ? "МЕГА БОНУС" : "СУПЕР БОНУС", Text("BonusContainer/BonusLabel"));
+                    Assert.Null(Commands.Find("GetBonusButton") ?? Commands.Find("GetMegaBonusButton"));
+                }
+                CumulativeBonus.Instance.SetCumulativeBonus(4, 2000, 1000);
+                Engine.Run(1.1f);
+                Assert.Equal("00:00:01", Text("BonusContainer/TimerLabel"));
+                Engine.Run(2);
+                Assert.Null(Commands.Find("BonusContainer/TimerLabel"));
+                Assert.NotNull(Commands.Find("GetBonusButton"));
+            }
+        }
+
+        [Fact]
+        public void TheWheelHasTheTopPrizeOnceInSectorFourteenAndStopsEachPrizeUnderThePointer()
+        {
+            using (new TestGame())
+            {
+                Build.Node("Popups").AddComponent<PopupManager>();
+                SessionData.Instance.WheelOfFortuneItems = GameServer.Server.Prizes.ToList();
+                PopupManager.Open("WheelOfFortune");
+                Engine.Step();
+                var wheel = Commands.Find("WheelOfFortune(Clone)").GetComponent<WheelOfFortuneController>();
+                var sectors = wheel.RewardLabelList.Select(l => l.text).ToArray();
+                Assert.Equal(new[] { "1 000", "2 000", "2 500", "3 000", "4 000", "5 000", "7 500", "10 000", "15 000", "20 000", "25 000", "2 000", "1 000", "50 000", "2 500", "3 000" }, sectors);
+                var angle = typeof(WheelOfFortuneController).GetMethod("GetWinAngle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                foreach (var prize in GameServer.Server.Prizes)
+                {
+                    var stop = (float)angle.Invoke(wheel, new object[] { prize });
+                    var sector = wheel.RewardLabelList.First(l => l.text == StringUtil.FormatMoney(prize));
+                    Assert.Equal(270, Mathf.Repeat(sector.transform.localEulerAngles.z + stop, 360), 3);
+                }
+            }
+        }
     }
 }
