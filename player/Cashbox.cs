@@ -58,8 +58,9 @@ namespace Player
         }
 
         /// <summary>
-        /// The hall's top container with the experience bar's level-up stripe, the frames of the
-        /// coins' blink and the status button's change animation.
+        /// The hall's top container with the experience bar's level-up stripe, the coins' blink
+        /// (hidden until shown, with frames), the bankrupt coin's art and the status button's
+        /// change animation.
         /// </summary>
         private static GameObject LevelAndStatus(GameObject container)
         {
@@ -71,6 +72,9 @@ namespace Player
             bar.stripe.gameObject.SetActive(false);
             var blink = container.GetComponentInChildren<TopBar>().BlinkAnimation;
             blink.frames = new[] { Sprite.Create("blink_1"), Sprite.Create("blink_2") };
+            blink.gameObject.AddComponent<UI2DSprite>();
+            blink.gameObject.SetActive(false);
+            container.GetComponentInChildren<BankruptCoin>(true).Background.GetComponent<UISprite>().spriteName = "bankrupt_coin";
             var status = container.GetComponentInChildren<StatusButton>();
             status.changeStatusAnimation = status.gameObject.AddComponent<ChangeStatusAnimation>();
             return container;
