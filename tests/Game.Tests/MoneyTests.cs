@@ -224,6 +224,8 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Commands.Find("FreeMoneyButton") != null, 5));
                 Click("FreeMoneyButton");
                 Assert.Null(Commands.Find("FreeMoneyButton"));
+                Assert.True(game.RunUntil(() => Commands.Find("BonusLabel(Clone)/Sum")?.GetComponent<UILabel>().text == "500", 10));
+                Assert.Equal("50 000", Text("TopBar/CoinLabel"));
                 Assert.True(game.RunUntil(() => Text("TopBar/CoinLabel") == "50 500", 10));
                 Assert.Equal(50500, user.Balance);
                 Assert.Equal(1, AdColony.VideosShown);
