@@ -16,6 +16,8 @@ namespace Game.Tests
     /// </summary>
     public class MoneyTests
     {
+        private const string PurchaseFailed = "Покупки не доступный в данный момент. Попробуйте позже.";
+
         /// <summary>
         /// Starts the program for a known user set up beforehand and waits for the loaded hall,
         /// its automatic popups closed.
@@ -80,7 +82,7 @@ namespace Game.Tests
                 Assert.Equal("999", Text("StatusPointLabel"));
 
                 Click("BuyButton");
-                Assert.Equal(new[] { "Покупки не доступный в данный момент. Попробуйте позже." }, Toasts());
+                Assert.Equal(new[] { PurchaseFailed }, Toasts());
                 Assert.DoesNotContain("SystemPreloader", Popups());
                 Assert.True(Commands.Find("BuyButton").GetComponent<Collider>().enabled);
                 Assert.DoesNotContain(game.Server.RequestLog, c => c.Contains("/purchase/"));
@@ -108,7 +110,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                game.Server.SpecialDuration = 4000;
+                game.Server.SpecialDuration = 6000;
                 Enter(game, u => u.Level = 5);
                 Click("CashboxButton");
                 Click("CloseButton");
@@ -118,10 +120,10 @@ namespace Game.Tests
                 Assert.Equal(new[] { "SpecialOffer" }, Popups());
                 Assert.Equal("60000", Text("SpecialOffer(Clone)/Coins"));
                 Assert.Equal("1.99 руб.", Text("SpecialOffer(Clone)/Price"));
-                Assert.Matches("00:00:0[1-4]", Text("SpecialOffer(Clone)/Hours") + ":" + Text("SpecialOffer(Clone)/Minutes") + ":" + Text("SpecialOffer(Clone)/Seconds"));
+                Assert.Matches("00:00:0[1-6]", Text("SpecialOffer(Clone)/Hours") + ":" + Text("SpecialOffer(Clone)/Minutes") + ":" + Text("SpecialOffer(Clone)/Seconds"));
                 Assert.Contains(Device.Phone.Notifications, n => n.Id == 11);
                 Click("BuyButton");
-                Assert.Equal(new[] { "Покупки не доступный в данный момент. Попробуйте позже." }, Toasts());
+                Assert.Equal(new[] { PurchaseFailed }, Toasts());
                 Click("CloseButton");
                 Click("TopBar/Sale(Clone)/SaleButton");
                 Assert.Equal(new[] { "SpecialOffer" }, Popups());
