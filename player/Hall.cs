@@ -103,7 +103,7 @@ namespace Player
             var root = Node("UI Root (2D)", tag: "UIRoot");
             root.AddComponent<AmplitudeController>().AndroidAPIKey = "amplitude-stand-in";
             HallAdditions.ForEach(add => add());
-            root.AddComponent<GameHallController>();
+            root.AddComponent<GameHallController>().BonusCashboxSticker = GameObject.Find("NewYearCashboxButton");
             foreach (var node in Engine.RootObjects)
             {
                 AutoFill(node);
@@ -262,7 +262,7 @@ namespace Player
             var log = popup.AddComponent<LogPopup>();
             log.LogPopupType = type;
             var allow = popup.AddComponent<AllowNotificationController>();
-            Button(popup, "AllowButton", log.AllowNotification, allow.AllowNotification);
+            Button(popup, "AllowButton", log.AllowNotification, allow.AllowNotification).gameObject.AddComponent<ClosePopup>().Popup = popup;
             popup.transform.Find("CloseButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(log.DeniedNotification));
             return AutoFill(popup);
         }

@@ -15,6 +15,7 @@ namespace Player
             Engine.RegisterScene("GameHallLoader", GameHallLoader);
             RegisterHall();
             RegisterSocial();
+            RegisterCashbox();
         }
 
         /// <summary>

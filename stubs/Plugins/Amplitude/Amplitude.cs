@@ -6,7 +6,9 @@ public sealed record AmplitudeEvent(string Name, IDictionary<string, object> Pro
 
 public class Amplitude
 {
-    public static Amplitude Instance { get; } = new Amplitude();
+    private static Amplitude instance;
+
+    public static Amplitude Instance { get { return instance ?? (instance = new Amplitude()); } }
 
     public bool logging;
     public string ApiKey { get; private set; }
