@@ -182,7 +182,8 @@ namespace Player
             actions.SlotCollider = collider;
             actions.Icon = Child<UI2DSprite>(tile, "Icon");
             actions.ProgressBar = Node("ProgressBar", tile, active: false);
-            actions.ProgressBar.AddComponent<ProgressBar>();
+            actions.ProgressBar.AddComponent<UIProgressBar>();
+            actions.ProgressBar.AddComponent<ProgressBar>().label = Label(actions.ProgressBar, "Percent").gameObject;
             actions.DownloadButton = Button(tile, "DownloadButton", actions.DownloadSlot).gameObject;
             actions.UpdateButton = Button(tile, "UpdateButton", actions.UpdateSlot).gameObject;
             actions.LockedSprite = Child<UISprite>(tile, "Locked").gameObject;

@@ -14,6 +14,7 @@ namespace Player
             Engine.RegisterScene("SplashScreen", SplashScreen);
             Engine.RegisterScene("GameHallLoader", GameHallLoader);
             RegisterHall();
+            RegisterSlot();
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace Player
 {
     /// <summary>
     /// Prints what a player would see: the active scene, the open popups and native dialog, every
-    /// visible label, sprite, button and bar with its path, then the phone's toasts.
+    /// visible label, sprite (NGUI or renderer), button and bar with its path, then the phone's toasts.
     /// </summary>
     public static class Screen
     {
@@ -60,6 +60,10 @@ namespace Player
             foreach (var sprite in node.GetComponents<UI2DSprite>())
             {
                 if (sprite.enabled && sprite.sprite2D != null) output.WriteLine("sprite " + path + ": " + sprite.sprite2D.name);
+            }
+            foreach (var sprite in node.GetComponents<SpriteRenderer>())
+            {
+                if (sprite.enabled && sprite.sprite != null) output.WriteLine("sprite " + path + ": " + sprite.sprite.name);
             }
             foreach (var button in node.GetComponents<UIButton>())
             {

@@ -430,9 +430,9 @@ public class PopupManager : MonoBehaviour
 	// Disable autoplay on slot machine
 	private void DisableAutoPlay()
 	{
-		// Autoplay exists only in the Slotmenu scene. The message reaches every child of the game
+		// Autoplay exists only in the slotMenu scene. The message reaches every child of the game
 		// container.
-		if(Application.loadedLevelName == "Slotmenu")
+		if(Application.loadedLevelName == "slotMenu")
 			{
 				GameObject gameContainer = GameObject.FindGameObjectWithTag("SlotMenuGameContainer");
 				if (gameContainer != null)

@@ -13,7 +13,10 @@ namespace UnitySlot
             Clear();
         }
 
-        public BonusGameData CurrentScatterGame { get; private set; }
+        /// <summary>
+        /// The free spins the last spin started, if any.
+        /// </summary>
+        public BonusGameData CurrentScatterGame { get; set; }
 
         public int WildBonus { get; set; }
 

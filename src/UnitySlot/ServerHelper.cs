@@ -257,11 +257,14 @@ Loom.DispatchToMainThread(() =>
                     }
                 }, false, true));
 
-            // The spin error path only records the exception text. It never sets IsDone or IsError
-            // and never calls errorCallback, so callers cannot rely on either one after a failed
-            // spin.
+            // As on the other paths, a failed spin is done with an error, so the waiting reels stop.
             spinHandler.AddErrorListener(exception =>
-                Loom.DispatchToMainThread(() => { GameState.CurrentGame.LastResponse = ExcToString(exception); }, false, true));
+                Loom.DispatchToMainThread(() =>
+                {
+                    GameState.CurrentGame.IsDone = GameState.CurrentGame.IsError = true;
+                    errorCallback?.Invoke();
+                    GameState.CurrentGame.LastResponse = ExcToString(exception);
+                }, false, true));
 
             spinHandler.DoRequest();
         }

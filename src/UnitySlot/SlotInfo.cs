@@ -28,6 +28,11 @@ namespace UnitySlot
         public bool IsFinishDownload { get; set; }
 
         /// <summary>
+        /// The bundle's version in the server's list.
+        /// </summary>
+        public int Version { get; set; }
+
+        /// <summary>
         /// Free space, in bytes, the download needs.
         /// </summary>
         public long NeedSize { get; set; }

@@ -103,11 +103,19 @@ namespace UnitySlot
         }
 
         /// <summary>
-        /// Records the bundle version the slot was downloaded with.
+        /// Records the version of the server's list that the slot was downloaded with; the stored
+        /// list no longer asks for its update.
         /// </summary>
         public static void UpdateSlotVersion(string slotId)
         {
-            GamePrefs.Add("slotVersion_" + slotId, SessionData.Instance.BundleVersion);
+            var slots = SessionData.Instance.SlotList ?? new List<SlotInfo>();
+            var slot = slots.Find(s => s.Id == slotId);
+            if (slot != null)
+            {
+                slot.UpdateSlot = false;
+                SessionData.Instance.SlotList = slots;
+            }
+            GamePrefs.Add("slotVersion_" + slotId, slot != null ? slot.Version.ToString() : string.Empty);
         }
     }
 }

@@ -9,7 +9,8 @@ namespace GameServer
     /// One slot machine. Symbols are 1..Symbols; Pays[symbol][n] pays n in a row (times the line bet,
     /// or the total bet for the scatter), by default scaled so that lines return about LineReturn;
     /// Weights[symbol] is the draw weight; Supers are the bonus symbols (3+ anywhere) with the
-    /// keyword of the super game they start.
+    /// keyword of the super game they start; 3+ Scatter start FreeSpins free spins (the super game
+    /// "freeSpins"); State 1 is coming soon, 2 new.
     /// </summary>
     public sealed class GameDef
     {

@@ -100,8 +100,9 @@ namespace GameServer
 
         JObject Outcome(GameDef g, Play p, User u, bool free)
         {
-            var symbols = new int[15];
-            for (int i = 0; i < 15; i++)
+            bool preset = presets.Count > 0;
+            var symbols = preset ? presets.Dequeue() : new int[15];
+            for (int i = 0; i < 15 && !preset; i++)
             {
                 do symbols[i] = Draw(g.Weights);
                 while (i % 3 > 0 && g.IsSpecial(symbols[i]) && Enumerable.Range(i - i % 3, i % 3).Any(j => symbols[j] == symbols[i]));
@@ -135,6 +136,7 @@ namespace GameServer
             }
             if (trigger) p.FreeSpins += g.FreeSpins;
             var supers = new JArray();
+            if (trigger) supers.Add(new JObject { ["keyword"] = "freeSpins", ["symbol"] = g.Scatter });
             var designed = new JArray();
             double designedScore = 0;
             foreach (var (symbol, keyword) in g.Supers)

@@ -14,8 +14,8 @@ namespace GameServer
     /// <summary>
     /// The game's server in memory, on http://127.0.0.1:port/ only (port 0 picks a free one). One lock
     /// guards all state and one seeded Random draws every outcome, so a run repeats for a seed and a
-    /// request order. Hooks: InjectFault (status 0 drops the connection), CloseSessions, users by
-    /// login, and the request log ("METHOD /path?query body").
+    /// request order. Hooks: InjectFault (status 0 drops the connection), CloseSessions, QueueSymbols,
+    /// users by login, and the request log ("METHOD /path?query body").
     /// </summary>
     public sealed partial class Server : IDisposable
     {
@@ -27,6 +27,7 @@ namespace GameServer
         readonly List<string> log = new List<string>();
         readonly List<Fault> faults = new List<Fault>();
         readonly Dictionary<string, User> users = new Dictionary<string, User>();
+        readonly Queue<int[]> presets = new Queue<int[]>();
         HttpListener listener;
 
         public Server(int port, int seed)
@@ -64,6 +65,12 @@ namespace GameServer
         public void InjectFault(string pathPrefix, int status, string sysName, string message, int times = 1)
         {
             lock (gate) faults.Add(new Fault { Prefix = pathPrefix, Status = status, SysName = sysName, Message = message, Times = times });
+        }
+
+        /// <summary>The symbols of the next spin (cell = reel * 3 + row) instead of a draw; queued in order.</summary>
+        public void QueueSymbols(params int[] symbols)
+        {
+            lock (gate) presets.Enqueue(symbols);
         }
 
         public void CloseSessions()

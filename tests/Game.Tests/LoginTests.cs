@@ -39,7 +39,7 @@ namespace Game.Tests
                 Assert.Equal(new[]
                 {
                     "GET /mobile/users/init-session", "PUT /mobile/users/restore", "POST /mobile/users/android/create",
-                    "GET /mobile/users/init-session", "GET /mobile/users/info", "GET /mobile/config/ftp"
+                    "GET /mobile/users/init-session", "GET /mobile/users/info", "GET /mobile/config/ftp", "GET /mobile/slots/enabled"
                 }, Calls(game));
                 var user = game.Server.GetUser(Device.Phone.Login);
                 Assert.Equal(Basic(user.Login, user.Password), GamePrefs.GetString("credential"));
@@ -71,7 +71,7 @@ namespace Game.Tests
                 game.Restart();
                 game.Start();
                 Assert.True(game.RunUntil(() => Engine.ActiveScene == "GameHallLoader"));
-                Assert.Equal(new[] { "GET /mobile/users/init-session", "GET /mobile/users/info", "GET /mobile/config/ftp" },
+                Assert.Equal(new[] { "GET /mobile/users/init-session", "GET /mobile/users/info", "GET /mobile/config/ftp", "GET /mobile/slots/enabled" },
                     Calls(game).Skip(before));
                 Assert.Equal(12345, User.Coins);
                 Assert.Equal(user.Id, User.ID);

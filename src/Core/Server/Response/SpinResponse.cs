@@ -12,6 +12,11 @@ namespace Core.Server.Response
 	/// </summary>
 	public class SpinResponse: BaseResponse
 	{
+		/// <summary>
+		/// The keyword of the super game entry that starts free spins.
+		/// </summary>
+		public const string FreeSpinsKeyword = "freeSpins";
+
 		public class PreDesignedBonusItem
 		{
 			public List<int> MidSymbols { get; set; }
@@ -47,17 +52,23 @@ namespace Core.Server.Response
 				}
 			}
 			// As with the double, parsing writes the super games the spin starts straight into the
-			// shared game state.
+			// shared game state; the free spins it starts are the scatter game.
 			var superGames = new List<BonusGameData>();
+			BonusGameData scatterGame = null;
 			var jSuperGames = JsonUtil.GetJArray(o, "superGames");
 			if (jSuperGames != null)
 			{
 				foreach (JObject jGame in jSuperGames)
 				{
-					superGames.Add(new BonusGameData { Keyword = JsonUtil.GetString(jGame, "keyword"), Symbol = (int)JsonUtil.GetInt(jGame, "symbol") });
+					var game = new BonusGameData { Keyword = JsonUtil.GetString(jGame, "keyword"), Symbol = (int)JsonUtil.GetInt(jGame, "symbol") };
+					if (game.Keyword == FreeSpinsKeyword)
+						scatterGame = game;
+					else
+						superGames.Add(game);
 				}
 			}
 			GameState.CurrentGame.CurrentSuperGames = superGames;
+			GameState.FreeGame.CurrentScatterGame = scatterGame;
 			var jNextLvData = JsonUtil.GetJObject(o, "nextLvData");
 			if (jNextLvData != null)
 			{
