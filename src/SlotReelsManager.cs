@@ -181,9 +181,9 @@ public class SlotReelsManager : MonoBehaviour
                 icon.localPosition = position;
             }
             var bottom = reel.Rows[RowCount - 1].transform;
-            if (reel.Placed == RowCount && bottom.localPosition.y <= 1 - RowCount)
+            if (reel.Placed == RowCount && bottom.localPosition.y <= -(RowCount / 2))
             {
-                var offset = 1 - RowCount - bottom.localPosition.y;
+                var offset = -(RowCount / 2) - bottom.localPosition.y;
                 foreach (var icon in reel.Ring)
                 {
                     icon.localPosition += new Vector3(0, offset, 0);

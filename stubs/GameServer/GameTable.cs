@@ -73,7 +73,7 @@ namespace GameServer
             new GameDef { Id = "gnome", Title = "Gnome", MinLevel = 1, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "bookofra", Title = "Book of Ra", MinLevel = 1, Scatter = 10, FreeSpins = 10, Expanding = true },
             new GameDef { Id = "justjewels", Title = "Just Jewels", MinLevel = 1, Symbols = 8, Scatter = 8 },
-            new GameDef { Id = "angel", Title = "Angel", MinLevel = 1, Scatter = 10, FreeSpins = 10, Wild = 11 },
+            new GameDef { Id = "angel", Title = "Angel", MinLevel = 1, Scatter = 10, FreeSpins = 10, Wild = 11, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "sizzlinghotdeluxe", Title = "Sizzling Hot Deluxe", MinLevel = 2, Symbols = 8, Scatter = 8 },
             new GameDef { Id = "columbus", Title = "Columbus", MinLevel = 3, Symbols = 12, Scatter = 10, FreeSpins = 10 },
             new GameDef { Id = "fruit", Title = "Fruit Cocktail", MinLevel = 3, Scatter = 10, FreeSpins = 2, Supers = new[] { (9, "preDesignedBonus") }, State = 1 },
