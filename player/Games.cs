@@ -119,7 +119,7 @@ namespace Player
             Animated(main, "Mouse").AddComponent<GnomeMouseAnimator>();
             main.AddComponent<GnomeSoundsMain>();
 
-            var dbl = Node("DoubleGame", root, active: false);
+            var dbl = Node("DoubleGame", root);
             var step = Child<UI2DSprite>(dbl, "Step").gameObject.AddComponent<GnomeInfoDoubleStep>();
             step.sprites = Enumerable.Range(0, RiskStepController.MAX_DOUBLES_COUNT + 2).Select(i => Sprite.Create("step_" + i)).ToArray();
             FiveCards(dbl, Animated(dbl, "Gnome").AddComponent<UnitySlot.GnomeAnimator>(), step).mainGameContainer = main;
@@ -139,7 +139,7 @@ namespace Player
             var gnome = Animated(levers, "Gnome");
             var leverAnchors = new List<Transform>();
             var wagons = new List<SpriteFont>();
-            for (var n = 0; n < 3; n++)
+            for (var n = 0; n < GameServer.Server.Games.First(g => g.Id == "gnome").BonusPicks; n++)
             {
                 var lever = Animated(Node("Lever" + n, levers), n.ToString()).AddComponent<GnomeBonusLever>();
                 lever.gameObject.AddComponent<BoxCollider>();

@@ -99,6 +99,10 @@ public class SlotController : MonoBehaviour
         doubleButton.isEnabled = winPending && !busy && !riskDone;
     }
 
+    /// <summary>
+    /// Takes the slot that has loaded, once its scripts have started: a risk screen of its own
+    /// shows only in the double game.
+    /// </summary>
     private void Init(CurrentSlotInfo info)
     {
         slot = info;
@@ -110,6 +114,11 @@ public class SlotController : MonoBehaviour
         game.Bet = Bets.Contains(SessionData.Instance.DefaultBet) ? SessionData.Instance.DefaultBet : Bets[0];
         game.Lines = info.linesIndex.Length;
         SlotReelsManager.Init(info);
+        foreach (var own in info.GetComponentsInChildren<RiskController>(true))
+        {
+            risk = own;
+            RiskScreen.SetActive(false);
+        }
         ShowBet();
         InfoBar.Win = 0;
         Broadcast("LinesMessage", 0);

@@ -20,6 +20,7 @@ namespace Game.Tests
         private static readonly int[] LineTwoWin = { 5, 1, 3, 5, 2, 4, 5, 3, 1, 1, 4, 2, 2, 6, 7 };
         private static readonly int[] ThreeScatters = { 10, 1, 2, 3, 10, 4, 5, 6, 10, 1, 2, 3, 4, 5, 6 };
         private static readonly int[] ThreeNines = { 9, 1, 2, 3, 9, 4, 5, 6, 9, 1, 2, 3, 4, 5, 6 };
+        private static readonly int[] FiveNines = { 9, 1, 2, 9, 3, 4, 9, 5, 6, 9, 7, 8, 9, 1, 2 };
 
         private static SlotController Slot => CommonHelper.SlotController;
 
@@ -34,30 +35,67 @@ namespace Game.Tests
         private static int Requests(TestGame game, string path) => game.Server.RequestLog.Count(call => call.StartsWith("POST " + path));
 
         /// <summary>
-        /// Logs in, puts the slot's bundle on disk and plays its tile from the hall.
+        /// Logs in, puts the slot's bundle on disk and plays its tile from the hall (or, for a
+        /// slot not yet in the hall, loads it as the tile would).
         /// </summary>
-        private static void Enter(TestGame game, string id)
+        private static void Enter(TestGame game, string id, bool fromHall = true)
         {
             game.Start();
             Assert.True(game.RunUntil(() => GameObject.Find("SlotsList/Grid/" + id) != null));
             Directory.CreateDirectory(Path.GetDirectoryName(AsyncHttpClient.GetSlotPath(id)));
             File.WriteAllBytes(AsyncHttpClient.GetSlotPath(id), new byte[4096]);
+            if (!fromHall)
+            {
+                GamePrefs.Add("selectedSlot", id);
+                UnitySlot.Loader.LoadSlot();
+            }
             for (var tries = 0; tries < 5 && Engine.ActiveScene != "slotMenu"; tries++)
             {
                 Commands.Click("SlotsList/Grid/" + id);
                 game.RunUntil(() => Engine.ActiveScene == "slotMenu", 1);
             }
             Assert.True(game.RunUntil(() => Slot != null && Slot.SlotReelsManager.GetSlotInfo() != null));
+            Recorder.Messages.Clear();
+            Recorder.Wilds.Clear();
+            Slot.gameObject.AddComponent<Recorder>();
         }
 
+        /// <summary>
+        /// Spins (on the given symbols) and plays the round out, picking in any bonus game that
+        /// opens, until the spin button is back.
+        /// </summary>
         private static void Spin(TestGame game, params int[] symbols)
         {
+            Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled));
             if (symbols.Length > 0)
             {
                 game.Server.QueueSymbols(symbols);
             }
             Click("SpinButton");
-            Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled, 600));
+            Settle(game);
+        }
+
+        private static void Settle(TestGame game)
+        {
+            while (true)
+            {
+                Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled || Pick() != null, 600));
+                if (Slot.spinButton.isEnabled)
+                {
+                    return;
+                }
+                Click(Player.Screen.PathOf(Pick().transform));
+                game.RunUntil(() => false, 4);
+            }
+        }
+
+        /// <summary>
+        /// A pick the open bonus screen takes now.
+        /// </summary>
+        private static UIButton Pick()
+        {
+            return Slot.GetComponentsInChildren<UIButton>().FirstOrDefault(button => Player.Screen.PathOf(button.transform).Contains("/BonusGame/")
+                && button.isEnabled && button.GetComponent<Collider>().enabled);
         }
 
         private static string[] Reels()
@@ -179,6 +217,241 @@ namespace Game.Tests
                 Assert.True(PopupManager.IsPopupOpened("NotEnoughMoney"));
                 Assert.True(Slot.spinButton.isEnabled);
             }
+        }
+    
+        [Fact]
+        public void ThreeScattersStartTheServersFreeSpinsThatTheGameCountsWithItsWildsToTheEnd()
+        {
+            using (var game = new TestGame())
+            {
+                Enter(game, "angel");
+                Spin(game, ThreeScatters);
+                Assert.Equal(0, Server(game, "angel").FreeSpins);
+                Assert.True(Requests(game, "/mobile/game/freeSpin/angel") >= 10);
+                Assert.Equal(Requests(game, "/mobile/game/freeSpin/angel"), Recorder.Messages.Count(m => m == "SpinStartMessage") - 1);
+                Assert.NotEmpty(Recorder.Wilds);
+                Assert.All(Recorder.Wilds, wild => Assert.Equal(11, wild));
+                Assert.Contains("ShowWinLinesCompletedMessage", Recorder.Messages);
+                Assert.False(Shown("FreeSpinsTop") || Shown("FreeSpinsCenter"));
+                Assert.Equal(Server(game, "angel").Risk, Round.TotalWinScore);
+                Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
+                Click("TakeButton");
+                Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+            }
+        }
+
+        [Fact]
+        public void ThePreDesignedBonusAndTheFruitFreeGamePlayAsTheSpinsReplySetsThem()
+        {
+            using (var game = new TestGame())
+            {
+                Enter(game, "fruit", false);
+                Spin(game, ThreeNines);
+                Assert.Contains("BonusMessage", Recorder.Messages);
+                Assert.True(Recorder.Messages.Count(m => m == "BonusSpinMessage") > 0);
+                Assert.Empty(Round.PreDesignedBonusData);
+                Assert.Equal(Server(game, "fruit").Risk, Round.TotalWinScore);
+                Recorder.Messages.Clear();
+                Spin(game, ThreeScatters);
+                Assert.Equal(0, Server(game, "fruit").FreeSpins);
+                Assert.Equal(Requests(game, "/mobile/game/freeGame/fruit"), Recorder.Messages.Count(m => m == "BonusSpinMessage"));
+                Assert.Equal(0, GameState.FreeGame.Lives);
+                Assert.Equal(Server(game, "fruit").Risk, Round.TotalWinScore);
+            }
+        }
+
+        [Fact]
+        public void MessagesGoInTheOrderTheGameScriptsExpect()
+        {
+            using (var game = new TestGame())
+            {
+                Enter(game, "gnome");
+                Spin(game, LineTwoWin);
+                var stops = Enumerable.Range(0, 5).SelectMany(reel => Enumerable.Range(0, 3).Select(k => "SetIconMessage " + (reel * 3 + k)).Append("StopReelMessage " + reel));
+                Assert.Equal(new[] { "SpinMessage", "SpinStartMessage" }.Concat(stops)
+                    .Concat(new[] { "SpinCompleteMessage", "WinSymbolsMessage 1", "WinMessage 2", "ShowWinLinesCompletedMessage" }), Recorder.Messages);
+            }
+        }
+
+        [Fact]
+        public void TheRedBlackGameDoublesAWinClearsALossAndEndsAtItsStepLimit()
+        {
+            using (var game = new TestGame())
+            {
+                Enter(game, "angel");
+                Slot.GetComponentsInChildren<RiskStepController>(true).First().MaxDoublesCount = 1;
+                for (var won = false; !won;)
+                {
+                    Spin(game, LineTwoWin);
+                    var win = Round.TotalWinScore;
+                    Click("DoubleButton");
+                    Assert.True(game.RunUntil(() => Shown("RedBlackGame/RedButton")));
+                    Assert.Equal("1", GameObject.Find("RedBlackGame/Step/StepLabel").GetComponent<UILabel>().text);
+                    Click("RedButton");
+                    Assert.True(game.RunUntil(() => !Shown("RedBlackGame"), 10));
+                    Engine.Step();
+                    won = Round.IsDoubleWin;
+                    Assert.Equal(won ? win * 2 : 0, Round.TotalWinScore);
+                    Assert.Equal(won, Slot.takeButton.isEnabled && !Slot.doubleButton.isEnabled);
+                    Commands.Click("TakeButton");
+                    Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheFiveCardGameDoublesAHigherCardGoesForwardOnAnEqualOneAndTakeEndsIt()
+        {
+            using (var game = new TestGame())
+            {
+                Enter(game, "gnome");
+                for (var taken = false; !taken;)
+                {
+                    Spin(game, LineTwoWin);
+                    Click("DoubleButton");
+                    var cards = Slot.GetComponentsInChildren<FiveCardsRiskController>().Single().Cards;
+                    Assert.True(game.RunUntil(() => cards[0].openCard));
+                    Assert.True(Shown("gnome(Clone)/DoubleGame/InfoBox/Bet"));
+                    var win = Round.TotalWinScore;
+                    var dealer = CardDescriptor.FromIndex(Round.DealerDoubleCard).IntValue;
+                    Click("DoubleGame/Card1");
+                    Assert.True(game.RunUntil(() => Slot.RiskStep == 2 && Slot.takeButton.isEnabled || !Shown("DoubleGame"), 10));
+                    var card = CardDescriptor.FromIndex(Round.DoubleCards[1]).IntValue;
+                    Assert.Equal(card > dealer ? win * 2 : card == dealer ? win : 0, Round.TotalWinScore);
+                    Assert.Equal(card == dealer, Round.IsDoubleForward);
+                    taken = Shown("DoubleGame");
+                    if (taken)
+                    {
+                        Click("TakeButton");
+                        Assert.False(Shown("DoubleGame"));
+                    }
+                    Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+                }
+            }
+        }
+
+        [Fact]
+        public void BonusGamesPlayToTheirEndAndBackToTheReelsWithTheWinCounted()
+        {
+            foreach (var id in new[] { "gnome", "angel" })
+            {
+                using (var game = new TestGame())
+                {
+                    Enter(game, id);
+                    Spin(game, FiveNines);
+                    Assert.Contains("BonusMessage", Recorder.Messages);
+                    Assert.True(Requests(game, "/mobile/game/safe/" + id) > 0);
+                    Assert.True(Shown(id + "(Clone)/MainGame"));
+                    Assert.False(Shown("BonusGame"));
+                    Assert.Empty(Round.CurrentSuperGames);
+                    Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
+                    Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
+                    Click("TakeButton");
+                    Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+                }
+            }
+        }
+
+        [Fact]
+        public void ALevelReachedByASpinUpdatesTheBetsAndOpensTheLevelPopup()
+        {
+            using (var game = new TestGame())
+            {
+                Enter(game, "gnome");
+                game.Server.GetUser(Device.Phone.Login).Exp = GameServer.Server.ExpFor(2) - 1;
+                Spin(game);
+                Assert.Equal(2, User.Level);
+                Assert.Equal(GameServer.Server.BetsFor(2), SessionData.Instance.Bets);
+                Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("NewLevelOpenNewSlot"), 2));
+                Click("MaxBetButton");
+                Assert.Equal(GameServer.Server.BetsFor(2).Max(), Round.Bet);
+            }
+        }
+
+        [Fact]
+        public void WinsComeFromTheLineMasksWithSignedLengthsAndTheScatterLast()
+        {
+            var masks = GameServer.Server.Lines.Select(rows => rows.Select((row, reel) => 1 << (reel * 3 + row)).Sum()).ToArray();
+            Assert.Equal(new[] { 1, 4, 7, 10, 13 }, WMWinInfo.LineCells(masks[0], 3));
+            Assert.Equal(new[] { 14, 10, 6, 4, 2 }, WMWinInfo.LineCells(masks[4], -4));
+            Round.Clear();
+            Round.WinLines = new List<int> { 2, 5 };
+            Round.WinLinesLength = new List<int> { 3, -4 };
+            Round.LinesScore.Add(2, 30);
+            Round.LinesScore.Add(5, 120.5);
+            GameState.FreeGame.ScatterScore = 42;
+            var wins = WMWinInfo.FromSpin(masks);
+            Assert.Equal(new[] { 2, 5, 0 }, wins.Select(w => w.line));
+            Assert.Equal(new[] { 3, -4, 0 }, wins.Select(w => w.winLinesCount));
+            Assert.Equal(new ulong[] { 30, 120, 42 }, wins.Select(w => w.amount));
+            Assert.Equal(new[] { 0, 3, 6, 9, 12 }, wins[0].symbols);
+            Assert.Equal(new[] { 14, 10, 6, 4, 2 }, wins[1].symbols);
+            Assert.Empty(wins[2].symbols);
+        }
+
+        [Fact]
+        public void CardsDecodeByIndexAndTheDoubleComparesTheirValues()
+        {
+            var cards = new[] { 0, 12, 13, 51 }.Select(CardDescriptor.FromIndex).ToArray();
+            Assert.Equal(new[] { (CardValue.Two, CardSuit.Clubs), (CardValue.Ace, CardSuit.Clubs), (CardValue.Two, CardSuit.Diamonds), (CardValue.Ace, CardSuit.Spades) },
+                cards.Select(c => (c.Value, c.Suit)));
+            Assert.True(CardDescriptor.FromIndex(52).IsJoker);
+            Assert.Equal(15, CardDescriptor.FromIndex(52).IntValue);
+            using (var game = new TestGame())
+            {
+                game.Start();
+                Assert.True(game.RunUntil(() => SessionData.Instance.IsLoggedIn));
+                var play = game.Server.GetUser(Device.Phone.Login).Plays["gnome"] = new GameServer.Play();
+                Round.Game = "gnome";
+                var seen = new HashSet<int>();
+                for (var n = 0; n < 200 && seen.Count < 3; n++)
+                {
+                    Round.TotalWinScore = play.Risk = 100;
+                    var dealer = CardDescriptor.FromIndex(Round.DealerDoubleCard = play.Dealer).IntValue;
+                    var done = false;
+                    ServerHelper.DoubleFiveCardsGameRequest(1 + n % 4, () => done = true);
+                    Assert.True(game.RunUntil(() => done));
+                    var order = CardDescriptor.FromIndex(Round.DoubleCards[1 + n % 4]).IntValue.CompareTo(dealer);
+                    seen.Add(order);
+                    Assert.Equal(order > 0 ? 200 : order == 0 ? 100 : 0, Round.TotalWinScore);
+                    Assert.Equal((order >= 0, order == 0), (Round.IsDoubleWin, Round.IsDoubleForward));
+                }
+                Assert.Equal(3, seen.Count);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Records the engine's messages to the game's scripts, and the reels' symbols at the wild
+    /// positions when the wins are shown.
+    /// </summary>
+    public sealed class Recorder : MonoBehaviour
+    {
+        public static readonly List<string> Messages = new List<string>();
+        public static readonly List<int> Wilds = new List<int>();
+
+        void SpinMessage() => Messages.Add("SpinMessage");
+
+        void SpinStartMessage() => Messages.Add("SpinStartMessage");
+
+        void SetIconMessage(int cell) => Messages.Add("SetIconMessage " + cell);
+
+        void StopReelMessage(int reel) => Messages.Add("StopReelMessage " + reel);
+
+        void SpinCompleteMessage() => Messages.Add("SpinCompleteMessage");
+
+        void ShowWinLinesCompletedMessage() => Messages.Add("ShowWinLinesCompletedMessage");
+
+        void BonusMessage() => Messages.Add("BonusMessage");
+
+        void BonusSpinMessage() => Messages.Add("BonusSpinMessage");
+
+        void WinMessage(WMWinInfo win) => Messages.Add("WinMessage " + win.line);
+
+        void WinSymbolsMessage(List<WMWinInfo> wins)
+        {
+            Messages.Add("WinSymbolsMessage " + wins.Count);
+            Wilds.AddRange(GameState.FreeGame.WildPositions.Select(cell => GameState.CurrentGame.ReelSymbols[cell - 1]));
         }
     }
 }
