@@ -42,6 +42,7 @@ namespace Game.Tests
         {
             game.Start();
             Assert.True(game.RunUntil(() => GameObject.Find("SlotsList/Grid/" + id) != null));
+            game.RunUntil(() => false, 1);
             Directory.CreateDirectory(Path.GetDirectoryName(AsyncHttpClient.GetSlotPath(id)));
             File.WriteAllBytes(AsyncHttpClient.GetSlotPath(id), new byte[4096]);
             if (!fromHall)
