@@ -94,7 +94,8 @@ public class SlotController : MonoBehaviour
             }
             Init(container.GetComponent<CurrentSlotInfo>());
         }
-        spinButton.isEnabled = linesButton.isEnabled = betButton.isEnabled = maxBetButton.isEnabled = !busy;
+        linesButton.isEnabled = betButton.isEnabled = maxBetButton.isEnabled = !busy;
+        spinButton.isEnabled = !busy || (inRisk && !riskWait);
         takeButton.isEnabled = winPending && !riskWait && (!busy || inRisk);
         doubleButton.isEnabled = winPending && !busy && !riskDone;
     }
@@ -109,6 +110,7 @@ public class SlotController : MonoBehaviour
         doubleType = info.doubleType;
         var game = GameState.CurrentGame;
         game.Clear();
+        game.IsDone = true;
         GameState.FreeGame.Clear();
         game.ReelSymbols = Enumerable.Range(0, 15).Select(i => Random.Range(1, info.icons.Length + 1)).ToList();
         game.Bet = Bets.Contains(SessionData.Instance.DefaultBet) ? SessionData.Instance.DefaultBet : Bets[0];
@@ -127,10 +129,15 @@ public class SlotController : MonoBehaviour
     #region Buttons
 
     /// <summary>
-    /// The spin button, and the message that asks for a spin (NotEnoughMoney's continue).
+    /// The spin button, and the message that asks for a spin (NotEnoughMoney's continue); in the
+    /// double game it takes the win first.
     /// </summary>
     public void SpinMessage()
     {
+        if (inRisk && !riskWait)
+        {
+            Take();
+        }
         if (slot != null && !busy)
         {
             StartCoroutine(Round());
@@ -331,8 +338,8 @@ public class SlotController : MonoBehaviour
             yield return StartCoroutine(Spin(freeSpins));
             if (GameState.CurrentGame.IsError)
             {
-                autoplay = false;
-                break;
+                autoplay = busy = false;
+                yield break;
             }
             yield return StartCoroutine(SuperGame());
             SetUserExperienceAndStatus(false);

@@ -182,6 +182,12 @@ namespace Game.Tests
                 Click("TakeButton");
                 Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
                 Assert.Equal(coins - 21 + (long)win, User.Coins);
+
+                game.Server.InjectFault("/mobile/game/spin/", 500, "INTERNAL_ERROR", "down");
+                Spin(game);
+                Assert.True(Round.IsError);
+                Assert.Equal(LineTwoWin.Select(s => "gnome_" + s), Reels());
+                Assert.True(game.RunUntil(() => User.Coins == coins - 21 + (long)win));
             }
         }
 
