@@ -5,8 +5,8 @@ using UnitySlot;
 
 /// <summary>
 /// Loads the chosen slot: the slotMenu scene, then the slot's prefab from its downloaded bundle,
-/// with the progress shown on LoadSlotProgressBar. It lives through the scene load and stays
-/// until Back leaves the slot.
+/// with the progress shown on LoadSlotProgressBar; the bundle of the slot played before is
+/// unloaded. It lives through the scene load and stays until Back leaves the slot.
 /// </summary>
 public class SlotLoader : MonoBehaviour
 {
@@ -29,6 +29,10 @@ public class SlotLoader : MonoBehaviour
             yield return null;
         }
         var session = SessionData.Instance;
+        if (session.Bundle != null)
+        {
+            session.Bundle.Unload(false);
+        }
         session.Bundle = AssetBundle.LoadFromFile(AsyncHttpClient.GetSlotPath(slotId));
         ReportProgress(0.75f);
         yield return null;
