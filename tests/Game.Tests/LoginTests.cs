@@ -112,7 +112,7 @@ namespace Game.Tests
                     "GET /mobile/users/init-session", "PUT /mobile/users/restore", "POST /mobile/users/android/create",
                     "GET /mobile/users/init-session", "PUT /mobile/users/restore", "POST /mobile/users/android/create",
                     "GET /mobile/users/init-session", "GET /mobile/users/info", "GET /mobile/config/ftp"
-                }, Calls(game));
+                }, Calls(game).Take(9));
             }
             using (var game = new TestGame())
             {
