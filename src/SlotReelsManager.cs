@@ -144,13 +144,12 @@ public class SlotReelsManager : MonoBehaviour
     internal IEnumerator Stop(float delay)
     {
         var symbols = GameState.CurrentGame.ReelSymbols;
-        foreach (var reel in reels)
+        for (var r = 0; r < reels.Count; r++)
         {
-            var r = reels.IndexOf(reel);
-            reel.Pending = new Queue<int>();
-            for (var row = RowCount - 1; row >= 0; row--)
+            reels[r].Pending = new Queue<int>();
+            for (var cell = r * RowCount + RowCount - 1; cell >= r * RowCount; cell--)
             {
-                reel.Pending.Enqueue(r * RowCount + row < symbols.Count ? symbols[r * RowCount + row] : 0);
+                reels[r].Pending.Enqueue(cell < symbols.Count ? symbols[cell] : 0);
             }
             yield return new WaitForSeconds(delay);
         }
