@@ -49,6 +49,7 @@ public class SlotController : MonoBehaviour
     private bool busy;
     private bool autoplay;
     private bool freeSpins;
+    private bool freeSpinsEnded;
     private bool winPending;
     private bool riskDone;
     private bool inRisk;
@@ -358,7 +359,8 @@ public class SlotController : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes the last win and the bet of a paid spin; too little money opens NotEnoughMoney.
+    /// Takes the last win and the bet of a paid spin; too little money opens NotEnoughMoney. After
+    /// a series of free spins that the server has ended, the game's count of them is closed.
     /// </summary>
     private bool Pay()
     {
@@ -369,6 +371,11 @@ public class SlotController : MonoBehaviour
             autoplay = false;
             PopupManager.Open("NotEnoughMoney");
             return false;
+        }
+        if (freeSpinsEnded)
+        {
+            freeSpinsEnded = false;
+            Broadcast("CloseFreeSpinMessage");
         }
         GameState.CurrentGame.Clear();
         SetCoins(User.Coins - total, false);
@@ -429,6 +436,7 @@ public class SlotController : MonoBehaviour
             Broadcast("BonusSpinMessage");
         }
         freeSpins = free ? (replied ? !last : GameState.FreeGame.Lives > 0) : GameState.FreeGame.CurrentScatterGame != null;
+        freeSpinsEnded |= free && !freeSpins;
         Broadcast("SpinCompleteMessage");
         yield return StartCoroutine(SlotLinesManager.Present(presentation, WMWinInfo.FromSpin(slot.linesIndex), slot.lineDelay));
         Broadcast("ShowWinLinesCompletedMessage");

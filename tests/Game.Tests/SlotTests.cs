@@ -244,6 +244,8 @@ namespace Game.Tests
                 Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
                 Click("TakeButton");
                 Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+                Spin(game);
+                Assert.Equal("CloseFreeSpinMessage", Recorder.Messages[Recorder.Messages.LastIndexOf("SpinMessage") - 1]);
             }
         }
 
@@ -452,6 +454,8 @@ namespace Game.Tests
         void BonusMessage() => Messages.Add("BonusMessage");
 
         void BonusSpinMessage() => Messages.Add("BonusSpinMessage");
+
+        void CloseFreeSpinMessage() => Messages.Add("CloseFreeSpinMessage");
 
         void WinMessage(WMWinInfo win) => Messages.Add("WinMessage " + win.line);
 
