@@ -16,6 +16,7 @@ namespace Player
             RegisterHall();
             RegisterSocial();
             RegisterCashbox();
+            RegisterSlot();
         }
 
         /// <summary>

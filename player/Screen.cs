@@ -83,6 +83,10 @@ namespace Player
             {
                 output.WriteLine("toggle " + path + ": " + (toggle.value ? "on" : "off"));
             }
+            foreach (var sprite in node.GetComponents<SpriteRenderer>())
+            {
+                if (sprite.enabled && sprite.sprite != null) output.WriteLine("sprite " + path + ": " + sprite.sprite.name);
+            }
             foreach (var button in node.GetComponents<UIButton>())
             {
                 output.WriteLine("button " + path + ": " + (button.isEnabled ? "enabled" : "disabled"));

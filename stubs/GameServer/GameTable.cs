@@ -9,7 +9,8 @@ namespace GameServer
     /// One slot machine. Symbols are 1..Symbols; Pays[symbol][n] pays n in a row (times the line bet,
     /// or the total bet for the scatter), by default scaled so that lines return about LineReturn;
     /// Weights[symbol] is the draw weight; Supers are the bonus symbols (3+ anywhere) with the
-    /// keyword of the super game they start.
+    /// keyword of the super game they start; 3+ Scatter start FreeSpins free spins (the super game
+    /// "freeSpins"); State 1 is new, 2 coming soon.
     /// </summary>
     public sealed class GameDef
     {
@@ -72,7 +73,7 @@ namespace GameServer
             new GameDef { Id = "gnome", Title = "Gnome", MinLevel = 1, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "bookofra", Title = "Book of Ra", MinLevel = 1, Scatter = 10, FreeSpins = 10, Expanding = true, State = 1 },
             new GameDef { Id = "justjewels", Title = "Just Jewels", MinLevel = 1, Symbols = 8, Scatter = 8 },
-            new GameDef { Id = "angel", Title = "Angel", MinLevel = 1, Scatter = 10, FreeSpins = 10, Wild = 11 },
+            new GameDef { Id = "angel", Title = "Angel", MinLevel = 1, Scatter = 10, FreeSpins = 10, Wild = 11, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "sizzlinghotdeluxe", Title = "Sizzling Hot Deluxe", MinLevel = 2, Symbols = 8, Scatter = 8 },
             new GameDef { Id = "columbus", Title = "Columbus", MinLevel = 3, Symbols = 12, Scatter = 10, FreeSpins = 10 },
             new GameDef { Id = "fruit", Title = "Fruit Cocktail", MinLevel = 1, Scatter = 10, FreeSpins = 2, Supers = new[] { (9, "preDesignedBonus") }, State = 2 },

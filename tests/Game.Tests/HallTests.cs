@@ -36,6 +36,14 @@ namespace Game.Tests
             return Commands.Find(path) != null;
         }
 
+        /// <summary>
+        /// The carousel position ("n/total") of a slot's tile.
+        /// </summary>
+        internal static string PositionOf(string slotId)
+        {
+            return (Commands.Find("Grid/" + slotId).GetComponent<SlotItemCenterOnClick>().ItemIndex + 1) + "/" + GameServer.Server.Games.Count;
+        }
+
         private static string[] Popups()
         {
             return PopupManager.Instance.transform.Cast<Transform>().Select(t => t.name.Replace("(Clone)", "")).ToArray();
@@ -55,9 +63,10 @@ namespace Game.Tests
                 Assert.Equal("status_bronze", Commands.Find("TopBar/StatusButton").GetComponent<UISprite>().spriteName);
                 Assert.Equal("Бронза", Text("StatusText/Bronze"));
                 Assert.Matches(@"00:0[45]:\d\d", Text("BonusContainer/TimerLabel"));
-                Assert.Equal(new[] { "angel", "gnome", "bookofra", "fruit", "columbus" },
-                    GameObject.Find("Grid").transform.Cast<Transform>().Select(t => t.name).ToArray());
-                Assert.Equal("1/5", Text("SlotPosition"));
+                var tiles = GameObject.Find("Grid").transform.Cast<Transform>().ToList();
+                Assert.Equal(GameServer.Server.Games.OrderBy(g => g.Id).Select(g => g.Id), tiles.Select(t => t.name).OrderBy(n => n));
+                Assert.Equal(GameServer.Server.Games.Select(g => g.MinLevel).OrderBy(l => l), tiles.Select(t => t.GetComponent<SlotItemActions>().SlotInfo.MinLevel));
+                Assert.Equal("1/25", Text("SlotPosition"));
             }
         }
 
@@ -101,7 +110,7 @@ namespace Game.Tests
                 EnterHall(game);
                 Assert.Equal(new[] { "Welcome" }, Popups());
                 Assert.Null(Commands.Click("PlayButton"));
-                Assert.Equal("2/5", Text("SlotPosition"));
+                Assert.Equal(PositionOf("angel"), Text("SlotPosition"));
                 Assert.Empty(Popups());
             }
         }
@@ -153,10 +162,15 @@ namespace Game.Tests
                 EnterHall(game);
                 Assert.Null(Commands.Click("CloseButton"));
                 Assert.Equal("LeftControl is disabled", Commands.Click("LeftControl"));
-                Assert.True(Visible("angel/DownloadButton"));
+                var first = GameObject.Find("Grid").transform.Cast<Transform>().First(t => t.GetComponent<SlotItemCenterOnClick>().ItemIndex == 0).name;
+                Assert.True(Visible(first + "/DownloadButton"));
                 Assert.Null(Commands.Click("RightControl"));
-                Assert.Null(Commands.Click("RightControl"));
-                Assert.Equal("3/5", Text("SlotPosition"));
+                Assert.Equal("2/25", Text("SlotPosition"));
+                Assert.Null(Commands.Click("Grid/columbus"));
+                Assert.Equal(PositionOf("columbus"), Text("SlotPosition"));
+                Assert.Equal("3", Text("columbus/Locked/RequiredLevel"));
+                Assert.Null(Commands.Click("Grid/bookofra"));
+                Assert.Equal(PositionOf("bookofra"), Text("SlotPosition"));
                 Assert.True(Visible("bookofra/DownloadButton"));
                 Assert.False(Visible("bookofra/New"));
                 System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(AsyncHttpClient.GetSlotPath("bookofra")));
@@ -164,12 +178,10 @@ namespace Game.Tests
                 Assert.Null(Commands.Click("RightControl"));
                 Assert.Null(Commands.Click("LeftControl"));
                 Assert.True(Visible("bookofra/New"));
-                Assert.Null(Commands.Click("Grid/columbus"));
-                Assert.Equal("5/5", Text("SlotPosition"));
-                Assert.Equal("3", Text("columbus/Locked/RequiredLevel"));
+                Assert.Null(Commands.Click("Grid/resident"));
+                Assert.Equal("25/25", Text("SlotPosition"));
                 Assert.Equal("RightControl is disabled", Commands.Click("RightControl"));
-                Assert.Null(Commands.Click("LeftControl"));
-                Assert.Equal("4/5", Text("SlotPosition"));
+                Assert.Null(Commands.Click("Grid/fruit"));
                 Assert.Null(Commands.Click("fruit/Soon"));
                 Assert.Equal(new[] { "FollowSlot" }, Popups());
                 Assert.Equal("Fruit Cocktail", Text("FollowSlot(Clone)/SlotTitle"));

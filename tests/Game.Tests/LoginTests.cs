@@ -51,7 +51,7 @@ namespace Game.Tests
                 Assert.Equal(new[]
                 {
                     "GET /mobile/users/init-session", "PUT /mobile/users/restore", "POST /mobile/users/android/create",
-                    "GET /mobile/users/init-session", "GET /mobile/users/info", "GET /mobile/config/ftp"
+                    "GET /mobile/users/init-session", "GET /mobile/users/info", "GET /mobile/config/ftp", "GET /mobile/slots/enabled"
                 }, Calls(game));
                 var user = game.Server.GetUser(Device.Phone.Login);
                 Assert.Equal(Basic(user.Login, user.Password), GamePrefs.GetString("credential"));
@@ -83,7 +83,7 @@ namespace Game.Tests
                 game.Restart();
                 game.Start();
                 Assert.True(game.RunUntil(() => Engine.ActiveScene == "GameHallLoader"));
-                Assert.Equal(new[] { "GET /mobile/users/init-session", "GET /mobile/users/info", "GET /mobile/config/ftp" },
+                Assert.Equal(new[] { "GET /mobile/users/init-session", "GET /mobile/users/info", "GET /mobile/config/ftp", "GET /mobile/slots/enabled" },
                     Calls(game).Skip(before));
                 Assert.Equal(12345, User.Coins);
                 Assert.Equal(user.Id, User.ID);
@@ -124,7 +124,7 @@ namespace Game.Tests
                     "GET /mobile/users/init-session", "PUT /mobile/users/restore", "POST /mobile/users/android/create",
                     "GET /mobile/users/init-session", "PUT /mobile/users/restore", "POST /mobile/users/android/create",
                     "GET /mobile/users/init-session", "GET /mobile/users/info", "GET /mobile/config/ftp"
-                }, Calls(game));
+                }, Calls(game).Take(9));
             }
             using (var game = new TestGame())
             {

@@ -309,13 +309,13 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Commands.Find("NewLevelStripe") == null && Math.Abs(bar.value - 0.5f) < 0.001f));
 
                 SessionData.Instance.NextLevelBonus = 4000;
-                SessionData.Instance.NextSlotName = "gnome";
+                SessionData.Instance.NextSlotName = "bookofra";
                 user.Level = 4;
                 ServerHelper.GetUserData();
                 Opened(game, "NewLevelOpenNewSlot");
-                Assert.Equal("gnome", Commands.Find("SlotIcon").GetComponent<UI2DSprite>().sprite2D.name);
+                Assert.Equal("bookofra", Commands.Find("SlotIcon").GetComponent<UI2DSprite>().sprite2D.name);
                 Click("PlayButton");
-                Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall" && Commands.Find("SlotPosition") != null && Text("SlotPosition").StartsWith("2/")));
+                Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall" && Commands.Find("Grid/bookofra") != null && Text("SlotPosition") == HallTests.PositionOf("bookofra")));
                 Assert.Equal("4 уровень", Text("TopBar/LevelLabel"));
             }
         }
