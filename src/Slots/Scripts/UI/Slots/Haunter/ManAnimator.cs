@@ -20,6 +20,7 @@ namespace Slots.Scripts.UI.Slots.Haunter {
 
         [SerializeField]
         private Animator manAnimator;
+        private ManAnimator.State state;
 
         private void OnEnable() {
             this.SetState(ManAnimator.State.Idle);

@@ -21,6 +21,7 @@ namespace Slots.Scripts.UI.Slots.Haunter
 
         [SerializeField]
         private Animator manAnimator;
+        private ManDoubleAnimator.State state;
         [SerializeField]
         private Animator cloudAnimator;
         private bool firstOnEnableSound;
