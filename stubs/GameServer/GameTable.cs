@@ -94,7 +94,7 @@ namespace GameServer
             new GameDef { Id = "haunter", Title = "Haunter", MinLevel = 18, Supers = new[] { (9, "freeGame") }, Door = true },
             new GameDef { Id = "keks", Title = "Keks", MinLevel = 19, Supers = new[] { (9, "freeGame") }, Door = true },
             new GameDef { Id = "monkey2", Title = "Monkey 2", MinLevel = 20, Supers = new[] { (9, "freeGame") }, Door = true },
-            new GameDef { Id = "resident", Title = "Resident", MinLevel = 20, Supers = new[] { (9, "freeGame") }, Door = true }
+            new GameDef { Id = "resident", Title = "Resident", MinLevel = 20, Supers = new[] { (9, "freeGame") }, Door = true, BonusPicks = 4 }
         }.Select(g => g.Complete()).ToList();
 
         static readonly Dictionary<string, GameDef> GamesById = Games.ToDictionary(g => g.Id);
