@@ -315,7 +315,7 @@ namespace GameServer
                     b.Picks = g.BonusPicks;
                 }
                 b.Picks--;
-                win = key || b.Picks > 0 && random.Next(2) == 0;
+                win = key || (pickPresets.Count > 0 ? pickPresets.Dequeue() : b.Picks > 0 && random.Next(2) == 0);
                 if (win) coef = DoorCoefs[random.Next(DoorCoefs.Length)];
                 else b.Lives--;
                 if (b.Picks <= 0) b.Lives = 0;
@@ -323,7 +323,7 @@ namespace GameServer
             else
             {
                 bool last = --b.Picks <= 0;
-                win = key || (last ? g.Door : random.Next(10) >= 3);
+                win = key || (pickPresets.Count > 0 ? pickPresets.Dequeue() : last ? g.Door : random.Next(10) >= 3);
                 if (win) coef = SafeCoefs[random.Next(SafeCoefs.Length)];
                 else b.Lives = last ? 0 : b.Lives - 1;
                 if (win && g.Door && (last || random.Next(4) == 0))

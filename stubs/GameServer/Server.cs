@@ -28,6 +28,7 @@ namespace GameServer
         readonly List<Fault> faults = new List<Fault>();
         readonly Dictionary<string, User> users = new Dictionary<string, User>();
         readonly Queue<int[]> presets = new Queue<int[]>();
+        readonly Queue<bool> pickPresets = new Queue<bool>();
         HttpListener listener;
 
         public Server(int port, int seed)
@@ -71,6 +72,12 @@ namespace GameServer
         public void QueueSymbols(params int[] symbols)
         {
             lock (gate) presets.Enqueue(symbols);
+        }
+
+        /// <summary>The outcomes of the next bonus picks (won or lost) instead of a draw; queued in order.</summary>
+        public void QueuePicks(params bool[] wins)
+        {
+            lock (gate) Array.ForEach(wins, pickPresets.Enqueue);
         }
 
         public void CloseSessions()
