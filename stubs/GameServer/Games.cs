@@ -16,6 +16,7 @@ namespace GameServer
         public double Risk { get; set; }
         public int Dealer { get; set; }
         public Bonus Bonus { get; set; }
+        public List<int> Boats { get; set; } = new List<int>();
         public long TotalBet => (long)Lines * BetLine;
     }
 
@@ -41,6 +42,7 @@ namespace GameServer
         static readonly int[] SafeCoefs = { 1, 1, 2, 2, 3, 5, 10 };
         static readonly int[] DoorCoefs = { 2, 3, 4, 5 };
         static readonly HashSet<string> DoorKeywords = new HashSet<string> { "door", "door2", "selectKey" };
+        static readonly (int Up, int Right)[] Around = { (0, 0), (-1, -1), (-1, 0), (-1, 1), (0, -1), (0, 1), (1, -1), (1, 0), (1, 1) };
 
         void MapGames()
         {
@@ -120,15 +122,16 @@ namespace GameServer
             var scores = new List<double>();
             for (int line = 1; line <= p.Lines; line++)
             {
-                var (symbol, length) = LineWin(g, cells, Lines[line - 1]);
+                var (symbol, length) = LineWin(g, cells, Lines[line - 1], free);
                 if (length == 0) continue;
                 winLines.Add(line);
                 lengths.Add(length);
                 scores.Add(g.Pays[symbol][Math.Abs(length)] * p.BetLine);
             }
-            int scatters = g.Scatter > 0 ? symbols.Count(s => s == g.Scatter) : 0;
-            double scatterScore = scatters >= 3 ? g.Pays[g.Scatter][Math.Min(scatters, 5)] * p.TotalBet : 0;
-            bool trigger = scatters >= 3 && g.FreeSpins > 0;
+            int scatters = symbols.Count(g.ScatterGroup.Contains), triggers = symbols.Count(g.Triggers.Contains);
+            double scatterScore = g.Scatter > 0 ? g.Pays[g.Scatter][Math.Min(scatters, 5)] * p.TotalBet : 0;
+            if (g.Combo.Coef > 0 && symbols.Contains(g.Combo.A) && symbols.Contains(g.Combo.B)) scatterScore += g.Combo.Coef * p.TotalBet;
+            bool trigger = triggers >= g.TriggerCount.Min && triggers <= g.TriggerCount.Max && g.FreeSpins > 0;
             if (trigger && !free && g.Expanding)
             {
                 do p.WildBonus = 1 + random.Next(g.Symbols);
@@ -153,17 +156,15 @@ namespace GameServer
                 break;
             }
             var freeLines = new List<int>();
-            long fgScore = 0;
+            var fgScores = new List<long>();
             if (free && g.Expanding && p.WildBonus > 0)
             {
                 int reels = Enumerable.Range(0, 5).Count(r => Enumerable.Range(0, 3).Any(row => cells[r * 3 + row] == p.WildBonus));
-                for (int line = 1; reels >= 3 && line <= p.Lines; line++)
-                {
-                    freeLines.Add(line);
-                    fgScore += (long)g.Pays[p.WildBonus][reels] * p.BetLine;
-                }
+                for (int line = 1; g.Pays[p.WildBonus][reels] > 0 && line <= p.Lines; line++) freeLines.Add(line);
+                if (freeLines.Count > 0) fgScores.Add((long)g.Pays[p.WildBonus][reels] * p.BetLine * freeLines.Count);
             }
-            double win = scores.Sum() + scatterScore + designedScore + fgScore;
+            if (g.Boats.Boat > 0 && (free || trigger)) Sail(g, p, symbols, free, fgScores);
+            double win = scores.Sum() + scatterScore + designedScore + fgScores.Sum();
             u.Balance += (long)win;
             p.Risk = free ? p.Risk + win : win;
             p.Dealer = random.Next(52);
@@ -183,11 +184,35 @@ namespace GameServer
             if (free)
             {
                 o["spinData"] = new JObject();
-                o["fgScores"] = fgScore > 0 ? new JArray(fgScore) : new JArray();
+                o["fgScores"] = new JArray(fgScores);
                 o["freeLines"] = new JArray(freeLines);
                 o["wildPositions"] = new JArray(wilds);
             }
             return o;
+        }
+
+        /// <summary>
+        /// The boats of a free-spin series: a new series starts with none; each free spin moves them a
+        /// reel right (off the reels after the last), launches one at the first Boat symbol, sinks
+        /// those on a Sinker and pays a prize for each Chest on a boat's cell or around it, boat by
+        /// boat; the last free spin ends them.
+        /// </summary>
+        void Sail(GameDef g, Play p, int[] symbols, bool free, List<long> prizes)
+        {
+            p.Boats = free ? p.Boats.Select(b => b + 3).Where(b => b < 15).ToList() : new List<int>();
+            int boat = Array.IndexOf(symbols, g.Boats.Boat);
+            if (boat >= 0) p.Boats.Add(boat);
+            if (!free) return;
+            for (int i = 0; i < 15; i++)
+                if (symbols[i] == g.Boats.Sinker) p.Boats.Remove(i);
+            foreach (int b in p.Boats)
+                foreach (var (up, right) in Around)
+                {
+                    int t = b - up + right * 3;
+                    if (t >= 0 && t < 15 && !(up == 1 && t % 3 == 2) && !(up == -1 && t % 3 == 0) && symbols[t] == g.Boats.Chest)
+                        prizes.Add(SafeCoefs[random.Next(SafeCoefs.Length)] * p.TotalBet);
+                }
+            if (p.FreeSpins == 0) p.Boats.Clear();
         }
 
         int Draw(double[] weights)
@@ -199,24 +224,25 @@ namespace GameServer
             return s;
         }
 
-        static (int Symbol, int Length) LineWin(GameDef g, int[] cells, int[] rows)
+        /// <summary>A run from the left, else from the right, wins where the pay table pays its length.</summary>
+        static (int Symbol, int Length) LineWin(GameDef g, int[] cells, int[] rows, bool free)
         {
             var line = Enumerable.Range(0, 5).Select(r => cells[r * 3 + rows[r]]).ToArray();
-            int left = Run(g, line, 0, 1, out int ls);
-            if (left >= 3) return (ls, left);
-            int right = Run(g, line, 4, -1, out int rs);
-            return right >= 3 ? (rs, -right) : (0, 0);
+            int left = Run(g, line, 0, 1, free, out int ls);
+            if (g.Pays[ls][left] > 0) return (ls, left);
+            int right = Run(g, line, 4, -1, free, out int rs);
+            return g.Pays[rs][right] > 0 ? (rs, -right) : (0, 0);
         }
 
-        static int Run(GameDef g, int[] line, int start, int step, out int symbol)
+        static int Run(GameDef g, int[] line, int start, int step, bool free, out int symbol)
         {
             symbol = 0;
             int n = 0;
             for (int i = start; i >= 0 && i < 5; i += step, n++)
             {
                 int s = line[i];
-                if (s == g.Scatter) break;
-                if (s == g.Wild) continue;
+                if (s == g.Wild || free && g.FreeWilds.Contains(s)) continue;
+                if (g.ScatterGroup.Contains(s)) break;
                 if (symbol == 0) symbol = s;
                 else if (s != symbol) break;
             }
