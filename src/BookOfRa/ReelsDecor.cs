@@ -7,6 +7,8 @@ using System;
 
 namespace BookOfRa {
 
+    using WinningIcon = Slots.Scripts.UI.Slots.Dolphins.WinningIcon;
+
     /// <summary>
     /// Shows lines, win frames and the free-spin bonus. Cells are indexed reel*3+row (0 to 14), and
     /// symbol 10 is the scatter.
