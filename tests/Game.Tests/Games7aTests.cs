@@ -1,0 +1,184 @@
+using System.IO;
+using System.Linq;
+using Core.Server;
+using Player;
+using UnityEngine;
+using UnitySlot;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Book of Ra, Columbus, Lucky Lady, Bananas and Sharky through the player's scenes: spin, free
+    /// spins and risk; then the rules their free spins rest on.
+    /// </summary>
+    public class Games7aTests
+    {
+        private static readonly string[] Ids = { "bookofra", "columbus", "luckylady", "bananas", "sharky" };
+
+        /// <summary>The top row 5 5 5 1 2 wins on line 2 alone in each game.</summary>
+        private static readonly int[] LineTwoWin = { 5, 1, 3, 5, 2, 4, 5, 3, 1, 1, 4, 2, 2, 6, 7 };
+
+        private static SlotController Slot => CommonHelper.SlotController;
+
+        private static GameServer.GameDef Def(string id) => GameServer.Server.Games.First(g => g.Id == id);
+
+        private static string Text(string path) => Commands.Find(path).GetComponent<UILabel>().text;
+
+        private static bool Played(TestGame game, string clip)
+        {
+            lock (game.Log) return game.Log.Any(line => line.EndsWith("Play " + clip));
+        }
+
+        /// <summary>
+        /// A player of the game's level plays its tile from the hall, its bundle on disk.
+        /// </summary>
+        private static void Enter(TestGame game, string id)
+        {
+            var user = game.Server.AddUser(Device.Phone.Login);
+            user.Level = Def(id).MinLevel;
+            user.Exp = GameServer.Server.ExpFor(user.Level);
+            game.Start();
+            Assert.True(game.RunUntil(() => GameObject.Find("SlotsList/Grid/" + id) != null));
+            game.RunUntil(() => false, 1);
+            Directory.CreateDirectory(Path.GetDirectoryName(AsyncHttpClient.GetSlotPath(id)));
+            File.WriteAllBytes(AsyncHttpClient.GetSlotPath(id), new byte[4096]);
+            for (var tries = 0; tries < 5 && Slot == null; tries++)
+            {
+                Commands.Click("SlotsList/Grid/" + id);
+                game.RunUntil(() => Slot != null, 1);
+            }
+            Assert.True(game.RunUntil(() => Slot.SlotReelsManager.GetSlotInfo() != null && Slot.spinButton.isEnabled));
+            Recorder.Messages.Clear();
+            Slot.gameObject.AddComponent<Recorder>();
+        }
+
+        /// <summary>
+        /// Spins on the given symbols and plays the round out, each frame calling watch if given.
+        /// </summary>
+        private static void Spin(TestGame game, int[] symbols, System.Action watch = null)
+        {
+            Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled));
+            game.Server.QueueSymbols(symbols);
+            Assert.Null(Commands.Click("SpinButton"));
+            Assert.True(game.RunUntil(() =>
+            {
+                watch?.Invoke();
+                return Slot.spinButton.isEnabled;
+            }, 900));
+        }
+
+        [Fact]
+        public void EachGameSpinsShowsItsWinLineAmountAndSoundsAndItsPaytableForTheLines()
+        {
+            var sounds = new[] { ("main:spinstop", "win:3"), ("reel:stop", "win:3"), ("reel:stop", "win3"), (null, "win:3"), ("reel:stop", "win:3") };
+            var pages = new[] { ("scatter", 10, true), ("nine", 9, false), ("scatter", 13, true), (null, 0, false), ("Pay12", 12, true) };
+            for (var n = 0; n < Ids.Length; n++)
+            {
+                var id = Ids[n];
+                using (var game = new TestGame())
+                {
+                    Enter(game, id);
+                    Assert.Equal("Удачи!", Text("MainGame/InfoBox"));
+                    Spin(game, LineTwoWin);
+                    var win = (ulong)Def(id).Pays[5][3];
+                    Assert.Equal(LineTwoWin.Select(s => id + "_" + s), Enumerable.Range(0, 15).Select(cell => GameObject.Find("Reels/Reel" + cell / 3 + "/Row" + cell % 3).GetComponent<SpriteRenderer>().sprite.name));
+                    Assert.StartsWith("Выигрыш " + StringUtil.FormatMoney(win) + " кредит", Text("MainGame/InfoBox"));
+                    Assert.Equal(win, CommonHelper.SlotMenuInfoBar.Win);
+                    Assert.True(Commands.Find("Lines/Line2").GetComponent<SpriteRenderer>().enabled);
+                    Assert.Equal(new[] { "frame_2", "frame_2", "frame_2", null }, new[] { "0:0", "0:1", "0:2", "0:3" }.Select(cell => Commands.Find("Cell(" + cell + ")/Frame")?.GetComponent<SpriteRenderer>().sprite?.name));
+                    Assert.True(sounds[n].Item1 == null || Played(game, sounds[n].Item1));
+                    Assert.True(Played(game, sounds[n].Item2));
+                    Assert.Equal(id == "sharky", !Recorder.Messages.Any(m => m.StartsWith("WinMessage")));
+                    if (pages[n].Item1 != null)
+                    {
+                        var (label, symbol, perLine) = pages[n];
+                        Assert.Null(Commands.Click("InfoButton"));
+                        Assert.Equal(PayLabel(id, symbol, perLine ? 21 : 1), Text("InfoPage/" + label));
+                        Assert.Null(Commands.Click("LinesButton"));
+                        Assert.Equal(PayLabel(id, symbol, 1), Text("InfoPage/" + label));
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void EachGamesFreeSpinsRunTheirCountWithTheRunningTotalToTheEndAndCloseBeforeTheNextSpin()
+        {
+            var triggers = new[] { Grid(10, 10, 10), Grid(10, 11, 12), Grid(13, 13, 13), Grid(13, 13, 13), Grid(10, 11, 1) };
+            for (var n = 0; n < Ids.Length; n++)
+            {
+                var id = Ids[n];
+                using (var game = new TestGame())
+                {
+                    Enter(game, id);
+                    string first = null, total = null;
+                    Spin(game, triggers[n], () =>
+                    {
+                        first ??= Text("MainGame/InfoBox").StartsWith("Бесплатная игра") ? Text("MainGame/InfoBox") : null;
+                        total = Commands.Find("FreeSpinsEnd/Total") != null ? Text("FreeSpinsEnd/Total") : total;
+                    });
+                    var play = game.Server.GetUser(Device.Phone.Login).Plays[id];
+                    var spins = game.Server.RequestLog.Count(call => call.StartsWith("POST /mobile/game/freeSpin/" + id));
+                    Assert.Equal(0, play.FreeSpins);
+                    Assert.Equal(spins, Recorder.Messages.Count(m => m == "SpinStartMessage") - 1);
+                    Assert.Equal(0, spins % Def(id).FreeSpins);
+                    Assert.Equal("Бесплатная игра 1 из " + Def(id).FreeSpins, first);
+                    Assert.Equal(play.Risk, GameState.CurrentGame.TotalWinScore);
+                    Assert.Equal(StringUtil.FormatMoney(play.Risk), total);
+                    Assert.Equal((ulong)play.Risk, CommonHelper.SlotMenuInfoBar.Win);
+                    Recorder.Messages.Clear();
+                    Spin(game, LineTwoWin);
+                    Assert.Equal(new[] { "CloseFreeSpinMessage", "SpinMessage" }, Recorder.Messages.Take(2));
+                    Assert.Equal((ulong)Def(id).Pays[5][3], CommonHelper.SlotMenuInfoBar.Win);
+                }
+            }
+        }
+
+        [Fact]
+        public void EachGamesRiskIsItsRedBlackGameWithItsSounds()
+        {
+            foreach (var id in Ids)
+            {
+                using (var game = new TestGame())
+                {
+                    Enter(game, id);
+                    Spin(game, LineTwoWin);
+                    var win = GameState.CurrentGame.TotalWinScore;
+                    var screen = id == "bookofra" ? "SlotMenuGameContainer/RedBlackGame" : id + "(Clone)/DoubleGame";
+                    Slot.GetComponentsInChildren<RiskStepController>(true).First(step => Player.Screen.PathOf(step.transform).Contains(screen)).MaxDoublesCount = 1;
+                    Assert.Null(Commands.Click("DoubleButton"));
+                    Assert.True(game.RunUntil(() => Commands.Find(screen + "/RedButton") != null));
+                    Assert.Null(Commands.Find(id + "(Clone)/MainGame"));
+                    Assert.True(Played(game, "risk:wait"));
+                    Assert.Null(Commands.Click("RedButton"));
+                    Assert.True(game.RunUntil(() => Commands.Find(screen) == null, 10));
+                    var won = GameState.CurrentGame.IsDoubleWin;
+                    Assert.Equal(won ? win * 2 : 0, GameState.CurrentGame.TotalWinScore);
+                    Assert.Equal(won, Played(game, "risk:win"));
+                    Assert.NotNull(Commands.Find(id + "(Clone)/MainGame"));
+                    Assert.Equal(won, game.RunUntil(() => Slot.takeButton.isEnabled, 2));
+                    Commands.Click("TakeButton");
+                    Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A paytable row as the games' pages show it: five, four, three (and two) in a row, times the lines for a scatter.
+        /// </summary>
+        private static string PayLabel(string id, int symbol, int lines)
+        {
+            var pays = Def(id).Pays[symbol];
+            return string.Concat(Enumerable.Range(2, 4).Reverse().Where(k => pays[k] > 0).Select((k, i) => pays[k] * lines + (i == 3 ? "" : "\n")));
+        }
+
+        /// <summary>
+        /// The given symbols on the first three reels' top, middle and bottom rows, the rest from 1 to 6.
+        /// </summary>
+        private static int[] Grid(int a, int b, int c)
+        {
+            return new[] { a, 1, 2, 3, b, 4, 5, 6, c, 1, 2, 3, 4, 5, 6 };
+        }
+    }
+}
