@@ -8,11 +8,11 @@ namespace GameServer
     /// <summary>
     /// One slot machine. Symbols are 1..Symbols; Pays[symbol][n] pays n in a row (times the line bet,
     /// or the total bet for the scatter), by default scaled so that lines return about LineReturn;
-    /// Weights[symbol] is the draw weight; Supers are the bonus symbols (3+ anywhere) with the
-    /// keyword of the super game they start; 3+ Scatter start FreeSpins free spins (the super game
-    /// "freeSpins"); State 1 is new, 2 coming soon. ScatterGroup are the symbols that count as the
-    /// scatter, Triggers those whose count in TriggerCount starts the free spins (by default the
-    /// scatters, 3 or more); FreeWilds substitute in free spins; Combo pays Coef times the total bet
+    /// Weights[symbol] is the draw weight (a third for a special symbol, shared by its group); Supers
+    /// are the bonus symbols (3+ anywhere) with the keyword of the super game they start; 3+ Scatter
+    /// start FreeSpins free spins (the super game "freeSpins"); State 1 is new, 2 coming soon.
+    /// ScatterGroup are the symbols that count as the scatter, Triggers those whose count in
+    /// TriggerCount starts the free spins (by default the scatters, 3 or more); FreeWilds substitute in free spins; Combo pays Coef times the total bet
     /// with the scatter when A and B are both on the reels; Boats: in free spins the first Boat
     /// symbol launches a boat that moves a reel right each free spin, sinks on a Sinker and takes a
     /// prize for each Chest on or around it.
@@ -52,7 +52,8 @@ namespace GameServer
             ScatterGroup ??= new[] { Scatter };
             Triggers ??= ScatterGroup;
             int top = Math.Max(Symbols, Math.Max(Scatter, Wild));
-            Weights ??= Enumerable.Range(0, top + 1).Select(s => s == 0 || s > Symbols ? 0 : IsSpecial(s) ? 1 / 3.0 : 1).ToArray();
+            int Share(int s) => ScatterGroup.Contains(s) ? ScatterGroup.Length : Triggers.Contains(s) ? Triggers.Length : 1;
+            Weights ??= Enumerable.Range(0, top + 1).Select(s => s == 0 || s > Symbols ? 0 : IsSpecial(s) ? 1 / 3.0 / Share(s) : 1).ToArray();
             double sum = Weights.Sum(), unit = 0;
             for (int s = 1; s <= Symbols; s++)
             {
