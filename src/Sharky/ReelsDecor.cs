@@ -464,7 +464,8 @@ namespace Sharky
             if (scatterScore > 0)
             {
                 // With both island and ship on screen, a bonus of 5 × Bet × Lines is counted in
-                // totalScore and subtracted from the scatter amount shown for compasses.
+                // totalScore and the info bar, and subtracted from the scatter amount shown for
+                // compasses.
                 bool island = symbols.Any(x => x == ISLAND);
                 bool ship   = symbols.Any(x => x == SHIP);
             
@@ -473,6 +474,7 @@ namespace Sharky
                     ulong reward = (ulong) (5 * GameState.CurrentGame.Bet * GameState.CurrentGame.Lines);
                     totalScore += reward;
                     scatterScore  -= reward;
+                    CommonHelper.SlotMenuInfoBar.Win = totalScore;
                 }
 
                 int compassCount = symbols.Count(x => x == COMPASS);

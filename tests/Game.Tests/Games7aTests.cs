@@ -25,6 +25,10 @@ namespace Game.Tests
 
         private static string Text(string path) => Commands.Find(path).GetComponent<UILabel>().text;
 
+        private static string[] Reels() => Enumerable.Range(0, 15).Select(cell => GameObject.Find("Reels/Reel" + cell / 3 + "/Row" + cell % 3).GetComponent<SpriteRenderer>().sprite.name).ToArray();
+
+        private static int Count(TestGame game, string call) => game.Server.RequestLog.Count(line => line.StartsWith("POST /mobile/game/" + call));
+
         private static bool Played(TestGame game, string clip)
         {
             lock (game.Log) return game.Log.Any(line => line.EndsWith("Play " + clip));
@@ -61,11 +65,12 @@ namespace Game.Tests
             Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled));
             game.Server.QueueSymbols(symbols);
             Assert.Null(Commands.Click("SpinButton"));
-            Assert.True(game.RunUntil(() =>
+            var ok = game.RunUntil(() =>
             {
                 watch?.Invoke();
                 return Slot.spinButton.isEnabled;
-            }, 900));
+            }, 900);
+            Assert.True(ok);
         }
 
         [Fact]
@@ -82,7 +87,7 @@ namespace Game.Tests
                     Assert.Equal("Удачи!", Text("MainGame/InfoBox"));
                     Spin(game, LineTwoWin);
                     var win = (ulong)Def(id).Pays[5][3];
-                    Assert.Equal(LineTwoWin.Select(s => id + "_" + s), Enumerable.Range(0, 15).Select(cell => GameObject.Find("Reels/Reel" + cell / 3 + "/Row" + cell % 3).GetComponent<SpriteRenderer>().sprite.name));
+                    Assert.Equal(LineTwoWin.Select(s => id + "_" + s), Reels());
                     Assert.StartsWith("Выигрыш " + StringUtil.FormatMoney(win) + " кредит", Text("MainGame/InfoBox"));
                     Assert.Equal(win, CommonHelper.SlotMenuInfoBar.Win);
                     Assert.True(Commands.Find("Lines/Line2").GetComponent<SpriteRenderer>().enabled);
@@ -161,6 +166,122 @@ namespace Game.Tests
                     Commands.Click("TakeButton");
                     Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
                 }
+            }
+        }
+
+        [Fact]
+        public void FreeSpinsStartOnEachGamesScatterCountAndARetriggerOnTheLastOneAddsItsCount()
+        {
+            var below = new[] { Grid(10, 10, 1), Grid(11, 12, 1), Grid(13, 13, 1), Grid(13, 13, 1), Grid(10, 11, 10) };
+            var triggers = new[] { Grid(10, 10, 10), Grid(10, 11, 12), Grid(13, 13, 13), Grid(13, 13, 13), Grid(10, 11, 1) };
+            for (var n = 0; n < Ids.Length; n++)
+            {
+                var id = Ids[n];
+                var count = Def(id).FreeSpins;
+                using (var game = new TestGame())
+                {
+                    Enter(game, id);
+                    Spin(game, below[n]);
+                    Assert.Equal(0, Count(game, "freeSpin/"));
+                    Assert.DoesNotContain("Бесплатная", Text("MainGame/InfoBox"));
+                    var blanks = Enumerable.Repeat(Grid(1, 2, 3), count - 1);
+                    foreach (var grid in blanks.Append(triggers[n]).Concat(blanks).Prepend(triggers[n]))
+                    {
+                        game.Server.QueueSymbols(grid);
+                    }
+                    string counter = null;
+                    bool starsShown = false, starsHidden = false;
+                    Spin(game, Grid(1, 2, 3), () =>
+                    {
+                        counter = Text("MainGame/InfoBox") == "Бесплатная игра " + (count + 1) + " из " + 2 * count ? Text("MainGame/InfoBox") : counter;
+                        var stars = Slot.GetComponentsInChildren<SpriteRenderer>().Where(r => r.name == "Stars").Select(r => r.sprite?.name).ToList();
+                        starsShown |= stars.Count == 15 && stars.All(name => name == "stars:show");
+                        starsHidden |= starsShown && stars.All(name => name == "stars:hide");
+                    });
+                    Assert.Equal(2 * count, Count(game, "freeSpin/"));
+                    Assert.NotNull(counter);
+                    Assert.Equal(id == "luckylady", starsShown && starsHidden);
+                    Assert.Equal(game.Server.GetUser(Device.Phone.Login).Plays[id].Risk, GameState.CurrentGame.TotalWinScore);
+                    Assert.Equal((ulong)GameState.CurrentGame.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
+                }
+            }
+        }
+
+        [Fact]
+        public void BookOfRasBookPicksTheSymbolThatExpandsOverItsReelsAndPaysOnEveryLine()
+        {
+            using (var game = new TestGame())
+            {
+                Enter(game, "bookofra");
+                var user = game.Server.GetUser(Device.Phone.Login);
+                int wild = 0;
+                bool book = false, drawn = false, expanded = false;
+                Spin(game, Grid(10, 10, 10), () =>
+                {
+                    if (wild == 0 && user.Plays.TryGetValue("bookofra", out var play) && play.WildBonus > 0)
+                    {
+                        wild = play.WildBonus;
+                        int f = wild % 9 + 1, g = f % 9 + 1;
+                        game.Server.QueueSymbols(wild, f, g, wild, g, f, wild, f, g, f, g, f, g, f, g);
+                    }
+                    book |= Commands.Find("Book/Icon")?.GetComponent<SpriteRenderer>().sprite?.name == "book_" + wild;
+                    drawn |= Reels().Contains("bookofra_wild_" + wild);
+                    expanded |= Enumerable.Range(0, 9).All(cell => Commands.Find("Cell(" + cell % 3 + ":" + cell / 3 + ")/Animation")?.GetComponent<SpriteRenderer>().sprite?.name == wild + ":freegame");
+                });
+                Assert.True(book && drawn && expanded);
+                Assert.True(user.Plays["bookofra"].Risk >= Def("bookofra").Pays[wild][3] * 21);
+                Assert.Equal(user.Plays["bookofra"].Risk, GameState.CurrentGame.TotalWinScore);
+                Spin(game, LineTwoWin);
+                Assert.Equal(LineTwoWin.Select(s => "bookofra_" + s), Reels());
+            }
+        }
+
+        [Fact]
+        public void ColumbusShipsAreWildInItsFreeSpins()
+        {
+            using (var game = new TestGame())
+            {
+                Enter(game, "columbus");
+                int[] wilds = { 1, 4, 5, 11, 5, 6, 1, 6, 4, 2, 4, 5, 3, 5, 6 };
+                game.Server.QueueSymbols(Grid(10, 11, 12));
+                var drawn = false;
+                double paid = 0;
+                Spin(game, wilds, () =>
+                {
+                    drawn |= Reels()[3] == "columbus_wild_11";
+                    paid = GameState.CurrentGame.ReelSymbols.SequenceEqual(wilds) && GameState.CurrentGame.LinesScore.TryGetValue(2, out var score) ? score : paid;
+                });
+                Assert.True(drawn);
+                Assert.Equal(Def("columbus").Pays[1][3], paid);
+                Spin(game, LineTwoWin);
+                Assert.Equal(LineTwoWin.Select(s => "columbus_" + s), Reels());
+            }
+        }
+
+        [Fact]
+        public void SharkysBoatSailsAReelRightTakesTheChestsAroundItAndSinksOnASharkAndIslandWithShipPays()
+        {
+            using (var game = new TestGame())
+            {
+                Enter(game, "sharky");
+                Spin(game, Grid(10, 11, 10));
+                Assert.Equal(5 * 21, GameState.CurrentGame.TotalWinScore);
+                Assert.Equal(5UL * 21, CommonHelper.SlotMenuInfoBar.Win);
+                game.Server.QueueSymbols(1, 10, 2, 3, 11, 4, 5, 6, 1, 1, 2, 3, 4, 5, 6);
+                game.Server.QueueSymbols(1, 2, 3, 4, 7, 5, 7, 1, 2, 3, 4, 5, 1, 2, 3);
+                game.Server.QueueSymbols(1, 2, 3, 4, 5, 6, 7, 13, 7, 1, 2, 3, 4, 5, 6);
+                for (var n = 0; n < 7; n++)
+                {
+                    game.Server.QueueSymbols(Grid(1, 2, 3));
+                }
+                var chests = new System.Collections.Generic.HashSet<string>();
+                Spin(game, Grid(1, 2, 3), () => chests.UnionWith(Slot.GetComponentsInChildren<UILabel>().Where(l => l.name == "Chest" && l.enabled && l.text != "").Select(l => l.transform.parent.name)));
+                Assert.Equal(new[] { "Cell(0:2)", "Cell(1:1)" }, chests.OrderBy(c => c));
+                Assert.Equal(2, game.Log.Count(line => line.EndsWith("Play freespin:chest")));
+                Assert.True(Played(game, "freespin:sharky"));
+                var play = game.Server.GetUser(Device.Phone.Login).Plays["sharky"];
+                Assert.Empty(play.Boats);
+                Assert.Equal(play.Risk, GameState.CurrentGame.TotalWinScore);
             }
         }
 
