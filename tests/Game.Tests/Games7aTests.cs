@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Core.Server;
@@ -18,6 +20,9 @@ namespace Game.Tests
 
         /// <summary>The top row 5 5 5 1 2 wins on line 2 alone in each game.</summary>
         private static readonly int[] LineTwoWin = { 5, 1, 3, 5, 2, 4, 5, 3, 1, 1, 4, 2, 2, 6, 7 };
+
+        /// <summary>Each game's free-spin trigger: its scatters, or Sharky's island and ship.</summary>
+        private static readonly int[][] Triggers = { Grid(10, 10, 10), Grid(10, 11, 12), Grid(13, 13, 13), Grid(13, 13, 13), Grid(10, 11, 1) };
 
         private static SlotController Slot => CommonHelper.SlotController;
 
@@ -60,17 +65,16 @@ namespace Game.Tests
         /// <summary>
         /// Spins on the given symbols and plays the round out, each frame calling watch if given.
         /// </summary>
-        private static void Spin(TestGame game, int[] symbols, System.Action watch = null)
+        private static void Spin(TestGame game, int[] symbols, Action watch = null)
         {
             Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled));
             game.Server.QueueSymbols(symbols);
             Assert.Null(Commands.Click("SpinButton"));
-            var ok = game.RunUntil(() =>
+            Assert.True(game.RunUntil(() =>
             {
                 watch?.Invoke();
                 return Slot.spinButton.isEnabled;
-            }, 900);
-            Assert.True(ok);
+            }, 900));
         }
 
         [Fact]
@@ -110,7 +114,6 @@ namespace Game.Tests
         [Fact]
         public void EachGamesFreeSpinsRunTheirCountWithTheRunningTotalToTheEndAndCloseBeforeTheNextSpin()
         {
-            var triggers = new[] { Grid(10, 10, 10), Grid(10, 11, 12), Grid(13, 13, 13), Grid(13, 13, 13), Grid(10, 11, 1) };
             for (var n = 0; n < Ids.Length; n++)
             {
                 var id = Ids[n];
@@ -118,13 +121,13 @@ namespace Game.Tests
                 {
                     Enter(game, id);
                     string first = null, total = null;
-                    Spin(game, triggers[n], () =>
+                    Spin(game, Triggers[n], () =>
                     {
                         first ??= Text("MainGame/InfoBox").StartsWith("Бесплатная игра") ? Text("MainGame/InfoBox") : null;
                         total = Commands.Find("FreeSpinsEnd/Total") != null ? Text("FreeSpinsEnd/Total") : total;
                     });
                     var play = game.Server.GetUser(Device.Phone.Login).Plays[id];
-                    var spins = game.Server.RequestLog.Count(call => call.StartsWith("POST /mobile/game/freeSpin/" + id));
+                    var spins = Count(game, "freeSpin/");
                     Assert.Equal(0, play.FreeSpins);
                     Assert.Equal(spins, Recorder.Messages.Count(m => m == "SpinStartMessage") - 1);
                     Assert.Equal(0, spins % Def(id).FreeSpins);
@@ -173,7 +176,6 @@ namespace Game.Tests
         public void FreeSpinsStartOnEachGamesScatterCountAndARetriggerOnTheLastOneAddsItsCount()
         {
             var below = new[] { Grid(10, 10, 1), Grid(11, 12, 1), Grid(13, 13, 1), Grid(13, 13, 1), Grid(10, 11, 10) };
-            var triggers = new[] { Grid(10, 10, 10), Grid(10, 11, 12), Grid(13, 13, 13), Grid(13, 13, 13), Grid(10, 11, 1) };
             for (var n = 0; n < Ids.Length; n++)
             {
                 var id = Ids[n];
@@ -185,7 +187,7 @@ namespace Game.Tests
                     Assert.Equal(0, Count(game, "freeSpin/"));
                     Assert.DoesNotContain("Бесплатная", Text("MainGame/InfoBox"));
                     var blanks = Enumerable.Repeat(Grid(1, 2, 3), count - 1);
-                    foreach (var grid in blanks.Append(triggers[n]).Concat(blanks).Prepend(triggers[n]))
+                    foreach (var grid in blanks.Append(Triggers[n]).Concat(blanks).Prepend(Triggers[n]))
                     {
                         game.Server.QueueSymbols(grid);
                     }
@@ -274,7 +276,7 @@ namespace Game.Tests
                 {
                     game.Server.QueueSymbols(Grid(1, 2, 3));
                 }
-                var chests = new System.Collections.Generic.HashSet<string>();
+                var chests = new HashSet<string>();
                 Spin(game, Grid(1, 2, 3), () => chests.UnionWith(Slot.GetComponentsInChildren<UILabel>().Where(l => l.name == "Chest" && l.enabled && l.text != "").Select(l => l.transform.parent.name)));
                 Assert.Equal(new[] { "Cell(0:2)", "Cell(1:1)" }, chests.OrderBy(c => c));
                 Assert.Equal(2, game.Log.Count(line => line.EndsWith("Play freespin:chest")));
@@ -286,7 +288,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A paytable row as the games' pages show it: five, four, three (and two) in a row, times the lines for a scatter.
+        /// A paytable row as the games' pages show it: five, four, three (and two) in a row, times
+        /// the lines for a scatter.
         /// </summary>
         private static string PayLabel(string id, int symbol, int lines)
         {
@@ -295,7 +298,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The given symbols on the first three reels' top, middle and bottom rows, the rest from 1 to 6.
+        /// The given symbols on the first three reels' top, middle and bottom rows, the rest from 1
+        /// to 6.
         /// </summary>
         private static int[] Grid(int a, int b, int c)
         {
