@@ -18,6 +18,7 @@ namespace Player
             RegisterCashbox();
             RegisterSlot();
             RegisterGames8c();
+            RegisterGames7a();
         }
 
         /// <summary>
