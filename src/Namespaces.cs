@@ -10,3 +10,4 @@ namespace UnitySlot.Model { }
 namespace UnitySlot.Monobeh { }
 namespace ServerClientCommon { }
 namespace SweetLife { }
+namespace Sharky { }
