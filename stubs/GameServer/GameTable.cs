@@ -10,7 +10,9 @@ namespace GameServer
     /// or the total bet for the scatter), by default scaled so that lines return about LineReturn;
     /// Weights[symbol] is the draw weight; Supers are the bonus symbols (3+ anywhere) with the
     /// keyword of the super game they start; 3+ Scatter start FreeSpins free spins (the super game
-    /// "freeSpins"); State 1 is new, 2 coming soon.
+    /// "freeSpins"); Middle lines also win on the three middle reels (length 0); Multipliers, drawn
+    /// evenly, fill the last reel, whose value on a line multiplies its win on the first four reels
+    /// (from the left); State 1 is new, 2 coming soon.
     /// </summary>
     public sealed class GameDef
     {
@@ -25,6 +27,8 @@ namespace GameServer
         public int Wild { get; set; }
         public bool Expanding { get; set; }
         public bool Door { get; set; }
+        public bool Middle { get; set; }
+        public int[] Multipliers { get; set; }
         public int BonusPicks { get; set; } = 5;
         public int MaxLines { get; set; } = 21;
         public int ExpMultiplier { get; set; } = 1;
@@ -72,7 +76,7 @@ namespace GameServer
         {
             new GameDef { Id = "gnome", Title = "Gnome", MinLevel = 1, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "bookofra", Title = "Book of Ra", MinLevel = 1, Scatter = 10, FreeSpins = 10, Expanding = true, State = 1 },
-            new GameDef { Id = "justjewels", Title = "Just Jewels", MinLevel = 1, Symbols = 8, Scatter = 8 },
+            new GameDef { Id = "justjewels", Title = "Just Jewels", MinLevel = 1, Symbols = 8, Scatter = 8, Middle = true },
             new GameDef { Id = "angel", Title = "Angel", MinLevel = 1, Scatter = 10, FreeSpins = 10, Wild = 11, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "sizzlinghotdeluxe", Title = "Sizzling Hot Deluxe", MinLevel = 2, Symbols = 8, Scatter = 8 },
             new GameDef { Id = "columbus", Title = "Columbus", MinLevel = 3, Symbols = 12, Scatter = 10, FreeSpins = 10 },
@@ -81,7 +85,8 @@ namespace GameServer
             new GameDef { Id = "bananas", Title = "Bananas", MinLevel = 5, Symbols = 13, Scatter = 13, FreeSpins = 45 },
             new GameDef { Id = "sharky", Title = "Sharky", MinLevel = 6, Symbols = 13, Scatter = 12, FreeSpins = 10 },
             new GameDef { Id = "oliversbar", Title = "Oliver's Bar", MinLevel = 7, Symbols = 15, Scatter = 15, FreeSpins = 20 },
-            new GameDef { Id = "secretelixir", Title = "Secret Elixir", MinLevel = 8, Symbols = 12, Scatter = 12, FreeSpins = 12 },
+            new GameDef { Id = "secretelixir", Title = "Secret Elixir", MinLevel = 8, Symbols = 12, Scatter = 12, FreeSpins = 12,
+                Multipliers = new[] { 1, 1, 1, 1, 1, 1, 1, 2, 3, 5, 10, 20 } },
             new GameDef { Id = "dolphins", Title = "Dolphins", MinLevel = 9, Symbols = 13, Scatter = 13, FreeSpins = 15 },
             new GameDef { Id = "bigrobbery", Title = "Big Robbery", MinLevel = 10, Symbols = 13, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "island", Title = "Island", MinLevel = 11, Supers = new[] { (9, "door") } },

@@ -31,8 +31,9 @@ namespace GameServer
 
     /// <summary>
     /// Cells are column-major (cell = reel * 3 + row). A line wins with 3+ equal symbols from the left
-    /// (length +n), else from the right (length -n). Each win goes to the balance at once and stays at
-    /// risk for the double until the next spin.
+    /// (length +n), else from the right (length -n), else, where the game has it, on the three middle
+    /// reels (length 0). Each win goes to the balance at once and stays at risk for the double until
+    /// the next spin.
     /// </summary>
     public sealed partial class Server
     {
@@ -104,8 +105,8 @@ namespace GameServer
             var symbols = preset ? presets.Dequeue() : new int[15];
             for (int i = 0; i < 15 && !preset; i++)
             {
-                do symbols[i] = Draw(g.Weights);
-                while (i % 3 > 0 && g.IsSpecial(symbols[i]) && Enumerable.Range(i - i % 3, i % 3).Any(j => symbols[j] == symbols[i]));
+                do symbols[i] = i >= 12 && g.Multipliers != null ? g.Multipliers[random.Next(g.Multipliers.Length)] : Draw(g.Weights);
+                while (i % 3 > 0 && i < 12 && g.IsSpecial(symbols[i]) && Enumerable.Range(i - i % 3, i % 3).Any(j => symbols[j] == symbols[i]));
             }
             var cells = (int[])symbols.Clone();
             var wilds = new List<int>();
@@ -121,10 +122,10 @@ namespace GameServer
             for (int line = 1; line <= p.Lines; line++)
             {
                 var (symbol, length) = LineWin(g, cells, Lines[line - 1]);
-                if (length == 0) continue;
+                if (symbol == 0) continue;
                 winLines.Add(line);
                 lengths.Add(length);
-                scores.Add(g.Pays[symbol][Math.Abs(length)] * p.BetLine);
+                scores.Add(g.Pays[symbol][Math.Max(3, Math.Abs(length))] * p.BetLine * (g.Multipliers != null ? cells[12 + Lines[line - 1][4]] : 1));
             }
             int scatters = g.Scatter > 0 ? symbols.Count(s => s == g.Scatter) : 0;
             double scatterScore = scatters >= 3 ? g.Pays[g.Scatter][Math.Min(scatters, 5)] * p.TotalBet : 0;
@@ -201,18 +202,19 @@ namespace GameServer
 
         static (int Symbol, int Length) LineWin(GameDef g, int[] cells, int[] rows)
         {
-            var line = Enumerable.Range(0, 5).Select(r => cells[r * 3 + rows[r]]).ToArray();
+            var line = Enumerable.Range(0, g.Multipliers != null ? 4 : 5).Select(r => cells[r * 3 + rows[r]]).ToArray();
             int left = Run(g, line, 0, 1, out int ls);
-            if (left >= 3) return (ls, left);
+            if (left >= 3 || g.Multipliers != null) return left >= 3 ? (ls, left) : (0, 0);
             int right = Run(g, line, 4, -1, out int rs);
-            return right >= 3 ? (rs, -right) : (0, 0);
+            if (right >= 3) return (rs, -right);
+            return g.Middle && Run(g, line.Skip(1).Take(3).ToArray(), 0, 1, out int ms) == 3 ? (ms, 0) : (0, 0);
         }
 
         static int Run(GameDef g, int[] line, int start, int step, out int symbol)
         {
             symbol = 0;
             int n = 0;
-            for (int i = start; i >= 0 && i < 5; i += step, n++)
+            for (int i = start; i >= 0 && i < line.Length; i += step, n++)
             {
                 int s = line[i];
                 if (s == g.Scatter) break;
