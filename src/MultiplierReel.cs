@@ -264,11 +264,11 @@ public class MultiplierReel : MonoBehaviour
     void SetIconMessage(int index)
     {
         // Only indexes above 11 belong to the last reel. They stop the random refills and queue
-        // the real symbol for the next LateUpdate.
+        // the real symbol for the next LateUpdate: the k-th icon set lands on row 2 - k.
         if (index > 11)
         {
             spinEnd = true;
-            indexSet = index;
+            indexSet = index / 3 * 3 + 2 - index % 3;
             iconHasSet = true;
         }
     }

@@ -5,10 +5,10 @@ using UnitySlot;
 
 /// <summary>
 /// Draws and spins the slot's five reels under CurrentSlotInfo.reels. A reel is a ring of five
-/// icons a unit apart moving down, the middle three visible (rows 0 to 2, top down). Stopping, it
-/// takes the symbols of GameState.CurrentGame.ReelSymbols as they come round, the bottom row's
-/// first, sends SetIconMessage(reel * 3 + k) for the k-th of them, and settles with
-/// StopReelMessage(reel).
+/// icons a unit apart moving down, its children from the bottom up, the middle three visible (rows
+/// 0 to 2, top down). Stopping, it takes the symbols of GameState.CurrentGame.ReelSymbols as they
+/// come round, the bottom row's first, sends SetIconMessage(reel * 3 + k) for the k-th of them, and
+/// settles with StopReelMessage(reel).
 /// </summary>
 public class SlotReelsManager : MonoBehaviour
 {
@@ -111,14 +111,14 @@ public class SlotReelsManager : MonoBehaviour
             {
                 var icon = new GameObject();
                 icon.transform.SetParent(reelObject.transform, false);
-                icon.transform.localPosition = new Vector3(0, RingSize / 2 - k, 0);
+                icon.transform.localPosition = new Vector3(0, k - RingSize / 2, 0);
                 icon.AddComponent<SpriteRenderer>().sprite = Icon(Random.Range(1, icons.Length + 1));
                 icon.AddComponent<SlotAnimationPlayer>();
                 reel.Ring[k] = icon.transform;
             }
             for (var row = 0; row < RowCount; row++)
             {
-                reel.Rows[row] = reel.Ring[row + 1].GetComponent<SpriteRenderer>();
+                reel.Rows[row] = reel.Ring[RowCount - row].GetComponent<SpriteRenderer>();
             }
             reels.Add(reel);
             ShowWindow(reel);
