@@ -22,23 +22,23 @@ namespace Game.Tests
         private static readonly int[] ThreeNines = { 9, 1, 2, 3, 9, 4, 5, 6, 9, 1, 2, 3, 4, 5, 6 };
         private static readonly int[] FiveNines = { 9, 1, 2, 9, 3, 4, 9, 5, 6, 9, 7, 8, 9, 1, 2 };
 
-        private static SlotController Slot => CommonHelper.SlotController;
+        internal static SlotController Slot => CommonHelper.SlotController;
 
-        private static CurrentGameState Round => GameState.CurrentGame;
+        internal static CurrentGameState Round => GameState.CurrentGame;
 
-        private static void Click(string name) => Assert.Null(Commands.Click(name));
+        internal static void Click(string name) => Assert.Null(Commands.Click(name));
 
-        private static bool Shown(string path) => Commands.Find(path) != null;
+        internal static bool Shown(string path) => Commands.Find(path) != null;
 
-        private static GameServer.Play Server(TestGame game, string id) => game.Server.GetUser(Device.Phone.Login).Plays[id];
+        internal static GameServer.Play Server(TestGame game, string id) => game.Server.GetUser(Device.Phone.Login).Plays[id];
 
-        private static int Requests(TestGame game, string path) => game.Server.RequestLog.Count(call => call.StartsWith("POST " + path));
+        internal static int Requests(TestGame game, string path) => game.Server.RequestLog.Count(call => call.StartsWith("POST " + path));
 
         /// <summary>
         /// Logs in, puts the slot's bundle on disk and plays its tile from the hall (or, for a
         /// slot not yet in the hall, loads it as the tile would).
         /// </summary>
-        private static void Enter(TestGame game, string id, bool fromHall = true)
+        internal static void Enter(TestGame game, string id, bool fromHall = true)
         {
             game.Start();
             Assert.True(game.RunUntil(() => GameObject.Find("SlotsList/Grid/" + id) != null));
@@ -65,7 +65,7 @@ namespace Game.Tests
         /// Spins (on the given symbols) and plays the round out, picking in any bonus game that
         /// opens, until the spin button is back.
         /// </summary>
-        private static void Spin(TestGame game, params int[] symbols)
+        internal static void Spin(TestGame game, params int[] symbols)
         {
             Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled));
             if (symbols.Length > 0)
@@ -76,7 +76,7 @@ namespace Game.Tests
             Settle(game);
         }
 
-        private static void Settle(TestGame game)
+        internal static void Settle(TestGame game)
         {
             while (true)
             {
@@ -99,7 +99,7 @@ namespace Game.Tests
                 && button.isEnabled && button.GetComponent<Collider>().enabled);
         }
 
-        private static string[] Reels()
+        internal static string[] Reels()
         {
             return Enumerable.Range(0, 15).Select(cell => GameObject.Find("Reels/Reel" + cell / 3 + "/Row" + cell % 3).GetComponent<SpriteRenderer>().sprite.name).ToArray();
         }
