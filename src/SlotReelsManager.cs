@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnitySlot;
 
@@ -111,17 +112,12 @@ public class SlotReelsManager : MonoBehaviour
             {
                 var icon = new GameObject();
                 icon.transform.SetParent(reelObject.transform, false);
-                icon.transform.localPosition = new Vector3(0, k - RingSize / 2, 0);
                 icon.AddComponent<SpriteRenderer>().sprite = Icon(Random.Range(1, icons.Length + 1));
                 icon.AddComponent<SlotAnimationPlayer>();
                 reel.Ring[k] = icon.transform;
             }
-            for (var row = 0; row < RowCount; row++)
-            {
-                reel.Rows[row] = reel.Ring[RowCount - row].GetComponent<SpriteRenderer>();
-            }
+            Lay(reel);
             reels.Add(reel);
-            ShowWindow(reel);
         }
         RedrawReels();
     }
@@ -131,6 +127,7 @@ public class SlotReelsManager : MonoBehaviour
         AnimateBonusCells(false, new List<int>());
         foreach (var reel in reels)
         {
+            Lay(reel);
             reel.Spinning = true;
             reel.Pending = null;
             reel.Placed = 0;
@@ -210,6 +207,25 @@ public class SlotReelsManager : MonoBehaviour
         renderer.sprite = Icon(reel.Pending.Dequeue());
         reel.Rows[RowCount - 1 - k] = renderer;
         BroadcastMessage("SetIconMessage", r * RowCount + k, SendMessageOptions.DontRequireReceiver);
+    }
+
+    /// <summary>
+    /// Puts a reel's icons back in their places at rest, a unit apart from the bottom up, the rows
+    /// showing what they showed (a game script may have moved the icons).
+    /// </summary>
+    private static void Lay(Reel reel)
+    {
+        var shown = reel.Rows.Select(row => row != null ? row.sprite : null).ToArray();
+        for (var k = 0; k < RingSize; k++)
+        {
+            reel.Ring[k].localPosition = new Vector3(0, k - RingSize / 2, 0);
+        }
+        for (var row = 0; row < RowCount; row++)
+        {
+            reel.Rows[row] = reel.Ring[RowCount - row].GetComponent<SpriteRenderer>();
+            reel.Rows[row].sprite = shown[row] ?? reel.Rows[row].sprite;
+        }
+        ShowWindow(reel);
     }
 
     private static void ShowWindow(Reel reel)

@@ -174,11 +174,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SecretElixirsBottleOnALineMultipliesItsWinAndTheFifthReelShowsTheBottlesOfItsCells()
+        public void SecretElixirsBottleOnALineMultipliesItsWinAndTheFifthReelShowsTheBottlesOfItsCellsAfterTheFreeGamesIntroToo()
         {
             using (var game = new TestGame())
             {
                 Play(game, "secretelixir");
+                Spin(game, Scatters(12, 3));
                 Spin(game, Grid("5,1,3,5,2,4,5,3,1,1,4,2,5,1,3"));
                 Assert.Equal(GameServer.Server.Games.First(g => g.Id == "secretelixir").Pays[5][3] * 5, Round.LinesScore[2]);
                 Assert.Equal(new[] { "x5", "x5", "x5", "5:multiplier" }, new[] { 0, 3, 6 }.Select(cell => Sprite("Cell" + cell + "/multiplierRenderer")).Append(Sprite("Cell12/Animation")));
