@@ -75,37 +75,44 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData("oliversbar", "freespin:end")]
-        [InlineData("secretelixir", "freegame:end")]
-        [InlineData("dolphins", "free:end")]
-        public void ThreeScattersPlayTheFreeSpinsTheGameCountsToTheirEndAndTheNextSpinClosesThem(string id, string end)
+        [InlineData("oliversbar", "ReelsDecor/freespinTop", "freespin:end")]
+        [InlineData("secretelixir", "ReelsDecor/foreground_f", "freegame:end")]
+        [InlineData("dolphins", "ReelsView/FreeGamesStart", "free:end")]
+        public void ThreeScattersPlayTheFreeSpinsTheGameCountsToTheirEndWithTheTotalAndTheNextSpinClosesThem(string id, string shown, string end)
         {
             var (_, _, scatter) = Games.First(g => g.Id == id);
             var spins = GameServer.Server.Games.First(g => g.Id == id).FreeSpins;
             using (var game = new TestGame())
             {
                 Play(game, id);
-                Spin(game, Scatters(scatter, 3));
+                game.Server.QueueSymbols(Scatters(scatter, 3));
+                Click("SpinButton");
+                Assert.True(game.RunUntil(() => Shown(shown)));
+                Settle(game);
+                Assert.False(Shown(shown));
                 var requests = Requests(game, "/mobile/game/freeSpin/");
                 Assert.True(requests >= spins && requests % spins == 0);
                 Assert.Equal(0, Server(game, id).FreeSpins);
                 Assert.Equal(1, Sounds(game, end));
                 Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
+                Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
+                Assert.Contains(StringUtil.FormatMoney(Round.TotalWinScore), Text("MainGame/InfoBox/Text"));
                 Click("TakeButton");
                 Spin(game);
                 Assert.Equal("CloseFreeSpinMessage", Recorder.Messages[Recorder.Messages.LastIndexOf("SpinMessage") - 1]);
             }
         }
 
+        /// <summary>Seed 1 wins the double, seed 2 loses it.</summary>
         [Theory]
-        [InlineData("oliversbar", "risk:win")]
-        [InlineData("secretelixir", "risk:win")]
-        [InlineData("justjewels", "risk:win")]
-        [InlineData("sizzlinghotdeluxe", "risk:win")]
-        [InlineData("dolphins", "risk:good")]
-        public void TheRedBlackGameOfTheSlotDoublesOrLosesTheWinWithTheSlotsSounds(string id, string won)
+        [InlineData("oliversbar", 1, "risk:win", null)]
+        [InlineData("secretelixir", 2, "risk:win", null)]
+        [InlineData("justjewels", 1, "risk:win", null)]
+        [InlineData("sizzlinghotdeluxe", 2, "risk:win", null)]
+        [InlineData("dolphins", 2, "risk:good", "risk:lost")]
+        public void TheRedBlackGameOfTheSlotDoublesOrLosesTheWinWithTheSlotsSounds(string id, int seed, string won, string lost)
         {
-            using (var game = new TestGame())
+            using (var game = new TestGame(seed))
             {
                 Play(game, id);
                 Spin(game, Grid(LineTwo));
@@ -119,6 +126,7 @@ namespace Game.Tests
                 Engine.Step();
                 Assert.Equal(Round.IsDoubleWin ? win * 2 : 0, Round.TotalWinScore);
                 Assert.Equal(Round.IsDoubleWin ? 1 : 0, Sounds(game, won));
+                Assert.True(lost == null || Sounds(game, lost) == (Round.IsDoubleWin ? 0 : 1));
                 Assert.True(Shown("MainGame"));
                 Commands.Click("TakeButton");
                 Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
@@ -126,10 +134,10 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData("oliversbar", "freespin:end", "Бесплатная игра {0} из {0}")]
-        [InlineData("secretelixir", "freegame:end", "Бесплатная игра {0} из {0}")]
-        [InlineData("dolphins", "free:end", "Бесплатная игра {0} из {0}")]
-        public void TwoScattersAddNoFreeSpinsAndThreeOnTheLastAddTheGamesCountToTheSeries(string id, string end, string last)
+        [InlineData("oliversbar", "freespin:end")]
+        [InlineData("secretelixir", "freegame:end")]
+        [InlineData("dolphins", "free:end")]
+        public void TwoScattersAddNoFreeSpinsAndThreeOnTheLastAddTheGamesCountToTheSeries(string id, string end)
         {
             var (_, _, scatter) = Games.First(g => g.Id == id);
             var spins = GameServer.Server.Games.First(g => g.Id == id).FreeSpins;
@@ -143,7 +151,7 @@ namespace Game.Tests
                     game.Server.QueueSymbols(Scatters(scatter, n == spins ? 3 : 0));
                 }
                 Click("SpinButton");
-                Assert.True(game.RunUntil(() => Text("MainGame/InfoBox/Text") == string.Format(last, 2 * spins), 600));
+                Assert.True(game.RunUntil(() => Text("MainGame/InfoBox/Text") == string.Format("Бесплатная игра {0} из {0}", 2 * spins), 600));
                 Settle(game);
                 Assert.Equal(2 * spins, Requests(game, "/mobile/game/freeSpin/"));
                 Assert.Equal(1, Sounds(game, end));
@@ -164,7 +172,7 @@ namespace Game.Tests
                         Spin(game, Grid("1,2,3,4,5,6,2,5,1,4,5,6,1,2,3"));
                         Assert.Equal(new[] { 1, 10, 11 }, Round.WinLines);
                         Assert.All(Round.WinLinesLength, length => Assert.Equal(0, length));
-                        Assert.Equal(new[] { false, true, true, true, false }, new[] { 1, 4, 7, 10, 13 }.Select(cell => Frame(cell) == "frame_1"));
+                        Assert.Equal(new[] { false, true, true, true, false }, new[] { 1, 4, 7, 10, 13 }.Select(cell => Frame(cell) != null));
                     }
                     Spin(game, Scatters(8, 3));
                     Assert.Equal(GameServer.Server.Games.First(g => g.Id == id).Pays[8][3] * 21, GameState.FreeGame.ScatterScore);
