@@ -16,12 +16,14 @@ namespace Player
     /// </summary>
     public static partial class Scenes
     {
+        private const string FreeSpinOf = "Бесплатная игра {0} из {1}";
+
         private static void RegisterGames7b()
         {
             Engine.RegisterPrefab("oliversbar", OliversBar);
             Engine.RegisterPrefab("secretelixir", SecretElixir);
-            Engine.RegisterPrefab("justjewels", () => Jewels<JustJewels.ReelsDecor, JustJewels.WinningIcon, JustJewels.RiskSoundControler>("justjewels", "win:", "scatter:0", "scatter:1", "scatter:2", "scatter:3", "scatter:4"));
-            Engine.RegisterPrefab("sizzlinghotdeluxe", () => Jewels<SizzlingHotDeluxe.ReelsDecor, SizzlingHotDeluxe.WinningIcon, SizzlingHotDeluxe.RiskSoundControler>("sizzlinghotdeluxe", "win"));
+            Engine.RegisterPrefab("justjewels", () => Jewels<JustJewels.ReelsDecor, JustJewels.WinningIcon, JustJewels.RiskSoundControler>("justjewels", "win:", null, "scatter:0", "scatter:1", "scatter:2", "scatter:3", "scatter:4"));
+            Engine.RegisterPrefab("sizzlinghotdeluxe", () => Jewels<SizzlingHotDeluxe.ReelsDecor, SizzlingHotDeluxe.WinningIcon, SizzlingHotDeluxe.RiskSoundControler>("sizzlinghotdeluxe", "win", typeof(SizzlingHotDeluxe.InfoSound)));
             Engine.RegisterPrefab("dolphins", Dolphins);
         }
 
@@ -29,6 +31,7 @@ namespace Player
         {
             var info = Slot7b("oliversbar", 15, new string[0], "win:", "scatter", "freespin:background", "freespin:end");
             var decor = Decor<OliversBar.ReelsDecor, OliversBar.WinningIcon>(info, false);
+            Set(decor, "freespinOfText", FreeSpinOf);
             Set(decor, "lineScoreObject", Node("LineScore", info.mainGame).AddComponent<OliversBar.LineScore>());
             Set(decor, "creditsAgreed", Words(decor.gameObject));
             var page = info.infoPage.AddComponent<OliversBar.InfoPage>();
@@ -47,6 +50,7 @@ namespace Player
             var clips = bottles.Select(b => b + ":multiplier").Concat(Enumerable.Range(1, 12).Select(s => s + ":freegame"));
             var info = Slot7b("secretelixir", 24, clips, "win:", "scatter:0", "scatter:1", "scatter:2", "scatter:3", "freegame:start", "freegame:music", "freegame:end", "freegame:start:anim");
             var decor = Decor<SecretElixir.ReelsDecor, SecretElixir.WinningIcon>(info, false);
+            Set(decor, "freespinOfText", FreeSpinOf);
             Set(decor, "lineScoreObject", Node("LineScore", info.mainGame).AddComponent<LineScore>());
             Set(decor, "creditsAgreed", Words(decor.gameObject));
             Set(decor, "wildSprites", new[] { Sprite.Create("secretelixir_wild") });
@@ -66,9 +70,10 @@ namespace Player
         }
 
         /// <summary>
-        /// Just Jewels and Sizzling Hot Deluxe: eight symbols, the scatter 8, no free spins.
+        /// Just Jewels and Sizzling Hot Deluxe: eight symbols, the scatter 8, no free spins; page is
+        /// the script of the paytable page, if any.
         /// </summary>
-        private static GameObject Jewels<TDecor, TIcon, TRisk>(string id, string win, params string[] sounds)
+        private static GameObject Jewels<TDecor, TIcon, TRisk>(string id, string win, System.Type page, params string[] sounds)
             where TDecor : Component where TIcon : Component where TRisk : Component
         {
             var info = Slot7b(id, 8, new string[0], win, sounds);
@@ -76,9 +81,9 @@ namespace Player
             Set(decor, "lineScoreObject", Node("LineScore", info.mainGame).AddComponent<LineScore>());
             Set(decor, "ending", Words(decor.gameObject));
             Set(decor, "slotInfo", info);
-            if (id == "sizzlinghotdeluxe")
+            if (page != null)
             {
-                info.infoPage.AddComponent<SizzlingHotDeluxe.InfoSound>();
+                info.infoPage.AddComponent(page);
             }
             Risk7b<TRisk>(info);
             return AutoFill(info.gameObject);
@@ -127,7 +132,7 @@ namespace Player
             Set(view, "stateRoots", new MonoBehaviour[] { idle, winLine, start, end, showLines });
 
             var box = Node("InfoBox", main).AddComponent<Dolphins.InfoBox>();
-            Set(box, "infoBoxTexts", new[] { "Делайте ставки!", "Удачи!", "Выигрыш {0}", "Бесплатная игра {0} из {1}", "Выигрыш в бесплатных играх {0}" });
+            Set(box, "infoBoxTexts", new[] { "Делайте ставки!", "Удачи!", "Выигрыш {0}", FreeSpinOf, "Выигрыш в бесплатных играх {0}" });
             Set(box, "text", Label(box.gameObject, "Text"));
             var mode = Node("ReelsMode", main).AddComponent<ReelsMode>();
             var processes = new GameProcess[] { Node("NormalMode", mode.gameObject).AddComponent<GameProcess>(), Node("FreeGamesMode", mode.gameObject).AddComponent<GameProcessFree>() };
@@ -176,13 +181,9 @@ namespace Player
             Set(decor, "frames", Enumerable.Range(1, count).Select(n => Sprite.Create("frame_" + n)).ToArray());
             Set(decor, "winningOverlay", Enumerable.Range(0, 15).Select(cell => Cell<TIcon>(main, cell, cellsActive, "Cell" + cell)).ToArray());
             Set(decor, "infobox", Label(Node("InfoBox", main), "Text"));
-            foreach (var text in new[] { ("goodLuckText", "Удачи!"), ("creditsWonText", "Выигрыш {0} {1}"), ("placeYourBetText", "Делайте ставки!"), ("freespinOfText", "Бесплатная игра {0} из {1}") })
-            {
-                if (typeof(TDecor).GetField(text.Item1, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic) != null)
-                {
-                    Set(decor, text.Item1, text.Item2);
-                }
-            }
+            Set(decor, "goodLuckText", "Удачи!");
+            Set(decor, "creditsWonText", "Выигрыш {0} {1}");
+            Set(decor, "placeYourBetText", "Делайте ставки!");
             return decor;
         }
 
