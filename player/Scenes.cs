@@ -19,6 +19,7 @@ namespace Player
             RegisterSlot();
             RegisterGames8c();
             RegisterGames7a();
+            RegisterGames7b();
         }
 
         /// <summary>

@@ -15,7 +15,9 @@ namespace GameServer
     /// TriggerCount starts the free spins (by default the scatters, 3 or more); FreeWilds substitute in free spins; Combo pays Coef times the total bet
     /// with the scatter when A and B are both on the reels; Boats: in free spins the first Boat
     /// symbol launches a boat that moves a reel right each free spin, sinks on a Sinker and takes a
-    /// prize for each Chest on or around it.
+    /// prize for each Chest on or around it. Middle lines also win on the three middle reels
+    /// (length 0); Multipliers, drawn evenly, fill the last reel, whose value on a line multiplies
+    /// its win on the first four reels (from the left).
     /// </summary>
     public sealed class GameDef
     {
@@ -30,6 +32,8 @@ namespace GameServer
         public int Wild { get; set; }
         public bool Expanding { get; set; }
         public bool Door { get; set; }
+        public bool Middle { get; set; }
+        public int[] Multipliers { get; set; }
         public int BonusPicks { get; set; } = 5;
         public int MaxLines { get; set; } = 21;
         public int ExpMultiplier { get; set; } = 1;
@@ -94,7 +98,7 @@ namespace GameServer
             new GameDef { Id = "gnome", Title = "Gnome", MinLevel = 1, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "bookofra", Title = "Book of Ra", MinLevel = 1, Scatter = 10, FreeSpins = 10, Expanding = true, State = 1,
                 Pays = GameDef.Paytable("100 25 5|100 25 5|100 25 5|150 40 5|150 40 5|750 100 30 5|750 100 30 5|2000 400 40 5|5000 1000 100 10|200 20 2") },
-            new GameDef { Id = "justjewels", Title = "Just Jewels", MinLevel = 1, Symbols = 8, Scatter = 8 },
+            new GameDef { Id = "justjewels", Title = "Just Jewels", MinLevel = 1, Symbols = 8, Scatter = 8, Middle = true },
             new GameDef { Id = "angel", Title = "Angel", MinLevel = 1, Scatter = 10, FreeSpins = 10, Wild = 11, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "sizzlinghotdeluxe", Title = "Sizzling Hot Deluxe", MinLevel = 2, Symbols = 8, Scatter = 8 },
             new GameDef { Id = "columbus", Title = "Columbus", MinLevel = 3, Symbols = 12, Scatter = 10, ScatterGroup = new[] { 10, 11, 12 }, FreeSpins = 10, FreeWilds = new[] { 10, 11, 12 },
@@ -106,7 +110,8 @@ namespace GameServer
             new GameDef { Id = "sharky", Title = "Sharky", MinLevel = 6, Symbols = 13, Scatter = 12, FreeSpins = 10, Triggers = new[] { 10, 11 }, TriggerCount = (2, 2),
                 Combo = (10, 11, 5), Boats = (10, 7, 13), Pays = GameDef.Paytable("200 50 10|200 50 10|100 25 5|100 25 5|100 25 5|100 25 5 2|500 100 15|500 100 15|5000 500 100 5|1000 200 25|1000 200 25|500 20 5 2|") },
             new GameDef { Id = "oliversbar", Title = "Oliver's Bar", MinLevel = 7, Symbols = 15, Scatter = 15, FreeSpins = 20 },
-            new GameDef { Id = "secretelixir", Title = "Secret Elixir", MinLevel = 8, Symbols = 12, Scatter = 12, FreeSpins = 12 },
+            new GameDef { Id = "secretelixir", Title = "Secret Elixir", MinLevel = 8, Symbols = 12, Scatter = 12, FreeSpins = 12,
+                Multipliers = new[] { 1, 1, 1, 1, 1, 1, 1, 2, 3, 5, 10, 20 } },
             new GameDef { Id = "dolphins", Title = "Dolphins", MinLevel = 9, Symbols = 13, Scatter = 13, FreeSpins = 15 },
             new GameDef { Id = "bigrobbery", Title = "Big Robbery", MinLevel = 10, Symbols = 13, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "island", Title = "Island", MinLevel = 11, Supers = new[] { (9, "door") } },

@@ -76,7 +76,7 @@ namespace Game.Tests
             Settle(game);
         }
 
-        private static void Settle(TestGame game)
+        internal static void Settle(TestGame game)
         {
             while (true)
             {
@@ -99,7 +99,7 @@ namespace Game.Tests
                 && button.isEnabled && button.GetComponent<Collider>().enabled);
         }
 
-        private static string[] Reels()
+        internal static string[] Reels()
         {
             return Enumerable.Range(0, 15).Select(cell => GameObject.Find("Reels/Reel" + cell / 3 + "/Row" + cell % 3).GetComponent<SpriteRenderer>().sprite.name).ToArray();
         }
