@@ -188,7 +188,7 @@ namespace Pirate
             this.ResetState();
 
             // Only the first special game decides which sprite appears.
-            if (GameState.CurrentGame.CurrentSuperGames[0].Keyword == "superBarrel")
+            if (GameState.CurrentGame.CurrentSuperGames[0].Keyword == "superBarrels")
             {
                 this.infoCommonRenderer.sprite = this.barrelBonusInfoSprite;
             }

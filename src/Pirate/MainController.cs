@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using UnitySlot;
-using UnitySlot.GameState;
+using static UnitySlot.GameState;
 using UnityEngine;
 
 namespace Pirate
