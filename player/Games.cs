@@ -30,47 +30,7 @@ namespace Player
             var info = SlotPrefab("angel", wild, SlotController.RiskSettings.RedBlack, clips,
                 "win:1", "win:2", "win:3", "win:4", "win:5", "freespin:start", "freespin:end", "freespin:fly");
             var main = info.mainGame;
-            var overlay = Enumerable.Range(0, 15).Select(cell => Overlay(main, cell)).ToArray();
-            var decor = Node("ReelsDecor", main).AddComponent<ReelsDecor>();
-            var lines = Node("Lines", main);
-            var count = info.linesIndex.Length;
-            Set(decor, "overlay", overlay);
-            Set(decor, "lines", Enumerable.Range(1, count).Select(n => Child<SpriteRenderer>(lines, "Line" + n)).ToArray());
-            Set(decor, "linesPl", Enumerable.Range(1, count).Select(n => Label(lines, "LineNumber" + n, n.ToString()).gameObject).ToArray());
-            Set(decor, "frames", Enumerable.Range(1, count).Select(n => Sprite.Create("frame_" + n)).ToArray());
-            var score = Node("LineScore", main).AddComponent<LineScore>();
-            Set(score, "frameRenderer", Child<UI2DSprite>(score.gameObject, "Frame"));
-            Set(score, "label", Label(score.gameObject, "Amount"));
-            Set(decor, "lineScoreObject", score);
-            var increment = typeof(ReelsDecor).GetNestedType("SpinIncrement", BindingFlags.NonPublic);
-            var incs = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(increment));
-            foreach (var scatters in new[] { 3, 4, 5 })
-            {
-                incs.Add(Set(Set(Activator.CreateInstance(increment), "count", scatters), "inc", GameServer.Server.Games.First(g => g.Id == "angel").FreeSpins));
-            }
-            Set(decor, "incs", incs);
-            Set(decor, "goodLuckText", "Удачи!");
-            Set(decor, "creditsWonText", "Выигрыш {0} {1}");
-            Set(decor, "placeYourBetText", "Делайте ставки!");
-            Set(decor, "freespinOfText", "Бесплатная игра {0} из {1}");
-            Set(decor, "creditsWord", Words(decor.gameObject));
-            Set(decor, "scatter", scatter);
-            Set(decor, "infobox", Label(main, "InfoBox"));
-            var top = Node("FreeSpinsTop", main, active: false);
-            Set(decor, "topObject", top);
-            Set(decor, "topTableLabel", Label(top, "Total"));
-            Set(decor, "topTableCreditLabel", Label(top, "Credits"));
-            var center = Node("FreeSpinsCenter", main, active: false);
-            var start = Node("Start", center);
-            var end = Node("End", center);
-            Set(decor, "centerInfoObject", center);
-            Set(decor, "centerInfoTextObject", start);
-            Set(decor, "centerWinTextObject", end);
-            Set(decor, "startSpinCountLabel", Label(start, "Spins"));
-            Set(decor, "bigWin", Label(end, "Total"));
-            Set(decor, "bigWinSpinCount", Label(end, "Spins"));
-            Set(decor, "centerCresditsWordLabel", Label(end, "Credits"));
-            Set(decor, "transparentBack", Node("TransparentBack", main, active: false));
+            var decor = Decor(info, scatter, GameServer.Server.Games.First(g => g.Id == "angel").FreeSpins, out var overlay);
 
             var angel = Node("AngelAnimation", main).AddComponent<CustomAngelAnimation>();
             var flight = Node("Angel", main);
@@ -96,6 +56,69 @@ namespace Player
                 reward = new List<int> { (int)pays[s][5], (int)pays[s][4], (int)pays[s][3] }
             }).ToArray());
             return AutoFill(info.gameObject);
+        }
+
+        /// <summary>
+        /// The top-level ReelsDecor on the main screen: its cell overlays, pay lines, line score,
+        /// info box texts and the free-spin billboards, with freeSpins for 3 to 5 scatters.
+        /// </summary>
+        private static ReelsDecor Decor(CurrentSlotInfo info, int scatter, int freeSpins, out WinningIcon[] overlay)
+        {
+            var main = info.mainGame;
+            overlay = Enumerable.Range(0, 15).Select(cell => Overlay(main, cell)).ToArray();
+            var decor = PayLines(Node("ReelsDecor", main).AddComponent<ReelsDecor>(), info);
+            Set(decor, "overlay", overlay);
+            var increment = typeof(ReelsDecor).GetNestedType("SpinIncrement", BindingFlags.NonPublic);
+            var incs = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(increment));
+            foreach (var scatters in new[] { 3, 4, 5 })
+            {
+                incs.Add(Set(Set(Activator.CreateInstance(increment), "count", scatters), "inc", freeSpins));
+            }
+            Set(decor, "incs", incs);
+            Set(decor, "goodLuckText", "Удачи!");
+            Set(decor, "creditsWonText", "Выигрыш {0} {1}");
+            Set(decor, "placeYourBetText", "Делайте ставки!");
+            Set(decor, "freespinOfText", "Бесплатная игра {0} из {1}");
+            Set(decor, "creditsWord", Words(decor.gameObject));
+            Set(decor, "scatter", scatter);
+            Set(decor, "infobox", Label(main, "InfoBox"));
+            var top = Node("FreeSpinsTop", main, active: false);
+            Set(decor, "topObject", top);
+            Set(decor, "topTableLabel", Label(top, "Total"));
+            Set(decor, "topTableCreditLabel", Label(top, "Credits"));
+            var center = Node("FreeSpinsCenter", main, active: false);
+            var start = Node("Start", center);
+            var end = Node("End", center);
+            Set(decor, "centerInfoObject", center);
+            Set(decor, "centerInfoTextObject", start);
+            Set(decor, "centerWinTextObject", end);
+            Set(decor, "startSpinCountLabel", Label(start, "Spins"));
+            Set(decor, "bigWin", Label(end, "Total"));
+            Set(decor, "bigWinSpinCount", Label(end, "Spins"));
+            Set(decor, "centerCresditsWordLabel", Label(end, "Credits"));
+            Set(decor, "transparentBack", Node("TransparentBack", main, active: false));
+            return decor;
+        }
+
+        /// <summary>
+        /// A reels decor's pay lines (lines, linesPl), their frames and its line score badge.
+        /// </summary>
+        private static T PayLines<T>(T decor, CurrentSlotInfo info) where T : MonoBehaviour
+        {
+            var main = info.mainGame;
+            var lines = Node("Lines", main);
+            var count = info.linesIndex.Length;
+            Set(decor, "lines", Enumerable.Range(1, count).Select(n => Child<SpriteRenderer>(lines, "Line" + n)).ToArray());
+            foreach (var line in lines.GetComponentsInChildren<SpriteRenderer>())
+            {
+                line.sharedMaterial = new Material("line");
+            }
+            Set(decor, "linesPl", Enumerable.Range(1, count).Select(n => Label(lines, "LineNumber" + n, n.ToString()).gameObject).ToArray());
+            Set(decor, "frames", Enumerable.Range(1, count).Select(n => Sprite.Create("frame_" + n)).ToArray());
+            var score = Node("LineScore", main).AddComponent<LineScore>();
+            Set(score, "frameRenderer", Child<UI2DSprite>(score.gameObject, "Frame"));
+            Set(score, "label", Label(score.gameObject, "Amount"));
+            return Set(decor, "lineScoreObject", score);
         }
 
         private static GameObject Gnome()

@@ -9,8 +9,9 @@ namespace GameServer
     /// One slot machine. Symbols are 1..Symbols; Pays[symbol][n] pays n in a row (times the line bet,
     /// or the total bet for the scatter), by default scaled so that lines return about LineReturn;
     /// Weights[symbol] is the draw weight; Supers are the bonus symbols (3+ anywhere) with the
-    /// keyword of the super game they start; 3+ Scatter start FreeSpins free spins (the super game
-    /// "freeSpins"); State 1 is new, 2 coming soon.
+    /// keyword of the super game they start, with Lives lives (0: one per bonus symbol beyond two) and
+    /// BonusPicks picks (with PickPerSymbol at most one per bonus symbol); ScatterFrom+ Scatter pay,
+    /// 3+ start FreeSpins free spins (the super game "freeSpins"); State 1 is new, 2 coming soon.
     /// </summary>
     public sealed class GameDef
     {
@@ -26,6 +27,9 @@ namespace GameServer
         public bool Expanding { get; set; }
         public bool Door { get; set; }
         public int BonusPicks { get; set; } = 5;
+        public int Lives { get; set; }
+        public bool PickPerSymbol { get; set; }
+        public int ScatterFrom { get; set; } = 3;
         public int MaxLines { get; set; } = 21;
         public int ExpMultiplier { get; set; } = 1;
         public int State { get; set; }
@@ -47,7 +51,7 @@ namespace GameServer
                 if (s != Scatter) unit += 2 * Rise(s) * q * q * q * ((1 - q) * (1 + 4 * q) + 20 * q * q);
             }
             double k = LineReturn / unit;
-            Pays ??= Enumerable.Range(0, top + 1).Select(s => s == 0 ? new double[6] : s == Scatter ? new double[] { 0, 0, 0, 2, 10, 50 }
+            Pays ??= Enumerable.Range(0, top + 1).Select(s => s == 0 ? new double[6] : s == Scatter ? new double[] { 0, 0, ScatterFrom < 3 ? 1 : 0, 2, 10, 50 }
                 : new[] { 0, 0, 0, Math.Max(1, Math.Round(Rise(s) * k)), Math.Round(4 * Rise(s) * k), Math.Round(20 * Rise(s) * k) }).ToArray();
             return this;
         }
@@ -83,10 +87,10 @@ namespace GameServer
             new GameDef { Id = "oliversbar", Title = "Oliver's Bar", MinLevel = 7, Symbols = 15, Scatter = 15, FreeSpins = 20 },
             new GameDef { Id = "secretelixir", Title = "Secret Elixir", MinLevel = 8, Symbols = 12, Scatter = 12, FreeSpins = 12 },
             new GameDef { Id = "dolphins", Title = "Dolphins", MinLevel = 9, Symbols = 13, Scatter = 13, FreeSpins = 15 },
-            new GameDef { Id = "bigrobbery", Title = "Big Robbery", MinLevel = 10, Symbols = 13, Supers = new[] { (9, "safe") }, Door = true },
+            new GameDef { Id = "bigrobbery", Title = "Big Robbery", MinLevel = 10, Symbols = 13, Scatter = 13, ScatterFrom = 2, Supers = new[] { (9, "safe") }, Door = true, Lives = 2 },
             new GameDef { Id = "island", Title = "Island", MinLevel = 11, Supers = new[] { (9, "door") } },
-            new GameDef { Id = "alcatraz", Title = "Alcatraz", MinLevel = 12, Supers = new[] { (9, "safe") }, Door = true },
-            new GameDef { Id = "pirate", Title = "Pirate", MinLevel = 13, Supers = new[] { (9, "superBarrels"), (10, "superChests") } },
+            new GameDef { Id = "alcatraz", Title = "Alcatraz", MinLevel = 12, Supers = new[] { (9, "safe") }, BonusPicks = 6, Lives = 2 },
+            new GameDef { Id = "pirate", Title = "Pirate", MinLevel = 13, Supers = new[] { (9, "superBarrels"), (10, "superChests") }, Lives = 1, PickPerSymbol = true },
             new GameDef { Id = "sweetlife", Title = "Sweet Life", MinLevel = 14, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "monkey", Title = "Monkey", MinLevel = 15, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "fairyland2", Title = "Fairy Land 2", MinLevel = 16, Supers = new[] { (9, "safe") }, Door = true },

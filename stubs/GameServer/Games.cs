@@ -127,7 +127,7 @@ namespace GameServer
                 scores.Add(g.Pays[symbol][Math.Abs(length)] * p.BetLine);
             }
             int scatters = g.Scatter > 0 ? symbols.Count(s => s == g.Scatter) : 0;
-            double scatterScore = scatters >= 3 ? g.Pays[g.Scatter][Math.Min(scatters, 5)] * p.TotalBet : 0;
+            double scatterScore = scatters >= g.ScatterFrom ? g.Pays[g.Scatter][Math.Min(scatters, 5)] * p.TotalBet : 0;
             bool trigger = scatters >= 3 && g.FreeSpins > 0;
             if (trigger && !free && g.Expanding)
             {
@@ -149,7 +149,8 @@ namespace GameServer
                     break;
                 }
                 supers.Add(new JObject { ["keyword"] = keyword, ["symbol"] = symbol });
-                p.Bonus = new Bonus { Keyword = keyword, Symbol = symbol, Lives = count - 2, Picks = g.BonusPicks, DoorStage = DoorKeywords.Contains(keyword) };
+                p.Bonus = new Bonus { Keyword = keyword, Symbol = symbol, Lives = g.Lives > 0 ? g.Lives : count - 2,
+                    Picks = g.PickPerSymbol ? Math.Min(g.BonusPicks, count) : g.BonusPicks, DoorStage = DoorKeywords.Contains(keyword) };
                 break;
             }
             var freeLines = new List<int>();
@@ -336,12 +337,13 @@ namespace GameServer
             }
             if (b.Lives <= 0) p.Bonus = null;
             double score = (double)coef * p.TotalBet;
+            int item = 1 + random.Next(3), dice = 1 + random.Next(6), symbol = 1 + random.Next(4);
             u.Balance += (long)score;
             p.Risk += score;
             return new JObject
             {
                 ["startDoor"] = startDoor, ["startDoor2"] = 0, ["coef"] = coef, ["scores"] = score, ["life"] = Math.Max(b.Lives, 0),
-                ["item"] = 1 + random.Next(3), ["dice"] = 1 + random.Next(6), ["symbol"] = 1 + random.Next(3), ["user"] = UserBlock(u)
+                ["item"] = item, ["dice"] = dice, ["symbol"] = win ? symbol : 0, ["user"] = UserBlock(u)
             };
         }
     }
