@@ -24,15 +24,43 @@ namespace Game.Tests
             Enter(game, id);
         }
 
+        /// <summary>
+        /// The component at the end of the path in the slot, shown or not.
+        /// </summary>
+        private static T Part<T>(string path) where T : Component
+        {
+            return Slot.GetComponentsInChildren<T>(true).Single(part => Player.Screen.PathOf(part.transform).EndsWith(path));
+        }
+
         private static bool Logged(TestGame game, string line, int from = 0) => game.Log.Skip(from).Any(l => l.EndsWith(line));
 
         /// <summary>
-        /// The win of the round is the server's, shown in the win field, and taken into the balance.
+        /// The win of the round is the server's, shown in the win field, and taken into the balance;
+        /// no script has failed.
         /// </summary>
         private static void AssertWinTaken(TestGame game, string id)
         {
             Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
             Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
+            Commands.Click("TakeButton");
+            Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+            Assert.DoesNotContain(game.Log, line => line.StartsWith("[Exception]"));
+        }
+
+        /// <summary>
+        /// Risks the win once on the pick, then takes what is left.
+        /// </summary>
+        private static void Risk(TestGame game, string pick, System.Action shown = null)
+        {
+            var win = Round.TotalWinScore;
+            Click("DoubleButton");
+            Assert.True(game.RunUntil(() => Shown(pick)));
+            Slot.GetComponentsInChildren<RiskStepController>().Single().MaxDoublesCount = 1;
+            shown?.Invoke();
+            Click(pick);
+            Assert.True(game.RunUntil(() => !Shown(pick), 10));
+            UnityEngine.Hosting.Engine.Step();
+            Assert.Equal(Round.IsDoubleWin ? win * 2 : 0, Round.TotalWinScore);
             Commands.Click("TakeButton");
             Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
         }
@@ -61,16 +89,107 @@ namespace Game.Tests
                 }
 
                 Spin(game, TwoKeys);
-                var win = Round.TotalWinScore;
                 var seen = game.Log.Count;
-                Click("DoubleButton");
-                Assert.True(game.RunUntil(() => Shown("DoubleGame/LeftBag")));
-                Click("LeftBag");
-                Assert.True(game.RunUntil(() => !Shown("DoubleGame"), 10));
-                Assert.Equal(Round.IsDoubleWin ? win * 2 : 0, Round.TotalWinScore);
+                Risk(game, "DoubleGame/LeftBag");
                 Assert.True(game.RunUntil(() => Logged(game, Round.IsDoubleWin ? "Play reward" : "Play risk:lose", seen), 1));
-                Commands.Click("TakeButton");
-                Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+            }
+        }
+
+        [Fact]
+        public void IslandShowsItsWinsPlaysItsLinesRoundAndRisksOnRedOrBlack()
+        {
+            using (var game = new TestGame())
+            {
+                EnterAt(game, "island");
+                Spin(game, LineTwoWin);
+                Assert.Equal(new[] { 2 }, Round.WinLines);
+                Assert.True(Logged(game, "Play win:3"));
+                Assert.StartsWith("Выигрыш", Commands.Find("island(Clone)/MainGame/InfoBox").GetComponent<UILabel>().text);
+                AssertWinTaken(game, "island");
+
+                for (var tries = 0; !Logged(game, "Play sbonus:win"); tries++)
+                {
+                    Assert.True(tries < 10);
+                    var doors = Requests(game, "/mobile/game/door/island");
+                    Spin(game, ThreeNines);
+                    Assert.Equal(doors + 1, Requests(game, "/mobile/game/door/island"));
+                    Assert.False(Shown("island(Clone)/BonusGame"));
+                    AssertWinTaken(game, "island");
+                }
+                Assert.True(Logged(game, "Play move:num:bns"));
+
+                Spin(game, LineTwoWin);
+                Risk(game, "RedBlackGame/RedButton");
+            }
+        }
+
+        [Fact]
+        public void AlcatrazShowsItsLinesPlaysItsRocksAndRaftAndRisksOnRedOrBlack()
+        {
+            using (var game = new TestGame())
+            {
+                EnterAt(game, "alcatraz");
+                Spin(game, LineTwoWin);
+                Assert.Equal("2", Commands.Find("InfoBox/Win/LineNumber").GetComponent<UILabel>().text);
+                Assert.Equal(StringUtil.FormatMoney(Round.LinesScore[2]), Commands.Find("InfoBox/Win/LineScore").GetComponent<UILabel>().text);
+                System.Threading.Thread.Sleep(1000);
+                Assert.True(game.RunUntil(() => Shown("InfoBox/Risk"), 1));
+                AssertWinTaken(game, "alcatraz");
+
+                for (var tries = 0; Requests(game, "/mobile/game/door/alcatraz") == 0; tries++)
+                {
+                    Assert.True(tries < 10);
+                    Spin(game, FiveNines);
+                    Assert.True(Logged(game, "Play main:bonus:start") && Logged(game, "Play bonus:rock"));
+                    Assert.True(Shown("alcatraz(Clone)/MainGame"));
+                    AssertWinTaken(game, "alcatraz");
+                }
+                Assert.True(Logged(game, "Play superbonus:back"));
+
+                Spin(game, LineTwoWin);
+                Risk(game, "DoubleGame/RedButton", () => Assert.Equal(StringUtil.FormatMoney((ulong)Round.TotalWinScore * 2),
+                    Commands.Find("DoubleGame/InfoBox/Value").GetComponent<UILabel>().text));
+            }
+        }
+
+        [Fact]
+        public void PirateShowsItsLinesPlaysItsBarrelsAndChestsAndRisksOnTheDice()
+        {
+            using (var game = new TestGame())
+            {
+                EnterAt(game, "pirate");
+                Spin(game, LineTwoWin);
+                Assert.Equal("2", Part<UILabel>("InfoBox/Win/LineNumber").text);
+                Assert.Equal("pirate_5", Part<UI2DSprite>("InfoBox/Win/Icons/Icon0").sprite2D.name);
+                Assert.False(Part<UI2DSprite>("InfoBox/Win/Icons/Icon3").gameObject.activeSelf);
+                Assert.True(Shown("InfoBox/Risk"));
+                Assert.Equal("PistolShot", Commands.Find("MainGame/Pirate").GetComponent<Animator>().currentStateName);
+                AssertWinTaken(game, "pirate");
+
+                game.Server.QueueSymbols(FiveNines);
+                Click("SpinButton");
+                Assert.True(game.RunUntil(() => Commands.Find("InfoBox/Common")?.GetComponent<SpriteRenderer>().sprite.name == "barrelBonusInfoSprite"));
+                Settle(game);
+                Assert.True(Logged(game, "Play main:barrel:start") && Logged(game, "Play bonus:barrel:dice:stop"));
+                Assert.True(Requests(game, "/mobile/game/superBarrels/pirate") > 0);
+                AssertWinTaken(game, "pirate");
+
+                game.Server.QueueSymbols(FiveTens);
+                Click("SpinButton");
+                for (var n = 1; !Slot.spinButton.isEnabled; n++)
+                {
+                    Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled || Shown("Chests/Chest" + n)));
+                    Commands.Click("Chests/Chest" + n);
+                    game.RunUntil(() => Slot.spinButton.isEnabled, 2);
+                }
+                Assert.True(Logged(game, "Play main:chest:start:5") && Logged(game, "Play bonus:chest:open"));
+                Assert.InRange(Requests(game, "/mobile/game/superChests/pirate"), 1, 5);
+                AssertWinTaken(game, "pirate");
+
+                Spin(game, LineTwoWin);
+                Risk(game, "DoubleGame/RedButton", () => Assert.Equal((ulong)Round.TotalWinScore * 2,
+                    Commands.Find("DoubleGame/InfoBox/Value").GetComponent<SpriteNumber>().Value));
+                Assert.True(game.RunUntil(() => Logged(game, "Play risk:win") || Logged(game, "Play risk:lose"), 3));
             }
         }
     }

@@ -76,7 +76,7 @@ namespace Game.Tests
             Settle(game);
         }
 
-        private static void Settle(TestGame game)
+        internal static void Settle(TestGame game)
         {
             while (true)
             {

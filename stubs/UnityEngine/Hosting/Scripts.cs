@@ -141,14 +141,17 @@ namespace UnityEngine.Hosting
             return c;
         }
 
-        /// <summary>Creates the component by its parameterless constructor and attaches it; awakening is left to
-        /// the caller (queued while a builder or an instantiation runs).</summary>
+        /// <summary>Creates the component by its parameterless constructor (without one, by that of its nearest base
+        /// class) and attaches it; awakening is left to the caller (queued while a builder or an instantiation runs).</summary>
         internal static Component Attach(GameObject go, Type type)
         {
             Component c;
             try
             {
-                c = (Component)Activator.CreateInstance(type, true);
+                c = (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                var t = type;
+                while (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) t = t.BaseType;
+                t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(c, null);
             }
             catch (Exception e)
             {
