@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Core.Server;
 using Player;
 using UnityEngine;
 using UnitySlot;
@@ -190,6 +191,127 @@ namespace Game.Tests
                 Risk(game, "DoubleGame/RedButton", () => Assert.Equal((ulong)Round.TotalWinScore * 2,
                     Commands.Find("DoubleGame/InfoBox/Value").GetComponent<SpriteNumber>().Value));
                 Assert.True(game.RunUntil(() => Logged(game, "Play risk:win") || Logged(game, "Play risk:lose"), 3));
+            }
+        }
+
+        /// <summary>
+        /// Logs in and makes the game the current one at one coin on every line.
+        /// </summary>
+        private static void Play(TestGame game, string id)
+        {
+            game.Start();
+            Assert.True(game.RunUntil(() => SessionData.Instance.IsLoggedIn));
+            Round.Game = id;
+            Round.Bet = 1;
+            Round.Lines = GameServer.Server.Lines.Length;
+        }
+
+        /// <summary>
+        /// Runs one request of ServerHelper to its answer.
+        /// </summary>
+        private static void Ask(TestGame game, System.Action<System.Action, System.Action> request)
+        {
+            var done = false;
+            request(() => done = true, () => done = true);
+            Assert.True(game.RunUntil(() => done));
+            Assert.False(Round.IsError);
+        }
+
+        /// <summary>
+        /// Spins on the symbols and picks in the bonus they start until the server leaves no life,
+        /// a door pick where door says so, with each reply.
+        /// </summary>
+        private static List<BonusGameState> Bonus(TestGame game, int[] symbols, System.Func<List<BonusGameState>, bool> door)
+        {
+            game.Server.QueueSymbols(symbols);
+            Round.LinesScore.Clear();
+            Ask(game, (done, failed) => ServerHelper.Spin(response => done(), failed));
+            Assert.Single(Round.CurrentSuperGames);
+            var picks = new List<BonusGameState>();
+            do
+            {
+                Ask(game, door(picks) ? ServerHelper.DoorBonusGameRequest : (System.Action<System.Action, System.Action>)ServerHelper.SafeBonusGameRequest);
+                var reply = GameState.BonusGame;
+                picks.Add(new BonusGameState { Score = reply.Score, Coef = reply.Coef, Lives = reply.Lives, Symbol = reply.Symbol, StartDoorGame = reply.StartDoorGame });
+            }
+            while (picks.Last().Lives > 0);
+            return picks;
+        }
+
+        /// <summary>
+        /// A round of one life: every pick wins but the last, which takes the life; at most max picks.
+        /// </summary>
+        private static void AssertOneLife(List<BonusGameState> picks, int max)
+        {
+            Assert.InRange(picks.Count, 1, max);
+            Assert.All(picks.SkipLast(1), pick => Assert.True(pick.Score > 0 && pick.Lives == 1));
+            Assert.Equal((0d, 0), (picks.Last().Score, picks.Last().Lives));
+        }
+
+        [Fact]
+        public void BigRobberysKeysPayFromTwoAndItsVaultsEndAtTheSecondEmptyOneOrAKeyToTheDoors()
+        {
+            using (var game = new TestGame())
+            {
+                Play(game, "bigrobbery");
+                foreach (var (keys, pays) in new[] { (0, 0), (1, 0), (2, 1), (3, 2) })
+                {
+                    game.Server.QueueSymbols(Enumerable.Range(0, 15).Select(cell => cell % 3 == 2 && cell / 3 < keys ? 13 : 1 + cell % 3).ToArray());
+                    Round.LinesScore.Clear();
+                    Ask(game, (done, failed) => ServerHelper.Spin(response => done(), failed));
+                    Assert.Equal(pays * 21, GameState.FreeGame.ScatterScore);
+                }
+                var doors = 0;
+                for (var n = 0; n < 20; n++)
+                {
+                    var picks = Bonus(game, FiveNines, done => done.Any(pick => pick.StartDoorGame));
+                    var vaults = picks.FindIndex(pick => pick.StartDoorGame) + 1;
+                    if (vaults == 0)
+                    {
+                        Assert.Equal(2, picks.Count(pick => pick.Score == 0));
+                        Assert.InRange(picks.Count, 2, 4);
+                        continue;
+                    }
+                    doors++;
+                    Assert.InRange(picks.Take(vaults).Count(pick => pick.Score == 0), 0, 1);
+                    Assert.True(picks[vaults - 1].Score > 0);
+                    AssertOneLife(picks.Skip(vaults).ToList(), 5);
+                }
+                Assert.InRange(doors, 1, 19);
+            }
+        }
+
+        [Fact]
+        public void PiratesRollsAndChestsWinUntilTheirOneLifeIsLostAndAlcatrazsRaftFollowsFourRocks()
+        {
+            using (var game = new TestGame())
+            {
+                Play(game, "pirate");
+                var threeTens = FiveTens.Take(9).Concat(new[] { 1, 2, 3, 4, 5, 6 }).ToArray();
+                for (var n = 0; n < 10; n++)
+                {
+                    var rolls = Bonus(game, FiveNines, done => false);
+                    AssertOneLife(rolls, 5);
+                    Assert.All(rolls.SkipLast(1), roll => Assert.InRange(roll.Symbol, 1, 4));
+                    Assert.Equal(0, rolls.Last().Symbol);
+                    AssertOneLife(Bonus(game, threeTens, done => false), 3);
+                }
+                Round.Game = "alcatraz";
+                var rafts = 0;
+                for (var n = 0; n < 20; n++)
+                {
+                    var picks = Bonus(game, ThreeNines, done => done.Count(pick => pick.Score > 0) >= 4);
+                    var rocks = picks.Select((pick, i) => pick.Score > 0 ? i + 1 : 0).Where(i => i > 0).Skip(3).FirstOrDefault(picks.Count);
+                    if (rocks == picks.Count)
+                    {
+                        Assert.Equal(2, picks.Count(pick => pick.Score == 0));
+                        continue;
+                    }
+                    rafts++;
+                    Assert.InRange(rocks, 4, 5);
+                    AssertOneLife(picks.Skip(rocks).ToList(), 6);
+                }
+                Assert.InRange(rafts, 1, 19);
             }
         }
     }
