@@ -20,6 +20,7 @@ namespace Player
             RegisterGames8c();
             RegisterGames7a();
             RegisterGames7b();
+            RegisterGames8a();
         }
 
         /// <summary>

@@ -9,15 +9,17 @@ namespace GameServer
     /// One slot machine. Symbols are 1..Symbols; Pays[symbol][n] pays n in a row (times the line bet,
     /// or the total bet for the scatter), by default scaled so that lines return about LineReturn;
     /// Weights[symbol] is the draw weight (a third for a special symbol, shared by its group); Supers
-    /// are the bonus symbols (3+ anywhere) with the keyword of the super game they start; 3+ Scatter
-    /// start FreeSpins free spins (the super game "freeSpins"); State 1 is new, 2 coming soon.
+    /// are the bonus symbols (3+ anywhere) with the keyword of the super game they start, with Lives
+    /// lives (0: one per bonus symbol beyond two) and BonusPicks picks (with PickPerSymbol at most one
+    /// per bonus symbol); ScatterFrom+ Scatter pay by default; 3+ Scatter start FreeSpins free spins
+    /// (the super game "freeSpins"); State 1 is new, 2 coming soon.
     /// ScatterGroup are the symbols that count as the scatter, Triggers those whose count in
-    /// TriggerCount starts the free spins (by default the scatters, 3 or more); FreeWilds substitute in free spins; Combo pays Coef times the total bet
-    /// with the scatter when A and B are both on the reels; Boats: in free spins the first Boat
-    /// symbol launches a boat that moves a reel right each free spin, sinks on a Sinker and takes a
-    /// prize for each Chest on or around it. Middle lines also win on the three middle reels
-    /// (length 0); Multipliers, drawn evenly, fill the last reel, whose value on a line multiplies
-    /// its win on the first four reels (from the left).
+    /// TriggerCount starts the free spins (by default the scatters, 3 or more); FreeWilds substitute
+    /// in free spins; Combo pays Coef times the total bet with the scatter when A and B are both on
+    /// the reels; Boats: in free spins the first Boat symbol launches a boat that moves a reel right
+    /// each free spin, sinks on a Sinker and takes a prize for each Chest on or around it. Middle
+    /// lines also win on the three middle reels (length 0); Multipliers, drawn evenly, fill the last
+    /// reel, whose value on a line multiplies its win on the first four reels (from the left).
     /// </summary>
     public sealed class GameDef
     {
@@ -35,6 +37,9 @@ namespace GameServer
         public bool Middle { get; set; }
         public int[] Multipliers { get; set; }
         public int BonusPicks { get; set; } = 5;
+        public int Lives { get; set; }
+        public bool PickPerSymbol { get; set; }
+        public int ScatterFrom { get; set; } = 3;
         public int MaxLines { get; set; } = 21;
         public int ExpMultiplier { get; set; } = 1;
         public int State { get; set; }
@@ -65,7 +70,7 @@ namespace GameServer
                 if (s != Scatter) unit += 2 * Rise(s) * q * q * q * ((1 - q) * (1 + 4 * q) + 20 * q * q);
             }
             double k = LineReturn / unit;
-            Pays ??= Enumerable.Range(0, top + 1).Select(s => s == 0 ? new double[6] : s == Scatter ? new double[] { 0, 0, 0, 2, 10, 50 }
+            Pays ??= Enumerable.Range(0, top + 1).Select(s => s == 0 ? new double[6] : s == Scatter ? new double[] { 0, 0, ScatterFrom < 3 ? 1 : 0, 2, 10, 50 }
                 : new[] { 0, 0, 0, Math.Max(1, Math.Round(Rise(s) * k)), Math.Round(4 * Rise(s) * k), Math.Round(20 * Rise(s) * k) }).ToArray();
             return this;
         }
@@ -113,10 +118,10 @@ namespace GameServer
             new GameDef { Id = "secretelixir", Title = "Secret Elixir", MinLevel = 8, Symbols = 12, Scatter = 12, FreeSpins = 12,
                 Multipliers = new[] { 1, 1, 1, 1, 1, 1, 1, 2, 3, 5, 10, 20 } },
             new GameDef { Id = "dolphins", Title = "Dolphins", MinLevel = 9, Symbols = 13, Scatter = 13, FreeSpins = 15 },
-            new GameDef { Id = "bigrobbery", Title = "Big Robbery", MinLevel = 10, Symbols = 13, Supers = new[] { (9, "safe") }, Door = true },
+            new GameDef { Id = "bigrobbery", Title = "Big Robbery", MinLevel = 10, Symbols = 13, Scatter = 13, ScatterFrom = 2, Supers = new[] { (9, "safe") }, Door = true, Lives = 2 },
             new GameDef { Id = "island", Title = "Island", MinLevel = 11, Supers = new[] { (9, "door") } },
-            new GameDef { Id = "alcatraz", Title = "Alcatraz", MinLevel = 12, Supers = new[] { (9, "safe") }, Door = true },
-            new GameDef { Id = "pirate", Title = "Pirate", MinLevel = 13, Supers = new[] { (9, "superBarrels"), (10, "superChests") } },
+            new GameDef { Id = "alcatraz", Title = "Alcatraz", MinLevel = 12, Supers = new[] { (9, "safe") }, BonusPicks = 6, Lives = 2 },
+            new GameDef { Id = "pirate", Title = "Pirate", MinLevel = 13, Supers = new[] { (9, "superBarrels"), (10, "superChests") }, Lives = 1, PickPerSymbol = true },
             new GameDef { Id = "sweetlife", Title = "Sweet Life", MinLevel = 14, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "monkey", Title = "Monkey", MinLevel = 15, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "fairyland2", Title = "Fairy Land 2", MinLevel = 16, Supers = new[] { (9, "safe") }, Door = true },

@@ -1,0 +1,318 @@
+using System.Collections.Generic;
+using System.Linq;
+using Core.Server;
+using Player;
+using UnityEngine;
+using UnitySlot;
+using Xunit;
+using static Game.Tests.SlotTests;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Big Robbery, Island, Alcatraz and Pirate through the player's scenes: enter from the hall,
+    /// spin, the bonus rounds and the risk game; then the server's rules their rounds rest on.
+    /// </summary>
+    public class Games8aTests
+    {
+        /// <summary>Big Robbery's keys (13) on cells 1 and 4 beside a line 2 win of three 5s.</summary>
+        private static readonly int[] TwoKeys = { 5, 13, 3, 5, 13, 4, 5, 3, 1, 1, 4, 2, 2, 6, 7 };
+        private static readonly int[] FiveTens = { 10, 1, 2, 10, 3, 4, 10, 5, 6, 10, 7, 8, 10, 1, 2 };
+
+        private static void EnterAt(TestGame game, string id)
+        {
+            game.Server.AddUser(Device.Phone.Login).Level = GameServer.Server.Games.First(g => g.Id == id).MinLevel;
+            Enter(game, id);
+        }
+
+        /// <summary>
+        /// The component at the end of the path in the slot, shown or not.
+        /// </summary>
+        private static T Part<T>(string path) where T : Component
+        {
+            return Slot.GetComponentsInChildren<T>(true).Single(part => Player.Screen.PathOf(part.transform).EndsWith(path));
+        }
+
+        private static bool Logged(TestGame game, string line, int from = 0) => game.Log.Skip(from).Any(l => l.EndsWith(line));
+
+        /// <summary>
+        /// The win of the round is the server's, shown in the win field, and taken into the balance;
+        /// no script has failed.
+        /// </summary>
+        private static void AssertWinTaken(TestGame game, string id)
+        {
+            Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
+            Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
+            Commands.Click("TakeButton");
+            Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+            Assert.DoesNotContain(game.Log, line => line.StartsWith("[Exception]"));
+        }
+
+        /// <summary>
+        /// Risks the win once on the pick, then takes what is left.
+        /// </summary>
+        private static void Risk(TestGame game, string pick, System.Action shown = null)
+        {
+            var win = Round.TotalWinScore;
+            Click("DoubleButton");
+            Assert.True(game.RunUntil(() => Shown(pick)));
+            Slot.GetComponentsInChildren<RiskStepController>().Single().MaxDoublesCount = 1;
+            shown?.Invoke();
+            Click(pick);
+            Assert.True(game.RunUntil(() => !Shown(pick), 10));
+            UnityEngine.Hosting.Engine.Step();
+            Assert.Equal(Round.IsDoubleWin ? win * 2 : 0, Round.TotalWinScore);
+            Commands.Click("TakeButton");
+            Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+        }
+
+        [Fact]
+        public void BigRobberyPaysTwoKeysPlaysItsVaultsAndDoorsAndRisksOnTheBags()
+        {
+            using (var game = new TestGame())
+            {
+                EnterAt(game, "bigrobbery");
+                Spin(game, TwoKeys);
+                Assert.Equal(new[] { 2 }, Round.WinLines);
+                Assert.True(GameState.FreeGame.ScatterScore > 0);
+                Assert.True(Logged(game, "Play key2") && Logged(game, "Play win:3") && Logged(game, "Play reel:stop"));
+                Assert.True(Commands.Find("MainGame/Cell1/Frame").GetComponent<SpriteRenderer>().sprite != null);
+                AssertWinTaken(game, "bigrobbery");
+
+                for (var tries = 0; Requests(game, "/mobile/game/door/bigrobbery") == 0; tries++)
+                {
+                    Assert.True(tries < 10);
+                    Spin(game, FiveNines);
+                    Assert.True(Requests(game, "/mobile/game/safe/bigrobbery") > 0);
+                    Assert.True(Shown("bigrobbery(Clone)/MainGame"));
+                    Assert.False(Shown("BonusGame/Safe") || Shown("BonusGame/Door"));
+                    AssertWinTaken(game, "bigrobbery");
+                }
+
+                Spin(game, TwoKeys);
+                var seen = game.Log.Count;
+                Risk(game, "DoubleGame/LeftBag");
+                Assert.True(game.RunUntil(() => Logged(game, Round.IsDoubleWin ? "Play reward" : "Play risk:lose", seen), 1));
+            }
+        }
+
+        [Fact]
+        public void IslandShowsItsWinsPlaysItsLinesRoundAndRisksOnRedOrBlack()
+        {
+            using (var game = new TestGame())
+            {
+                EnterAt(game, "island");
+                Spin(game, LineTwoWin);
+                Assert.Equal(new[] { 2 }, Round.WinLines);
+                Assert.True(Logged(game, "Play win:3"));
+                Assert.StartsWith("Выигрыш", Commands.Find("island(Clone)/MainGame/InfoBox").GetComponent<UILabel>().text);
+                AssertWinTaken(game, "island");
+
+                for (var tries = 0; !Logged(game, "Play sbonus:win"); tries++)
+                {
+                    Assert.True(tries < 10);
+                    var doors = Requests(game, "/mobile/game/door/island");
+                    Spin(game, ThreeNines);
+                    Assert.Equal(doors + 1, Requests(game, "/mobile/game/door/island"));
+                    Assert.False(Shown("island(Clone)/BonusGame"));
+                    AssertWinTaken(game, "island");
+                }
+                Assert.True(Logged(game, "Play move:num:bns"));
+
+                Spin(game, LineTwoWin);
+                Risk(game, "RedBlackGame/RedButton");
+            }
+        }
+
+        [Fact]
+        public void AlcatrazShowsItsLinesPlaysItsRocksAndRaftAndRisksOnRedOrBlack()
+        {
+            using (var game = new TestGame())
+            {
+                EnterAt(game, "alcatraz");
+                Spin(game, LineTwoWin);
+                Assert.Equal("2", Commands.Find("InfoBox/Win/LineNumber").GetComponent<UILabel>().text);
+                Assert.Equal(StringUtil.FormatMoney(Round.LinesScore[2]), Commands.Find("InfoBox/Win/LineScore").GetComponent<UILabel>().text);
+                System.Threading.Thread.Sleep(1000);
+                Assert.True(game.RunUntil(() => Shown("InfoBox/Risk"), 1));
+                AssertWinTaken(game, "alcatraz");
+
+                for (var tries = 0; Requests(game, "/mobile/game/door/alcatraz") == 0; tries++)
+                {
+                    Assert.True(tries < 10);
+                    Spin(game, FiveNines);
+                    Assert.True(Logged(game, "Play main:bonus:start") && Logged(game, "Play bonus:rock"));
+                    Assert.True(Shown("alcatraz(Clone)/MainGame"));
+                    AssertWinTaken(game, "alcatraz");
+                }
+                Assert.True(Logged(game, "Play superbonus:back"));
+
+                Spin(game, LineTwoWin);
+                Risk(game, "DoubleGame/RedButton", () => Assert.Equal(StringUtil.FormatMoney((ulong)Round.TotalWinScore * 2),
+                    Commands.Find("DoubleGame/InfoBox/Value").GetComponent<UILabel>().text));
+            }
+        }
+
+        [Fact]
+        public void PirateShowsItsLinesPlaysItsBarrelsAndChestsAndRisksOnTheDice()
+        {
+            using (var game = new TestGame())
+            {
+                EnterAt(game, "pirate");
+                Spin(game, LineTwoWin);
+                Assert.Equal("2", Part<UILabel>("InfoBox/Win/LineNumber").text);
+                Assert.Equal("pirate_5", Part<UI2DSprite>("InfoBox/Win/Icons/Icon0").sprite2D.name);
+                Assert.False(Part<UI2DSprite>("InfoBox/Win/Icons/Icon3").gameObject.activeSelf);
+                Assert.True(Shown("InfoBox/Risk"));
+                Assert.Equal("PistolShot", Commands.Find("MainGame/Pirate").GetComponent<Animator>().currentStateName);
+                AssertWinTaken(game, "pirate");
+
+                game.Server.QueueSymbols(FiveNines);
+                Click("SpinButton");
+                Assert.True(game.RunUntil(() => Commands.Find("InfoBox/Common")?.GetComponent<SpriteRenderer>().sprite.name == "barrelBonusInfoSprite"));
+                Settle(game);
+                Assert.True(Logged(game, "Play main:barrel:start") && Logged(game, "Play bonus:barrel:dice:stop"));
+                Assert.True(Requests(game, "/mobile/game/superBarrels/pirate") > 0);
+                AssertWinTaken(game, "pirate");
+
+                game.Server.QueueSymbols(FiveTens);
+                Click("SpinButton");
+                for (var n = 1; !Slot.spinButton.isEnabled; n++)
+                {
+                    Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled || Shown("Chests/Chest" + n)));
+                    Commands.Click("Chests/Chest" + n);
+                    game.RunUntil(() => Slot.spinButton.isEnabled, 2);
+                }
+                Assert.True(Logged(game, "Play main:chest:start:5") && Logged(game, "Play bonus:chest:open"));
+                Assert.InRange(Requests(game, "/mobile/game/superChests/pirate"), 1, 5);
+                AssertWinTaken(game, "pirate");
+
+                Spin(game, LineTwoWin);
+                Risk(game, "DoubleGame/RedButton", () => Assert.Equal((ulong)Round.TotalWinScore * 2,
+                    Commands.Find("DoubleGame/InfoBox/Value").GetComponent<SpriteNumber>().Value));
+                Assert.True(game.RunUntil(() => Logged(game, "Play risk:win") || Logged(game, "Play risk:lose"), 3));
+            }
+        }
+
+        /// <summary>
+        /// Logs in and makes the game the current one at one coin on every line.
+        /// </summary>
+        private static void Play(TestGame game, string id)
+        {
+            game.Start();
+            Assert.True(game.RunUntil(() => SessionData.Instance.IsLoggedIn));
+            Round.Game = id;
+            Round.Bet = 1;
+            Round.Lines = GameServer.Server.Lines.Length;
+        }
+
+        /// <summary>
+        /// Runs one request of ServerHelper to its answer.
+        /// </summary>
+        private static void Ask(TestGame game, System.Action<System.Action, System.Action> request)
+        {
+            var done = false;
+            request(() => done = true, () => done = true);
+            Assert.True(game.RunUntil(() => done));
+            Assert.False(Round.IsError);
+        }
+
+        /// <summary>
+        /// Spins on the symbols and picks in the bonus they start until the server leaves no life,
+        /// a door pick where door says so, with each reply.
+        /// </summary>
+        private static List<BonusGameState> Bonus(TestGame game, int[] symbols, System.Func<List<BonusGameState>, bool> door)
+        {
+            game.Server.QueueSymbols(symbols);
+            Round.LinesScore.Clear();
+            Ask(game, (done, failed) => ServerHelper.Spin(response => done(), failed));
+            Assert.Single(Round.CurrentSuperGames);
+            var picks = new List<BonusGameState>();
+            do
+            {
+                Ask(game, door(picks) ? ServerHelper.DoorBonusGameRequest : (System.Action<System.Action, System.Action>)ServerHelper.SafeBonusGameRequest);
+                var reply = GameState.BonusGame;
+                picks.Add(new BonusGameState { Score = reply.Score, Coef = reply.Coef, Lives = reply.Lives, Symbol = reply.Symbol, StartDoorGame = reply.StartDoorGame });
+            }
+            while (picks.Last().Lives > 0);
+            return picks;
+        }
+
+        /// <summary>
+        /// A round of one life: every pick wins but the last, which takes the life; at most max picks.
+        /// </summary>
+        private static void AssertOneLife(List<BonusGameState> picks, int max)
+        {
+            Assert.InRange(picks.Count, 1, max);
+            Assert.All(picks.SkipLast(1), pick => Assert.True(pick.Score > 0 && pick.Lives == 1));
+            Assert.Equal((0d, 0), (picks.Last().Score, picks.Last().Lives));
+        }
+
+        [Fact]
+        public void BigRobberysKeysPayFromTwoAndItsVaultsEndAtTheSecondEmptyOneOrAKeyToTheDoors()
+        {
+            using (var game = new TestGame())
+            {
+                Play(game, "bigrobbery");
+                foreach (var (keys, pays) in new[] { (0, 0), (1, 0), (2, 1), (3, 2) })
+                {
+                    game.Server.QueueSymbols(Enumerable.Range(0, 15).Select(cell => cell % 3 == 2 && cell / 3 < keys ? 13 : 1 + cell % 3).ToArray());
+                    Round.LinesScore.Clear();
+                    Ask(game, (done, failed) => ServerHelper.Spin(response => done(), failed));
+                    Assert.Equal(pays * 21, GameState.FreeGame.ScatterScore);
+                }
+                var doors = 0;
+                for (var n = 0; n < 20; n++)
+                {
+                    var picks = Bonus(game, FiveNines, done => done.Any(pick => pick.StartDoorGame));
+                    var vaults = picks.FindIndex(pick => pick.StartDoorGame) + 1;
+                    if (vaults == 0)
+                    {
+                        Assert.Equal(2, picks.Count(pick => pick.Score == 0));
+                        Assert.InRange(picks.Count, 2, 4);
+                        continue;
+                    }
+                    doors++;
+                    Assert.InRange(picks.Take(vaults).Count(pick => pick.Score == 0), 0, 1);
+                    Assert.True(picks[vaults - 1].Score > 0);
+                    AssertOneLife(picks.Skip(vaults).ToList(), 5);
+                }
+                Assert.InRange(doors, 1, 19);
+            }
+        }
+
+        [Fact]
+        public void PiratesRollsAndChestsWinUntilTheirOneLifeIsLostAndAlcatrazsRaftFollowsFourRocks()
+        {
+            using (var game = new TestGame())
+            {
+                Play(game, "pirate");
+                var threeTens = FiveTens.Take(9).Concat(new[] { 1, 2, 3, 4, 5, 6 }).ToArray();
+                for (var n = 0; n < 10; n++)
+                {
+                    var rolls = Bonus(game, FiveNines, done => false);
+                    AssertOneLife(rolls, 5);
+                    Assert.All(rolls.SkipLast(1), roll => Assert.InRange(roll.Symbol, 1, 4));
+                    Assert.Equal(0, rolls.Last().Symbol);
+                    AssertOneLife(Bonus(game, threeTens, done => false), 3);
+                }
+                Round.Game = "alcatraz";
+                var rafts = 0;
+                for (var n = 0; n < 20; n++)
+                {
+                    var picks = Bonus(game, ThreeNines, done => done.Count(pick => pick.Score > 0) >= 4);
+                    var rocks = picks.Select((pick, i) => pick.Score > 0 ? i + 1 : 0).Where(i => i > 0).Skip(3).FirstOrDefault(picks.Count);
+                    if (rocks == picks.Count)
+                    {
+                        Assert.Equal(2, picks.Count(pick => pick.Score == 0));
+                        continue;
+                    }
+                    rafts++;
+                    Assert.InRange(rocks, 4, 5);
+                    AssertOneLife(picks.Skip(rocks).ToList(), 6);
+                }
+                Assert.InRange(rafts, 1, 19);
+            }
+        }
+    }
+}
