@@ -17,6 +17,7 @@ namespace Player
             RegisterSocial();
             RegisterCashbox();
             RegisterSlot();
+            RegisterGames8b();
         }
 
         /// <summary>

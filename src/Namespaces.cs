@@ -9,4 +9,4 @@ namespace Slots.Social { }
 namespace UnitySlot.Model { }
 namespace UnitySlot.Monobeh { }
 namespace ServerClientCommon { }
-namespace SweetLife { }
+namespace SizzlingHotDeluxe { }

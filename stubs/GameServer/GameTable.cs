@@ -9,8 +9,9 @@ namespace GameServer
     /// One slot machine. Symbols are 1..Symbols; Pays[symbol][n] pays n in a row (times the line bet,
     /// or the total bet for the scatter), by default scaled so that lines return about LineReturn;
     /// Weights[symbol] is the draw weight; Supers are the bonus symbols (3+ anywhere) with the
-    /// keyword of the super game they start; 3+ Scatter start FreeSpins free spins (the super game
-    /// "freeSpins"); State 1 is new, 2 coming soon.
+    /// keyword of the super game they start, which has a life for each of them past two and
+    /// ExtraLives more; 3+ Scatter start FreeSpins free spins (the super game "freeSpins"); State 1
+    /// is new, 2 coming soon.
     /// </summary>
     public sealed class GameDef
     {
@@ -26,6 +27,7 @@ namespace GameServer
         public bool Expanding { get; set; }
         public bool Door { get; set; }
         public int BonusPicks { get; set; } = 5;
+        public int ExtraLives { get; set; }
         public int MaxLines { get; set; } = 21;
         public int ExpMultiplier { get; set; } = 1;
         public int State { get; set; }
@@ -88,7 +90,7 @@ namespace GameServer
             new GameDef { Id = "alcatraz", Title = "Alcatraz", MinLevel = 12, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "pirate", Title = "Pirate", MinLevel = 13, Supers = new[] { (9, "superBarrels"), (10, "superChests") } },
             new GameDef { Id = "sweetlife", Title = "Sweet Life", MinLevel = 14, Supers = new[] { (9, "safe") }, Door = true },
-            new GameDef { Id = "monkey", Title = "Monkey", MinLevel = 15, Supers = new[] { (9, "safe") }, Door = true },
+            new GameDef { Id = "monkey", Title = "Monkey", MinLevel = 15, Supers = new[] { (9, "safe") }, Door = true, ExtraLives = 1 },
             new GameDef { Id = "fairyland2", Title = "Fairy Land 2", MinLevel = 16, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "garage", Title = "Garage", MinLevel = 17, Supers = new[] { (9, "selectKey"), (10, "selectBox") } },
             new GameDef { Id = "haunter", Title = "Haunter", MinLevel = 18, Supers = new[] { (9, "freeGame") }, Door = true },

@@ -149,7 +149,7 @@ namespace GameServer
                     break;
                 }
                 supers.Add(new JObject { ["keyword"] = keyword, ["symbol"] = symbol });
-                p.Bonus = new Bonus { Keyword = keyword, Symbol = symbol, Lives = count - 2, Picks = g.BonusPicks, DoorStage = DoorKeywords.Contains(keyword) };
+                p.Bonus = new Bonus { Keyword = keyword, Symbol = symbol, Lives = count - 2 + g.ExtraLives, Picks = g.BonusPicks, DoorStage = DoorKeywords.Contains(keyword) };
                 break;
             }
             var freeLines = new List<int>();

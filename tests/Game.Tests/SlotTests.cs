@@ -17,28 +17,28 @@ namespace Game.Tests
     public class SlotTests
     {
         /// <summary>Gnome's top row 5 5 5 1 2 wins on line 2 only; Angel has its scatter 10 on three reels.</summary>
-        private static readonly int[] LineTwoWin = { 5, 1, 3, 5, 2, 4, 5, 3, 1, 1, 4, 2, 2, 6, 7 };
+        internal static readonly int[] LineTwoWin = { 5, 1, 3, 5, 2, 4, 5, 3, 1, 1, 4, 2, 2, 6, 7 };
         private static readonly int[] ThreeScatters = { 10, 1, 2, 3, 10, 4, 5, 6, 10, 1, 2, 3, 4, 5, 6 };
         private static readonly int[] ThreeNines = { 9, 1, 2, 3, 9, 4, 5, 6, 9, 1, 2, 3, 4, 5, 6 };
-        private static readonly int[] FiveNines = { 9, 1, 2, 9, 3, 4, 9, 5, 6, 9, 7, 8, 9, 1, 2 };
+        internal static readonly int[] FiveNines = { 9, 1, 2, 9, 3, 4, 9, 5, 6, 9, 7, 8, 9, 1, 2 };
 
-        private static SlotController Slot => CommonHelper.SlotController;
+        internal static SlotController Slot => CommonHelper.SlotController;
 
-        private static CurrentGameState Round => GameState.CurrentGame;
+        internal static CurrentGameState Round => GameState.CurrentGame;
 
-        private static void Click(string name) => Assert.Null(Commands.Click(name));
+        internal static void Click(string name) => Assert.Null(Commands.Click(name));
 
-        private static bool Shown(string path) => Commands.Find(path) != null;
+        internal static bool Shown(string path) => Commands.Find(path) != null;
 
-        private static GameServer.Play Server(TestGame game, string id) => game.Server.GetUser(Device.Phone.Login).Plays[id];
+        internal static GameServer.Play Server(TestGame game, string id) => game.Server.GetUser(Device.Phone.Login).Plays[id];
 
-        private static int Requests(TestGame game, string path) => game.Server.RequestLog.Count(call => call.StartsWith("POST " + path));
+        internal static int Requests(TestGame game, string path) => game.Server.RequestLog.Count(call => call.StartsWith("POST " + path));
 
         /// <summary>
         /// Logs in, puts the slot's bundle on disk and plays its tile from the hall (or, for a
         /// slot not yet in the hall, loads it as the tile would).
         /// </summary>
-        private static void Enter(TestGame game, string id, bool fromHall = true)
+        internal static void Enter(TestGame game, string id, bool fromHall = true)
         {
             game.Start();
             Assert.True(game.RunUntil(() => GameObject.Find("SlotsList/Grid/" + id) != null));
@@ -97,6 +97,21 @@ namespace Game.Tests
         {
             return Slot.GetComponentsInChildren<UIButton>().FirstOrDefault(button => Player.Screen.PathOf(button.transform).Contains("/BonusGame/")
                 && button.isEnabled && button.GetComponent<Collider>().enabled);
+        }
+
+        /// <summary>
+        /// The bonus game's win is the server's, counted into the win field, the reels back; the
+        /// take adds it.
+        /// </summary>
+        internal static void BackToTheReels(TestGame game, string id)
+        {
+            Assert.True(Shown(id + "(Clone)/MainGame"));
+            Assert.False(Shown("BonusGame"));
+            Assert.Empty(Round.CurrentSuperGames);
+            Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
+            Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
+            Commands.Click("TakeButton");
+            Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
         }
 
         private static string[] Reels()
@@ -350,13 +365,7 @@ namespace Game.Tests
                     Spin(game, FiveNines);
                     Assert.Contains("BonusMessage", Recorder.Messages);
                     Assert.True(Requests(game, "/mobile/game/safe/" + id) > 0);
-                    Assert.True(Shown(id + "(Clone)/MainGame"));
-                    Assert.False(Shown("BonusGame"));
-                    Assert.Empty(Round.CurrentSuperGames);
-                    Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
-                    Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
-                    Click("TakeButton");
-                    Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+                    BackToTheReels(game, id);
                 }
             }
         }

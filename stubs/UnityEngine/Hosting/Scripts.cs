@@ -141,14 +141,19 @@ namespace UnityEngine.Hosting
             return c;
         }
 
-        /// <summary>Creates the component by its parameterless constructor and attaches it; awakening is left to
-        /// the caller (queued while a builder or an instantiation runs).</summary>
+        /// <summary>Creates the component by its parameterless constructor (a script without one is made as Unity
+        /// makes it, with only its bases' constructors run) and attaches it; awakening is left to the caller
+        /// (queued while a builder or an instantiation runs).</summary>
         internal static Component Attach(GameObject go, Type type)
         {
             Component c;
             try
             {
-                c = (Component)Activator.CreateInstance(type, true);
+                var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+                Type made = type;
+                while (made.GetConstructor(flags, null, Type.EmptyTypes, null) == null) made = made.BaseType;
+                c = (Component)(made == type ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
+                if (made != type) made.GetConstructor(flags, null, Type.EmptyTypes, null).Invoke(c, null);
             }
             catch (Exception e)
             {

@@ -1,0 +1,205 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Hosting;
+using UnitySlot;
+using static Player.Build;
+
+namespace Player
+{
+    /// <summary>
+    /// The slot prefabs of Sweet Life (beehives, then the bears' door; the bear's red/black),
+    /// Monkey (ropes, then the tables; five cards), Fairy Land 2 (the frog's leaves, then the
+    /// crocodile's super bonus; red/black) and Garage (the keys and the boxes; five cards).
+    /// </summary>
+    public static partial class Scenes
+    {
+        private static void RegisterGames8b()
+        {
+            Engine.RegisterPrefab("sweetlife", SweetLifeSlot);
+            Engine.RegisterPrefab("monkey", MonkeySlot);
+        }
+
+        private static GameObject SweetLifeSlot()
+        {
+            var info = SlotPrefab("sweetlife", 10, SlotController.RiskSettings.RedBlack, WinClips(10), "main:bonus:start",
+                "bonus:hit", "bonus:win", "bonus:buzz", "bonus:open", "bonus:door:win", "bonus:count", "risk:hit", "risk:buzz", "risk:win");
+            var root = info.gameObject;
+            var main = info.mainGame;
+            var box = Node("InfoBox", main).AddComponent<SweetLife.InfoBoxMain>();
+            Set(box, "infoSprite", Child<SpriteRenderer>(box.gameObject, "Sprite"));
+            Set(box, "playToCredits", Panel(box.gameObject, "PlayToCredits", "Играйте на кредиты!"));
+            Set(box, "riskText", Panel(box.gameObject, "Risk", "Заберите выигрыш или рискните!"));
+            var win = Node("Win", box.gameObject);
+            Set(box, "winLineInfo", win);
+            Set(box, "lineNumberLabel", Child<SpriteRenderer>(win, "LineNumber"));
+            Set(box, "lineNumberFont", Enumerable.Range(0, info.linesIndex.Length + 1).Select(n => Sprite.Create("line_" + n)).ToArray());
+            Set(box, "lineScoreLabel", Label(win, "LineScore"));
+            Child<Animator>(main, "Bear").gameObject.AddComponent<SweetLife.MainBearAnimator>();
+
+            var dbl = Node("DoubleGame", root);
+            var dblBox = Node("InfoBox", dbl).AddComponent<SweetLife.InfoBoxDouble>();
+            dblBox.infoRoot = Panel(dblBox.gameObject, "DoubleTo", "Удвоить до");
+            dblBox.DoubleToValue = Label(dblBox.infoRoot, "Value");
+            var scene = Node("Scene", dbl);
+            var tree = Node("Tree", scene).AddComponent<SweetLife.DoubleTreeAnimator>();
+            Set(tree, "treePartRenderers", Enumerable.Range(0, 3).Select(i => Child<SpriteRenderer>(tree.gameObject, "Part" + i)).ToArray());
+            Set(tree, "treePartSprites", Enumerable.Range(0, 4).Select(i => Sprite.Create("tree_" + i)).ToArray());
+            var bear = scene.AddComponent<SweetLife.RedBlackAnimator>();
+            Set(bear, "arrows", Node("Arrows", scene));
+            Set(bear, "tree", tree);
+            Set(bear, "bear", Child<Animator>(scene, "Bear"));
+            Set(bear, "leftBeehave", Child<Animator>(scene, "LeftBeehive"));
+            Set(bear, "rightBeehave", Child<Animator>(scene, "RightBeehive"));
+            Set(bear, "Leaves", Child<Animator>(scene, "Leaves"));
+            Set(bear, "infoBoxDouble", dblBox);
+            var risk = Child<RedBlackRiskController>(dbl, "Controller");
+            risk.stepController = RiskStep(dbl, "Step");
+            risk.doubleGameContainer = dbl;
+            risk.mainGameContainer = main;
+            Set(risk, "animator", bear);
+            Set(risk, "resultMessage", Child<SpriteRenderer>(dbl, "Result"));
+            Button(dbl, "RedButton", risk.RedChoice, bear.OnMadeChoice);
+            Button(dbl, "BlackButton", risk.BlackChoice, bear.OnMadeChoice);
+
+            var bonus = Node("BonusGame", root, "BonusGameContainer", false);
+            var safeRoot = Node("Beehives", bonus);
+            var doorRoot = Node("Bears", bonus, active: false);
+            var safe = safeRoot.AddComponent<SweetLife.SafeController>();
+            Set(safe, "bearPeeps", Child<Animator>(safeRoot, "BearPeeps"));
+            Set(safe, "bearCrawls", Child<Animator>(safeRoot, "BearCrawls"));
+            Set(safe, "DoorRoot", doorRoot);
+            Set(safe, "SafeRoot", safeRoot);
+            Set(safe, "shadow", Child<SpriteRenderer>(safeRoot, "Shadow"));
+            var picks = GameServer.Server.Games.First(g => g.Id == "sweetlife").BonusPicks;
+            Set(safe, "shadowSprites", Enumerable.Range(0, picks).Select(i => Sprite.Create("shadow_" + i)).ToArray());
+            BonusWinAnimation counter = null;
+            for (var i = 0; i < picks; i++)
+            {
+                var button = Node("Beehive" + i, safeRoot);
+                button.transform.localPosition = new Vector3(i - picks / 2, 0, 0);
+                button.AddComponent<Animator>();
+                var hive = button.AddComponent<SweetLife.SafeBeehive>();
+                Touch(safeRoot, hive.gameObject, "OnTouch", hive);
+                Set(hive, "index", i);
+                Set(hive, "score", Label(hive.gameObject, "Coef"));
+                Set(hive, "scoreAnimation", counter = Counter(hive.gameObject, counter));
+            }
+            var door = doorRoot.AddComponent<SweetLife.DoorController>();
+            Set(door, "doorRoot", doorRoot);
+            Set(door, "safeRoot", safeRoot);
+            Set(door, "bear", Child<Animator>(doorRoot, "Bear"));
+            var warp = Child<Animator>(doorRoot, "Warp");
+            Set(door, "warpRoot", warp.transform);
+            Set(door, "warp", warp);
+            Set(door, "arrows", Node("Arrows", doorRoot));
+            Set(door, "leftScore", Label(doorRoot, "LeftScore"));
+            Set(door, "rightScore", Label(doorRoot, "RightScore"));
+            Set(door, "winScore", Counter(doorRoot, null));
+            Button(doorRoot, "Left", door.LeftTouch);
+            Button(doorRoot, "Right", door.RightTouch);
+            return AutoFill(root);
+        }
+
+        private static GameObject MonkeySlot()
+        {
+            var info = SlotPrefab("monkey", 10, SlotController.RiskSettings.FiveCards, WinClips(10), "main:bonus:start_music",
+                "bonus:eat", "bonus:hit", "bonus:raise_score", "bonus:count", "bonus:door:music", "bonus:door:open", "bonus:door:lose", "bonus:door:win",
+                "risk:win", "risk:lose", "risk:forward");
+            var root = info.gameObject;
+            Child<Animator>(info.mainGame, "Monkey").gameObject.AddComponent<Monkey.MainAnimator>();
+
+            var dbl = Node("DoubleGame", root);
+            var monkey = Child<Animator>(dbl, "Monkey").gameObject.AddComponent<Monkey.DoubleAnimator>();
+            Set(monkey, "riskNumbers", Enumerable.Range(1, RiskStepController.MAX_DOUBLES_COUNT + 1).Select(i => Sprite.Create("risk_" + i)).ToArray());
+            Set(monkey, "riskNumberRenderer", Child<SpriteRenderer>(monkey.gameObject, "RiskNumber"));
+            FiveCards(dbl, monkey, RiskStep(dbl, "Step")).mainGameContainer = info.mainGame;
+
+            var bonus = Node("BonusGame", root, "BonusGameContainer", false);
+            var ropes = Node("Ropes", bonus);
+            var tables = Node("Tables", bonus);
+            var game = Animated(bonus, "Monkey").AddComponent<Monkey.BonusController>();
+            game.GetComponent<ClipEvents>().On("Pull", 0.5f, "ShiftAnimation").On("Swallow", 2.5f, "UnblockRopes").On("Blow", 2, "EndBlowWithHelmet").If("helmet");
+            Set(game, "ropesRoot", ropes);
+            Set(game, "SecondGame", tables);
+            Set(game, "FindPrize", Panel(bonus, "FindPrize", "Найдите приз!"));
+            Set(game, "stuff", Child<Animator>(bonus, "Stuff").transform);
+            var picks = GameServer.Server.Games.First(g => g.Id == "monkey").BonusPicks;
+            var scores = new BonusWinAnimation[picks];
+            for (var i = 0; i < picks; i++)
+            {
+                var node = Node("Rope" + i, ropes);
+                node.transform.localPosition = new Vector3(i - picks / 2, 0, 0);
+                node.AddComponent<Animator>();
+                var rope = node.AddComponent<Monkey.Rope>();
+                Set(rope, "scoreAnimation", scores[i] = Counter(node, i > 0 ? scores[i - 1] : null));
+                Set(rope, "rope", node.transform);
+                var score = Label(node, "Coef");
+                score.gameObject.AddComponent<TweenPosition>();
+                Set(rope, "score", score.transform);
+                Touch(game.gameObject, node, "PullRope", rope);
+            }
+            Set(game, "ropeScores", scores);
+            for (var i = 0; i < 2; i++)
+            {
+                var node = Node("Table" + i, tables);
+                node.transform.localPosition = new Vector3(2 * i - 1, 0, 0);
+                node.AddComponent<Animator>();
+                var table = node.AddComponent<Monkey.Table>();
+                Set(table, "winAnimation", Counter(node, null));
+                Set(table, "score", Label(node, "Coef"));
+                Set(table, "scoreTween", Child<TweenRotation>(node, "Turn"));
+                Touch(game.gameObject, node, "TapOnTable", table);
+            }
+            return AutoFill(root);
+        }
+
+        /// <summary>
+        /// Makes the object a pick whose touch sends the message to the receiver.
+        /// </summary>
+        private static void Touch(GameObject receiver, GameObject pick, string message, Component argument = null)
+        {
+            if (pick.GetComponent<UIButton>() == null)
+            {
+                pick.AddComponent<BoxCollider>();
+                pick.AddComponent<UIButton>();
+            }
+            var touch = pick.AddComponent<Touch>();
+            touch.Receiver = receiver;
+            touch.Message = message;
+            touch.Argument = argument;
+        }
+
+        private static string[] WinClips(int symbols)
+        {
+            return Enumerable.Range(1, symbols).Select(s => s + ":win:overlay").ToArray();
+        }
+
+        /// <summary>
+        /// A bonus game's counter of a win into the info bar, after the one before it.
+        /// </summary>
+        private static BonusWinAnimation Counter(GameObject owner, BonusWinAnimation prev)
+        {
+            var counter = Child<BonusWinAnimation>(owner, "Score");
+            Set(counter, "prev", prev);
+            Set(counter, "animationTime", 0.5f);
+            Set(counter, "audioClipName", "bonus:count");
+            return counter;
+        }
+    }
+
+    /// <summary>
+    /// What a touch on a pick sends in the slot's scene (NGUI's button message): the message to
+    /// the receiver, with the pick's script as its argument where it has one.
+    /// </summary>
+    public sealed class Touch : MonoBehaviour
+    {
+        public GameObject Receiver;
+        public string Message;
+        public Component Argument;
+
+        void OnClick()
+        {
+            Receiver.SendMessage(Message, Argument);
+        }
+    }
+}
