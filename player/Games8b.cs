@@ -17,6 +17,7 @@ namespace Player
         {
             Engine.RegisterPrefab("sweetlife", SweetLifeSlot);
             Engine.RegisterPrefab("monkey", MonkeySlot);
+            Engine.RegisterPrefab("fairyland2", FairyLandSlot);
         }
 
         private static GameObject SweetLifeSlot()
@@ -150,6 +151,70 @@ namespace Player
                 Set(table, "scoreTween", Child<TweenRotation>(node, "Turn"));
                 Touch(game.gameObject, node, "TapOnTable", table);
             }
+            return AutoFill(root);
+        }
+
+        private static GameObject FairyLandSlot()
+        {
+            var info = SlotPrefab("fairyland2", 10, SlotController.RiskSettings.RedBlack, WinClips(10), "main:bonus:start", "bonus:background",
+                "bonus:showwin", "bonus:die", "superbonus:background", "superbonus:win", "superbonus:die", "risk:wait");
+            var root = info.gameObject;
+            var box = Node("InfoBox", info.mainGame).AddComponent<FairyLand2.InfoBoxMain>();
+            Set(box, "bonusInfo", Panel(box.gameObject, "Bonus", "Бонусная игра!"));
+            Set(box, "playToCredits", Panel(box.gameObject, "PlayToCredits", "Играйте на кредиты!"));
+            Set(box, "riskText", Panel(box.gameObject, "Risk", "Заберите выигрыш или рискните!"));
+            var win = Node("Win", box.gameObject);
+            Set(box, "winLineInfo", win);
+            Set(box, "lineNumberLabel", Label(win, "LineNumber"));
+            Set(box, "lineScoreLabel", Label(win, "LineScore"));
+
+            var dbl = Node("DoubleGame", root);
+            RedBlack(dbl, RiskStep(dbl, "Step")).mainGameContainer = info.mainGame;
+            var dblBox = Node("InfoBox", dbl).AddComponent<FairyLand2.InfoBoxDouble>();
+            dblBox.DoubleToText = Panel(dblBox.gameObject, "DoubleTo", "Удвоить до");
+            dblBox.DoubleToValue = Label(dblBox.DoubleToText, "Value");
+
+            var bonus = Node("BonusGame", root, "BonusGameContainer", false);
+            var infoBox = Node("InfoBox", bonus).AddComponent<InfoBoxBonus>();
+            Set(infoBox, "winLabel", Label(infoBox.gameObject, "Win"));
+            Set(infoBox, "winFullLabel", Label(infoBox.gameObject, "Total"));
+            var pond = Node("Leaves", bonus);
+            var super = Node("SuperBonus", bonus, active: false);
+            var frog = Child<Animator>(pond, "Frog");
+            var game = pond.AddComponent<FairyLand2.BonusController>();
+            Set(game, "superbonus", super);
+            Set(game, "leafTransform", frog.transform);
+            Set(game, "frogAnimator", frog);
+            Set(game, "infoBoxBonus", infoBox);
+            var leaves = new EventDelegate.Callback[] { game.Leaf0, game.Leaf1, game.Leaf2, game.Leaf3, game.Leaf4 };
+            var count = GameServer.Server.Games.First(g => g.Id == "fairyland2").BonusPicks;
+            Set(game, "lines", Enumerable.Range(0, count).Select(n =>
+            {
+                var line = Node("Line" + n, pond);
+                line.transform.localPosition = new Vector3(0, n + 1, 0);
+                return Set(Set(new FairyLand2.BonusController.Line { winLabel = Label(line, "Win") }, "lineRoot", line), "leafs",
+                    leaves.Select((leaf, i) => Button(line, "Leaf" + i, leaf).gameObject).Select(leaf => leaf.AddComponent<Animator>().gameObject).ToArray());
+            }).ToArray());
+            Set(game, "lineWin", Enumerable.Range(0, count).Select(n =>
+            {
+                var label = Node("LineWin" + n, pond, active: false).AddComponent<FairyLand2.WinLabel>();
+                Set(label, "xbet", Label(label.gameObject, "XBet"));
+                Set(label, "coef", Label(label.gameObject, "Coef"));
+                return label;
+            }).ToArray());
+
+            var croc = super.AddComponent<FairyLand2.SuperBonusController>();
+            Set(croc, "infoBoxBonus", infoBox);
+            Set(croc, "rightCollider", Button(super, "Right", croc.SelectRight).GetComponent<Collider>());
+            Set(croc, "leftCollider", Button(super, "Left", croc.SelectLeft).GetComponent<Collider>());
+            Set(croc, "rightRenderer", Child<SpriteRenderer>(super, "RightEyes"));
+            Set(croc, "leftRenderer", Child<SpriteRenderer>(super, "LeftEyes"));
+            Set(croc, "frogSprite", Sprite.Create("frog"));
+            Set(croc, "crocSprite", Sprite.Create("croc"));
+            var won = Node("Won", super);
+            Set(croc, "winObject", won);
+            Set(croc, "winLabel", Label(won, "Coef"));
+            Set(croc, "findFrog", Panel(super, "FindFrog", "Найдите лягушку!"));
             return AutoFill(root);
         }
 

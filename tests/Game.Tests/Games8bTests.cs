@@ -136,5 +136,31 @@ namespace Game.Tests
                 Assert.True(Played(game, "bonus:door:open"));
             }
         }
+
+        [Fact]
+        public void FairyLandShowsItsWinsLeadsTheFrogOverTheLeavesToTheCrocodilesAndPlaysRedBlack()
+        {
+            using (var game = Start("fairyland2"))
+            {
+                Play(game, LineTwoWin);
+                Assert.Equal("2", Part<UILabel>("InfoBox/Win/LineNumber").text);
+                Assert.Equal(StringUtil.FormatMoney(Round.TotalWinScore), Part<UILabel>("InfoBox/Win/LineScore").text);
+
+                var win = Double(game, "DoubleGame/BlackButton");
+                Assert.True(Played(game, "risk:wait"));
+                Assert.Equal(Round.IsDoubleWin ? 2 * win : 0, Round.TotalWinScore);
+                Commands.Click("TakeButton");
+
+                for (var rounds = 0; Requests(game, "/mobile/game/door/fairyland2") == 0; rounds++)
+                {
+                    Assert.True(rounds < 20);
+                    Play(game, FiveNines);
+                    Assert.True(Played(game, "main:bonus:start") && Played(game, "bonus:background"));
+                    BackToTheReels(game, "fairyland2");
+                }
+                Assert.True(Played(game, "superbonus:background"));
+                Assert.True(Played(game, "superbonus:win") || Played(game, "superbonus:die"));
+            }
+        }
     }
 }
