@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.Hosting;
 using UnitySlot;
 using static Player.Build;
+using Garage = Slots.Scripts.UI.Slots.Garage;
 
 namespace Player
 {
@@ -18,6 +19,7 @@ namespace Player
             Engine.RegisterPrefab("sweetlife", SweetLifeSlot);
             Engine.RegisterPrefab("monkey", MonkeySlot);
             Engine.RegisterPrefab("fairyland2", FairyLandSlot);
+            Engine.RegisterPrefab("garage", GarageSlot);
         }
 
         private static GameObject SweetLifeSlot()
@@ -216,6 +218,115 @@ namespace Player
             Set(croc, "winLabel", Label(won, "Coef"));
             Set(croc, "findFrog", Panel(super, "FindFrog", "Найдите лягушку!"));
             return AutoFill(root);
+        }
+
+        private static GameObject GarageSlot()
+        {
+            var info = SlotPrefab("garage", 10, SlotController.RiskSettings.FiveCards, WinClips(10), "main:win:iconkey2", "main:win:iconbox",
+                "main:win:iconlock", "bonus:selectkey:ticktack", "bonus:selectkey:boxopen", "bonus:selectkey:openlock", "bonus:selectkey:showwin",
+                "bonus:selectkey:win", "bonus:selectkey:windone", "bonus:movenums", "bonus:selectbox:open", "bonus:selectbox:redrectplus",
+                "bonus:selectbox:redrectmax", "bonus:selectbox:lose", "risk:forward");
+            info.superGames = GameServer.Server.Games.First(g => g.Id == "garage").Supers.Select(game => new BonusGameData { Symbol = game.Symbol, Keyword = game.Keyword }).ToArray();
+            var root = info.gameObject;
+            var main = info.mainGame;
+            var box = Node("InfoBox", main).AddComponent<Garage.ReelsInfoBoxController>();
+            var states = new[] { "Idle", "Spin", "WinLine", "Double", "BonusLock", "SuperLock", "SpinAfterBoxes" }.Select(state => Node(state, box.gameObject)).ToArray();
+            Set(box, "stateObjects", states);
+            box.LineNumberLabel = Label(states[2], "LineNumber");
+            box.LineScoreLabel = Label(states[2], "LineScore");
+            var keys = states[5].AddComponent<Garage.ReelsInfoBoxSuperKeyState>();
+            Set(keys, "arrows", Enumerable.Range(0, Garage.BonusGameKeys.DOUBLE_KEYS_FOR_SUPER_KEY).Select(i => Animated(states[5], "Arrow" + i)).Select(arrow =>
+            {
+                arrow.AddComponent<SpriteRenderer>();
+                return arrow.GetComponent<Animator>();
+            }).ToArray());
+            Set(keys, "backForSuperKeyInfo", new[] { Sprite.Create("keys_back"), Sprite.Create("super_key_back") });
+            Set(keys, "backForSuperKey", Child<SpriteRenderer>(states[5], "Back"));
+            Set(Node("Man", main).AddComponent<Garage.ManAnimator>(), "manAnimator", Child<Animator>(main, "ManFigure"));
+            var lights = Node("Lights", main).AddComponent<Garage.GameObjectsBlinker>();
+            Set(lights, "blinkShow", Node("On", lights.gameObject));
+            Set(lights, "blinkHide", Node("Off", lights.gameObject));
+            var fronts = Node("Foregrounds", main).AddComponent<UnitySlot.Garage.ReelsForegroundsController>();
+            Set(fronts, "enableIfReelsStopped", new[] { Node("Stopped", fronts.gameObject) });
+            Set(fronts, "disableIfReelsStopped", new[] { Node("Spinning", fronts.gameObject) });
+
+            var dbl = Node("DoubleGame", root);
+            var man = Node("Man", dbl).AddComponent<Garage.ManAnimator>();
+            Set(man, "manAnimator", Child<Animator>(dbl, "ManFigure"));
+            var cloud = Node("Cloud", dbl).AddComponent<Garage.DoubleCloudAnimator>();
+            Set(cloud, "cloud", Child<Animator>(cloud.gameObject, "Cloud"));
+            var dblBox = Node("InfoBox", dbl).AddComponent<Garage.DoubleInfoBoxAnimator>();
+            Set(dblBox, "waitForPlayer", Panel(dblBox.gameObject, "Wait", "Выберите карту"));
+            Set(dblBox, "showWhenLoss", Panel(dblBox.gameObject, "Lose", "Проигрыш"));
+            Set(dblBox, "showWhenWin", Panel(dblBox.gameObject, "Win", "Выигрыш удвоен!"));
+            Set(dblBox, "stepRiskValues", Enumerable.Range(1, RiskStepController.MAX_DOUBLES_COUNT).Select(i => Panel(dblBox.gameObject, "Step" + i, "Шаг " + i)).ToArray());
+            Set(man, "childAnimators", new CharacterAnimator[] { cloud, dblBox });
+            FiveCards(dbl, man, RiskStep(dbl, "Step")).mainGameContainer = main;
+
+            var bonus = Node("BonusGame", root, "BonusGameContainer", false);
+            var lockGame = Node("Keys", bonus).AddComponent<Garage.BonusGameKeys>();
+            lockGame.name = "selectKey";
+            var lockRoot = lockGame.gameObject;
+            var chests = new[] { "OnPressedLeftBox", "OnPressedRightBox" }.Select((pick, i) =>
+            {
+                var chest = Animated(lockRoot, "Box" + i);
+                Touch(lockRoot, chest, pick);
+                return chest;
+            }).ToArray();
+            var superKey = Node("SuperKey", lockRoot);
+            Touch(lockRoot, superKey, "OnPressedSuperKey");
+            Set(lockGame, "colliders", chests.Append(superKey).Select(pick => (Collider)pick.GetComponent<BoxCollider>()).ToArray());
+            Set(lockGame, "superKey", superKey);
+            Set(lockGame, "boxes", chests.Select(chest => chest.GetComponent<Animator>()).ToArray());
+            Set(lockGame, "locks", Enumerable.Range(0, Garage.BonusGameKeys.LOCKS_COUNT).Select(i => Child<Animator>(lockRoot, "Lock" + i)).ToArray());
+            Set(lockGame, "coeffNumbers", Enumerable.Range(0, Garage.BonusGameKeys.LOCKS_COUNT).Select(i => Digits(lockRoot, "Coef" + i)).ToArray());
+            Set(lockGame, "inviteBlock", Node("InviteBlock", lockRoot).transform);
+            Set(lockGame, "inviteObjects", new[] { Panel(lockRoot, "Invite", "Выберите ящик с ключом") });
+            Set(lockGame, "inviteBlockPositions", Enumerable.Range(0, Garage.BonusGameKeys.LOCKS_COUNT).Select(i => At(lockRoot, "Place" + i, i - 2, 0)).ToArray());
+            Set(lockGame, "pressButtonsTitles", new[] { Panel(lockRoot, "PressFirst", "Откройте первый замок"), Panel(lockRoot, "PressNext", "Откройте следующий замок") });
+            var gates = Child<Animator>(lockRoot, "Gates");
+            gates.gameObject.AddComponent<SpriteRenderer>();
+            Set(lockGame, "gates", gates);
+            Set(lockGame, "cars", new[] { Node("Car0", lockRoot), Node("Car1", lockRoot) });
+            Set(lockGame, "prizeWinValue", Label(lockRoot, "Prize"));
+
+            var boxGame = Node("Boxes", bonus).AddComponent<Garage.BonusGameBoxes>();
+            boxGame.name = "selectBox";
+            var boxRoot = boxGame.gameObject;
+            var picks = Enumerable.Range(0, 5).Select(i =>
+            {
+                var pick = Animated(boxRoot, "Box" + i);
+                Touch(boxRoot, pick, "OnPressed" + (i + 1));
+                return pick;
+            }).ToArray();
+            Set(boxGame, "colliders", picks.Select(pick => (Collider)pick.GetComponent<BoxCollider>()).ToArray());
+            Set(boxGame, "closedBoxes", picks.Select(pick => pick.GetComponent<Animator>()).ToArray());
+            Set(boxGame, "openedBoxes", Enumerable.Range(0, picks.Length).Select(i => Child<Animator>(boxRoot, "Opened" + i)).ToArray());
+            Set(boxGame, "openedBoxesFlags", new bool[picks.Length]);
+            Set(boxGame, "redCoeffs", Enumerable.Range(0, picks.Length).Select(i => Digits(boxRoot, "Coef" + i)).ToArray());
+            Set(boxGame, "redColumns", Enumerable.Range(0, 3).Select(i => Child<Animator>(boxRoot, "Column" + i)).ToArray());
+            Set(boxGame, "redColumnsBase", Enumerable.Range(0, 3).Select(i => Node("ColumnBase" + i, boxRoot)).ToArray());
+            Set(boxGame, "redColumnPrizes", Enumerable.Range(0, 3).Select(i => Digits(boxRoot, "ColumnPrize" + i)).ToArray());
+            Set(bonus.AddComponent<MainBonusController>(), "superGames", new BonusGameBase[] { lockGame, boxGame });
+            return AutoFill(root);
+        }
+
+        /// <summary>
+        /// A number drawn in digit sprites, two places wide at first.
+        /// </summary>
+        private static SpriteNumber Digits(GameObject parent, string name)
+        {
+            var number = Node(name, parent).AddComponent<SpriteNumber>();
+            var templates = Enumerable.Range(0, 10).Select(d => Sprite.Create("digit_" + d)).ToArray();
+            Set(number, "numTemplates", templates);
+            Set(number, "numbers", Enumerable.Range(0, 2).Select(i =>
+            {
+                var place = Child<SpriteRenderer>(number.gameObject, "num" + i);
+                place.sprite = templates[0];
+                place.transform.localPosition = new Vector3(i, 0, 0);
+                return place;
+            }).ToArray());
+            return number;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnitySlot;
 
@@ -61,7 +62,8 @@ public class SlotReelsManager : MonoBehaviour
 
     /// <summary>
     /// Plays the win clip on the given cells, by default those holding the symbol of the pending
-    /// super game; false stops them and redraws.
+    /// super game (the slot's symbol of its keyword where the game names none); false stops them
+    /// and redraws.
     /// </summary>
     public void AnimateBonusCells(bool on, List<int> cells = null)
     {
@@ -69,10 +71,12 @@ public class SlotReelsManager : MonoBehaviour
         if (cells == null)
         {
             var games = GameState.CurrentGame.CurrentSuperGames;
+            var symbol = games.Count == 0 ? 0 : games[0].Symbol != 0 ? games[0].Symbol
+                : slot.superGames.Where(game => game.Keyword == games[0].Keyword).Select(game => game.Symbol).FirstOrDefault();
             cells = new List<int>();
-            for (var cell = 0; games.Count > 0 && cell < symbols.Count; cell++)
+            for (var cell = 0; symbol != 0 && cell < symbols.Count; cell++)
             {
-                if (symbols[cell] == games[0].Symbol)
+                if (symbols[cell] == symbol)
                 {
                     cells.Add(cell);
                 }

@@ -92,7 +92,7 @@ namespace GameServer
             new GameDef { Id = "sweetlife", Title = "Sweet Life", MinLevel = 14, Supers = new[] { (9, "safe") }, Door = true },
             new GameDef { Id = "monkey", Title = "Monkey", MinLevel = 15, Supers = new[] { (9, "safe") }, Door = true, ExtraLives = 1 },
             new GameDef { Id = "fairyland2", Title = "Fairy Land 2", MinLevel = 16, Supers = new[] { (9, "safe") }, Door = true },
-            new GameDef { Id = "garage", Title = "Garage", MinLevel = 17, Supers = new[] { (9, "selectKey"), (10, "selectBox") } },
+            new GameDef { Id = "garage", Title = "Garage", MinLevel = 17, Supers = new[] { (9, "selectKey"), (10, "selectBox") }, BonusPicks = 6 },
             new GameDef { Id = "haunter", Title = "Haunter", MinLevel = 18, Supers = new[] { (9, "freeGame") }, Door = true },
             new GameDef { Id = "keks", Title = "Keks", MinLevel = 19, Supers = new[] { (9, "freeGame") }, Door = true },
             new GameDef { Id = "monkey2", Title = "Monkey 2", MinLevel = 20, Supers = new[] { (9, "freeGame") }, Door = true },

@@ -300,12 +300,15 @@ namespace GameServer
             return new { win, balance = u.Balance, cards, nextDealerCard = p.Dealer };
         }
 
+        /// <summary>A bonus pick (a queued one if any): its coefficient times the total bet, the lives left, and the item found (1 to 3; 0 for none on a loss).</summary>
         object Pick(Call c, GameDef g, Play p, string action)
         {
             var b = p.Bonus ?? throw new ApiException(400, "NO_BONUS_GAME", "There is no bonus game to play");
             var u = c.User;
             bool key = c["key"] == "1", door = DoorKeywords.Contains(action.Length == 0 ? b.Keyword : action), win;
             int startDoor = 0, coef = 0;
+            int? preset = picks.Count > 0 ? picks.Dequeue() : (int?)null;
+            int Coef(int[] coefs) => preset > 0 ? preset.Value : coefs[random.Next(coefs.Length)];
             if (door)
             {
                 if (!b.DoorStage)
@@ -315,18 +318,18 @@ namespace GameServer
                     b.Picks = g.BonusPicks;
                 }
                 b.Picks--;
-                win = key || b.Picks > 0 && random.Next(2) == 0;
-                if (win) coef = DoorCoefs[random.Next(DoorCoefs.Length)];
+                win = key || (preset.HasValue ? preset > 0 : b.Picks > 0 && random.Next(2) == 0);
+                if (win) coef = Coef(DoorCoefs);
                 else b.Lives--;
                 if (b.Picks <= 0) b.Lives = 0;
             }
             else
             {
                 bool last = --b.Picks <= 0;
-                win = key || (last ? g.Door : random.Next(10) >= 3);
-                if (win) coef = SafeCoefs[random.Next(SafeCoefs.Length)];
+                win = key || (preset.HasValue ? preset > 0 : last ? g.Door : random.Next(10) >= 3);
+                if (win) coef = Coef(SafeCoefs);
                 else b.Lives = last ? 0 : b.Lives - 1;
-                if (win && g.Door && (last || random.Next(4) == 0))
+                if (win && g.Door && (last || !preset.HasValue && random.Next(4) == 0))
                 {
                     startDoor = 1;
                     b.DoorStage = true;
@@ -336,12 +339,13 @@ namespace GameServer
             }
             if (b.Lives <= 0) p.Bonus = null;
             double score = (double)coef * p.TotalBet;
+            int item = 1 + random.Next(3);
             u.Balance += (long)score;
             p.Risk += score;
             return new JObject
             {
                 ["startDoor"] = startDoor, ["startDoor2"] = 0, ["coef"] = coef, ["scores"] = score, ["life"] = Math.Max(b.Lives, 0),
-                ["item"] = 1 + random.Next(3), ["dice"] = 1 + random.Next(6), ["symbol"] = 1 + random.Next(3), ["user"] = UserBlock(u)
+                ["item"] = win ? item : 0, ["dice"] = 1 + random.Next(6), ["symbol"] = 1 + random.Next(3), ["user"] = UserBlock(u)
             };
         }
     }

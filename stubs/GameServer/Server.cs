@@ -28,6 +28,7 @@ namespace GameServer
         readonly List<Fault> faults = new List<Fault>();
         readonly Dictionary<string, User> users = new Dictionary<string, User>();
         readonly Queue<int[]> presets = new Queue<int[]>();
+        readonly Queue<int> picks = new Queue<int>();
         HttpListener listener;
 
         public Server(int port, int seed)
@@ -71,6 +72,12 @@ namespace GameServer
         public void QueueSymbols(params int[] symbols)
         {
             lock (gate) presets.Enqueue(symbols);
+        }
+
+        /// <summary>The coefficients of the next bonus picks (0 a loss) instead of a draw; queued in order.</summary>
+        public void QueuePicks(params int[] coefs)
+        {
+            lock (gate) foreach (int coef in coefs) picks.Enqueue(coef);
         }
 
         public void CloseSessions()

@@ -6,6 +6,7 @@ using UnityEngine.Hosting;
 using UnitySlot;
 using Xunit;
 using static Game.Tests.SlotTests;
+using Garage = Slots.Scripts.UI.Slots.Garage;
 
 namespace Game.Tests
 {
@@ -16,6 +17,9 @@ namespace Game.Tests
     /// </summary>
     public class Games8bTests
     {
+        private static readonly int[] FiveTens = FiveNines.Select(s => s == 9 ? 10 : s).ToArray();
+        private static readonly int[] TwoLocks = FiveNines.Select((s, cell) => s == 9 && cell > 3 ? 1 : s).ToArray();
+
         /// <summary>
         /// Enters the game from the hall for a player of its level.
         /// </summary>
@@ -28,14 +32,23 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Spins on the symbols and plays the bonus game that opens to its end, touching the pick
-        /// touched longest ago, a pause apart; lives, if given, are the bonus game's on the server.
+        /// Spins on the symbols and plays the bonus game that opens to its end, the server's
+        /// picks queued.
         /// </summary>
-        private static void Play(TestGame game, int[] symbols, int lives = 0)
+        private static void Play(TestGame game, int[] symbols, params int[] picks)
         {
             Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled));
             game.Server.QueueSymbols(symbols);
+            game.Server.QueuePicks(picks);
             Click("SpinButton");
+            PlayOut(game);
+        }
+
+        /// <summary>
+        /// Touches the pick touched longest ago, a pause apart, until the reels are back.
+        /// </summary>
+        private static void PlayOut(TestGame game)
+        {
             var touched = new Dictionary<UIButton, int>();
             for (var n = 0; n < 30; n++)
             {
@@ -44,18 +57,34 @@ namespace Game.Tests
                 {
                     return;
                 }
-                if (n == 0 && lives > 0)
-                {
-                    Server(game, Round.Game).Bonus.Lives = lives;
-                }
                 var pick = Picks().OrderBy(button => touched.TryGetValue(button, out var last) ? last : -1).First();
                 touched[pick] = n;
                 Click(Player.Screen.PathOf(pick.transform));
                 game.RunUntil(() => false, 12);
             }
-            var screen = new System.IO.StringWriter();
-            Player.Screen.Print(screen);
-            Assert.Fail(screen + string.Join("\n", game.Log.TakeLast(60)));
+            Assert.Fail("The bonus game did not end");
+        }
+
+        /// <summary>
+        /// The bonus game made the server's picks, each its coefficient times the total bet on top
+        /// of the spin's lines, and went back to the reels.
+        /// </summary>
+        private static void Paid(TestGame game, string id, params int[] coefs)
+        {
+            Assert.Equal(Round.LinesScore.Values.Sum() + coefs.Sum() * Round.Bet * Round.Lines, Round.TotalWinScore);
+            BackToTheReels(game, id);
+        }
+
+        /// <summary>
+        /// Plays the bonus game the symbols start with the server's picks: so many safe and door
+        /// picks sent, the sounds played, the win paid.
+        /// </summary>
+        private static void Bonus(TestGame game, string id, int[] symbols, int[] picks, int safe, int door, params string[] sounds)
+        {
+            Play(game, symbols, picks);
+            Assert.Equal((safe, door), (Requests(game, "/mobile/game/safe/" + id), Requests(game, "/mobile/game/door/" + id)));
+            Assert.All(sounds, clip => Assert.True(Played(game, clip), clip));
+            Paid(game, id, picks);
         }
 
         private static IEnumerable<UIButton> Picks()
@@ -101,12 +130,7 @@ namespace Game.Tests
                 Assert.True(Played(game, Round.IsDoubleWin ? "risk:win" : "risk:buzz"));
                 Commands.Click("TakeButton");
 
-                Play(game, FiveNines, 9);
-                Assert.True(Played(game, "main:bonus:start"));
-                Assert.Equal(5, Requests(game, "/mobile/game/safe/sweetlife"));
-                Assert.Equal(1, Requests(game, "/mobile/game/door/sweetlife"));
-                Assert.True(Played(game, "bonus:open"));
-                BackToTheReels(game, "sweetlife");
+                Bonus(game, "sweetlife", FiveNines, new[] { 3, 0, 5, 2, 10, 4 }, 5, 1, "main:bonus:start", "bonus:buzz", "bonus:count", "bonus:door:win");
             }
         }
 
@@ -125,15 +149,7 @@ namespace Game.Tests
                 Assert.Contains(result, Slot.GetComponentInChildren<Monkey.DoubleAnimator>(true).GetComponent<Animator>().setTriggers);
                 Commands.Click("TakeButton");
 
-                for (var rounds = 0; Requests(game, "/mobile/game/door/monkey") == 0; rounds++)
-                {
-                    Assert.True(rounds < 10);
-                    Play(game, FiveNines);
-                    Assert.True(Played(game, "main:bonus:start_music"));
-                    Assert.True(Played(game, "bonus:hit") || Played(game, "bonus:eat"));
-                    BackToTheReels(game, "monkey");
-                }
-                Assert.True(Played(game, "bonus:door:open"));
+                Bonus(game, "monkey", FiveNines, new[] { 2, 3, 1, 5, 10, 4 }, 5, 1, "main:bonus:start_music", "bonus:eat", "bonus:door:open", "bonus:door:win");
             }
         }
 
@@ -151,15 +167,89 @@ namespace Game.Tests
                 Assert.Equal(Round.IsDoubleWin ? 2 * win : 0, Round.TotalWinScore);
                 Commands.Click("TakeButton");
 
-                for (var rounds = 0; Requests(game, "/mobile/game/door/fairyland2") == 0; rounds++)
+                Bonus(game, "fairyland2", FiveNines, new[] { 2, 3, 5, 1, 10, 4, 0 }, 5, 2, "main:bonus:start", "bonus:background", "bonus:showwin",
+                    "superbonus:background", "superbonus:win", "superbonus:die");
+            }
+        }
+
+        [Fact]
+        public void GarageShowsItsWinsCountsTwoLocksOpensTheLocksToTheCarTheBoxesAndPlaysTheFiveCards()
+        {
+            using (var game = Start("garage"))
+            {
+                Play(game, LineTwoWin);
+                Assert.Equal("2", Part<UILabel>("InfoBox/WinLine/LineNumber").text);
+                Assert.Equal(2, Part<Animator>("MainGame/ManFigure").GetInteger("state"));
+                Assert.True(game.RunUntil(() => Shown("InfoBox/Double"), 5));
+
+                var win = Double(game, "DoubleGame/Card2");
+                var result = Round.TotalWinScore == 2 * win ? "RiskWinAnimate" : Round.TotalWinScore == win ? "RiskWinForward" : "RiskLoseAnimate";
+                Assert.Contains(game.Log, line => line.EndsWith("DoubleCloudAnimator " + result));
+                Commands.Click("TakeButton");
+
+                game.Server.QueueSymbols(TwoLocks);
+                Click("SpinButton");
+                Assert.True(game.RunUntil(() => GameObject.Find("Reels/Reel1/Row0").GetComponent<SpriteRenderer>().sprite.name == "9:win:overlay", 10));
+                PlayOut(game);
+                Assert.Equal(1, Garage.BonusGameKeys.DoubleKeysCounter);
+                Assert.True(Played(game, "main:win:iconkey2"));
+
+                Play(game, FiveNines, 3, 0, 2, 5, 1);
+                Assert.Equal(Garage.BonusGameKeys.LOCKS_COUNT, Requests(game, "/mobile/game/selectKey/garage"));
+                Assert.True(Played(game, "bonus:selectkey:openlock") && Played(game, "bonus:selectkey:win"));
+                Paid(game, "garage", 3, 2, 5, 1);
+
+                Play(game, FiveTens, 2, 0, 3, 0, 0);
+                Assert.Equal(5, Requests(game, "/mobile/game/selectBox/garage"));
+                var opened = Slot.SlotReelsManager.GetSlotInfo().GetComponentsInChildren<Animator>(true).Where(box => box.name.StartsWith("Opened"));
+                Assert.Equal(new[] { 0, 0, 0 }, opened.Select(box => box.GetInteger("state")).Where(state => state == 0));
+                Assert.True(Played(game, "bonus:selectbox:open") && Played(game, "bonus:selectbox:lose"));
+                Paid(game, "garage", 2, 3);
+            }
+        }
+
+        [Fact]
+        public void AMissEndsTheBonusGameWithItsLastLifeTheFrogsAtOnceAndMonkeysHelmetTakesOne()
+        {
+            foreach (var (id, symbols, picks, safe) in new[]
+            {
+                ("sweetlife", ThreeNines, new[] { 0 }, 1),
+                ("sweetlife", FiveNines, new[] { 0, 2, 0, 0 }, 4),
+                ("monkey", ThreeNines, new[] { 0, 2, 0 }, 3),
+                ("fairyland2", FiveNines, new[] { 2, 0 }, 2)
+            })
+            {
+                using (var game = Start(id))
                 {
-                    Assert.True(rounds < 20);
-                    Play(game, FiveNines);
-                    Assert.True(Played(game, "main:bonus:start") && Played(game, "bonus:background"));
-                    BackToTheReels(game, "fairyland2");
+                    Bonus(game, id, symbols, picks, safe, 0);
                 }
-                Assert.True(Played(game, "superbonus:background"));
-                Assert.True(Played(game, "superbonus:win") || Played(game, "superbonus:die"));
+            }
+        }
+
+        [Fact]
+        public void TwoLocksCountADoubleKeyAndNineGiveTheSuperKeyWhosePickWinsAndSpendsThem()
+        {
+            using (var game = Start("garage"))
+            {
+                Garage.BonusGameKeys.DoubleKeysCounter = 7;
+                Play(game, TwoLocks);
+                Play(game, TwoLocks);
+                Assert.Equal(9, Garage.BonusGameKeys.DoubleKeysCounter);
+                var arrows = Slot.SlotReelsManager.GetSlotInfo().GetComponentInChildren<Garage.ReelsInfoBoxSuperKeyState>(true).GetComponentsInChildren<Animator>(true);
+                Assert.Equal(9, arrows.Count(arrow => arrow.gameObject.activeSelf));
+
+                game.Server.QueueSymbols(FiveNines);
+                game.Server.QueuePicks(0, 4, 4, 4, 4);
+                Click("SpinButton");
+                Assert.True(game.RunUntil(() => Shown("Keys/SuperKey")));
+                Click("Keys/SuperKey");
+                Assert.Equal(0, Garage.BonusGameKeys.DoubleKeysCounter);
+                Assert.True(game.RunUntil(() => GameState.BonusGame.Score > 0));
+                PlayOut(game);
+                var picks = game.Server.RequestLog.Where(call => call.StartsWith("POST /mobile/game/selectKey/garage")).ToArray();
+                Assert.Equal(new[] { true, false, false, false, false }, picks.Select(call => call.EndsWith("&key=1")));
+                Assert.True(Played(game, "bonus:selectkey:win"));
+                BackToTheReels(game, "garage");
             }
         }
     }
