@@ -21,6 +21,7 @@ namespace Player
             RegisterGames7a();
             RegisterGames7b();
             RegisterGames8a();
+            RegisterGames8b();
         }
 
         /// <summary>

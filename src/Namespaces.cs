@@ -9,4 +9,3 @@ namespace Slots.Social { }
 namespace UnitySlot.Model { }
 namespace UnitySlot.Monobeh { }
 namespace ServerClientCommon { }
-namespace SweetLife { }

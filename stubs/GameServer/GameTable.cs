@@ -12,7 +12,7 @@ namespace GameServer
     /// are the bonus symbols (3+ anywhere) with the keyword of the super game they start, with Lives
     /// lives (0: one per bonus symbol beyond two) and BonusPicks picks (with PickPerSymbol at most one
     /// per bonus symbol); ScatterFrom+ Scatter pay by default; 3+ Scatter start FreeSpins free spins
-    /// (the super game "freeSpins"); State 1 is new, 2 coming soon.
+    /// (the super game "freeSpins"); State 1 is new, 2 coming soon; ExtraLives add to a bonus's lives.
     /// ScatterGroup are the symbols that count as the scatter, Triggers those whose count in
     /// TriggerCount starts the free spins (by default the scatters, 3 or more); FreeWilds substitute
     /// in free spins; Combo pays Coef times the total bet with the scatter when A and B are both on
@@ -40,6 +40,7 @@ namespace GameServer
         public int Lives { get; set; }
         public bool PickPerSymbol { get; set; }
         public int ScatterFrom { get; set; } = 3;
+        public int ExtraLives { get; set; }
         public int MaxLines { get; set; } = 21;
         public int ExpMultiplier { get; set; } = 1;
         public int State { get; set; }
@@ -123,9 +124,9 @@ namespace GameServer
             new GameDef { Id = "alcatraz", Title = "Alcatraz", MinLevel = 12, Supers = new[] { (9, "safe") }, BonusPicks = 6, Lives = 2 },
             new GameDef { Id = "pirate", Title = "Pirate", MinLevel = 13, Supers = new[] { (9, "superBarrels"), (10, "superChests") }, Lives = 1, PickPerSymbol = true },
             new GameDef { Id = "sweetlife", Title = "Sweet Life", MinLevel = 14, Supers = new[] { (9, "safe") }, Door = true },
-            new GameDef { Id = "monkey", Title = "Monkey", MinLevel = 15, Supers = new[] { (9, "safe") }, Door = true },
+            new GameDef { Id = "monkey", Title = "Monkey", MinLevel = 15, Supers = new[] { (9, "safe") }, Door = true, ExtraLives = 1 },
             new GameDef { Id = "fairyland2", Title = "Fairy Land 2", MinLevel = 16, Supers = new[] { (9, "safe") }, Door = true },
-            new GameDef { Id = "garage", Title = "Garage", MinLevel = 17, Supers = new[] { (9, "selectKey"), (10, "selectBox") } },
+            new GameDef { Id = "garage", Title = "Garage", MinLevel = 17, Supers = new[] { (9, "selectKey"), (10, "selectBox") }, BonusPicks = 6 },
             new GameDef { Id = "haunter", Title = "Haunter", MinLevel = 18, Supers = new[] { (9, "freeGame") }, Door = true },
             new GameDef { Id = "keks", Title = "Keks", MinLevel = 19, Supers = new[] { (9, "freeGame") }, Door = true },
             new GameDef { Id = "monkey2", Title = "Monkey 2", MinLevel = 20, Supers = new[] { (9, "freeGame") }, Door = true },

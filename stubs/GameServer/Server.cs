@@ -28,7 +28,7 @@ namespace GameServer
         readonly List<Fault> faults = new List<Fault>();
         readonly Dictionary<string, User> users = new Dictionary<string, User>();
         readonly Queue<int[]> presets = new Queue<int[]>();
-        readonly Queue<bool> pickPresets = new Queue<bool>();
+        readonly Queue<int> picks = new Queue<int>();
         HttpListener listener;
 
         public Server(int port, int seed)
@@ -74,10 +74,16 @@ namespace GameServer
             lock (gate) presets.Enqueue(symbols);
         }
 
-        /// <summary>The outcomes of the next bonus picks (won or lost) instead of a draw; queued in order.</summary>
+        /// <summary>The coefficients of the next bonus picks (0 a loss) instead of a draw; queued in order.</summary>
+        public void QueuePicks(params int[] coefs)
+        {
+            lock (gate) foreach (int coef in coefs) picks.Enqueue(coef);
+        }
+
+        /// <summary>The outcomes of the next bonus picks, a won one with a drawn coefficient.</summary>
         public void QueuePicks(params bool[] wins)
         {
-            lock (gate) Array.ForEach(wins, pickPresets.Enqueue);
+            QueuePicks(Array.ConvertAll(wins, win => win ? -1 : 0));
         }
 
         public void CloseSessions()

@@ -99,6 +99,21 @@ namespace Game.Tests
                 && button.isEnabled && button.GetComponent<Collider>().enabled);
         }
 
+        /// <summary>
+        /// The bonus game's win is the server's, counted into the win field, the reels back; the
+        /// take adds it.
+        /// </summary>
+        internal static void BackToTheReels(TestGame game, string id)
+        {
+            Assert.True(Shown(id + "(Clone)/MainGame"));
+            Assert.False(Shown("BonusGame"));
+            Assert.Empty(Round.CurrentSuperGames);
+            Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
+            Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
+            Commands.Click("TakeButton");
+            Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+        }
+
         internal static string[] Reels()
         {
             return Enumerable.Range(0, 15).Select(cell => GameObject.Find("Reels/Reel" + cell / 3 + "/Row" + cell % 3).GetComponent<SpriteRenderer>().sprite.name).ToArray();
@@ -350,13 +365,7 @@ namespace Game.Tests
                     Spin(game, FiveNines);
                     Assert.Contains("BonusMessage", Recorder.Messages);
                     Assert.True(Requests(game, "/mobile/game/safe/" + id) > 0);
-                    Assert.True(Shown(id + "(Clone)/MainGame"));
-                    Assert.False(Shown("BonusGame"));
-                    Assert.Empty(Round.CurrentSuperGames);
-                    Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
-                    Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
-                    Click("TakeButton");
-                    Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+                    BackToTheReels(game, id);
                 }
             }
         }
