@@ -105,7 +105,7 @@ namespace GameServer
             new GameDef { Id = "bookofra", Title = "Book of Ra", MinLevel = 1, Scatter = 10, FreeSpins = 10, Expanding = true, State = 1,
                 Pays = GameDef.Paytable("100 25 5|100 25 5|100 25 5|150 40 5|150 40 5|750 100 30 5|750 100 30 5|2000 400 40 5|5000 1000 100 10|200 20 2") },
             new GameDef { Id = "justjewels", Title = "Just Jewels", MinLevel = 1, Symbols = 8, Scatter = 8, Middle = true },
-            new GameDef { Id = "angel", Title = "Angel", MinLevel = 1, Scatter = 10, FreeSpins = 10, Wild = 11, Supers = new[] { (9, "safe") }, Door = true },
+            new GameDef { Id = "angel", Title = "Angel", MinLevel = 1, Scatter = 10, FreeSpins = 10, Wild = 11 },
             new GameDef { Id = "sizzlinghotdeluxe", Title = "Sizzling Hot Deluxe", MinLevel = 2, Symbols = 8, Scatter = 8 },
             new GameDef { Id = "columbus", Title = "Columbus", MinLevel = 3, Symbols = 12, Scatter = 10, ScatterGroup = new[] { 10, 11, 12 }, FreeSpins = 10, FreeWilds = new[] { 10, 11, 12 },
                 Pays = GameDef.Paytable("100 20 5|100 25 5|150 40 10|150 40 10|150 40 10|250 75 15 5|500 100 25 5|1000 200 50 5|5000 1000 100 10|50 10 2||") },

@@ -354,19 +354,20 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// Gnome's lever-and-wagon bonus and chest super game; the safe and door games of
+        /// MainBonusController and BonusGameBase play in the bonus slots (Games8bTests, Games8cTests).
+        /// </summary>
         [Fact]
         public void BonusGamesPlayToTheirEndAndBackToTheReelsWithTheWinCounted()
         {
-            foreach (var id in new[] { "gnome", "angel" })
+            using (var game = new TestGame())
             {
-                using (var game = new TestGame())
-                {
-                    Enter(game, id);
-                    Spin(game, FiveNines);
-                    Assert.Contains("BonusMessage", Recorder.Messages);
-                    Assert.True(Requests(game, "/mobile/game/safe/" + id) > 0);
-                    BackToTheReels(game, id);
-                }
+                Enter(game, "gnome");
+                Spin(game, FiveNines);
+                Assert.Contains("BonusMessage", Recorder.Messages);
+                Assert.True(Requests(game, "/mobile/game/safe/gnome") > 0);
+                BackToTheReels(game, "gnome");
             }
         }
 
