@@ -39,6 +39,16 @@ namespace Player
                 return icon;
             }).ToArray());
 
+            var street = Node("Street", main).AddComponent<MainBottomHousesController>();
+            Set(street, "housesSprites", Enumerable.Range(1, 3).Select(n => Sprite.Create("house" + n)).ToList());
+            Set(street, "drawBounds", new MainBottomHousesController.DrawBounds { xmin = -1.35f, xmax = 0.8f });
+            var templates = Node("Templates", street.gameObject, active: false);
+            Set(street, "housePrefab", Child<SpriteRenderer>(templates, "House"));
+            var streetlight = Child<SpriteRenderer>(templates, "Streetlight");
+            streetlight.sprite = Sprite.Create("streetlight");
+            Set(street, "streetlightPrefab", streetlight);
+            Set(street, "car", Child<Animator>(street.gameObject, "Car"));
+
             var bonus = Node("BonusGame", root);
             var safe = Node("Safe", bonus, "BonusGameContainer", false).AddComponent<BigRobbery.Safe>();
             var picks = new EventDelegate.Callback[] { safe.OpenVault1, safe.OpenVault2, safe.OpenVault3, safe.OpenVault4, safe.OpenVault5 };

@@ -72,7 +72,12 @@ namespace Game.Tests
             using (var game = new TestGame())
             {
                 EnterAt(game, "bigrobbery");
+                var street = Commands.Find("MainGame/Street").transform;
+                int Houses() => street.Cast<UnityEngine.Transform>().Select(t => int.TryParse(t.name, out var n) ? n : 0).Max();
+                var houses = Houses();
                 Spin(game, TwoKeys);
+                Assert.True(Houses() > houses);
+                Assert.Equal(0, Commands.Find("Street/Car").GetComponent<Animator>().speed);
                 Assert.Equal(new[] { 2 }, Round.WinLines);
                 Assert.True(GameState.FreeGame.ScatterScore > 0);
                 Assert.True(Logged(game, "Play key2") && Logged(game, "Play win:3") && Logged(game, "Play reel:stop"));
