@@ -200,6 +200,7 @@ namespace Game.Tests
                 Click("WhatsAppInviteButton");
                 Click("VkInviteButton");
                 Assert.True(game.RunUntil(() => Amplitude.Instance.Events.Any(e => e.Name == "whatsapp") && Amplitude.Instance.Events.Any(e => e.Name == "vk")));
+                Assert.True(game.RunUntil(() => !PopupManager.IsPopupOpened("SystemPreloader")));
                 Click("OkInviteButton");
                 Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("InviteSocialFriends") && !PopupManager.IsPopupOpened("InviteFriends")));
                 Assert.Equal("InviteFriends", SessionData.Instance.ParentInvitePopup);
