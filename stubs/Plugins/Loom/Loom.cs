@@ -34,6 +34,7 @@ public static class Loom
     private static int blocked;
     private static int generation;
     private static bool registered;
+    [ThreadStatic] private static int threadGeneration;
 
     /// <summary>The scheduler on a DontDestroyOnLoad object "Loom", created once.</summary>
     public static ThreadPoolScheduler CreateThreadPoolScheduler()
@@ -47,7 +48,8 @@ public static class Loom
     }
 
     /// <summary>Runs the action now on the main thread, else queues it for the scheduler's next Update
-    /// (blocking until it ran when waitForExecution). In safe mode exceptions are logged, not thrown.</summary>
+    /// (blocking until it ran when waitForExecution), dropping it when it comes from a thread started before
+    /// the last engine reset. In safe mode exceptions are logged, not thrown.</summary>
     public static void DispatchToMainThread(ThreadDispatchDelegate action, bool waitForExecution = false, bool safeMode = true)
     {
         if (action == null) return;
@@ -61,6 +63,7 @@ public static class Loom
         if (waitForExecution) work.Done = new ManualResetEventSlim(false);
         lock (gate)
         {
+            if (threadGeneration != 0 && threadGeneration != generation + 1) return;
             queue.Enqueue(work);
             if (work.Done == null) return;
             work.Generation = generation;
@@ -81,6 +84,7 @@ public static class Loom
         }
         var thread = new Thread(() =>
         {
+            threadGeneration = gen + 1;
             try
             {
                 work();
