@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: asset objects (sprites, textures, materials, audio clips, asset bundles).
-using System.Collections.Generic;
+// Stand-in for the Unity engine: asset objects (sprites, textures, materials, asset bundles).
 using System.IO;
 
 namespace UnityEngine
@@ -19,17 +18,12 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get; protected set; }
-
-        public int height { get; protected set; }
     }
 
     public sealed class Texture2D : Texture
     {
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
 
         /// <summary>Accepts any non-empty image data; nothing is decoded.</summary>
@@ -38,8 +32,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        private Dictionary<string, float> floats = new Dictionary<string, float>();
-
         /// <summary>A placeholder material with that name.</summary>
         public Material(string contents)
         {
@@ -49,7 +41,6 @@ namespace UnityEngine
         public Material(Material source)
         {
             name = source.name;
-            floats = new Dictionary<string, float>(source.floats);
             mainTextureOffset = source.mainTextureOffset;
             mainTextureScale = source.mainTextureScale;
         }
@@ -58,29 +49,19 @@ namespace UnityEngine
 
         public Vector2 mainTextureScale { get; set; } = Vector2.one;
 
-        public void SetFloat(string name, float value) { floats[name] = value; }
-
-        public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
-
-        internal override Object CloneAsset()
+        /// <summary>Shader values draw nothing here.</summary>
+        public void SetFloat(string name, float value)
         {
-            var copy = (Material)base.CloneAsset();
-            copy.floats = new Dictionary<string, float>(floats);
-            return copy;
         }
-    }
-
-    public sealed class AudioClip : Object
-    {
     }
 
     public sealed class AssetBundle : Object
     {
+        private bool unloaded;
+
         private AssetBundle()
         {
         }
-
-        public bool unloaded { get; private set; }
 
         /// <summary>A bundle for an existing file; its assets are the prefabs registered with the engine.</summary>
         public static AssetBundle LoadFromFile(string path)
@@ -92,8 +73,6 @@ namespace UnityEngine
             }
             return new AssetBundle { name = Path.GetFileNameWithoutExtension(path) };
         }
-
-        public Object LoadAsset(string name) { return unloaded ? null : Resources.Load(name); }
 
         public T LoadAsset<T>(string name) where T : Object { return unloaded ? null : Resources.Load<T>(name); }
 

@@ -50,8 +50,6 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
 
         public bool flipX { get; set; }
-
-        public bool flipY { get; set; }
     }
 
     public class Collider : Component
@@ -83,7 +81,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private static uint[] crcTable;
         private Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private Dictionary<string, int> ints = new Dictionary<string, int>();
         private List<string> triggers = new List<string>();
@@ -114,7 +111,7 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            Play(StringToHash(stateName), layer, normalizedTime);
+            Play((stateName ?? string.Empty).GetHashCode(), layer, normalizedTime);
             currentStateName = stateName;
         }
 
@@ -129,43 +126,18 @@ namespace UnityEngine
         {
             return new AnimatorStateInfo { hash = stateHash, time = (float)(Engine.Now - stateStart) };
         }
-
-        /// <summary>CRC-32 of the name, as Unity computes it.</summary>
-        public static int StringToHash(string name)
-        {
-            if (crcTable == null)
-            {
-                var table = new uint[256];
-                for (uint i = 0; i < 256; i++)
-                {
-                    uint c = i;
-                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-                    table[i] = c;
-                }
-                crcTable = table;
-            }
-            uint crc = 0xFFFFFFFFu;
-            foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name ?? string.Empty)) crc = crcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
-            return unchecked((int)~crc);
-        }
     }
 
     public sealed class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
+        /// <summary>Plays nothing.</summary>
+        public void Play()
+        {
+        }
 
-        public float volume { get; set; } = 1f;
-
-        public bool loop { get; set; }
-
-        public bool mute { get; set; }
-
-        /// <summary>True from Play until Stop.</summary>
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
-
-        public void Stop() { isPlaying = false; }
+        public void Stop()
+        {
+        }
     }
 
     public sealed class AudioListener : Behaviour

@@ -22,11 +22,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         internal GameObject(string name, bool asRoot)
         {
             objectName = name;
@@ -91,7 +86,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in components)
             {
@@ -160,16 +155,6 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, SendMessageOptions options)
         {
             Engine.SendMessage(this, methodName, null, options, Engine.MessageScope.Children);
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            Engine.SendMessage(this, methodName, value, options, Engine.MessageScope.Parents);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            Engine.SendMessage(this, methodName, null, options, Engine.MessageScope.Parents);
         }
 
         /// <summary>An active object by name, or by path "a/b/c" (a leading '/' anchors at a root).</summary>

@@ -28,8 +28,6 @@ namespace UnityEngine
 
         internal virtual void SetName(string value) { objectName = value; }
 
-        public int GetInstanceID() { return instanceId; }
-
         public override string ToString() { return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")"; }
 
         public override int GetHashCode() { return instanceId; }
@@ -53,11 +51,11 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
-        /// <summary>Destroys the object at the end of the frame (after t seconds when given).</summary>
-        public static void Destroy(Object obj, float t = 0f)
+        /// <summary>Destroys the object at the end of the frame.</summary>
+        public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
-            Engine.ScheduleDestroy(obj, t);
+            Engine.ScheduleDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -109,20 +107,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Cloner.Clone(original, parent);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null);
-        }
-
-        /// <summary>Copy of a non-hierarchy object (asset); overridden where collections must not be shared.</summary>
-        internal virtual Object CloneAsset()
-        {
-            var copy = (Object)MemberwiseClone();
-            copy.instanceId = Interlocked.Increment(ref nextId);
-            copy.destroyed = false;
-            return copy;
         }
     }
 }

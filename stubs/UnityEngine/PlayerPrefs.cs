@@ -11,7 +11,6 @@ namespace UnityEngine
         private sealed class Store
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -56,10 +55,8 @@ namespace UnityEngine
             {
                 Store s = Values();
                 s.Ints.Remove(key);
-                s.Floats.Remove(key);
                 s.Strings.Remove(key);
                 if (value is int i) s.Ints[key] = i;
-                else if (value is float f) s.Floats[key] = f;
                 else if (value is string str) s.Strings[key] = str;
                 Write();
             }
@@ -75,11 +72,6 @@ namespace UnityEngine
             lock (gate) return Values().Ints.TryGetValue(key, out int v) ? v : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            lock (gate) return Values().Floats.TryGetValue(key, out float v) ? v : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             lock (gate) return Values().Strings.TryGetValue(key, out string v) ? v : defaultValue;
@@ -87,38 +79,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Change(key, value); }
 
-        public static void SetFloat(string key, float value) { Change(key, value); }
-
         public static void SetString(string key, string value) { Change(key, value ?? string.Empty); }
-
-        public static bool HasKey(string key)
-        {
-            lock (gate)
-            {
-                Store s = Values();
-                return s.Ints.ContainsKey(key) || s.Floats.ContainsKey(key) || s.Strings.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key) { Change(key, null); }
-
-        public static void DeleteAll()
-        {
-            lock (gate)
-            {
-                Values();
-                store = new Store();
-                Write();
-            }
-        }
-
-        public static void Save()
-        {
-            lock (gate)
-            {
-                Values();
-                Write();
-            }
-        }
     }
 }

@@ -21,11 +21,7 @@ namespace UnityEngine
             if (path == null) return null;
             Type type = systemTypeInstance ?? typeof(Object);
             GameObject prefab = Prefab(path);
-            if (prefab != null)
-            {
-                if (type.IsInstanceOfType(prefab)) return prefab;
-                if (typeof(Component).IsAssignableFrom(type)) return prefab.GetComponent(type);
-            }
+            if (prefab != null && type.IsInstanceOfType(prefab)) return prefab;
             if (type.IsAssignableFrom(typeof(Sprite)))
             {
                 Sprite sprite = RegisteredSprite(path);
@@ -35,20 +31,16 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
         /// <summary>The sprites registered for the folder (when the type admits sprites); else an empty array.</summary>
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
-            Type type = systemTypeInstance ?? typeof(Object);
             var found = new List<Object>();
-            if (type.IsAssignableFrom(typeof(Sprite)) && path != null && Engine.SpriteFolders.TryGetValue(path.TrimEnd('/'), out List<string> names))
+            string folder = path?.TrimEnd('/');
+            if ((systemTypeInstance ?? typeof(Object)).IsAssignableFrom(typeof(Sprite)) && folder != null && Engine.SpriteFolders.TryGetValue(folder, out List<string> names))
             {
-                foreach (string n in names) found.Add(SpriteAsset(path.TrimEnd('/') + "/" + n, n));
+                foreach (string n in names) found.Add(SpriteAsset(folder + "/" + n, n));
             }
-            Array result = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
-            for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
-            return (Object[])result;
+            return found.ToArray();
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(true); }
@@ -124,11 +116,6 @@ namespace UnityEngine
     {
         private readonly byte[] data;
 
-        public TextAsset(string text)
-        {
-            data = Encoding.UTF8.GetBytes(text ?? string.Empty);
-        }
-
         internal TextAsset(byte[] bytes)
         {
             data = bytes;
@@ -143,8 +130,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(data, skip, data.Length - skip);
             }
         }
-
-        public byte[] bytes { get { return (byte[])data.Clone(); } }
     }
 }
 

@@ -24,8 +24,6 @@ namespace UnityEngine
         }
 
         public static float realtimeSinceStartup { get { return (float)Engine.RealNow; } }
-
-        public static int frameCount { get { return Engine.FrameCount; } }
     }
 
     public static class Random
@@ -33,7 +31,7 @@ namespace UnityEngine
         private static System.Random generator = new System.Random(Engine.RandomSeed);
         private static readonly object gate = new object();
 
-        public static void InitState(int seed)
+        internal static void InitState(int seed)
         {
             lock (gate) generator = new System.Random(seed);
         }
@@ -70,10 +68,6 @@ namespace UnityEngine
 
         public static void LogError(object message) { Engine.Log("Error", Text(message)); }
 
-        public static void Log(object message, Object context) { Log(message); }
-
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-
         public static void LogError(object message, Object context) { LogError(message); }
 
         public static void LogException(Exception exception)
@@ -97,16 +91,10 @@ namespace UnityEngine
     {
         /// <summary>True during the frame after Engine.PressKey.</summary>
         public static bool GetKey(KeyCode key) { return Engine.KeysDown.Contains(key); }
-
-        public static bool GetKeyDown(KeyCode key) { return Engine.KeysDown.Contains(key) && !Engine.KeysBefore.Contains(key); }
-
-        public static bool GetKeyUp(KeyCode key) { return Engine.KeysBefore.Contains(key) && !Engine.KeysDown.Contains(key); }
     }
 
     public static class Application
     {
-        public static bool isEditor { get { return false; } }
-
         /// <summary>Engine.DataPath.</summary>
         public static string persistentDataPath { get { return Engine.DataPath; } }
 
@@ -136,24 +124,11 @@ namespace UnityEngine
 
     public static class SleepTimeout
     {
-        public const int NeverSleep = -1;
         public const int SystemSetting = -2;
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        Menu = 319,
-        Mouse0 = 323, Mouse1, Mouse2
+        Escape = 27
     }
 }

@@ -110,7 +110,7 @@ namespace UnityEngine
         }
 
         /// <summary>Local point to world space.</summary>
-        public Vector3 TransformPoint(Vector3 point)
+        private Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localPos + localRot * Vector3.Scale(localScl, point);
             return parentTransform == null ? p : parentTransform.TransformPoint(p);
@@ -128,9 +128,7 @@ namespace UnityEngine
 
         public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
 
-        public void Translate(Vector3 translation) { position += rotation * translation; }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+        public void Translate(float x, float y, float z) { position += rotation * new Vector3(x, y, z); }
 
         /// <summary>A direct child by name, or a path of child names "a/b/c"; inactive children count.</summary>
         public Transform Find(string name)

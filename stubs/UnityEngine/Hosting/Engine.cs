@@ -9,8 +9,6 @@ namespace UnityEngine.Hosting
     /// <summary>Drives the simulated engine: registration of scenes and prefabs, frames, reset.</summary>
     public static partial class Engine
     {
-        internal enum Phase { Idle, Fixed, Start, Update, Coroutines, Late, EndOfFrame, Destroy, SceneLoad }
-
         private static readonly object sync = new object();
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
         private static readonly Dictionary<string, string> sceneNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -18,7 +16,7 @@ namespace UnityEngine.Hosting
         internal static readonly Dictionary<string, List<string>> SpriteFolders = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
         internal static readonly Dictionary<string, Object> LoadedAssets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         private static readonly List<Func<bool>> busyChecks = new List<Func<bool>>();
-        private static readonly List<KeyValuePair<Object, double>> pendingDestroy = new List<KeyValuePair<Object, double>>();
+        private static readonly List<Object> pendingDestroy = new List<Object>();
         private static readonly List<AsyncOperation> sceneOps = new List<AsyncOperation>();
         private static string pendingScene;
         private static string activeScene = string.Empty;
@@ -26,7 +24,8 @@ namespace UnityEngine.Hosting
         internal static readonly List<GameObject> Roots = new List<GameObject>();
         internal static readonly List<GameObject> AssetRoots = new List<GameObject>();
         internal static int BuildingAsset;
-        internal static Phase CurrentPhase;
+        /// <summary>True inside Step until the end-of-frame coroutines run.</summary>
+        internal static bool EndOfFrameAhead;
         internal static int FrameCount;
         internal static double Now;
         internal static double RealNow;
@@ -37,7 +36,6 @@ namespace UnityEngine.Hosting
         internal const float FixedDeltaTime = 0.02f;
         private static double fixedAccumulator;
         internal static HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
-        internal static HashSet<KeyCode> KeysBefore = new HashSet<KeyCode>();
         private static HashSet<KeyCode> keysPending = new HashSet<KeyCode>();
 
         /// <summary>Folder for PlayerPrefs.json.</summary>
@@ -47,9 +45,9 @@ namespace UnityEngine.Hosting
         public static List<string> ResourceFolders { get; } = new List<string>();
 
         /// <summary>Simulated seconds per frame.</summary>
-        public static float FrameTime { get; set; } = 1f / 30f;
+        internal const float FrameTime = 1f / 30f;
 
-        public static int RandomSeed { get; set; } = 12345;
+        internal const int RandomSeed = 12345;
 
         public static Action<string> LogSink { get; set; } = line => Console.Error.WriteLine(line);
 
@@ -108,9 +106,13 @@ namespace UnityEngine.Hosting
 
         public static void PressKey(KeyCode key) { keysPending.Add(key); }
 
-        public static void SendApplicationPause(bool paused) { SendToAll(s => s.OnApplicationPause, paused); }
-
-        public static void SendApplicationFocus(bool focused) { SendToAll(s => s.OnApplicationFocus, focused); }
+        public static void SendApplicationFocus(bool focused)
+        {
+            foreach (MonoBehaviour mb in Live.ToArray())
+            {
+                if (!mb.destroyed && mb.onEnabled) Call(mb, mb.info.OnApplicationFocus, focused);
+            }
+        }
 
         /// <summary>Runs frames until that much simulated (unscaled) time has passed.</summary>
         public static void Run(float seconds)
@@ -143,12 +145,11 @@ namespace UnityEngine.Hosting
             DeltaTime = FrameTime * TimeScale;
             Now += DeltaTime;
             RealNow += FrameTime;
-            KeysBefore = KeysDown;
             KeysDown = keysPending;
             keysPending = new HashSet<KeyCode>();
             Live.RemoveAll(b => b.destroyed);
 
-            CurrentPhase = Phase.Fixed;
+            EndOfFrameAhead = true;
             fixedAccumulator += DeltaTime;
             for (int n = 0; fixedAccumulator >= FixedDeltaTime - 1e-7 && n < 50; n++)
             {
@@ -157,22 +158,15 @@ namespace UnityEngine.Hosting
                 RunScripts(s => s.FixedUpdate);
                 InFixedStep = false;
             }
-            CurrentPhase = Phase.Start;
             RunStarts();
-            CurrentPhase = Phase.Update;
             RunScripts(s => s.Update);
-            CurrentPhase = Phase.Coroutines;
             ResumeCoroutines();
             RunInvokes();
-            CurrentPhase = Phase.Late;
             RunScripts(s => s.LateUpdate);
-            CurrentPhase = Phase.EndOfFrame;
+            EndOfFrameAhead = false;
             ResumeEndOfFrame();
-            CurrentPhase = Phase.Destroy;
             RunDestroys();
-            CurrentPhase = Phase.SceneLoad;
             RunSceneLoads();
-            CurrentPhase = Phase.Idle;
         }
 
         /// <summary>Destroys everything (DontDestroyOnLoad objects and prefab assets too) and clears scene, clock,
@@ -204,13 +198,12 @@ namespace UnityEngine.Hosting
             BuildingAsset = 0;
             pendingScene = null;
             activeScene = string.Empty;
-            CurrentPhase = Phase.Idle;
+            EndOfFrameAhead = false;
             FrameCount = 0;
             Now = RealNow = fixedAccumulator = 0;
             TimeScale = 1f;
             DeltaTime = UnscaledDeltaTime = 0f;
             KeysDown = new HashSet<KeyCode>();
-            KeysBefore = new HashSet<KeyCode>();
             keysPending = new HashSet<KeyCode>();
             OpenedUrls.Clear();
             QuitRequested = false;
@@ -269,19 +262,16 @@ namespace UnityEngine.Hosting
             return false;
         }
 
-        internal static void ScheduleDestroy(Object obj, float delay)
-        {
-            pendingDestroy.Add(new KeyValuePair<Object, double>(obj, Now + Math.Max(0f, delay)));
-        }
+        internal static void ScheduleDestroy(Object obj) { pendingDestroy.Add(obj); }
 
+        /// <summary>Destroys what was scheduled, and what OnDestroy schedules in turn (up to 10 rounds).</summary>
         private static void RunDestroys()
         {
             for (int round = 0; round < 10 && pendingDestroy.Count > 0; round++)
             {
-                var due = pendingDestroy.FindAll(p => p.Value <= Now + 1e-5);
-                if (due.Count == 0) return;
-                pendingDestroy.RemoveAll(p => p.Value <= Now + 1e-5);
-                foreach (var p in due) DestroyNow(p.Key);
+                Object[] due = pendingDestroy.ToArray();
+                pendingDestroy.Clear();
+                foreach (Object o in due) DestroyNow(o);
             }
         }
 

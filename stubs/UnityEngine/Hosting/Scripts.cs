@@ -9,7 +9,7 @@ namespace UnityEngine.Hosting
     /// <summary>The engine messages a script type implements, found by name (private or public, base classes too).</summary>
     internal sealed class ScriptInfo
     {
-        internal MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationPause, OnApplicationFocus;
+        internal MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationFocus;
         internal readonly Dictionary<string, MethodInfo[]> ByName = new Dictionary<string, MethodInfo[]>();
     }
 
@@ -50,7 +50,6 @@ namespace UnityEngine.Hosting
                 info.LateUpdate = Lifecycle(info, type, "LateUpdate", false);
                 info.OnDisable = Lifecycle(info, type, "OnDisable", false);
                 info.OnDestroy = Lifecycle(info, type, "OnDestroy", false);
-                info.OnApplicationPause = Lifecycle(info, type, "OnApplicationPause", true);
                 info.OnApplicationFocus = Lifecycle(info, type, "OnApplicationFocus", true);
                 return info;
             }
@@ -131,10 +130,7 @@ namespace UnityEngine.Hosting
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && go.GetComponent(t) == null) AddComponent(go, t);
-                }
+                if (go.GetComponent(req.m_Type0) == null) AddComponent(go, req.m_Type0);
             }
             Component c = Attach(go, type);
             if (c != null) Sync(c);
@@ -252,16 +248,6 @@ namespace UnityEngine.Hosting
             }
         }
 
-        private static void SendToAll(Func<ScriptInfo, MethodInfo> pick, bool value)
-        {
-            foreach (MonoBehaviour mb in Live.ToArray())
-            {
-                if (mb.destroyed || !mb.onEnabled) continue;
-                MethodInfo m = pick(mb.info);
-                if (m != null) Call(mb, m, value);
-            }
-        }
-
         internal static void SendMessage(GameObject go, string name, object value, SendMessageOptions options, MessageScope scope)
         {
             if (go.destroyed || !go.activeInHierarchy) return;
@@ -359,7 +345,7 @@ namespace UnityEngine.Hosting
                 if (current is WaitForEndOfFrame)
                 {
                     co.wait = Coroutine.Wait.EndOfFrame;
-                    co.frame = CurrentPhase != Phase.Idle && CurrentPhase < Phase.EndOfFrame ? FrameCount : FrameCount + 1;
+                    co.frame = EndOfFrameAhead ? FrameCount : FrameCount + 1;
                     return;
                 }
                 Coroutine other = current as Coroutine;
@@ -463,11 +449,6 @@ namespace UnityEngine.Hosting
             {
                 if (ReferenceEquals(e.Target, target) && (name == null || e.Name == name)) e.Cancelled = true;
             }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string name)
-        {
-            return invokes.Exists(e => !e.Cancelled && ReferenceEquals(e.Target, target) && (name == null || e.Name == name));
         }
 
         private static void RunInvokes()
