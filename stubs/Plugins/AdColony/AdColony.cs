@@ -9,61 +9,42 @@ public static class AdColony
 
     public delegate void V4VCResultDelegate(bool success, string currencyName, int currencyAmount);
 
+    private const int RewardAmount = 500;
     private static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-    private static bool videoAvailable = true;
+    private static readonly List<string> zones = new List<string>();
+    private static string customId;
 
     public static AdAvailabilityChangeDelegate OnAdAvailabilityChange;
     public static V4VCResultDelegate OnV4VCResult;
 
     /// <summary>Game server URL called with ?id=&lt;custom id&gt;&amp;amount=&lt;amount&gt; when a video is watched; null skips it.</summary>
     public static string RewardCallbackUrl;
-    public static int RewardAmount = 500;
-    public static string AppVersion { get; private set; }
-    public static string AppId { get; private set; }
-    public static string CustomId { get; private set; }
-    public static readonly List<string> Zones = new List<string>();
     public static int VideosShown { get; private set; }
 
-    /// <summary>Whether videos are loaded; a change is reported for every configured zone.</summary>
-    public static bool VideoAvailable
-    {
-        get { return videoAvailable; }
-        set
-        {
-            videoAvailable = value;
-            foreach (var zone in Zones.ToArray())
-            {
-                OnAdAvailabilityChange?.Invoke(value, zone);
-            }
-        }
-    }
-
-    /// <summary>Configures the zones; their availability is reported later on the main thread.</summary>
+    /// <summary>Configures the zones; each is reported available later on the main thread.</summary>
     public static void Configure(string appVersion, string appId, params string[] zoneIds)
     {
-        AppVersion = appVersion;
-        AppId = appId;
-        Zones.Clear();
-        Zones.AddRange(zoneIds ?? new string[0]);
-        UnityEngine.Debug.Log("AdColony: configured " + appId + " zones " + string.Join(",", Zones));
-        var zones = Zones.ToArray();
+        zones.Clear();
+        zones.AddRange(zoneIds ?? new string[0]);
+        UnityEngine.Debug.Log("AdColony: configured " + appId + " zones " + string.Join(",", zones));
+        var configured = zones.ToArray();
         Loom.StartSingleThread(() => Loom.DispatchToMainThread(() =>
         {
-            foreach (var zone in zones)
+            foreach (var zone in configured)
             {
-                OnAdAvailabilityChange?.Invoke(videoAvailable, zone);
+                OnAdAvailabilityChange?.Invoke(true, zone);
             }
         }));
     }
 
     public static void SetCustomID(string id)
     {
-        CustomId = id;
+        customId = id;
     }
 
     public static bool IsVideoAvailable(string zoneId)
     {
-        return videoAvailable && Zones.Contains(zoneId);
+        return zones.Contains(zoneId);
     }
 
     /// <summary>"Plays" a rewarded video: calls the reward URL on a background thread, then reports the reward on the main thread.</summary>
@@ -75,14 +56,13 @@ public static class AdColony
         }
         VideosShown++;
         string url = RewardCallbackUrl;
-        string id = CustomId;
-        int amount = RewardAmount;
+        string id = customId;
         UnityEngine.Debug.Log("AdColony: video shown in zone " + zoneId);
         Loom.StartSingleThread(() =>
         {
             if (url != null)
             {
-                string call = url + (url.Contains("?") ? "&" : "?") + "id=" + Uri.EscapeDataString(id ?? "") + "&amount=" + amount;
+                string call = url + (url.Contains("?") ? "&" : "?") + "id=" + Uri.EscapeDataString(id ?? "") + "&amount=" + RewardAmount;
                 try
                 {
                     using var response = http.GetAsync(call).GetAwaiter().GetResult();
@@ -93,7 +73,7 @@ public static class AdColony
                     UnityEngine.Debug.Log("AdColony: reward callback failed: " + e.Message);
                 }
             }
-            Loom.DispatchToMainThread(() => OnV4VCResult?.Invoke(true, "coins", amount));
+            Loom.DispatchToMainThread(() => OnV4VCResult?.Invoke(true, "coins", RewardAmount));
         });
         return true;
     }

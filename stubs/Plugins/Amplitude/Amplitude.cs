@@ -11,14 +11,10 @@ public class Amplitude
     public static Amplitude Instance { get { return instance ?? (instance = new Amplitude()); } }
 
     public bool logging;
-    public string ApiKey { get; private set; }
-    public bool SessionStarted { get; private set; }
-    public readonly Dictionary<string, object> UserProperties = new Dictionary<string, object>();
     public readonly List<AmplitudeEvent> Events = new List<AmplitudeEvent>();
 
     public void init(string apiKey)
     {
-        ApiKey = apiKey;
         UnityEngine.Debug.Log("Amplitude: init " + apiKey);
     }
 
@@ -29,22 +25,16 @@ public class Amplitude
 
     public void startSession()
     {
-        SessionStarted = true;
         UnityEngine.Debug.Log("Amplitude: session started");
     }
 
     public void endSession()
     {
-        SessionStarted = false;
         UnityEngine.Debug.Log("Amplitude: session ended");
     }
 
     public void setUserProperties(IDictionary<string, object> properties)
     {
-        foreach (var pair in properties)
-        {
-            UserProperties[pair.Key] = pair.Value;
-        }
         UnityEngine.Debug.Log("Amplitude: user properties " + JsonConvert.SerializeObject(properties));
     }
 

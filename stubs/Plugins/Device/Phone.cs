@@ -1,4 +1,4 @@
-// Stand-in for the phone: device account, network, storage, toasts, sharing and local notifications.
+// Stand-in for the phone: device account, network, toasts, sharing and local notifications.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -14,8 +14,6 @@ namespace Device
     {
         public static string Login = "player@device.test";
         public static bool NetworkAvailable = true;
-        public static long FreeSpaceBytes = 2L * 1024 * 1024 * 1024;
-        public static bool PermissionGranted = true;
 
         /// <summary>A stable id of this device, derived from the machine and user names.</summary>
         public static string DeviceId = new Guid(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToString();
@@ -44,21 +42,12 @@ namespace Device
             UnityEngine.Debug.Log("Phone: app settings opened");
         }
 
-        public static void RequestPermission(Action<bool> callback)
-        {
-            UnityEngine.Debug.Log("Phone: notification permission " + (PermissionGranted ? "granted" : "denied"));
-            callback?.Invoke(PermissionGranted);
-        }
-
-        /// <summary>Schedules a local notification, replacing one with the same id; ignored without permission.</summary>
+        /// <summary>Schedules a local notification, replacing one with the same id.</summary>
         public static void Schedule(int id, DateTime fireTime, string title, string text)
         {
             Notifications.RemoveAll(n => n.Id == id);
-            if (PermissionGranted)
-            {
-                Notifications.Add(new LocalNotification(id, fireTime, title, text));
-            }
-            UnityEngine.Debug.Log("Phone: notification " + id + (PermissionGranted ? " at " + fireTime.ToString("yyyy-MM-dd HH:mm:ss") + ": " + title + " | " + text : " not scheduled, no permission"));
+            Notifications.Add(new LocalNotification(id, fireTime, title, text));
+            UnityEngine.Debug.Log("Phone: notification " + id + " at " + fireTime.ToString("yyyy-MM-dd HH:mm:ss") + ": " + title + " | " + text);
         }
 
         public static void Cancel(int id)

@@ -1,6 +1,5 @@
 // Stand-in for the iOS native plug-in: Game Center sign-in and iCloud key-value storage.
 using System;
-using System.Collections.Generic;
 
 public class ISN_Result
 {
@@ -14,32 +13,16 @@ public class ISN_Result
 
 public class GK_Player
 {
-    public GK_Player(string id)
-    {
-        Id = id;
-    }
-
     public string Id { get; }
 }
 
+/// <summary>Game Center is not started on this host, so no player signs in.</summary>
 public static class GameCenterManager
 {
-    public static bool AuthSucceeds = true;
-    public static string PlayerId = "1000001";
+    public static event Action<ISN_Result> OnAuthFinished { add { } remove { } }
 
-    public static event Action<ISN_Result> OnAuthFinished;
-
-    public static bool IsInitialized { get; private set; }
-    public static GK_Player Player { get; private set; }
-
-    /// <summary>Signs in to Game Center per AuthSucceeds and PlayerId, then raises OnAuthFinished.</summary>
-    public static void init()
-    {
-        IsInitialized = true;
-        Player = AuthSucceeds ? new GK_Player("G:" + PlayerId) : null;
-        UnityEngine.Debug.Log("GameCenter: auth " + (AuthSucceeds ? "succeeded as " + Player.Id : "failed"));
-        OnAuthFinished?.Invoke(new ISN_Result(AuthSucceeds));
-    }
+    public static bool IsInitialized { get; }
+    public static GK_Player Player { get; }
 }
 
 public class iCloudData
@@ -55,12 +38,10 @@ public class iCloudData
     public bool IsEmpty => string.IsNullOrEmpty(stringValue);
 }
 
+/// <summary>The key-value store of an iCloud account with nothing stored in it.</summary>
 public class iCloudManager
 {
     private static iCloudManager instance;
-
-    public static bool InitSucceeds = true;
-    public static readonly Dictionary<string, string> Storage = new Dictionary<string, string>();
 
     public static event Action<ISN_Result> OnCloudInitAction;
     public static event Action<iCloudData> OnCloudDataReceivedAction;
@@ -70,20 +51,13 @@ public class iCloudManager
 
     public void init()
     {
-        UnityEngine.Debug.Log("iCloud: init " + (InitSucceeds ? "succeeded" : "failed"));
-        OnCloudInitAction?.Invoke(new ISN_Result(InitSucceeds));
+        UnityEngine.Debug.Log("iCloud: init");
+        OnCloudInitAction?.Invoke(new ISN_Result(true));
     }
 
     public void requestDataForKey(string key)
     {
-        Storage.TryGetValue(key, out var value);
-        UnityEngine.Debug.Log("iCloud: " + key + " = " + value);
-        OnCloudDataReceivedAction?.Invoke(new iCloudData(key, value));
-    }
-
-    public void setValue(string key, string value)
-    {
-        Storage[key] = value;
-        UnityEngine.Debug.Log("iCloud: set " + key + " = " + value);
+        UnityEngine.Debug.Log("iCloud: " + key + " is not stored");
+        OnCloudDataReceivedAction?.Invoke(new iCloudData(key, null));
     }
 }

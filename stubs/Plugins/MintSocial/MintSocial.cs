@@ -19,7 +19,7 @@ namespace MintSocial
         public string Name { get; }
 
         /// <summary>The application's group in this network, joined by SocialProfile.JoinGroup.</summary>
-        public string GroupId { get; set; }
+        public string GroupId { get; }
 
         public override string ToString()
         {
@@ -52,19 +52,13 @@ namespace MintSocial
         }
     }
 
-    public sealed record SentInvite(Provider Provider, string[] Ids, string Text, bool Succeeded);
-
-    public sealed record GroupJoin(Provider Provider, string GroupId, bool Succeeded);
+    public sealed record SentInvite(Provider Provider, string[] Ids, string Text);
 
     /// <summary>What the stand-in network answers; the player and tests change these.</summary>
     public static class SocialSettings
     {
         private const string Avatar = "http://127.0.0.1/avatar.png";
 
-        public static bool LoginSucceeds = true;
-        public static string LoginError = "Authorization failed";
-        public static bool InviteSucceeds = true;
-        public static bool JoinSucceeds = true;
         public static UserProfile Profile = new UserProfile("500100", "Иван", "Петров", "ivan.petrov", "ivan.petrov@mail.test", Avatar);
         public static List<UserProfile> Friends = new List<UserProfile>
         {
@@ -75,9 +69,8 @@ namespace MintSocial
             new UserProfile("500105", "Елена", "Соколова", "elena.sokolova", "elena@mail.test", Avatar),
             new UserProfile("500106", "Сергей", "Лебедев", "sergey.lebedev", "sergey@mail.test", Avatar),
         };
-        public static HashSet<string> JoinedGroups = new HashSet<string>();
         public static readonly List<SentInvite> Invites = new List<SentInvite>();
-        public static readonly List<GroupJoin> Joins = new List<GroupJoin>();
+        internal static readonly HashSet<string> JoinedGroups = new HashSet<string>();
         internal static readonly HashSet<Provider> Sessions = new HashSet<Provider>();
     }
 
@@ -85,16 +78,9 @@ namespace MintSocial
     {
         public static void Login(Provider provider, Action onSuccess, Action<string> onError)
         {
-            UnityEngine.Debug.Log("MintSocial: login " + provider + (SocialSettings.LoginSucceeds ? "" : " failed: " + SocialSettings.LoginError));
-            if (SocialSettings.LoginSucceeds)
-            {
-                SocialSettings.Sessions.Add(provider);
-                onSuccess?.Invoke();
-            }
-            else
-            {
-                onError?.Invoke(SocialSettings.LoginError);
-            }
+            UnityEngine.Debug.Log("MintSocial: login " + provider);
+            SocialSettings.Sessions.Add(provider);
+            onSuccess?.Invoke();
         }
 
         public static void Logout(Provider provider)
@@ -146,17 +132,9 @@ namespace MintSocial
                 onError?.Invoke("Session is not valid");
                 return;
             }
-            bool ok = SocialSettings.InviteSucceeds;
-            SocialSettings.Invites.Add(new SentInvite(provider, ids ?? new string[0], text, ok));
-            UnityEngine.Debug.Log("MintSocial: invite " + provider + " [" + string.Join(",", ids ?? new string[0]) + "] " + (ok ? "sent" : "failed"));
-            if (ok)
-            {
-                onSuccess?.Invoke();
-            }
-            else
-            {
-                onError?.Invoke("Invite failed");
-            }
+            SocialSettings.Invites.Add(new SentInvite(provider, ids ?? new string[0], text));
+            UnityEngine.Debug.Log("MintSocial: invite " + provider + " [" + string.Join(",", ids ?? new string[0]) + "] sent");
+            onSuccess?.Invoke();
         }
 
         public static bool JoinGroup(Provider provider)
@@ -165,14 +143,9 @@ namespace MintSocial
             {
                 return false;
             }
-            bool ok = SocialSettings.JoinSucceeds;
-            SocialSettings.Joins.Add(new GroupJoin(provider, provider.GroupId, ok));
-            if (ok)
-            {
-                SocialSettings.JoinedGroups.Add(provider.GroupId);
-            }
-            UnityEngine.Debug.Log("MintSocial: join group " + provider.GroupId + " in " + provider + (ok ? "" : " failed"));
-            return ok;
+            SocialSettings.JoinedGroups.Add(provider.GroupId);
+            UnityEngine.Debug.Log("MintSocial: join group " + provider.GroupId + " in " + provider);
+            return true;
         }
 
         public static bool IsAlreadyJoinedGroup(Provider provider, string groupId)

@@ -11,13 +11,8 @@ public class EventDelegate
 
     [SerializeField] private MonoBehaviour mTarget;
     [SerializeField] private string mMethodName;
-    public bool oneShot;
     [NonSerialized] private Callback mCachedCallback;
     [NonSerialized] private bool mRawDelegate;
-
-    public EventDelegate()
-    {
-    }
 
     public EventDelegate(Callback call)
     {
@@ -29,12 +24,6 @@ public class EventDelegate
         mTarget = target;
         mMethodName = methodName;
     }
-
-    public MonoBehaviour target { get { return mTarget; } }
-
-    public string methodName { get { return mMethodName; } }
-
-    public bool isValid { get { return mRawDelegate ? mCachedCallback != null : mTarget != null && !string.IsNullOrEmpty(mMethodName); } }
 
     private void Set(Callback call)
     {
@@ -89,7 +78,7 @@ public class EventDelegate
 
     public override int GetHashCode() { return mMethodName != null ? mMethodName.GetHashCode() : 0; }
 
-    /// <summary>Runs every delegate of the list; one-shot ones are removed; exceptions are logged.</summary>
+    /// <summary>Runs every delegate of the list; exceptions are logged.</summary>
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;
@@ -108,19 +97,9 @@ public class EventDelegate
                 }
                 if (i >= list.Count) break;
                 if (list[i] != del) continue;
-                if (del.oneShot)
-                {
-                    list.RemoveAt(i);
-                    continue;
-                }
             }
             i++;
         }
-    }
-
-    public static bool IsValid(List<EventDelegate> list)
-    {
-        return list != null && list.Exists(d => d != null && d.isValid);
     }
 
     /// <summary>Replaces the list's delegates with this callback.</summary>
@@ -133,38 +112,23 @@ public class EventDelegate
         return del;
     }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-
     /// <summary>Adds the callback unless the list already holds it.</summary>
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
     {
         if (list == null) return null;
         foreach (EventDelegate d in list)
         {
             if (d != null && d.Equals(callback)) return d;
         }
-        var del = new EventDelegate(callback) { oneShot = oneShot };
+        var del = new EventDelegate(callback);
         list.Add(del);
         return del;
     }
 
-    public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+    /// <summary>Adds the delegate unless the list already holds an equal one.</summary>
+    public static void Add(List<EventDelegate> list, EventDelegate ev)
     {
-        if (list == null || ev == null) return;
-        foreach (EventDelegate d in list)
-        {
-            if (d != null && d.Equals(ev)) return;
-        }
-        var copy = new EventDelegate { mTarget = ev.mTarget, mMethodName = ev.mMethodName, mCachedCallback = ev.mCachedCallback, mRawDelegate = ev.mRawDelegate, oneShot = oneShot };
-        list.Add(copy);
-    }
-
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return false;
-        int i = list.FindIndex(d => d != null && d.Equals(callback));
-        if (i < 0) return false;
-        list.RemoveAt(i);
-        return true;
+        if (list == null || ev == null || list.Exists(d => d != null && d.Equals(ev))) return;
+        list.Add(ev);
     }
 }

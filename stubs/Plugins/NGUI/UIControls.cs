@@ -3,44 +3,21 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIWidgetContainer : MonoBehaviour
+public class UIButtonColor : MonoBehaviour
 {
-}
-
-public class UIButtonColor : UIWidgetContainer
-{
-    public enum State { Normal, Hover, Pressed, Disabled }
-
-    public GameObject tweenTarget;
-    [NonSerialized] protected State mState = State.Normal;
-
-    public State state
-    {
-        get { return mState; }
-        set { SetState(value, false); }
-    }
-
-    public virtual bool isEnabled
-    {
-        get { return enabled; }
-        set { enabled = value; }
-    }
-
-    public virtual void SetState(State state, bool instant) { mState = state; }
+    public enum State { Normal, Disabled }
 }
 
 public class UIButton : UIButtonColor
 {
-    public static UIButton current;
+    private static UIButton current;
 
-    public string hoverSprite;
     public string pressedSprite;
-    public string disabledSprite;
     public Sprite hoverSprite2D;
-    public Sprite pressedSprite2D;
     public Sprite disabledSprite2D;
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
+    [NonSerialized] private State mState = State.Normal;
     [NonSerialized] private bool initDone;
     [NonSerialized] private UISprite mSprite;
     [NonSerialized] private UI2DSprite mSprite2D;
@@ -49,7 +26,7 @@ public class UIButton : UIButtonColor
 
     /// <summary>False when the button or its collider is disabled; setting it switches the collider
     /// (or the button when it has none) and shows the disabled or normal sprite.</summary>
-    public override bool isEnabled
+    public bool isEnabled
     {
         get
         {
@@ -105,9 +82,8 @@ public class UIButton : UIButtonColor
     {
         if (initDone) return;
         initDone = true;
-        GameObject target = tweenTarget != null ? tweenTarget : gameObject;
-        mSprite = target.GetComponent<UISprite>();
-        mSprite2D = target.GetComponent<UI2DSprite>();
+        mSprite = GetComponent<UISprite>();
+        mSprite2D = GetComponent<UI2DSprite>();
         if (mSprite != null) mNormalSprite = mSprite.spriteName;
         if (mSprite2D != null) mNormalSprite2D = mSprite2D.sprite2D;
     }
@@ -120,7 +96,7 @@ public class UIButton : UIButtonColor
     }
 
     /// <summary>What a click does (sent as the OnClick message): runs onClick when enabled.</summary>
-    protected virtual void OnClick()
+    private void OnClick()
     {
         if (current != null || !isEnabled) return;
         current = this;
@@ -134,19 +110,17 @@ public class UIButton : UIButtonColor
         }
     }
 
-    public override void SetState(State state, bool immediate)
+    public void SetState(State state, bool immediate)
     {
-        base.SetState(state, immediate);
+        mState = state;
         Init();
         if (mSprite != null)
         {
-            string name = state == State.Hover ? hoverSprite : state == State.Pressed ? pressedSprite : state == State.Disabled ? disabledSprite : null;
-            SetSprite(string.IsNullOrEmpty(name) ? mNormalSprite : name);
+            SetSprite(mNormalSprite);
         }
         else if (mSprite2D != null)
         {
-            Sprite sprite = state == State.Hover ? hoverSprite2D : state == State.Pressed ? pressedSprite2D : state == State.Disabled ? disabledSprite2D : null;
-            SetSprite(sprite != null ? sprite : mNormalSprite2D);
+            SetSprite(state == State.Disabled && disabledSprite2D != null ? disabledSprite2D : mNormalSprite2D);
         }
     }
 
@@ -161,14 +135,13 @@ public class UIButton : UIButtonColor
     }
 }
 
-public class UIToggle : UIWidgetContainer
+public class UIToggle : MonoBehaviour
 {
-    public static UIToggle current;
+    private static UIToggle current;
     private static readonly List<UIToggle> list = new List<UIToggle>();
 
     /// <summary>Toggles sharing a non-zero group act as radio buttons: one is on, and a click cannot turn it off.</summary>
     public int group;
-    public UIWidget activeSprite;
     public bool startsActive;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -211,13 +184,12 @@ public class UIToggle : UIWidgetContainer
     }
 
     /// <summary>Sets the state; after Start a change runs onChange.</summary>
-    public void Set(bool state, bool notify = true)
+    private void Set(bool state)
     {
         if (!mStarted)
         {
             mIsActive = state;
             startsActive = state;
-            if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
             return;
         }
         if (mIsActive == state) return;
@@ -229,32 +201,23 @@ public class UIToggle : UIWidgetContainer
             }
         }
         mIsActive = state;
-        if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
-        if (notify && current == null)
+        if (current != null) return;
+        current = this;
+        try
         {
-            current = this;
-            try
-            {
-                EventDelegate.Execute(onChange);
-            }
-            finally
-            {
-                current = null;
-            }
+            EventDelegate.Execute(onChange);
+        }
+        finally
+        {
+            current = null;
         }
     }
 }
 
-public class UIProgressBar : UIWidgetContainer
+public class UIProgressBar : MonoBehaviour
 {
-    public static UIProgressBar current;
-
     [HideInInspector] [SerializeField] protected UIWidget mFG;
     [HideInInspector] [SerializeField] protected float mValue = 1f;
-    public int numberOfSteps;
-    public List<EventDelegate> onChange = new List<EventDelegate>();
-
-    [NonSerialized] private bool mStarted;
 
     public UIWidget foregroundWidget
     {
@@ -262,28 +225,10 @@ public class UIProgressBar : UIWidgetContainer
         set { mFG = value; }
     }
 
-    /// <summary>0..1 (in steps when numberOfSteps > 1); a change after Start runs onChange.</summary>
+    /// <summary>0..1.</summary>
     public float value
     {
-        get { return numberOfSteps > 1 ? Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : mValue; }
-        set
-        {
-            float v = Mathf.Clamp01(value);
-            if (mValue == v) return;
-            float before = this.value;
-            mValue = v;
-            if (!mStarted || before == this.value || !enabled || !gameObject.activeInHierarchy) return;
-            current = this;
-            try
-            {
-                EventDelegate.Execute(onChange);
-            }
-            finally
-            {
-                current = null;
-            }
-        }
+        get { return mValue; }
+        set { mValue = Mathf.Clamp01(value); }
     }
-
-    protected virtual void Start() { mStarted = true; }
 }

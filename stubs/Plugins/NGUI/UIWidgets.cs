@@ -11,10 +11,6 @@ public abstract class UIRect : MonoBehaviour
         public float relative;
         public int absolute;
 
-        public AnchorPoint()
-        {
-        }
-
         public AnchorPoint(float relative)
         {
             this.relative = relative;
@@ -27,7 +23,7 @@ public abstract class UIRect : MonoBehaviour
         }
     }
 
-    public enum AnchorUpdate { OnEnable, OnUpdate, OnStart }
+    public enum AnchorUpdate { OnUpdate, OnStart }
 
     public AnchorPoint leftAnchor = new AnchorPoint(0f);
     public AnchorPoint rightAnchor = new AnchorPoint(1f);
@@ -74,11 +70,6 @@ public abstract class UIRect : MonoBehaviour
 
     protected virtual void OnAnchor()
     {
-    }
-
-    protected virtual void OnEnable()
-    {
-        if (updateAnchors == AnchorUpdate.OnEnable) UpdateAnchors();
     }
 
     protected virtual void Start()
@@ -175,11 +166,7 @@ public class UILabel : UIWidget
     }
 }
 
-public abstract class UIBasicSprite : UIWidget
-{
-}
-
-public class UISprite : UIBasicSprite
+public class UISprite : UIWidget
 {
     [HideInInspector] [SerializeField] private string mSpriteName;
 
@@ -190,7 +177,7 @@ public class UISprite : UIBasicSprite
     }
 }
 
-public class UI2DSprite : UIBasicSprite
+public class UI2DSprite : UIWidget
 {
     [HideInInspector] [SerializeField] private Sprite mSprite;
 
@@ -201,7 +188,7 @@ public class UI2DSprite : UIBasicSprite
     }
 }
 
-public class UITexture : UIBasicSprite
+public class UITexture : UIWidget
 {
     [HideInInspector] [SerializeField] private Texture mTexture;
 
@@ -215,19 +202,12 @@ public class UITexture : UIBasicSprite
 public class UIPanel : UIRect
 {
     [HideInInspector] [SerializeField] private float mAlpha = 1f;
-    [HideInInspector] [SerializeField] private int mDepth;
     [HideInInspector] [SerializeField] private UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
 
     public override float alpha
     {
         get { return mAlpha; }
         set { mAlpha = Mathf.Clamp01(value); }
-    }
-
-    public int depth
-    {
-        get { return mDepth; }
-        set { mDepth = value; }
     }
 
     public UIDrawCall.Clipping clipping
@@ -239,11 +219,5 @@ public class UIPanel : UIRect
 
 public class UIDrawCall : MonoBehaviour
 {
-    public enum Clipping
-    {
-        None = 0,
-        TextureMask = 1,
-        SoftClip = 3,
-        ConstrainButDontClip = 4
-    }
+    public enum Clipping { None, SoftClip }
 }

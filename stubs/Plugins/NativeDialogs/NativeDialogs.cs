@@ -11,7 +11,6 @@ public class NativeDialogs
         public string Title { get; internal set; }
         public string Message { get; internal set; }
         public string[] Buttons { get; internal set; }
-        public bool Cancelable { get; internal set; }
     }
 
     private static readonly List<MessageBox> open = new List<MessageBox>();
@@ -26,7 +25,7 @@ public class NativeDialogs
 
     public void ShowMessageBox(string title, string message, string[] buttons, bool cancelable, Action<string> callback)
     {
-        open.Add(new MessageBox { Title = title, Message = message, Buttons = buttons ?? new string[0], Cancelable = cancelable, Callback = callback });
+        open.Add(new MessageBox { Title = title, Message = message, Buttons = buttons ?? new string[0], Callback = callback });
         UnityEngine.Debug.Log("NativeDialogs: " + title + " | " + message + " [" + string.Join("|", buttons ?? new string[0]) + "]");
     }
 
