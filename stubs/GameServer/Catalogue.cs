@@ -39,15 +39,15 @@ namespace GameServer
         static readonly List<JObject> Specials = new[] { (1.99, 3.99, 60000L), (4.99, 9.99, 180000L), (9.99, 19.99, 400000L) }
             .Select((s, i) => new JObject { ["productId"] = "special_" + (i + 1), ["price"] = s.Item1, ["oldPrice"] = s.Item2, ["points"] = s.Item3 }).ToList();
 
+        static readonly Dictionary<string, int> Versions = new Dictionary<string, int>
+        {
+            ["products"] = 3, ["bonusProducts"] = 2, ["specials"] = 2, ["bonuses"] = 4, ["statuses"] = 1
+        };
+
         readonly HashSet<string> orders = new HashSet<string>();
 
         /// <summary>How long a special offer lasts, in milliseconds.</summary>
         public long SpecialDuration { get; set; } = 24 * 3600 * 1000;
-
-        public Dictionary<string, int> Versions { get; } = new Dictionary<string, int>
-        {
-            ["products"] = 3, ["bonusProducts"] = 2, ["specials"] = 2, ["bonuses"] = 4, ["statuses"] = 1
-        };
 
         public static int StatusOf(long points)
         {
@@ -76,7 +76,6 @@ namespace GameServer
                 items = Games.Select(g => new { title = g.Title, name = g.Id, level = g.MinLevel, state = g.State, version = g.Version })
             });
             Map("GET", "/slots/", NoAuth, Bundle);
-            Map("HEAD", "/slots/", NoAuth, Bundle);
             Map("POST", "/mobile/purchase/handle", AnyAuth, Purchase);
         }
 
@@ -88,7 +87,8 @@ namespace GameServer
 
         static object Bundle(Call c)
         {
-            if (c.Arg.Length == 0 || c.Arg.Contains('/')) throw NotFound("No bundle " + c.Arg);
+            var id = c.Arg.EndsWith(".unity3d", StringComparison.Ordinal) ? c.Arg.Substring(0, c.Arg.Length - 8) : "";
+            if (!GamesById.ContainsKey(id)) throw NotFound("No bundle " + c.Arg);
             return new byte[4096];
         }
 
@@ -96,7 +96,7 @@ namespace GameServer
         {
             var receipt = c.Need("receipt");
             var expected = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(receipt + "|store-stand-in")));
-            if (c.Need("signature").Replace(' ', '+') != expected) throw new ApiException(400, "INVALID_SIGNATURE", "The receipt signature does not match");
+            if (c.Need("signature") != expected) throw new ApiException(400, "INVALID_SIGNATURE", "The receipt signature does not match");
             JObject r;
             try
             {
@@ -116,7 +116,7 @@ namespace GameServer
             u.Purchases++;
             long points = (long)item["points"], bonus = (long?)item["bonus"] ?? 0;
             u.Balance += points + points * bonus / 100;
-            u.StatusPoints += (long?)item["statusPoints"] ?? (long)Math.Round((double)item["price"] * 100);
+            u.StatusPoints += (long)Math.Round((double)item["price"] * 100);
             var o = StatusInfo(u);
             o["balance"] = u.Balance;
             return o;

@@ -41,7 +41,6 @@ namespace GameServer
         public bool PickPerSymbol { get; set; }
         public int ScatterFrom { get; set; } = 3;
         public int ExtraLives { get; set; }
-        public int MaxLines { get; set; } = 21;
         public int ExpMultiplier { get; set; } = 1;
         public int State { get; set; }
         public int Version { get; set; } = 1;

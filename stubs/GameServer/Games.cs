@@ -42,7 +42,7 @@ namespace GameServer
         static readonly int[] LosingPositions = { 0, 7, 13, 20 };
         static readonly int[] SafeCoefs = { 1, 1, 2, 2, 3, 5, 10 };
         static readonly int[] DoorCoefs = { 2, 3, 4, 5 };
-        static readonly HashSet<string> DoorKeywords = new HashSet<string> { "door", "door2", "selectKey" };
+        static readonly HashSet<string> DoorKeywords = new HashSet<string> { "door", "selectKey" };
         static readonly (int Up, int Right)[] Around = { (0, 0), (-1, -1), (-1, 0), (-1, 1), (0, -1), (0, 1), (1, -1), (1, 0), (1, 1) };
 
         void MapGames()
@@ -77,13 +77,12 @@ namespace GameServer
         object Spin(Call c, GameDef g, Play p)
         {
             int lines = c.Int("linesCount"), bet = c.Int("betLine");
-            if (lines < 1 || lines > Math.Min(g.MaxLines, Lines.Length) || bet < 1) throw Bad("linesCount or betLine out of range");
+            if (lines < 1 || lines > Lines.Length || bet < 1) throw Bad("linesCount or betLine out of range");
             var u = c.User;
             if (u.Balance < (long)lines * bet) throw new ApiException(400, "NOT_ENOUGH_MONEY", "The balance is lower than the bet");
             p.Lines = lines;
             p.BetLine = bet;
             p.Bonus = null;
-            p.Risk = 0;
             u.Balance -= p.TotalBet;
             var o = Outcome(g, p, u, false);
             u.Exp += p.TotalBet * g.ExpMultiplier;
@@ -107,8 +106,9 @@ namespace GameServer
             var symbols = preset ? presets.Dequeue() : new int[15];
             for (int i = 0; i < 15 && !preset; i++)
             {
-                do symbols[i] = i >= 12 && g.Multipliers != null ? g.Multipliers[random.Next(g.Multipliers.Length)] : Draw(g.Weights);
-                while (i % 3 > 0 && i < 12 && g.IsSpecial(symbols[i]) && Enumerable.Range(i - i % 3, i % 3).Any(j => symbols[j] == symbols[i]));
+                bool multiplier = i >= 12 && g.Multipliers != null;
+                do symbols[i] = multiplier ? g.Multipliers[random.Next(g.Multipliers.Length)] : Draw(g.Weights);
+                while (!multiplier && i % 3 > 0 && g.IsSpecial(symbols[i]) && Enumerable.Range(i - i % 3, i % 3).Any(j => symbols[j] == symbols[i]));
             }
             var cells = (int[])symbols.Clone();
             var wilds = new List<int>();
@@ -331,42 +331,38 @@ namespace GameServer
             return new { win, balance = u.Balance, cards, nextDealerCard = p.Dealer };
         }
 
-        /// <summary>A bonus pick (a queued one if any): its coefficient times the total bet, the lives left, and the item found (1 to 3; 0 for none on a loss).</summary>
+        /// <summary>
+        /// A bonus pick (a queued one if any): its coefficient times the total bet, the lives left, and
+        /// the item found (1 to 3; 0 for none on a loss). A loss costs a life; the last pick of a stage
+        /// ends the game unless it opens the door stage.
+        /// </summary>
         object Pick(Call c, GameDef g, Play p, string action)
         {
             var b = p.Bonus ?? throw new ApiException(400, "NO_BONUS_GAME", "There is no bonus game to play");
             var u = c.User;
-            bool key = c["key"] == "1", door = DoorKeywords.Contains(action.Length == 0 ? b.Keyword : action), win;
+            bool key = c["key"] == "1", door = DoorKeywords.Contains(action.Length == 0 ? b.Keyword : action);
             int startDoor = 0, coef = 0;
             int? preset = picks.Count > 0 ? picks.Dequeue() : (int?)null;
-            int Coef(int[] coefs) => preset > 0 ? preset.Value : coefs[random.Next(coefs.Length)];
-            if (door)
+            void OpenDoor()
             {
-                if (!b.DoorStage)
-                {
-                    b.DoorStage = true;
-                    b.Lives = 1;
-                    b.Picks = g.BonusPicks;
-                }
-                b.Picks--;
-                win = key || (preset.HasValue ? preset != 0 : b.Picks > 0 && random.Next(2) == 0);
-                if (win) coef = Coef(DoorCoefs);
-                else b.Lives--;
-                if (b.Picks <= 0) b.Lives = 0;
+                b.DoorStage = true;
+                b.Lives = 1;
+                b.Picks = g.BonusPicks;
             }
-            else
+            if (door && !b.DoorStage) OpenDoor();
+            bool last = --b.Picks <= 0;
+            bool win = key || (preset.HasValue ? preset != 0 : door ? !last && random.Next(2) == 0 : last ? g.Door : random.Next(10) >= 3);
+            var coefs = door ? DoorCoefs : SafeCoefs;
+            if (win) coef = preset > 0 ? preset.Value : coefs[random.Next(coefs.Length)];
+            else b.Lives--;
+            if (!door && win && g.Door && (last || !preset.HasValue && random.Next(4) == 0))
             {
-                bool last = --b.Picks <= 0;
-                win = key || (preset.HasValue ? preset != 0 : last ? g.Door : random.Next(10) >= 3);
-                if (win) coef = Coef(SafeCoefs);
-                else b.Lives = last ? 0 : b.Lives - 1;
-                if (win && g.Door && (last || !preset.HasValue && random.Next(4) == 0))
-                {
-                    startDoor = 1;
-                    b.DoorStage = true;
-                    b.Lives = 1;
-                    b.Picks = g.BonusPicks;
-                }
+                startDoor = 1;
+                OpenDoor();
+            }
+            else if (last)
+            {
+                b.Lives = 0;
             }
             if (b.Lives <= 0) p.Bonus = null;
             double score = (double)coef * p.TotalBet;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -12,10 +11,10 @@ using Newtonsoft.Json;
 namespace GameServer
 {
     /// <summary>
-    /// The game's server in memory, on http://127.0.0.1:port/ only (port 0 picks a free one). One lock
-    /// guards all state and one seeded Random draws every outcome, so a run repeats for a seed and a
-    /// request order. Hooks: InjectFault (status 0 drops the connection), CloseSessions, QueueSymbols,
-    /// users by login, and the request log ("METHOD /path?query body").
+    /// The game's server in memory, on http://127.0.0.1:port/ only. One lock guards all state and one
+    /// seeded Random draws every outcome, so a run repeats for a seed and a request order. Hooks:
+    /// InjectFault, CloseSessions, QueueSymbols, QueuePicks, users by login, and the request log
+    /// ("METHOD /path?query body").
     /// </summary>
     public sealed partial class Server : IDisposable
     {
@@ -33,7 +32,7 @@ namespace GameServer
 
         public Server(int port, int seed)
         {
-            Port = port > 0 ? port : FreePort();
+            BaseUrl = "http://127.0.0.1:" + port;
             random = new Random(seed);
             MapUsers();
             MapCatalogue();
@@ -41,17 +40,13 @@ namespace GameServer
             MapSocial();
         }
 
-        public int Port { get; }
-
-        public string BaseUrl => "http://127.0.0.1:" + Port;
+        public string BaseUrl { get; }
 
         public Func<DateTime> Clock { get; set; } = () => DateTime.UtcNow;
 
         public int Requests { get { lock (gate) return log.Count; } }
 
         public string[] RequestLog { get { lock (gate) return log.ToArray(); } }
-
-        public User[] Users { get { lock (gate) return users.Values.ToArray(); } }
 
         public User GetUser(string login)
         {
@@ -164,11 +159,6 @@ namespace GameServer
                     if (fault != null)
                     {
                         if (--fault.Times <= 0) faults.Remove(fault);
-                        if (fault.Status <= 0)
-                        {
-                            Drop(ctx.Response);
-                            return;
-                        }
                         throw new ApiException(fault.Status, fault.SysName, fault.Message);
                     }
                     var route = Find(call);
@@ -195,21 +185,8 @@ namespace GameServer
                 resp.StatusCode = status;
                 resp.ContentType = type;
                 resp.ContentLength64 = data.Length;
-                if (call.Method != "HEAD") resp.OutputStream.Write(data, 0, data.Length);
+                resp.OutputStream.Write(data, 0, data.Length);
                 resp.Close();
-            }
-            catch (Exception)
-            {
-            }
-        }
-
-        static void Drop(HttpListenerResponse resp)
-        {
-            try
-            {
-                resp.ContentLength64 = 64;
-                resp.OutputStream.Write(new byte[1], 0, 1);
-                resp.Abort();
             }
             catch (Exception)
             {
@@ -288,21 +265,12 @@ namespace GameServer
         {
             try
             {
-                return Encoding.ASCII.GetString(Convert.FromBase64String(s.Replace(' ', '+')));
+                return Encoding.ASCII.GetString(Convert.FromBase64String(s));
             }
             catch (FormatException)
             {
                 return null;
             }
-        }
-
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         static long Millis(DateTime t) => (t.Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerMillisecond;

@@ -9,7 +9,7 @@ namespace GameServer
 {
     /// <summary>
     /// Social calls. A token of the social stand-in is "net-token-socialId" (ok, vk, mm), sent as Base64
-    /// of its ASCII bytes or plain. "Friends" are the other players bound to the same network.
+    /// of its ASCII bytes. "Friends" are the other players bound to the same network.
     /// </summary>
     public sealed partial class Server
     {
@@ -45,12 +45,8 @@ namespace GameServer
 
         static (string Net, string Id) ParseToken(string token)
         {
-            foreach (var t in new[] { token == null ? null : FromBase64(token), token })
-            {
-                var m = Regex.Match(t ?? "", "^(ok|vk|mm)-token-(.+)$");
-                if (m.Success) return (m.Groups[1].Value, m.Groups[2].Value);
-            }
-            return (null, null);
+            var m = Regex.Match(FromBase64(token ?? "") ?? "", "^(ok|vk|mm)-token-(.+)$");
+            return m.Success ? (m.Groups[1].Value, m.Groups[2].Value) : (null, null);
         }
 
         static string GiftKey(User recipient, DateTime now) => recipient.Id + "|" + now.ToString("yyyy-MM-dd");

@@ -60,8 +60,8 @@ namespace GameServer
 
         void MapUsers()
         {
-            Map("POST", "/mobile/users/android/create", NoAuth, c => Register(c, "email", "login"));
-            Map("POST", "/mobile/users/ios/create", NoAuth, c => Register(c, "login", "email"));
+            Map("POST", "/mobile/users/android/create", NoAuth, c => Register(c, "email"));
+            Map("POST", "/mobile/users/ios/create", NoAuth, c => Register(c, "login"));
             Map("PUT", "/mobile/users/restore", NoAuth, Restore);
             Map("GET", "/mobile/users/init-session", PasswordAuth, c => new { uuid = c.User.Session = Uuid() });
             Map("GET", "/mobile/users/info", AnyAuth, Info);
@@ -88,9 +88,9 @@ namespace GameServer
             return user;
         }
 
-        object Register(Call c, string key, string other)
+        object Register(Call c, string key)
         {
-            var login = c[key] ?? c[other];
+            var login = c[key];
             if (string.IsNullOrWhiteSpace(login)) throw new ApiException(400, "may not be empty", "may not be empty");
             var user = CreateUser(login);
             return new { login = user.Login, password = user.Password };
