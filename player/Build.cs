@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -82,8 +81,29 @@ namespace Player
             var popup = Node(name);
             popup.AddComponent<UIWidget>();
             Label(popup, "Text", text);
-            Button<ClosePopup>(popup, "CloseButton").Popup = popup;
+            Closing(popup, "CloseButton");
             return popup;
+        }
+
+        /// <summary>
+        /// A button that also closes its popup.
+        /// </summary>
+        public static UIButton Closing(GameObject popup, string name, params EventDelegate.Callback[] onClick)
+        {
+            var button = Button(popup, name, onClick);
+            button.gameObject.AddComponent<ClosePopup>().Popup = popup;
+            return button;
+        }
+
+        /// <summary>
+        /// A button that opens the named popup even while another is open.
+        /// </summary>
+        public static OpenPopup Link(GameObject parent, string name, string popupName)
+        {
+            var link = Button<OpenPopup>(parent, name);
+            link.popupName = popupName;
+            link.CheckOpenedPopup = false;
+            return link;
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Core.Server;
 using UnityEngine;
 using UnityEngine.Hosting;
 using static Player.Build;
@@ -30,12 +29,10 @@ namespace Player
             Engine.RegisterPrefab("Prefabs/Popup/NewLevelOpenNewSlot", () => NewLevel("NewLevelOpenNewSlot", true));
             Engine.RegisterPrefab("Prefabs/Popup/Bankrupt", () => AutoFill(CashboxLink(Popup("Bankrupt", "Вы банкрот! Пополните монеты в кассе."))));
             Engine.RegisterPrefab("Prefabs/Popup/NotEnoughMoney", NotEnoughMoney);
-            Engine.RegisterPrefab("Prefabs/Common/TopContainer", () => LevelAndStatus(TopContainer()));
             foreach (var slot in JsonUtil.DeserializeFromFile<SlotVariables>("variables").Slots)
             {
                 Engine.RegisterSprites("cache/" + slot.Id, slot.Id);
             }
-            HallAdditions.Add(HallMoney);
         }
 
         /// <summary>
@@ -114,21 +111,9 @@ namespace Player
             return container;
         }
 
-        /// <summary>
-        /// A button that also closes its popup.
-        /// </summary>
-        private static UIButton Closing(GameObject popup, string name)
-        {
-            var button = Button(popup, name);
-            button.gameObject.AddComponent<ClosePopup>().Popup = popup;
-            return button;
-        }
-
         private static GameObject CashboxLink(GameObject popup)
         {
-            var link = Button<OpenPopup>(popup, "CashboxButton");
-            link.popupName = "Cashbox";
-            link.CheckOpenedPopup = false;
+            Link(popup, "CashboxButton", "Cashbox");
             return popup;
         }
 
@@ -256,9 +241,7 @@ namespace Player
                 active.spriteName = "row_active";
                 rows.statusObjectSettingList.Add(new StatusObjectSetting { Name = status.ToString(), StatusType = status, ActiveStatusObject = active.gameObject, NormalStatusObject = Node("Normal", row) });
             }
-            var more = Button<OpenPopup>(popup, "MoreButton");
-            more.popupName = "StatusFullInfo";
-            more.CheckOpenedPopup = false;
+            Link(popup, "MoreButton", "StatusFullInfo");
             return AutoFill(popup);
         }
 

@@ -30,7 +30,7 @@ namespace Player
             var info = SlotPrefab("angel", wild, SlotController.RiskSettings.RedBlack, clips,
                 "win:1", "win:2", "win:3", "win:4", "win:5", "freespin:start", "freespin:end", "freespin:fly");
             var main = info.mainGame;
-            var decor = Decor(info, scatter, GameServer.Server.Games.First(g => g.Id == "angel").FreeSpins, out var overlay);
+            var decor = Decor(info, scatter, ServerGame("angel").FreeSpins, out var overlay);
 
             var angel = Node("AngelAnimation", main).AddComponent<CustomAngelAnimation>();
             var flight = Node("Angel", main);
@@ -46,7 +46,7 @@ namespace Player
 
             var page = info.infoPage.AddComponent<InfoPage>();
             info.infoPage.AddComponent<InfoSound>();
-            var pays = GameServer.Server.Games.First(g => g.Id == "angel").Pays;
+            var pays = ServerGame("angel").Pays;
             Set(page, "infoList", Enumerable.Range(1, scatter).Select(s => new InfoPage.Info
             {
                 Label = Label(info.infoPage, "Pay" + s),
@@ -65,7 +65,7 @@ namespace Player
         private static ReelsDecor Decor(CurrentSlotInfo info, int scatter, int freeSpins, out WinningIcon[] overlay)
         {
             var main = info.mainGame;
-            overlay = Enumerable.Range(0, 15).Select(cell => Overlay(main, cell)).ToArray();
+            overlay = Enumerable.Range(0, 15).Select(cell => Cell<WinningIcon>(main, cell, false, "Cell" + cell)).ToArray();
             var decor = PayLines(Node("ReelsDecor", main).AddComponent<ReelsDecor>(), info);
             Set(decor, "overlay", overlay);
             var increment = typeof(ReelsDecor).GetNestedType("SpinIncrement", BindingFlags.NonPublic);
@@ -75,10 +75,7 @@ namespace Player
                 incs.Add(Set(Set(Activator.CreateInstance(increment), "count", scatters), "inc", freeSpins));
             }
             Set(decor, "incs", incs);
-            Set(decor, "goodLuckText", "Удачи!");
-            Set(decor, "creditsWonText", "Выигрыш {0} {1}");
-            Set(decor, "placeYourBetText", "Делайте ставки!");
-            Set(decor, "freespinOfText", "Бесплатная игра {0} из {1}");
+            Texts(decor, true);
             Set(decor, "creditsWord", Words(decor.gameObject));
             Set(decor, "scatter", scatter);
             Set(decor, "infobox", Label(main, "InfoBox"));
@@ -105,37 +102,26 @@ namespace Player
         /// </summary>
         private static T PayLines<T>(T decor, CurrentSlotInfo info) where T : MonoBehaviour
         {
-            var main = info.mainGame;
-            var lines = Node("Lines", main);
-            var count = info.linesIndex.Length;
-            Set(decor, "lines", Enumerable.Range(1, count).Select(n => Child<SpriteRenderer>(lines, "Line" + n)).ToArray());
-            foreach (var line in lines.GetComponentsInChildren<SpriteRenderer>())
+            foreach (var line in Lines(decor, info))
             {
                 line.sharedMaterial = new Material("line");
             }
-            Set(decor, "linesPl", Enumerable.Range(1, count).Select(n => Label(lines, "LineNumber" + n, n.ToString()).gameObject).ToArray());
-            Set(decor, "frames", Enumerable.Range(1, count).Select(n => Sprite.Create("frame_" + n)).ToArray());
-            var score = Node("LineScore", main).AddComponent<LineScore>();
-            Set(score, "frameRenderer", Child<UI2DSprite>(score.gameObject, "Frame"));
-            Set(score, "label", Label(score.gameObject, "Amount"));
-            return Set(decor, "lineScoreObject", score);
+            return Set(decor, "lineScoreObject", Score<LineScore>(info.mainGame));
         }
 
         private static GameObject Gnome()
         {
-            var info = SlotPrefab("gnome", 10, SlotController.RiskSettings.FiveCards, Enumerable.Range(1, 10).Select(s => s + ":win:overlay"),
+            var info = SlotPrefab("gnome", 10, SlotController.RiskSettings.FiveCards, WinClips(10),
                 "bonus:music", "bonus:pull", "bonus:open", "bonus:win", "bonus:lose", "bonus:lose:umb", "bonus:money",
                 "super:open", "super:win", "super:lose", "super:show:win", "risk:open", "risk:win", "risk:lose", "risk:forward");
             var root = info.gameObject;
             var main = info.mainGame;
             var box = Node("InfoBox", main).AddComponent<GnomeInfoBoxMain>();
             box.infoGame = Panel(box.gameObject, "Game", "Удачной игры!");
-            box.infoWin = Panel(box.gameObject, "Win", "Линия");
+            box.infoWin = WinPanel(box);
             box.infoRisk = Panel(box.gameObject, "Risk", "Заберите выигрыш или рискните!");
             box.infoBet = Panel(box.gameObject, "Bet", "Ставка");
             box.infoSuper = Panel(box.gameObject, "Super", "Бонусная игра!");
-            box.lineNumberLabel = Label(box.infoWin, "LineNumber");
-            box.lineScoreLabel = Label(box.infoWin, "LineScore");
             box.winLineTable = Child<UITable>(box.infoWin, "Icons");
             box.icons = Enumerable.Range(0, 5).Select(i => Child<UI2DSprite>(box.winLineTable.gameObject, "Icon" + i)).ToArray();
             Animated(main, "Gear").AddComponent<GearAnimator>();
@@ -162,7 +148,7 @@ namespace Player
             var gnome = Animated(levers, "Gnome");
             var leverAnchors = new List<Transform>();
             var wagons = new List<SpriteFont>();
-            for (var n = 0; n < GameServer.Server.Games.First(g => g.Id == "gnome").BonusPicks; n++)
+            for (var n = 0; n < ServerGame("gnome").BonusPicks; n++)
             {
                 var lever = Animated(Node("Lever" + n, levers), n.ToString()).AddComponent<GnomeBonusLever>();
                 lever.gameObject.AddComponent<BoxCollider>();

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Hosting;
@@ -25,7 +24,7 @@ namespace Player
         private static GameObject BookOfRa()
         {
             var clips = Enumerable.Range(1, 10).SelectMany(s => new[] { s + ":win:overlay", s + ":freegame" }).Append("tunnel");
-            var info = SlotPrefab("bookofra", 10, SlotController.RiskSettings.RedBlack, clips, Wins("win:", 2).Concat(Sounds7a("scatter", "")).Concat(new[]
+            var info = SlotPrefab("bookofra", 10, SlotController.RiskSettings.RedBlack, clips, Wins("win:", 2).Concat(PerReel("scatter", "")).Concat(new[]
             {
                 "main:spinstop", "mainspin:loop", "freegame:spin:loop", "freespin:music", "bonus:tunnel", "bonus:book:open", "bonus:book:choicesym",
                 "bonus:afterbook", "bonus:wildsym", "bonus:winline", "bonus:afterwinspin", "bonus:end"
@@ -54,20 +53,20 @@ namespace Player
         {
             var clips = Enumerable.Range(1, 12).SelectMany(s => new[] { s + ":win:overlay", s + ":freespin:overlay" });
             var info = SlotPrefab("columbus", 12, SlotController.RiskSettings.RedBlack, clips,
-                Wins("win:", 1).Concat(Sounds7a("scatter:", "")).Concat(new[] { "freespin:start", "freespin:end" }).ToArray());
+                Wins("win:", 1).Concat(PerReel("scatter:", "")).Concat(new[] { "freespin:start", "freespin:end" }).ToArray());
             var decor = Decor<global::Columbus.ReelsDecor, global::Columbus.WinningIcon>(info, "creditsWord", true);
             Set(decor, "wildSprites", Enumerable.Range(10, 3).Select(s => Sprite.Create("columbus_wild_" + s)).ToArray());
             FreeSpinsPanels(decor, info.mainGame, "centerCresditsWordLabel", "topObject");
             info.infoPage.AddComponent<global::Columbus.InfoPage>();
-            OwnRisk<global::Columbus.RiskSoundControler>(info);
+            OwnRisk<global::Columbus.RiskSoundControler>(info, "DoubleGame", null);
             return AutoFill(info.gameObject);
         }
 
         private static GameObject LuckyLady()
         {
-            var clips = Enumerable.Range(1, 13).Select(s => s + ":win:overlay").Concat(new[] { "12:freespin:overlay", "13:freespin:overlay", "scatter", "stars:show", "stars:hide" });
+            var clips = WinClips(13).Concat(new[] { "12:freespin:overlay", "13:freespin:overlay", "scatter", "stars:show", "stars:hide" });
             var info = SlotPrefab("luckylady", 13, SlotController.RiskSettings.RedBlack, clips,
-                Wins("win", 3).Concat(Sounds7a("", "scatter")).Concat(new[] { "freespin:start", "freespin:reel", "freespin:end" }).ToArray());
+                Wins("win", 3).Concat(PerReel("", "scatter")).Concat(new[] { "freespin:start", "freespin:reel", "freespin:end" }).ToArray());
             var decor = Decor<global::LuckyLady.ReelsDecor, global::LuckyLady.WinningIcon>(info, "ending", true, (icon, node) =>
                 Set(icon, "starsAnimationPlayer", Child<SpriteRenderer>(node, "Stars").gameObject.AddComponent<SlotAnimationPlayer>()));
             Set(decor, "slotInfo", info);
@@ -82,25 +81,25 @@ namespace Player
             Set(decor, "bigWin", Label(end, "Total"));
             Set(decor, "centerTableCreditLabel", Label(end, "Credits"));
             info.infoPage.AddComponent<global::LuckyLady.InfoPage>();
-            OwnRisk<global::LuckyLady.RiskSoundControler>(info);
+            OwnRisk<global::LuckyLady.RiskSoundControler>(info, "DoubleGame", null);
             return AutoFill(info.gameObject);
         }
 
         private static GameObject Bananas()
         {
-            var info = SlotPrefab("bananas", 13, SlotController.RiskSettings.RedBlack, Enumerable.Range(1, 13).Select(s => s + ":win:overlay"),
+            var info = SlotPrefab("bananas", 13, SlotController.RiskSettings.RedBlack, WinClips(13),
                 Wins("win:", 1).Concat(new[] { "freespin:start", "freespin:end" }).ToArray());
             var decor = Decor<global::Bananas.ReelsDecor, global::Bananas.WinningIcon>(info, "creditsWord", true);
             var top = FreeSpinsPanels(decor, info.mainGame, "centerCresditsWordLabel", "topObject");
             Set(decor, "topTableLabel", Label(top, "Total"));
             Set(decor, "topTableCreditLabel", Label(top, "Credits"));
-            OwnRisk<global::Bananas.RiskSoundControler>(info);
+            OwnRisk<global::Bananas.RiskSoundControler>(info, "DoubleGame", null);
             return AutoFill(info.gameObject);
         }
 
         private static GameObject Sharky()
         {
-            var clips = Enumerable.Range(1, 13).Select(s => s + ":win:overlay").Concat(new[] { "sharky", "rower", "chest", "boat", "island" });
+            var clips = WinClips(13).Concat(new[] { "sharky", "rower", "chest", "boat", "island" });
             var info = SlotPrefab("sharky", 13, SlotController.RiskSettings.RedBlack, clips, Wins("win:", 1).Concat(new[]
             {
                 "island", "ship", "reel:stop", "reel:spin", "compass:win", "freespin:reel", "freespin:open", "freespin:moveboat", "freespin:boat",
@@ -129,7 +128,7 @@ namespace Player
                 Coef = 1,
                 dependLineCount = s == 12
             }).ToArray());
-            OwnRisk<global::Sharky.RiskSoundControler>(info);
+            OwnRisk<global::Sharky.RiskSoundControler>(info, "DoubleGame", null);
             return AutoFill(info.gameObject);
         }
 
@@ -143,32 +142,15 @@ namespace Player
         {
             var main = info.mainGame;
             var decor = Node("ReelsDecor", main).AddComponent<TDecor>();
-            var lines = Node("Lines", main);
-            var count = info.linesIndex.Length;
-            Set(decor, "linesPl", Enumerable.Range(1, count).Select(n => Label(lines, "LineNumber" + n, n.ToString()).gameObject).ToArray());
-            Set(decor, "lines", Enumerable.Range(1, count).Select(n => Child<SpriteRenderer>(lines, "Line" + n)).ToArray());
-            Set(decor, "frames", Enumerable.Range(1, count).Select(n => Sprite.Create("frame_" + n)).ToArray());
+            Lines(decor, info);
             Set(decor, "winningOverlay", Enumerable.Range(0, 15).Select(cell =>
             {
-                var node = Node("Cell(" + cell % 3 + ":" + cell / 3 + ")", main, active: active);
-                node.transform.localPosition = new Vector3(cell / 3 - 2, 1 - cell % 3, 0);
-                var icon = node.AddComponent<TIcon>();
-                Set(icon, "frameRenderer", Child<SpriteRenderer>(node, "Frame"));
-                Set(icon, "icon", Child<SpriteRenderer>(node, "Icon"));
-                Set(icon, "iconAnimationPlayer", Child<SpriteRenderer>(node, "Animation").gameObject.AddComponent<SlotAnimationPlayer>());
-                var back = Child<SpriteRenderer>(node, "Back");
-                if (typeof(TIcon) == typeof(Slots.Scripts.UI.Slots.Dolphins.WinningIcon))
-                    Set(icon, "back", back.gameObject.AddComponent<Slots.Scripts.UI.Slots.Dolphins.SpriteTail>());
-                else
-                    Set(icon, "blackBack", back);
-                more?.Invoke(icon, node);
+                var icon = Cell<TIcon>(main, cell, active, "Cell(" + cell % 3 + ":" + cell / 3 + ")");
+                more?.Invoke(icon, icon.gameObject);
                 return icon;
             }).ToArray());
             Set(decor, "infobox", Label(main, "InfoBox"));
-            Set(decor, "goodLuckText", "Удачи!");
-            Set(decor, "creditsWonText", "Выигрыш {0} {1}");
-            Set(decor, "placeYourBetText", "Делайте ставки!");
-            Set(decor, "freespinOfText", "Бесплатная игра {0} из {1}");
+            Texts(decor, true);
             Set(decor, "transparentBack", Node("TransparentBack", main, active: false));
             Set(decor, word, Words(decor.gameObject));
             return decor;
@@ -190,35 +172,6 @@ namespace Player
             var top = Node("FreeSpinsTop", main, active: false);
             Set(decor, topField, top);
             return top;
-        }
-
-        private static T Score<T>(GameObject main) where T : Component
-        {
-            var score = Node("LineScore", main).AddComponent<T>();
-            Set(score, "frameRenderer", Child<UI2DSprite>(score.gameObject, "Frame"));
-            Set(score, "label", Label(score.gameObject, "Amount"));
-            return score;
-        }
-
-        /// <summary>
-        /// The game's own red/black risk game, with its risk sounds.
-        /// </summary>
-        private static void OwnRisk<T>(CurrentSlotInfo info) where T : Component
-        {
-            var screen = Node("DoubleGame", info.gameObject);
-            RedBlack(screen, RiskStep(screen, "Step"));
-            RiskInfo(screen);
-            screen.AddComponent<T>();
-        }
-
-        private static IEnumerable<string> Wins(string prefix, int from)
-        {
-            return Enumerable.Range(from, 6 - from).Select(n => prefix + n);
-        }
-
-        private static IEnumerable<string> Sounds7a(string prefix, string suffix)
-        {
-            return Enumerable.Range(0, 5).Select(reel => prefix + reel + suffix);
         }
     }
 }

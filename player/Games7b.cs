@@ -16,27 +16,24 @@ namespace Player
     /// </summary>
     public static partial class Scenes
     {
-        private const string FreeSpinOf = "Бесплатная игра {0} из {1}";
-
         private static void RegisterGames7b()
         {
             Engine.RegisterPrefab("oliversbar", OliversBar);
             Engine.RegisterPrefab("secretelixir", SecretElixir);
-            Engine.RegisterPrefab("justjewels", () => Jewels<JustJewels.ReelsDecor, JustJewels.WinningIcon, JustJewels.RiskSoundControler>("justjewels", "win:", null, "scatter:0", "scatter:1", "scatter:2", "scatter:3", "scatter:4"));
+            Engine.RegisterPrefab("justjewels", () => Jewels<JustJewels.ReelsDecor, JustJewels.WinningIcon, JustJewels.RiskSoundControler>("justjewels", "win:", null, PerReel("scatter:", "").ToArray()));
             Engine.RegisterPrefab("sizzlinghotdeluxe", () => Jewels<SizzlingHotDeluxe.ReelsDecor, SizzlingHotDeluxe.WinningIcon, SizzlingHotDeluxe.RiskSoundControler>("sizzlinghotdeluxe", "win", typeof(SizzlingHotDeluxe.InfoSound)));
             Engine.RegisterPrefab("dolphins", Dolphins);
         }
 
         private static GameObject OliversBar()
         {
-            var info = Slot7b("oliversbar", 15, new string[0], "win:", "scatter", "freespin:background", "freespin:end");
-            var decor = Decor<OliversBar.ReelsDecor, OliversBar.WinningIcon>(info, false);
-            Set(decor, "freespinOfText", FreeSpinOf);
-            Set(decor, "lineScoreObject", Node("LineScore", info.mainGame).AddComponent<OliversBar.LineScore>());
+            var info = RedBlackSlot("oliversbar", 15, new string[0], "win:", "scatter", "freespin:background", "freespin:end");
+            var decor = Decor<OliversBar.ReelsDecor, OliversBar.WinningIcon>(info, false, true);
+            Set(decor, "lineScoreObject", Score<OliversBar.LineScore>(info.mainGame));
             Set(decor, "creditsAgreed", Words(decor.gameObject));
             var page = info.infoPage.AddComponent<OliversBar.InfoPage>();
             Set(page, "infoList", Enumerable.Range(1, 12).Select(s => new OliversBar.InfoPage.Info { Label = Label(info.infoPage, "Pay" + s), Index = s, Coef = 1 }).ToArray());
-            Risk7b<OliversBar.RiskSoundControler>(info);
+            OwnRisk<OliversBar.RiskSoundControler>(info, "RedBlackGame", info.mainGame);
             return AutoFill(info.gameObject);
         }
 
@@ -48,10 +45,9 @@ namespace Player
         {
             var bottles = new[] { 2, 3, 5, 10, 20 };
             var clips = bottles.Select(b => b + ":multiplier").Concat(Enumerable.Range(1, 12).Select(s => s + ":freegame"));
-            var info = Slot7b("secretelixir", 24, clips, "win:", "scatter:0", "scatter:1", "scatter:2", "scatter:3", "freegame:start", "freegame:music", "freegame:end", "freegame:start:anim");
-            var decor = Decor<SecretElixir.ReelsDecor, SecretElixir.WinningIcon>(info, false);
-            Set(decor, "freespinOfText", FreeSpinOf);
-            Set(decor, "lineScoreObject", Node("LineScore", info.mainGame).AddComponent<LineScore>());
+            var info = RedBlackSlot("secretelixir", 24, clips, "win:", "scatter:0", "scatter:1", "scatter:2", "scatter:3", "freegame:start", "freegame:music", "freegame:end", "freegame:start:anim");
+            var decor = Decor<SecretElixir.ReelsDecor, SecretElixir.WinningIcon>(info, false, true);
+            Set(decor, "lineScoreObject", Score<LineScore>(info.mainGame));
             Set(decor, "creditsAgreed", Words(decor.gameObject));
             Set(decor, "wildSprites", new[] { Sprite.Create("secretelixir_wild") });
             var reel = Node("MultiplierReel", info.mainGame).AddComponent<MultiplierReel>();
@@ -65,7 +61,7 @@ namespace Player
             Set(reel, "multipliersIcon", bottles.Select(b => Sprite.Create("x" + b)).ToArray());
             Set(decor, "lastReel", reel);
             Set(info.infoPage.AddComponent<SecretElixir.InfoPage>(), "scatter", Label(info.infoPage, "Scatter"));
-            Risk7b<SecretElixir.RiskSoundControler>(info);
+            OwnRisk<SecretElixir.RiskSoundControler>(info, "RedBlackGame", info.mainGame);
             return AutoFill(info.gameObject);
         }
 
@@ -76,16 +72,16 @@ namespace Player
         private static GameObject Jewels<TDecor, TIcon, TRisk>(string id, string win, System.Type page, params string[] sounds)
             where TDecor : Component where TIcon : Component where TRisk : Component
         {
-            var info = Slot7b(id, 8, new string[0], win, sounds);
-            var decor = Decor<TDecor, TIcon>(info, true);
-            Set(decor, "lineScoreObject", Node("LineScore", info.mainGame).AddComponent<LineScore>());
+            var info = RedBlackSlot(id, 8, new string[0], win, sounds);
+            var decor = Decor<TDecor, TIcon>(info, true, false);
+            Set(decor, "lineScoreObject", Score<LineScore>(info.mainGame));
             Set(decor, "ending", Words(decor.gameObject));
             Set(decor, "slotInfo", info);
             if (page != null)
             {
                 info.infoPage.AddComponent(page);
             }
-            Risk7b<TRisk>(info);
+            OwnRisk<TRisk>(info, "RedBlackGame", info.mainGame);
             return AutoFill(info.gameObject);
         }
 
@@ -97,17 +93,14 @@ namespace Player
         /// </summary>
         private static GameObject Dolphins()
         {
-            var info = Slot7b("dolphins", 13, new string[0], "main:win", "main:spinstop", "scatter0", "scatter1", "scatter2", "scatter3", "scatter4",
+            var info = RedBlackSlot("dolphins", 13, new string[0], "main:win", "main:spinstop", "scatter0", "scatter1", "scatter2", "scatter3", "scatter4",
                 "free:start", "free:end", "info:open", "info:close", "risk:good", "risk:lost");
             var main = info.mainGame;
             var common = Node("Common", main);
             var lines = Numbered(Node("Lines", common), "Line", info.linesIndex.Length);
             var cells = Enumerable.Range(0, 15).Select(cell =>
             {
-                var icon = Cell<Dolphins.WinningIcon>(common, cell, false, "Cell(" + cell % 3 + ":" + cell / 3 + ")");
-                var back = Child<SpriteRenderer>(icon.gameObject, "Back").gameObject.AddComponent<Dolphins.SpriteTail>();
-                Set(icon, "back", back);
-                return icon;
+                return Cell<Dolphins.WinningIcon>(common, cell, false, "Cell(" + cell % 3 + ":" + cell / 3 + ")");
             }).ToArray();
             var score = Node("LineScore", common).AddComponent<Dolphins.LineScore>();
 
@@ -152,7 +145,7 @@ namespace Player
                 Set(page, row, Enumerable.Range(0, 4).Select(n => Label(info.infoPage, row + n)).ToArray());
             }
             info.infoPage.AddComponent<Dolphins.InfoSounds>();
-            Risk7b<Dolphins.RiskSound>(info);
+            OwnRisk<Dolphins.RiskSound>(info, "RedBlackGame", info.mainGame);
             return AutoFill(info.gameObject);
         }
 
@@ -160,59 +153,29 @@ namespace Player
         /// A slot prefab with its symbols' win clips and the clips given, and its sounds: the win
         /// sounds for 3 to 5 in a row, then the others.
         /// </summary>
-        private static CurrentSlotInfo Slot7b(string id, int symbols, IEnumerable<string> clips, string win, params string[] sounds)
+        private static CurrentSlotInfo RedBlackSlot(string id, int symbols, IEnumerable<string> clips, string win, params string[] sounds)
         {
-            return SlotPrefab(id, symbols, SlotController.RiskSettings.RedBlack, Enumerable.Range(1, symbols).Select(s => s + ":win:overlay").Concat(clips),
-                Enumerable.Range(3, 3).Select(n => win + n).Concat(sounds).ToArray());
+            return SlotPrefab(id, symbols, SlotController.RiskSettings.RedBlack, WinClips(symbols).Concat(clips), Wins(win, 3).Concat(sounds).ToArray());
         }
 
         /// <summary>
         /// The win display the ReelsDecor scripts share: the pay lines with their numbers and
         /// frames, the cells' overlays, the info box and its texts.
         /// </summary>
-        private static TDecor Decor<TDecor, TIcon>(CurrentSlotInfo info, bool cellsActive) where TDecor : Component where TIcon : Component
+        private static TDecor Decor<TDecor, TIcon>(CurrentSlotInfo info, bool cellsActive, bool freeSpins) where TDecor : Component where TIcon : Component
         {
             var main = info.mainGame;
             var decor = Node("ReelsDecor", main).AddComponent<TDecor>();
-            var lines = Node("Lines", main);
-            var count = info.linesIndex.Length;
-            Set(decor, "lines", Enumerable.Range(1, count).Select(n => Child<SpriteRenderer>(lines, "Line" + n)).ToArray());
-            Set(decor, "linesPl", Enumerable.Range(1, count).Select(n => Label(lines, "LineNumber" + n, n.ToString()).gameObject).ToArray());
-            Set(decor, "frames", Enumerable.Range(1, count).Select(n => Sprite.Create("frame_" + n)).ToArray());
-            Set(decor, "winningOverlay", Enumerable.Range(0, 15).Select(cell => Cell<TIcon>(main, cell, cellsActive, "Cell" + cell)).ToArray());
+            Lines(decor, info);
+            Set(decor, "winningOverlay", Enumerable.Range(0, 15).Select(cell => Cell<TIcon>(main, cell, cellsActive, "Cell" + cell, false)).ToArray());
             Set(decor, "infobox", Label(Node("InfoBox", main), "Text"));
-            Set(decor, "goodLuckText", "Удачи!");
-            Set(decor, "creditsWonText", "Выигрыш {0} {1}");
-            Set(decor, "placeYourBetText", "Делайте ставки!");
+            Texts(decor, freeSpins);
             return decor;
-        }
-
-        /// <summary>
-        /// The overlay of one reel cell with its animation player; the rest comes from AutoFill.
-        /// </summary>
-        private static T Cell<T>(GameObject parent, int cell, bool active, string name) where T : Component
-        {
-            var node = Node(name, parent, active: active);
-            node.transform.localPosition = new Vector3(cell / 3 - 2, 1 - cell % 3, 0);
-            var icon = node.AddComponent<T>();
-            Set(icon, "iconAnimationPlayer", Child<SpriteRenderer>(node, "Animation").gameObject.AddComponent<SlotAnimationPlayer>());
-            return icon;
         }
 
         private static GameObject[] Numbered(GameObject parent, string name, int count)
         {
             return Enumerable.Range(1, count).Select(n => Node(name + n, parent)).ToArray();
-        }
-
-        /// <summary>
-        /// The slot's own red/black risk game, with the game's risk sounds on its screen.
-        /// </summary>
-        private static void Risk7b<T>(CurrentSlotInfo info) where T : Component
-        {
-            var screen = Node("RedBlackGame", info.gameObject);
-            RedBlack(screen, RiskStep(screen, "Step")).mainGameContainer = info.mainGame;
-            RiskInfo(screen);
-            screen.AddComponent<T>();
         }
     }
 }

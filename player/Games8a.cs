@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -92,7 +91,7 @@ namespace Player
 
         private static GameObject IslandSlot()
         {
-            var info = SlotPrefab("island", 10, SlotController.RiskSettings.RedBlack, Enumerable.Range(1, 10).Select(s => s + ":win:overlay"),
+            var info = SlotPrefab("island", 10, SlotController.RiskSettings.RedBlack, WinClips(10),
                 "win:1", "win:2", "win:3", "win:4", "win:5", "sbonus:win", "sbonus:lose", "move:num:bns");
             Decor(info, 0, 0, out _);
             var bonus = Node("BonusGame", info.gameObject, "BonusGameContainer", false);
@@ -194,10 +193,7 @@ namespace Player
             Set(Node("StepCounter", dbl).AddComponent<Pirate.RiskStepCounter>(), "numSprites", Digits("step_"));
             var doubleBox = Node("InfoBox", dbl).AddComponent<Pirate.InfoBoxDouble>();
             Set(doubleBox, "infoBox", Node("Box", doubleBox.gameObject));
-            var value = Node("Value", doubleBox.gameObject).AddComponent<SpriteNumber>();
-            Set(value, "numbers", new[] { Child<SpriteRenderer>(value.gameObject, "Digit") });
-            Set(value, "numTemplates", Digits("digit_"));
-            Set(doubleBox, "sn", value);
+            Set(doubleBox, "sn", Number(doubleBox.gameObject, "Value"));
             foreach (var choice in new[] { "RedButton", "BlackButton" })
             {
                 dbl.transform.Find(choice).GetComponent<UIButton>().onClick.Add(new EventDelegate(doubleBox.ChoiceIsMade));
@@ -250,54 +246,11 @@ namespace Player
         }
 
         /// <summary>
-        /// A clickable object with the component T, which a click passes to the script's method.
-        /// </summary>
-        private static T Pick<T>(GameObject parent, string name, MonoBehaviour script, string method) where T : Component
-        {
-            var click = Button<ClickWith>(parent, name);
-            click.Target = script;
-            click.Method = method;
-            return (T)(click.Argument = click.gameObject.AddComponent<T>());
-        }
-
-        /// <summary>
-        /// An info box's panel of the win line shown, with its number and score.
-        /// </summary>
-        private static GameObject WinPanel(MonoBehaviour box)
-        {
-            var win = Panel(box.gameObject, "Win", "Линия");
-            Set(box, "lineNumberLabel", Label(win, "LineNumber"));
-            Set(box, "lineScoreLabel", Label(win, "LineScore"));
-            return win;
-        }
-
-        /// <summary>
         /// A counter that moves a score into the win field over a second.
         /// </summary>
         private static BonusWinAnimation Counted(GameObject owner)
         {
             return Set(owner.AddComponent<BonusWinAnimation>(), "animationTime", 1f);
-        }
-
-        private static Sprite[] Digits(string prefix)
-        {
-            return Enumerable.Range(0, 10).Select(n => Sprite.Create(prefix + n)).ToArray();
-        }
-    }
-
-    /// <summary>
-    /// A click on the object calls the script's method with the argument, as an NGUI event
-    /// delegate with a parameter does.
-    /// </summary>
-    public sealed class ClickWith : MonoBehaviour
-    {
-        public MonoBehaviour Target;
-        public string Method;
-        public Component Argument;
-
-        void OnClick()
-        {
-            Target.SendMessage(Method, Argument);
         }
     }
 }

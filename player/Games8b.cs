@@ -73,7 +73,7 @@ namespace Player
             Set(safe, "DoorRoot", doorRoot);
             Set(safe, "SafeRoot", safeRoot);
             Set(safe, "shadow", Child<SpriteRenderer>(safeRoot, "Shadow"));
-            var picks = GameServer.Server.Games.First(g => g.Id == "sweetlife").BonusPicks;
+            var picks = ServerGame("sweetlife").BonusPicks;
             Set(safe, "shadowSprites", Enumerable.Range(0, picks).Select(i => Sprite.Create("shadow_" + i)).ToArray());
             BonusWinAnimation counter = null;
             for (var i = 0; i < picks; i++)
@@ -126,7 +126,7 @@ namespace Player
             Set(game, "SecondGame", tables);
             Set(game, "FindPrize", Panel(bonus, "FindPrize", "Найдите приз!"));
             Set(game, "stuff", Child<Animator>(bonus, "Stuff").transform);
-            var picks = GameServer.Server.Games.First(g => g.Id == "monkey").BonusPicks;
+            var picks = ServerGame("monkey").BonusPicks;
             var scores = new BonusWinAnimation[picks];
             for (var i = 0; i < picks; i++)
             {
@@ -189,7 +189,7 @@ namespace Player
             Set(game, "frogAnimator", frog);
             Set(game, "infoBoxBonus", infoBox);
             var leaves = new EventDelegate.Callback[] { game.Leaf0, game.Leaf1, game.Leaf2, game.Leaf3, game.Leaf4 };
-            var count = GameServer.Server.Games.First(g => g.Id == "fairyland2").BonusPicks;
+            var count = ServerGame("fairyland2").BonusPicks;
             Set(game, "lines", Enumerable.Range(0, count).Select(n =>
             {
                 var line = Node("Line" + n, pond);
@@ -226,7 +226,7 @@ namespace Player
                 "main:win:iconlock", "bonus:selectkey:ticktack", "bonus:selectkey:boxopen", "bonus:selectkey:openlock", "bonus:selectkey:showwin",
                 "bonus:selectkey:win", "bonus:selectkey:windone", "bonus:movenums", "bonus:selectbox:open", "bonus:selectbox:redrectplus",
                 "bonus:selectbox:redrectmax", "bonus:selectbox:lose", "risk:forward");
-            info.superGames = GameServer.Server.Games.First(g => g.Id == "garage").Supers.Select(game => new BonusGameData { Symbol = game.Symbol, Keyword = game.Keyword }).ToArray();
+            info.superGames = ServerGame("garage").Supers.Select(game => new BonusGameData { Symbol = game.Symbol, Keyword = game.Keyword }).ToArray();
             var root = info.gameObject;
             var main = info.mainGame;
             var box = Node("InfoBox", main).AddComponent<Garage.ReelsInfoBoxController>();
@@ -279,7 +279,7 @@ namespace Player
             Set(lockGame, "superKey", superKey);
             Set(lockGame, "boxes", chests.Select(chest => chest.GetComponent<Animator>()).ToArray());
             Set(lockGame, "locks", Enumerable.Range(0, Garage.BonusGameKeys.LOCKS_COUNT).Select(i => Child<Animator>(lockRoot, "Lock" + i)).ToArray());
-            Set(lockGame, "coeffNumbers", Enumerable.Range(0, Garage.BonusGameKeys.LOCKS_COUNT).Select(i => Digits(lockRoot, "Coef" + i)).ToArray());
+            Set(lockGame, "coeffNumbers", Enumerable.Range(0, Garage.BonusGameKeys.LOCKS_COUNT).Select(i => Number(lockRoot, "Coef" + i, 2)).ToArray());
             Set(lockGame, "inviteBlock", Node("InviteBlock", lockRoot).transform);
             Set(lockGame, "inviteObjects", new[] { Panel(lockRoot, "Invite", "Выберите ящик с ключом") });
             Set(lockGame, "inviteBlockPositions", Enumerable.Range(0, Garage.BonusGameKeys.LOCKS_COUNT).Select(i => At(lockRoot, "Place" + i, i - 2, 0)).ToArray());
@@ -303,51 +303,12 @@ namespace Player
             Set(boxGame, "closedBoxes", picks.Select(pick => pick.GetComponent<Animator>()).ToArray());
             Set(boxGame, "openedBoxes", Enumerable.Range(0, picks.Length).Select(i => Child<Animator>(boxRoot, "Opened" + i)).ToArray());
             Set(boxGame, "openedBoxesFlags", new bool[picks.Length]);
-            Set(boxGame, "redCoeffs", Enumerable.Range(0, picks.Length).Select(i => Digits(boxRoot, "Coef" + i)).ToArray());
+            Set(boxGame, "redCoeffs", Enumerable.Range(0, picks.Length).Select(i => Number(boxRoot, "Coef" + i, 2)).ToArray());
             Set(boxGame, "redColumns", Enumerable.Range(0, 3).Select(i => Child<Animator>(boxRoot, "Column" + i)).ToArray());
             Set(boxGame, "redColumnsBase", Enumerable.Range(0, 3).Select(i => Node("ColumnBase" + i, boxRoot)).ToArray());
-            Set(boxGame, "redColumnPrizes", Enumerable.Range(0, 3).Select(i => Digits(boxRoot, "ColumnPrize" + i)).ToArray());
+            Set(boxGame, "redColumnPrizes", Enumerable.Range(0, 3).Select(i => Number(boxRoot, "ColumnPrize" + i, 2)).ToArray());
             Set(bonus.AddComponent<MainBonusController>(), "superGames", new BonusGameBase[] { lockGame, boxGame });
             return AutoFill(root);
-        }
-
-        /// <summary>
-        /// A number drawn in digit sprites, two places wide at first.
-        /// </summary>
-        private static SpriteNumber Digits(GameObject parent, string name)
-        {
-            var number = Node(name, parent).AddComponent<SpriteNumber>();
-            var templates = Enumerable.Range(0, 10).Select(d => Sprite.Create("digit_" + d)).ToArray();
-            Set(number, "numTemplates", templates);
-            Set(number, "numbers", Enumerable.Range(0, 2).Select(i =>
-            {
-                var place = Child<SpriteRenderer>(number.gameObject, "num" + i);
-                place.sprite = templates[0];
-                place.transform.localPosition = new Vector3(i, 0, 0);
-                return place;
-            }).ToArray());
-            return number;
-        }
-
-        /// <summary>
-        /// Makes the object a pick whose touch sends the message to the receiver.
-        /// </summary>
-        private static void Touch(GameObject receiver, GameObject pick, string message, Component argument = null)
-        {
-            if (pick.GetComponent<UIButton>() == null)
-            {
-                pick.AddComponent<BoxCollider>();
-                pick.AddComponent<UIButton>();
-            }
-            var touch = pick.AddComponent<Touch>();
-            touch.Receiver = receiver;
-            touch.Message = message;
-            touch.Argument = argument;
-        }
-
-        private static string[] WinClips(int symbols)
-        {
-            return Enumerable.Range(1, symbols).Select(s => s + ":win:overlay").ToArray();
         }
 
         /// <summary>
@@ -360,22 +321,6 @@ namespace Player
             Set(counter, "animationTime", 0.5f);
             Set(counter, "audioClipName", "bonus:count");
             return counter;
-        }
-    }
-
-    /// <summary>
-    /// What a touch on a pick sends in the slot's scene (NGUI's button message): the message to
-    /// the receiver, with the pick's script as its argument where it has one.
-    /// </summary>
-    public sealed class Touch : MonoBehaviour
-    {
-        public GameObject Receiver;
-        public string Message;
-        public Component Argument;
-
-        void OnClick()
-        {
-            Receiver.SendMessage(Message, Argument);
         }
     }
 }

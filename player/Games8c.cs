@@ -159,8 +159,8 @@ namespace Player
         /// </summary>
         private static CurrentSlotInfo PickSlot(string id, params string[] sounds)
         {
-            var symbols = GameServer.Server.Games.First(g => g.Id == id).Symbols;
-            return SlotPrefab(id, symbols, SlotController.RiskSettings.FiveCards, Enumerable.Range(1, symbols).Select(s => s + ":win:overlay"),
+            var symbols = ServerGame(id).Symbols;
+            return SlotPrefab(id, symbols, SlotController.RiskSettings.FiveCards, WinClips(symbols),
                 sounds.Append("move:num:bns").ToArray());
         }
 
@@ -172,7 +172,7 @@ namespace Player
         {
             var screen = Node("BonusGame", info.gameObject, active: false);
             var game = Node("Game", screen).AddComponent<T>();
-            game.name = GameServer.Server.Games.First(g => g.Id == info.name).Supers[0].Keyword;
+            game.name = ServerGame(info.name).Supers[0].Keyword;
             Set(screen.AddComponent<MainBonusController>(), "superGames", new BonusGameBase[] { game });
             stages = new[] { Node("Stage1", game.gameObject), Node("Stage2", game.gameObject, active: false) };
             Set(game, "bonusStages", stages);
@@ -285,21 +285,6 @@ namespace Player
             }).ToArray());
             Set(box, "afterIconsTr", Node("AfterIcons", panel).transform);
             Set(box, "reelIcons", icons);
-        }
-
-        /// <summary>
-        /// A number drawn in digit sprites.
-        /// </summary>
-        private static SpriteNumber Number(GameObject parent, string name)
-        {
-            var node = Node(name, parent);
-            var digits = Enumerable.Range(0, 10).Select(d => Sprite.Create("digit_" + d)).ToArray();
-            var first = Child<SpriteRenderer>(node, "num0");
-            first.sprite = digits[0];
-            var number = node.AddComponent<SpriteNumber>();
-            Set(number, "numbers", new[] { first });
-            Set(number, "numTemplates", digits);
-            return number;
         }
 
         /// <summary>

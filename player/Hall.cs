@@ -11,18 +11,12 @@ namespace Player
     /// </summary>
     public static partial class Scenes
     {
-        /// <summary>
-        /// What other parts add to the hall scene, run before GameHallController is added.
-        /// </summary>
-        private static readonly List<System.Action> HallAdditions = new List<System.Action>();
-
         private static readonly StatusType[] Statuses = { StatusType.Bronze, StatusType.Silver, StatusType.Gold, StatusType.Ruby, StatusType.Emerald, StatusType.Diamond };
 
         private static void RegisterHall()
         {
-            HallAdditions.Clear();
             Engine.RegisterScene("Gamehall", Gamehall);
-            Engine.RegisterPrefab("Prefabs/Common/TopContainer", TopContainer);
+            Engine.RegisterPrefab("Prefabs/Common/TopContainer", () => LevelAndStatus(TopContainer()));
             Engine.RegisterPrefab("Prefabs/Common/SlotItem", SlotItem);
             Engine.RegisterPrefab("Prefabs/Common/SlotRadioSelector", () => AutoFill(Button<SlotItemCenterOnClick>(Node("SlotRadioSelector"), "Selector").gameObject));
             Engine.RegisterPrefab("Prefabs/Common/BonusLabel", BonusLabel);
@@ -102,7 +96,8 @@ namespace Player
 
             var root = Node("UI Root (2D)", tag: "UIRoot");
             root.AddComponent<AmplitudeController>().AndroidAPIKey = "amplitude-stand-in";
-            HallAdditions.ForEach(add => add());
+            SocialHall();
+            HallMoney();
             root.AddComponent<GameHallController>().BonusCashboxSticker = GameObject.Find("NewYearCashboxButton");
             foreach (var node in Engine.RootObjects)
             {
@@ -263,7 +258,7 @@ namespace Player
             var log = popup.AddComponent<LogPopup>();
             log.LogPopupType = type;
             var allow = popup.AddComponent<AllowNotificationController>();
-            Button(popup, "AllowButton", log.AllowNotification, allow.AllowNotification).gameObject.AddComponent<ClosePopup>().Popup = popup;
+            Closing(popup, "AllowButton", log.AllowNotification, allow.AllowNotification);
             popup.transform.Find("CloseButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(log.DeniedNotification));
             return AutoFill(popup);
         }

@@ -1,4 +1,3 @@
-using UnityEngine;
 using UnityEngine.Hosting;
 using static Player.Build;
 

@@ -20,7 +20,6 @@ namespace Player
             var server = JsonUtil.DeserializeFromFile<SlotVariables>("variables").ServerUrl;
             SocialSettings.Profile = AvatarAt(SocialSettings.Profile, server);
             SocialSettings.Friends = SocialSettings.Friends.Select(friend => AvatarAt(friend, server)).ToList();
-            HallAdditions.Add(SocialHall);
             Engine.RegisterPrefab("Prefabs/Popup/Setting", Setting);
             Engine.RegisterPrefab("Prefabs/Popup/SocialLogout", () => AutoFill(WithButton<SocialLogoutButton>(Popup("SocialLogout", "Выйти из Одноклассников?"), "LogoutButton")));
             Engine.RegisterPrefab("Prefabs/Popup/MergeAccounts", MergeAccounts);
@@ -149,9 +148,7 @@ namespace Player
             authorization.DefaultAvatar = Icon(profile, "DefaultAvatar", "avatar_default");
             authorization.Avatar = Avatar(profile);
             Button(profile, "OkLogoutButton", authorization.OkAuth);
-            var merge = Button<OpenPopup>(profile, "MergeButton");
-            merge.popupName = "MergeAccounts";
-            merge.CheckOpenedPopup = false;
+            Link(profile, "MergeButton", "MergeAccounts");
             return AutoFill(popup);
         }
 
@@ -337,7 +334,7 @@ namespace Player
             item.YoursLabel = Label(row, "YoursLabel", "Вы").gameObject;
             item.YoursHighlight = Icon(row, "YoursHighlight", "row_highlight").gameObject;
             item.StatusIcon = Child<UISprite>(row, "StatusIcon").gameObject.AddComponent<SetStatusIcon>();
-            item.StatusIcon.statusIconSetting = Statuses.Select(status => new StatusIconSetting { statusType = status, texture = new Texture2D(1, 1) { name = "status_" + status.ToString().ToLower() } }).ToList();
+            item.StatusIcon.statusIconSetting = StatusIcons();
             item.Level = Label(row, "Level");
             item.Coins = Label(row, "Coins");
             item.SendGiftButton = Button(row, "SendGiftButton", item.SendGiftForFriend);
