@@ -7,6 +7,7 @@ using UnityEngine.Hosting;
 using UnitySlot;
 using Xunit;
 using static Game.Tests.SocialTests;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -36,7 +37,7 @@ namespace Game.Tests
         {
             var game = new TestGame();
             Scenes.AddSocialFriends(game.Server);
-            EnterHall(game);
+            EnterHall(game, closePopups: true);
             SignIn(game);
             return game;
         }
@@ -47,7 +48,7 @@ namespace Game.Tests
             using (var game = new TestGame())
             {
                 Scenes.AddSocialFriends(game.Server);
-                EnterHall(game);
+                EnterHall(game, closePopups: true);
                 Click("GiftsButton");
                 Assert.NotNull(Commands.Find("Container/AuthContainer/OkAuthButton"));
                 Click("Gifts(Clone)/CloseButton");
@@ -149,7 +150,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterHall(game);
+                EnterHall(game, closePopups: true);
                 SignIn(game);
                 PopupManager.Open("InviteSocialFriends");
                 Assert.True(game.RunUntil(() => Commands.Find("InviteSocialFriends(Clone)/Scroll") == null));
@@ -185,7 +186,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterHall(game);
+                EnterHall(game, closePopups: true);
                 SignIn(game);
                 Click("InviteFriendsButton");
                 Click("MaillingTab");

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using Core.Server;
 using Player;
 using UnityEngine;
 using UnitySlot;
 using Xunit;
+using static Game.Tests.SlotTests;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -18,64 +18,8 @@ namespace Game.Tests
     {
         private static readonly string[] Ids = { "bookofra", "columbus", "luckylady", "bananas", "sharky" };
 
-        /// <summary>The top row 5 5 5 1 2 wins on line 2 alone in each game.</summary>
-        private static readonly int[] LineTwoWin = { 5, 1, 3, 5, 2, 4, 5, 3, 1, 1, 4, 2, 2, 6, 7 };
-
         /// <summary>Each game's free-spin trigger: its scatters, or Sharky's island and ship.</summary>
         private static readonly int[][] Triggers = { Grid(10, 10, 10), Grid(10, 11, 12), Grid(13, 13, 13), Grid(13, 13, 13), Grid(10, 11, 1) };
-
-        private static SlotController Slot => CommonHelper.SlotController;
-
-        private static GameServer.GameDef Def(string id) => GameServer.Server.Games.First(g => g.Id == id);
-
-        private static string Text(string path) => Commands.Find(path).GetComponent<UILabel>().text;
-
-        private static string[] Reels() => Enumerable.Range(0, 15).Select(cell => GameObject.Find("Reels/Reel" + cell / 3 + "/Row" + cell % 3).GetComponent<SpriteRenderer>().sprite.name).ToArray();
-
-        private static int Count(TestGame game, string call) => game.Server.RequestLog.Count(line => line.StartsWith("POST /mobile/game/" + call));
-
-        private static bool Played(TestGame game, string clip)
-        {
-            lock (game.Log) return game.Log.Any(line => line.EndsWith("Play " + clip));
-        }
-
-        /// <summary>
-        /// A player of the game's level plays its tile from the hall, its bundle on disk.
-        /// </summary>
-        private static void Enter(TestGame game, string id)
-        {
-            var user = game.Server.AddUser(Device.Phone.Login);
-            user.Level = Def(id).MinLevel;
-            user.Exp = GameServer.Server.ExpFor(user.Level);
-            game.Start();
-            Assert.True(game.RunUntil(() => GameObject.Find("SlotsList/Grid/" + id) != null));
-            game.RunUntil(() => false, 1);
-            Directory.CreateDirectory(Path.GetDirectoryName(AsyncHttpClient.GetSlotPath(id)));
-            File.WriteAllBytes(AsyncHttpClient.GetSlotPath(id), new byte[4096]);
-            for (var tries = 0; tries < 5 && Slot == null; tries++)
-            {
-                Commands.Click("SlotsList/Grid/" + id);
-                game.RunUntil(() => Slot != null, 1);
-            }
-            Assert.True(game.RunUntil(() => Slot.SlotReelsManager.GetSlotInfo() != null && Slot.spinButton.isEnabled));
-            Recorder.Messages.Clear();
-            Slot.gameObject.AddComponent<Recorder>();
-        }
-
-        /// <summary>
-        /// Spins on the given symbols and plays the round out, each frame calling watch if given.
-        /// </summary>
-        private static void Spin(TestGame game, int[] symbols, Action watch = null)
-        {
-            Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled));
-            game.Server.QueueSymbols(symbols);
-            Assert.Null(Commands.Click("SpinButton"));
-            Assert.True(game.RunUntil(() =>
-            {
-                watch?.Invoke();
-                return Slot.spinButton.isEnabled;
-            }, 900));
-        }
 
         [Fact]
         public void EachGameSpinsShowsItsWinLineAmountAndSoundsAndItsPaytableForTheLines()
@@ -87,7 +31,7 @@ namespace Game.Tests
                 var id = Ids[n];
                 using (var game = new TestGame())
                 {
-                    Enter(game, id);
+                    EnterAtItsLevel(game, id);
                     Assert.Equal("Удачи!", Text("MainGame/InfoBox"));
                     Spin(game, LineTwoWin);
                     var win = (ulong)Def(id).Pays[5][3];
@@ -102,9 +46,9 @@ namespace Game.Tests
                     if (pages[n].Item1 != null)
                     {
                         var (label, symbol, perLine) = pages[n];
-                        Assert.Null(Commands.Click("InfoButton"));
+                        Click("InfoButton");
                         Assert.Equal(PayLabel(id, symbol, perLine ? 21 : 1), Text("InfoPage/" + label));
-                        Assert.Null(Commands.Click("LinesButton"));
+                        Click("LinesButton");
                         Assert.Equal(PayLabel(id, symbol, 1), Text("InfoPage/" + label));
                     }
                 }
@@ -112,26 +56,68 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EachGamesFreeSpinsRunTheirCountWithTheRunningTotalToTheEndAndCloseBeforeTheNextSpin()
+        public void EachGamesRiskIsItsRedBlackGameWithItsSounds()
         {
+            foreach (var id in Ids)
+            {
+                using (var game = new TestGame())
+                {
+                    EnterAtItsLevel(game, id);
+                    Spin(game, LineTwoWin);
+                    var screen = id == "bookofra" ? "SlotMenuGameContainer/RedBlackGame" : id + "(Clone)/DoubleGame";
+                    var win = Double(game, screen + "/RedButton", () =>
+                    {
+                        Assert.False(Shown(id + "(Clone)/MainGame"));
+                        Assert.True(Played(game, "risk:wait"));
+                    });
+                    var won = GameState.CurrentGame.IsDoubleWin;
+                    Assert.Equal(won ? win * 2 : 0, GameState.CurrentGame.TotalWinScore);
+                    Assert.Equal(won, Played(game, "risk:win"));
+                    Assert.True(Shown(id + "(Clone)/MainGame"));
+                    Assert.Equal(won, game.RunUntil(() => Slot.takeButton.isEnabled, 2));
+                    Take(game);
+                }
+            }
+        }
+
+        [Fact]
+        public void EachGamesFreeSpinsStartOnItsScatterCountRunWithTheRunningTotalAddARetriggerOnTheLastOneAndCloseBeforeTheNextSpin()
+        {
+            var below = new[] { Grid(10, 10, 1), Grid(11, 12, 1), Grid(13, 13, 1), Grid(13, 13, 1), Grid(10, 11, 10) };
             for (var n = 0; n < Ids.Length; n++)
             {
                 var id = Ids[n];
+                var count = Def(id).FreeSpins;
                 using (var game = new TestGame())
                 {
-                    Enter(game, id);
-                    string first = null, total = null;
-                    Spin(game, Triggers[n], () =>
+                    EnterAtItsLevel(game, id);
+                    Spin(game, below[n]);
+                    Assert.Equal(0, Requests(game, "/mobile/game/freeSpin/"));
+                    Assert.DoesNotContain("Бесплатная", Text("MainGame/InfoBox"));
+                    var blanks = Enumerable.Repeat(Grid(1, 2, 3), count - 1);
+                    foreach (var grid in blanks.Append(Triggers[n]).Concat(blanks).Prepend(Triggers[n]))
+                    {
+                        game.Server.QueueSymbols(grid);
+                    }
+                    string first = null, counter = null, total = null;
+                    bool starsShown = false, starsHidden = false;
+                    Recorder.Messages.Clear();
+                    Spin(game, Grid(1, 2, 3), () =>
                     {
                         first ??= Text("MainGame/InfoBox").StartsWith("Бесплатная игра") ? Text("MainGame/InfoBox") : null;
-                        total = Commands.Find("FreeSpinsEnd/Total") != null ? Text("FreeSpinsEnd/Total") : total;
+                        counter = Text("MainGame/InfoBox") == "Бесплатная игра " + (count + 1) + " из " + 2 * count ? Text("MainGame/InfoBox") : counter;
+                        total = Text("FreeSpinsEnd/Total") ?? total;
+                        var stars = Slot.GetComponentsInChildren<SpriteRenderer>().Where(r => r.name == "Stars").Select(r => r.sprite?.name).ToList();
+                        starsShown |= stars.Count == 15 && stars.All(name => name == "stars:show");
+                        starsHidden |= starsShown && stars.All(name => name == "stars:hide");
                     });
-                    var play = game.Server.GetUser(Device.Phone.Login).Plays[id];
-                    var spins = Count(game, "freeSpin/");
+                    var play = Server(game, id);
                     Assert.Equal(0, play.FreeSpins);
-                    Assert.Equal(spins, Recorder.Messages.Count(m => m == "SpinStartMessage") - 1);
-                    Assert.Equal(0, spins % Def(id).FreeSpins);
-                    Assert.Equal("Бесплатная игра 1 из " + Def(id).FreeSpins, first);
+                    Assert.Equal(2 * count, Requests(game, "/mobile/game/freeSpin/"));
+                    Assert.Equal(2 * count, Recorder.Messages.Count(m => m == "SpinStartMessage") - 1);
+                    Assert.Equal("Бесплатная игра 1 из " + count, first);
+                    Assert.NotNull(counter);
+                    Assert.Equal(id == "luckylady", starsShown && starsHidden);
                     Assert.Equal(play.Risk, GameState.CurrentGame.TotalWinScore);
                     Assert.Equal(StringUtil.FormatMoney(play.Risk), total);
                     Assert.Equal((ulong)play.Risk, CommonHelper.SlotMenuInfoBar.Win);
@@ -144,77 +130,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EachGamesRiskIsItsRedBlackGameWithItsSounds()
-        {
-            foreach (var id in Ids)
-            {
-                using (var game = new TestGame())
-                {
-                    Enter(game, id);
-                    Spin(game, LineTwoWin);
-                    var win = GameState.CurrentGame.TotalWinScore;
-                    var screen = id == "bookofra" ? "SlotMenuGameContainer/RedBlackGame" : id + "(Clone)/DoubleGame";
-                    Slot.GetComponentsInChildren<RiskStepController>(true).First(step => Player.Screen.PathOf(step.transform).Contains(screen)).MaxDoublesCount = 1;
-                    Assert.Null(Commands.Click("DoubleButton"));
-                    Assert.True(game.RunUntil(() => Commands.Find(screen + "/RedButton") != null));
-                    Assert.Null(Commands.Find(id + "(Clone)/MainGame"));
-                    Assert.True(Played(game, "risk:wait"));
-                    Assert.Null(Commands.Click("RedButton"));
-                    Assert.True(game.RunUntil(() => Commands.Find(screen) == null, 10));
-                    var won = GameState.CurrentGame.IsDoubleWin;
-                    Assert.Equal(won ? win * 2 : 0, GameState.CurrentGame.TotalWinScore);
-                    Assert.Equal(won, Played(game, "risk:win"));
-                    Assert.NotNull(Commands.Find(id + "(Clone)/MainGame"));
-                    Assert.Equal(won, game.RunUntil(() => Slot.takeButton.isEnabled, 2));
-                    Commands.Click("TakeButton");
-                    Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
-                }
-            }
-        }
-
-        [Fact]
-        public void FreeSpinsStartOnEachGamesScatterCountAndARetriggerOnTheLastOneAddsItsCount()
-        {
-            var below = new[] { Grid(10, 10, 1), Grid(11, 12, 1), Grid(13, 13, 1), Grid(13, 13, 1), Grid(10, 11, 10) };
-            for (var n = 0; n < Ids.Length; n++)
-            {
-                var id = Ids[n];
-                var count = Def(id).FreeSpins;
-                using (var game = new TestGame())
-                {
-                    Enter(game, id);
-                    Spin(game, below[n]);
-                    Assert.Equal(0, Count(game, "freeSpin/"));
-                    Assert.DoesNotContain("Бесплатная", Text("MainGame/InfoBox"));
-                    var blanks = Enumerable.Repeat(Grid(1, 2, 3), count - 1);
-                    foreach (var grid in blanks.Append(Triggers[n]).Concat(blanks).Prepend(Triggers[n]))
-                    {
-                        game.Server.QueueSymbols(grid);
-                    }
-                    string counter = null;
-                    bool starsShown = false, starsHidden = false;
-                    Spin(game, Grid(1, 2, 3), () =>
-                    {
-                        counter = Text("MainGame/InfoBox") == "Бесплатная игра " + (count + 1) + " из " + 2 * count ? Text("MainGame/InfoBox") : counter;
-                        var stars = Slot.GetComponentsInChildren<SpriteRenderer>().Where(r => r.name == "Stars").Select(r => r.sprite?.name).ToList();
-                        starsShown |= stars.Count == 15 && stars.All(name => name == "stars:show");
-                        starsHidden |= starsShown && stars.All(name => name == "stars:hide");
-                    });
-                    Assert.Equal(2 * count, Count(game, "freeSpin/"));
-                    Assert.NotNull(counter);
-                    Assert.Equal(id == "luckylady", starsShown && starsHidden);
-                    Assert.Equal(game.Server.GetUser(Device.Phone.Login).Plays[id].Risk, GameState.CurrentGame.TotalWinScore);
-                    Assert.Equal((ulong)GameState.CurrentGame.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
-                }
-            }
-        }
-
-        [Fact]
         public void BookOfRasBookPicksTheSymbolThatExpandsOverItsReelsAndPaysOnEveryLine()
         {
             using (var game = new TestGame())
             {
-                Enter(game, "bookofra");
+                EnterAtItsLevel(game, "bookofra");
                 var user = game.Server.GetUser(Device.Phone.Login);
                 int wild = 0;
                 bool book = false, drawn = false, expanded = false;
@@ -231,8 +151,8 @@ namespace Game.Tests
                     expanded |= Enumerable.Range(0, 9).All(cell => Commands.Find("Cell(" + cell % 3 + ":" + cell / 3 + ")/Animation")?.GetComponent<SpriteRenderer>().sprite?.name == wild + ":freegame");
                 });
                 Assert.True(book && drawn && expanded);
-                Assert.True(user.Plays["bookofra"].Risk >= Def("bookofra").Pays[wild][3] * 21);
-                Assert.Equal(user.Plays["bookofra"].Risk, GameState.CurrentGame.TotalWinScore);
+                Assert.True(Server(game, "bookofra").Risk >= Def("bookofra").Pays[wild][3] * 21);
+                Assert.Equal(Server(game, "bookofra").Risk, GameState.CurrentGame.TotalWinScore);
                 Spin(game, LineTwoWin);
                 Assert.Equal(LineTwoWin.Select(s => "bookofra_" + s), Reels());
             }
@@ -243,7 +163,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                Enter(game, "columbus");
+                EnterAtItsLevel(game, "columbus");
                 int[] wilds = { 1, 4, 5, 11, 5, 6, 1, 6, 4, 2, 4, 5, 3, 5, 6 };
                 game.Server.QueueSymbols(Grid(10, 11, 12));
                 var drawn = false;
@@ -265,7 +185,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                Enter(game, "sharky");
+                EnterAtItsLevel(game, "sharky");
                 Spin(game, Grid(10, 11, 10));
                 Assert.Equal(5 * 21, GameState.CurrentGame.TotalWinScore);
                 Assert.Equal(5UL * 21, CommonHelper.SlotMenuInfoBar.Win);
@@ -279,9 +199,9 @@ namespace Game.Tests
                 var chests = new HashSet<string>();
                 Spin(game, Grid(1, 2, 3), () => chests.UnionWith(Slot.GetComponentsInChildren<UILabel>().Where(l => l.name == "Chest" && l.enabled && l.text != "").Select(l => l.transform.parent.name)));
                 Assert.Equal(new[] { "Cell(0:2)", "Cell(1:1)" }, chests.OrderBy(c => c));
-                Assert.Equal(2, game.Log.Count(line => line.EndsWith("Play freespin:chest")));
+                Assert.Equal(2, Sounds(game, "freespin:chest"));
                 Assert.True(Played(game, "freespin:sharky"));
-                var play = game.Server.GetUser(Device.Phone.Login).Plays["sharky"];
+                var play = Server(game, "sharky");
                 Assert.Empty(play.Boats);
                 Assert.Equal(play.Risk, GameState.CurrentGame.TotalWinScore);
             }

@@ -1,10 +1,10 @@
 using System.Linq;
 using Player;
 using UnityEngine;
-using UnityEngine.Hosting;
 using UnitySlot;
 using Xunit;
 using static Game.Tests.SlotTests;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -17,11 +17,6 @@ namespace Game.Tests
         /// <summary>The top row 5 5 5 1 wins on line 2; Secret Elixir has the bottles 2, 3 and 5.</summary>
         private const string LineTwo = "5,1,3,5,2,4,5,3,1,1,4,2,2,3,5";
 
-        private static readonly (string Id, int Level, int Scatter)[] Games =
-        {
-            ("oliversbar", 7, 15), ("secretelixir", 8, 12), ("justjewels", 1, 8), ("sizzlinghotdeluxe", 2, 8), ("dolphins", 9, 13)
-        };
-
         private static int[] Grid(string cells) => cells.Split(',').Select(int.Parse).ToArray();
 
         /// <summary>
@@ -33,16 +28,6 @@ namespace Game.Tests
             return Enumerable.Range(0, 15).Select(cell => cell % 3 == 0 && cell / 3 < count ? scatter : 1 + cell % 3 + cell / 3 % 2 * 3).ToArray();
         }
 
-        private static void Play(TestGame game, string id)
-        {
-            game.Server.AddUser(Device.Phone.Login).Level = Games.First(g => g.Id == id).Level;
-            Enter(game, id);
-        }
-
-        private static string Text(string path) => Commands.Find(path).GetComponent<UILabel>().text;
-
-        private static int Sounds(TestGame game, string clip) => game.Log.Count(line => line.EndsWith("] Play " + clip));
-
         [Theory]
         [InlineData("oliversbar", "reel:stop", "win:3", "Pay9", "5000\n500\n100\n5", "5000\n500\n100\n5")]
         [InlineData("secretelixir", "reel:stop", "win:3", "Scatter", "525\n105", "25\n5")]
@@ -53,7 +38,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                Play(game, id);
+                EnterAtItsLevel(game, id);
                 Spin(game, Grid(LineTwo));
                 Assert.Equal(Grid(LineTwo).Select(s => id + "_" + s), Reels());
                 Assert.Equal(2, Round.WinLines.Single());
@@ -78,26 +63,30 @@ namespace Game.Tests
         [InlineData("oliversbar", "ReelsDecor/freespinTop", "freespin:end")]
         [InlineData("secretelixir", "ReelsDecor/foreground_f", "freegame:end")]
         [InlineData("dolphins", "ReelsView/FreeGamesStart", "free:end")]
-        public void ThreeScattersPlayTheFreeSpinsTheGameCountsToTheirEndWithTheTotalAndTheNextSpinClosesThem(string id, string shown, string end)
+        public void ThreeScattersPlayTheFreeSpinsWhereTwoAddNoneAndThreeOnTheLastAddTheGamesCountToTheEndWithTheTotalAndTheNextSpinClosesThem(string id, string shown, string end)
         {
-            var (_, _, scatter) = Games.First(g => g.Id == id);
-            var spins = GameServer.Server.Games.First(g => g.Id == id).FreeSpins;
+            var (scatter, spins) = (Def(id).Scatter, Def(id).FreeSpins);
             using (var game = new TestGame())
             {
-                Play(game, id);
+                EnterAtItsLevel(game, id);
                 game.Server.QueueSymbols(Scatters(scatter, 3));
+                game.Server.QueueSymbols(Scatters(scatter, 2));
+                for (var n = 2; n <= 2 * spins; n++)
+                {
+                    game.Server.QueueSymbols(Scatters(scatter, n == spins ? 3 : 0));
+                }
                 Click("SpinButton");
                 Assert.True(game.RunUntil(() => Shown(shown)));
+                Assert.True(game.RunUntil(() => Text("MainGame/InfoBox/Text") == string.Format("Бесплатная игра {0} из {0}", 2 * spins), 600));
                 Settle(game);
                 Assert.False(Shown(shown));
-                var requests = Requests(game, "/mobile/game/freeSpin/");
-                Assert.True(requests >= spins && requests % spins == 0);
+                Assert.Equal(2 * spins, Requests(game, "/mobile/game/freeSpin/"));
                 Assert.Equal(0, Server(game, id).FreeSpins);
                 Assert.Equal(1, Sounds(game, end));
                 Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
                 Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
                 Assert.Contains(StringUtil.FormatMoney(Round.TotalWinScore), Text("MainGame/InfoBox/Text"));
-                Click("TakeButton");
+                Take(game);
                 Spin(game);
                 Assert.Equal("CloseFreeSpinMessage", Recorder.Messages[Recorder.Messages.LastIndexOf("SpinMessage") - 1]);
             }
@@ -114,48 +103,14 @@ namespace Game.Tests
         {
             using (var game = new TestGame(seed))
             {
-                Play(game, id);
+                EnterAtItsLevel(game, id);
                 Spin(game, Grid(LineTwo));
-                var win = Round.TotalWinScore;
-                Slot.SlotReelsManager.GetSlotInfo().GetComponentInChildren<RiskStepController>(true).MaxDoublesCount = 1;
-                Click("DoubleButton");
-                Assert.True(game.RunUntil(() => Shown(id + "(Clone)/RedBlackGame/RedButton")));
-                Assert.False(Shown("MainGame"));
-                Click("RedButton");
-                Assert.True(game.RunUntil(() => !Shown("RedBlackGame"), 10));
-                Engine.Step();
+                var win = Double(game, id + "(Clone)/RedBlackGame/RedButton", () => Assert.False(Shown("MainGame")));
                 Assert.Equal(Round.IsDoubleWin ? win * 2 : 0, Round.TotalWinScore);
                 Assert.Equal(Round.IsDoubleWin ? 1 : 0, Sounds(game, won));
                 Assert.True(lost == null || Sounds(game, lost) == (Round.IsDoubleWin ? 0 : 1));
                 Assert.True(Shown("MainGame"));
-                Commands.Click("TakeButton");
-                Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
-            }
-        }
-
-        [Theory]
-        [InlineData("oliversbar", "freespin:end")]
-        [InlineData("secretelixir", "freegame:end")]
-        [InlineData("dolphins", "free:end")]
-        public void TwoScattersAddNoFreeSpinsAndThreeOnTheLastAddTheGamesCountToTheSeries(string id, string end)
-        {
-            var (_, _, scatter) = Games.First(g => g.Id == id);
-            var spins = GameServer.Server.Games.First(g => g.Id == id).FreeSpins;
-            using (var game = new TestGame())
-            {
-                Play(game, id);
-                game.Server.QueueSymbols(Scatters(scatter, 3));
-                game.Server.QueueSymbols(Scatters(scatter, 2));
-                for (var n = 2; n <= 2 * spins; n++)
-                {
-                    game.Server.QueueSymbols(Scatters(scatter, n == spins ? 3 : 0));
-                }
-                Click("SpinButton");
-                Assert.True(game.RunUntil(() => Text("MainGame/InfoBox/Text") == string.Format("Бесплатная игра {0} из {0}", 2 * spins), 600));
-                Settle(game);
-                Assert.Equal(2 * spins, Requests(game, "/mobile/game/freeSpin/"));
-                Assert.Equal(1, Sounds(game, end));
-                Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
+                Take(game);
             }
         }
 
@@ -166,7 +121,7 @@ namespace Game.Tests
             {
                 using (var game = new TestGame())
                 {
-                    Play(game, id);
+                    EnterAtItsLevel(game, id);
                     if (id == "justjewels")
                     {
                         Spin(game, Grid("1,2,3,4,5,6,2,5,1,4,5,6,1,2,3"));
@@ -175,7 +130,7 @@ namespace Game.Tests
                         Assert.Equal(new[] { false, true, true, true, false }, new[] { 1, 4, 7, 10, 13 }.Select(cell => Frame(cell) != null));
                     }
                     Spin(game, Scatters(8, 3));
-                    Assert.Equal(GameServer.Server.Games.First(g => g.Id == id).Pays[8][3] * 21, GameState.FreeGame.ScatterScore);
+                    Assert.Equal(Def(id).Pays[8][3] * 21, GameState.FreeGame.ScatterScore);
                     Assert.Equal(new[] { "frame_2", "frame_2", "frame_2", null }, new[] { 0, 3, 6, 9 }.Select(Frame));
                 }
             }
@@ -186,10 +141,10 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                Play(game, "secretelixir");
+                EnterAtItsLevel(game, "secretelixir");
                 Spin(game, Scatters(12, 3));
                 Spin(game, Grid("5,1,3,5,2,4,5,3,1,1,4,2,5,1,3"));
-                Assert.Equal(GameServer.Server.Games.First(g => g.Id == "secretelixir").Pays[5][3] * 5, Round.LinesScore[2]);
+                Assert.Equal(Def("secretelixir").Pays[5][3] * 5, Round.LinesScore[2]);
                 Assert.Equal(new[] { "x5", "x5", "x5", "5:multiplier" }, new[] { 0, 3, 6 }.Select(cell => Sprite("Cell" + cell + "/multiplierRenderer")).Append(Sprite("Cell12/Animation")));
                 var reel = GameObject.Find("Reels/Reel4").transform.Cast<Transform>().Select(icon => icon.name).ToList();
                 Assert.Equal(new[] { "bottle_5", "bottle_empty", "bottle_3" }, Enumerable.Range(0, 3).Select(row => Sprite("MultiplierReel/Bottle" + reel.IndexOf("Row" + row))));

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnitySlot;
 using Xunit;
 using static Game.Tests.SlotTests;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -17,53 +18,15 @@ namespace Game.Tests
     {
         /// <summary>Big Robbery's keys (13) on cells 1 and 4 beside a line 2 win of three 5s.</summary>
         private static readonly int[] TwoKeys = { 5, 13, 3, 5, 13, 4, 5, 3, 1, 1, 4, 2, 2, 6, 7 };
-        private static readonly int[] FiveTens = { 10, 1, 2, 10, 3, 4, 10, 5, 6, 10, 7, 8, 10, 1, 2 };
-
-        private static void EnterAt(TestGame game, string id)
-        {
-            game.Server.AddUser(Device.Phone.Login).Level = GameServer.Server.Games.First(g => g.Id == id).MinLevel;
-            Enter(game, id);
-        }
-
-        /// <summary>
-        /// The component at the end of the path in the slot, shown or not.
-        /// </summary>
-        private static T Part<T>(string path) where T : Component
-        {
-            return Slot.GetComponentsInChildren<T>(true).Single(part => Player.Screen.PathOf(part.transform).EndsWith(path));
-        }
-
-        private static bool Logged(TestGame game, string line, int from = 0) => game.Log.Skip(from).Any(l => l.EndsWith(line));
-
-        /// <summary>
-        /// The win of the round is the server's, shown in the win field, and taken into the balance;
-        /// no script has failed.
-        /// </summary>
-        private static void AssertWinTaken(TestGame game, string id)
-        {
-            Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
-            Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
-            Commands.Click("TakeButton");
-            Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
-            Assert.DoesNotContain(game.Log, line => line.StartsWith("[Exception]"));
-        }
 
         /// <summary>
         /// Risks the win once on the pick, then takes what is left.
         /// </summary>
         private static void Risk(TestGame game, string pick, System.Action shown = null)
         {
-            var win = Round.TotalWinScore;
-            Click("DoubleButton");
-            Assert.True(game.RunUntil(() => Shown(pick)));
-            Slot.GetComponentsInChildren<RiskStepController>().Single().MaxDoublesCount = 1;
-            shown?.Invoke();
-            Click(pick);
-            Assert.True(game.RunUntil(() => !Shown(pick), 10));
-            UnityEngine.Hosting.Engine.Step();
+            var win = Double(game, pick, shown);
             Assert.Equal(Round.IsDoubleWin ? win * 2 : 0, Round.TotalWinScore);
-            Commands.Click("TakeButton");
-            Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+            Take(game);
         }
 
         [Fact]
@@ -71,7 +34,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterAt(game, "bigrobbery");
+                EnterAtItsLevel(game, "bigrobbery");
                 var street = Commands.Find("MainGame/Street").transform;
                 int Houses() => street.Cast<UnityEngine.Transform>().Select(t => int.TryParse(t.name, out var n) ? n : 0).Max();
                 var houses = Houses();
@@ -80,7 +43,7 @@ namespace Game.Tests
                 Assert.Equal(0, Commands.Find("Street/Car").GetComponent<Animator>().speed);
                 Assert.Equal(new[] { 2 }, Round.WinLines);
                 Assert.True(GameState.FreeGame.ScatterScore > 0);
-                Assert.True(Logged(game, "Play key2") && Logged(game, "Play win:3") && Logged(game, "Play reel:stop"));
+                Assert.True(Played(game, "key2") && Played(game, "win:3") && Played(game, "reel:stop"));
                 Assert.True(Commands.Find("MainGame/Cell1/Frame").GetComponent<SpriteRenderer>().sprite != null);
                 AssertWinTaken(game, "bigrobbery");
 
@@ -97,7 +60,7 @@ namespace Game.Tests
                 Spin(game, TwoKeys);
                 var seen = game.Log.Count;
                 Risk(game, "DoubleGame/LeftBag");
-                Assert.True(game.RunUntil(() => Logged(game, Round.IsDoubleWin ? "Play reward" : "Play risk:lose", seen), 1));
+                Assert.True(game.RunUntil(() => Played(game, Round.IsDoubleWin ? "reward" : "risk:lose", seen), 1));
             }
         }
 
@@ -106,14 +69,14 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterAt(game, "island");
+                EnterAtItsLevel(game, "island");
                 Spin(game, LineTwoWin);
                 Assert.Equal(new[] { 2 }, Round.WinLines);
-                Assert.True(Logged(game, "Play win:3"));
-                Assert.StartsWith("Выигрыш", Commands.Find("island(Clone)/MainGame/InfoBox").GetComponent<UILabel>().text);
+                Assert.True(Played(game, "win:3"));
+                Assert.StartsWith("Выигрыш", Text("island(Clone)/MainGame/InfoBox"));
                 AssertWinTaken(game, "island");
 
-                for (var tries = 0; !Logged(game, "Play sbonus:win"); tries++)
+                for (var tries = 0; !Played(game, "sbonus:win"); tries++)
                 {
                     Assert.True(tries < 10);
                     var doors = Requests(game, "/mobile/game/door/island");
@@ -122,7 +85,7 @@ namespace Game.Tests
                     Assert.False(Shown("island(Clone)/BonusGame"));
                     AssertWinTaken(game, "island");
                 }
-                Assert.True(Logged(game, "Play move:num:bns"));
+                Assert.True(Played(game, "move:num:bns"));
 
                 Spin(game, LineTwoWin);
                 Risk(game, "RedBlackGame/RedButton");
@@ -134,10 +97,10 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterAt(game, "alcatraz");
+                EnterAtItsLevel(game, "alcatraz");
                 Spin(game, LineTwoWin);
-                Assert.Equal("2", Commands.Find("InfoBox/Win/LineNumber").GetComponent<UILabel>().text);
-                Assert.Equal(StringUtil.FormatMoney(Round.LinesScore[2]), Commands.Find("InfoBox/Win/LineScore").GetComponent<UILabel>().text);
+                Assert.Equal("2", Text("InfoBox/Win/LineNumber"));
+                Assert.Equal(StringUtil.FormatMoney(Round.LinesScore[2]), Text("InfoBox/Win/LineScore"));
                 System.Threading.Thread.Sleep(1000);
                 Assert.True(game.RunUntil(() => Shown("InfoBox/Risk"), 1));
                 AssertWinTaken(game, "alcatraz");
@@ -146,15 +109,15 @@ namespace Game.Tests
                 {
                     Assert.True(tries < 10);
                     Spin(game, FiveNines);
-                    Assert.True(Logged(game, "Play main:bonus:start") && Logged(game, "Play bonus:rock"));
+                    Assert.True(Played(game, "main:bonus:start") && Played(game, "bonus:rock"));
                     Assert.True(Shown("alcatraz(Clone)/MainGame"));
                     AssertWinTaken(game, "alcatraz");
                 }
-                Assert.True(Logged(game, "Play superbonus:back"));
+                Assert.True(Played(game, "superbonus:back"));
 
                 Spin(game, LineTwoWin);
                 Risk(game, "DoubleGame/RedButton", () => Assert.Equal(StringUtil.FormatMoney((ulong)Round.TotalWinScore * 2),
-                    Commands.Find("DoubleGame/InfoBox/Value").GetComponent<UILabel>().text));
+                    Text("DoubleGame/InfoBox/Value")));
             }
         }
 
@@ -163,7 +126,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterAt(game, "pirate");
+                EnterAtItsLevel(game, "pirate");
                 Spin(game, LineTwoWin);
                 Assert.Equal("2", Part<UILabel>("InfoBox/Win/LineNumber").text);
                 Assert.Equal("pirate_5", Part<UI2DSprite>("InfoBox/Win/Icons/Icon0").sprite2D.name);
@@ -176,7 +139,7 @@ namespace Game.Tests
                 Click("SpinButton");
                 Assert.True(game.RunUntil(() => Commands.Find("InfoBox/Common")?.GetComponent<SpriteRenderer>().sprite.name == "barrelBonusInfoSprite"));
                 Settle(game);
-                Assert.True(Logged(game, "Play main:barrel:start") && Logged(game, "Play bonus:barrel:dice:stop"));
+                Assert.True(Played(game, "main:barrel:start") && Played(game, "bonus:barrel:dice:stop"));
                 Assert.True(Requests(game, "/mobile/game/superBarrels/pirate") > 0);
                 AssertWinTaken(game, "pirate");
 
@@ -188,14 +151,14 @@ namespace Game.Tests
                     Commands.Click("Chests/Chest" + n);
                     game.RunUntil(() => Slot.spinButton.isEnabled, 2);
                 }
-                Assert.True(Logged(game, "Play main:chest:start:5") && Logged(game, "Play bonus:chest:open"));
+                Assert.True(Played(game, "main:chest:start:5") && Played(game, "bonus:chest:open"));
                 Assert.InRange(Requests(game, "/mobile/game/superChests/pirate"), 1, 5);
                 AssertWinTaken(game, "pirate");
 
                 Spin(game, LineTwoWin);
                 Risk(game, "DoubleGame/RedButton", () => Assert.Equal((ulong)Round.TotalWinScore * 2,
                     Commands.Find("DoubleGame/InfoBox/Value").GetComponent<SpriteNumber>().Value));
-                Assert.True(game.RunUntil(() => Logged(game, "Play risk:win") || Logged(game, "Play risk:lose"), 3));
+                Assert.True(game.RunUntil(() => Played(game, "risk:win") || Played(game, "risk:lose"), 3));
             }
         }
 

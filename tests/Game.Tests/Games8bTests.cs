@@ -1,11 +1,9 @@
-using System.Collections.Generic;
 using System.Linq;
-using Player;
 using UnityEngine;
-using UnityEngine.Hosting;
 using UnitySlot;
 using Xunit;
 using static Game.Tests.SlotTests;
+using static Game.Tests.Ui;
 using Garage = Slots.Scripts.UI.Slots.Garage;
 
 namespace Game.Tests
@@ -17,17 +15,15 @@ namespace Game.Tests
     /// </summary>
     public class Games8bTests
     {
-        private static readonly int[] FiveTens = FiveNines.Select(s => s == 9 ? 10 : s).ToArray();
         private static readonly int[] TwoLocks = FiveNines.Select((s, cell) => s == 9 && cell > 3 ? 1 : s).ToArray();
 
         /// <summary>
-        /// Enters the game from the hall for a player of its level.
+        /// A new run, entered into the game at its level.
         /// </summary>
         private static TestGame Start(string id)
         {
             var game = new TestGame();
-            game.Server.AddUser(Device.Phone.Login).Level = GameServer.Server.Games.First(g => g.Id == id).MinLevel;
-            Enter(game, id);
+            EnterAtItsLevel(game, id);
             return game;
         }
 
@@ -37,32 +33,8 @@ namespace Game.Tests
         /// </summary>
         private static void Play(TestGame game, int[] symbols, params int[] picks)
         {
-            Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled));
-            game.Server.QueueSymbols(symbols);
             game.Server.QueuePicks(picks);
-            Click("SpinButton");
-            PlayOut(game);
-        }
-
-        /// <summary>
-        /// Touches the pick touched longest ago, a pause apart, until the reels are back.
-        /// </summary>
-        private static void PlayOut(TestGame game)
-        {
-            var touched = new Dictionary<UIButton, int>();
-            for (var n = 0; n < 30; n++)
-            {
-                Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled || Picks().Any(), 600));
-                if (Slot.spinButton.isEnabled)
-                {
-                    return;
-                }
-                var pick = Picks().OrderBy(button => touched.TryGetValue(button, out var last) ? last : -1).First();
-                touched[pick] = n;
-                Click(Player.Screen.PathOf(pick.transform));
-                game.RunUntil(() => false, 12);
-            }
-            Assert.Fail("The bonus game did not end");
+            Spin(game, symbols);
         }
 
         /// <summary>
@@ -87,32 +59,6 @@ namespace Game.Tests
             Paid(game, id, picks);
         }
 
-        private static IEnumerable<UIButton> Picks()
-        {
-            return Slot.GetComponentsInChildren<UIButton>().Where(button => Player.Screen.PathOf(button.transform).Contains("/BonusGame/")
-                && button.isEnabled && button.GetComponent<Collider>().enabled);
-        }
-
-        private static bool Played(TestGame game, string clip) => game.Log.Any(line => line.EndsWith("Play " + clip));
-
-        private static T Part<T>(string path) where T : Component => Commands.Find(path).GetComponent<T>();
-
-        /// <summary>
-        /// Opens the risk game on the win and plays one step of it, the slot's limit set to one.
-        /// </summary>
-        private static double Double(TestGame game, string pick)
-        {
-            Slot.SlotReelsManager.GetSlotInfo().GetComponentInChildren<RiskStepController>(true).MaxDoublesCount = 1;
-            var win = Round.TotalWinScore;
-            Click("DoubleButton");
-            Assert.True(game.RunUntil(() => Shown(pick)));
-            game.RunUntil(() => false, 1);
-            Click(pick);
-            Assert.True(game.RunUntil(() => !Shown("DoubleGame"), 20));
-            Engine.Step();
-            return win;
-        }
-
         [Fact]
         public void SweetLifeShowsItsWinsPlaysTheBeehivesThenTheBearsAndTheBearsRedBlack()
         {
@@ -128,7 +74,7 @@ namespace Game.Tests
                 Assert.True(Played(game, "risk:hit"));
                 Assert.Equal(Round.IsDoubleWin ? 2 * win : 0, Round.TotalWinScore);
                 Assert.True(Played(game, Round.IsDoubleWin ? "risk:win" : "risk:buzz"));
-                Commands.Click("TakeButton");
+                Take(game);
 
                 Bonus(game, "sweetlife", FiveNines, new[] { 3, 0, 5, 2, 10, 4 }, 5, 1, "main:bonus:start", "bonus:buzz", "bonus:count", "bonus:door:win");
             }
@@ -147,7 +93,7 @@ namespace Game.Tests
                 var win = Double(game, "DoubleGame/Card1");
                 var result = Round.TotalWinScore == 2 * win ? "Win" : Round.TotalWinScore == win ? "Forward" : "Lose";
                 Assert.Contains(result, Slot.GetComponentInChildren<Monkey.DoubleAnimator>(true).GetComponent<Animator>().setTriggers);
-                Commands.Click("TakeButton");
+                Take(game);
 
                 Bonus(game, "monkey", FiveNines, new[] { 2, 3, 1, 5, 10, 4 }, 5, 1, "main:bonus:start_music", "bonus:eat", "bonus:door:open", "bonus:door:win");
             }
@@ -165,7 +111,7 @@ namespace Game.Tests
                 var win = Double(game, "DoubleGame/BlackButton");
                 Assert.True(Played(game, "risk:wait"));
                 Assert.Equal(Round.IsDoubleWin ? 2 * win : 0, Round.TotalWinScore);
-                Commands.Click("TakeButton");
+                Take(game);
 
                 Bonus(game, "fairyland2", FiveNines, new[] { 2, 3, 5, 1, 10, 4, 0 }, 5, 2, "main:bonus:start", "bonus:background", "bonus:showwin",
                     "superbonus:background", "superbonus:win", "superbonus:die");
@@ -185,12 +131,12 @@ namespace Game.Tests
                 var win = Double(game, "DoubleGame/Card2");
                 var result = Round.TotalWinScore == 2 * win ? "RiskWinAnimate" : Round.TotalWinScore == win ? "RiskWinForward" : "RiskLoseAnimate";
                 Assert.Contains(game.Log, line => line.EndsWith("DoubleCloudAnimator " + result));
-                Commands.Click("TakeButton");
+                Take(game);
 
                 game.Server.QueueSymbols(TwoLocks);
                 Click("SpinButton");
                 Assert.True(game.RunUntil(() => GameObject.Find("Reels/Reel1/Row0").GetComponent<SpriteRenderer>().sprite.name == "9:win:overlay", 10));
-                PlayOut(game);
+                Settle(game);
                 Assert.Equal(1, Garage.BonusGameKeys.DoubleKeysCounter);
                 Assert.True(Played(game, "main:win:iconkey2"));
 
@@ -245,7 +191,7 @@ namespace Game.Tests
                 Click("Keys/SuperKey");
                 Assert.Equal(0, Garage.BonusGameKeys.DoubleKeysCounter);
                 Assert.True(game.RunUntil(() => GameState.BonusGame.Score > 0));
-                PlayOut(game);
+                Settle(game);
                 var picks = game.Server.RequestLog.Where(call => call.StartsWith("POST /mobile/game/selectKey/garage")).ToArray();
                 Assert.Equal(new[] { true, false, false, false, false }, picks.Select(call => call.EndsWith("&key=1")));
                 Assert.True(Played(game, "bonus:selectkey:win"));

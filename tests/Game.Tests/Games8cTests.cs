@@ -4,6 +4,7 @@ using UnityEngine.Hosting;
 using UnitySlot;
 using Xunit;
 using static Game.Tests.SlotTests;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -14,22 +15,16 @@ namespace Game.Tests
     public class Games8cTests
     {
         private static readonly (string Id, int Picks)[] Games = { ("haunter", 5), ("keks", 5), ("monkey2", 5), ("resident", 4) };
-        private static readonly int[] ThreeNines = { 9, 1, 2, 3, 9, 4, 5, 6, 9, 1, 2, 3, 4, 5, 6 };
 
         private static TestGame Enter(string id)
         {
             var game = new TestGame();
-            game.Server.AddUser(Device.Phone.Login).Level = 20;
-            SlotTests.Enter(game, id);
+            EnterAtItsLevel(game, id);
             Slot.SlotReelsManager.GetSlotInfo().GetComponentInChildren<MainBonusController>(true).gameObject.AddComponent<BonusWin>();
             return game;
         }
 
-        private static string Text(string path) => GameObject.Find(path).GetComponent<UILabel>().text;
-
         private static ulong Number(string path) => GameObject.Find(path).GetComponent<SpriteNumber>().Value;
-
-        private static bool Played(TestGame game, string sound) => game.Log.Contains("[Log] [AudioController] Play " + sound);
 
         /// <summary>
         /// Spins the bonus symbols with the picks' outcomes queued (the safe stage's, then the
@@ -44,12 +39,8 @@ namespace Game.Tests
             game.Server.QueuePicks(picks);
             Spin(game, nines);
             Assert.Equal((safes, doors), (Requests(game, "/mobile/game/safe/" + id), Requests(game, "/mobile/game/door/" + id)));
-            Assert.True(Shown(id + "(Clone)/MainGame"));
-            Assert.False(Shown("BonusGame"));
-            Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
-            Assert.Equal((ulong)Round.TotalWinScore, BonusWin.Shown);
-            Click("TakeButton");
-            Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+            Assert.Equal((ulong)Server(game, id).Risk, BonusWin.Shown);
+            BackToTheReels(game, id);
         }
 
         /// <summary>

@@ -4,8 +4,8 @@ using Core.Server;
 using Player;
 using UnityEngine;
 using UnityEngine.Hosting;
-using UnitySlot;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -16,37 +16,11 @@ namespace Game.Tests
     public class HallTests
     {
         /// <summary>
-        /// Starts the program and waits until the hall's carousel is filled and positioned.
-        /// </summary>
-        internal static void EnterHall(TestGame game)
-        {
-            game.Start();
-            Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall" && GameObject.Find("SlotPosition") != null
-                && GameObject.Find("SlotPosition").GetComponent<UILabel>().text != ""));
-            Engine.Run(0.5f);
-        }
-
-        private static string Text(string path)
-        {
-            return Commands.Find(path).GetComponent<UILabel>().text;
-        }
-
-        private static bool Visible(string path)
-        {
-            return Commands.Find(path) != null;
-        }
-
-        /// <summary>
         /// The carousel position ("n/total") of a slot's tile.
         /// </summary>
         internal static string PositionOf(string slotId)
         {
             return (Commands.Find("Grid/" + slotId).GetComponent<SlotItemCenterOnClick>().ItemIndex + 1) + "/" + GameServer.Server.Games.Count;
-        }
-
-        private static string[] Popups()
-        {
-            return PopupManager.Instance.transform.Cast<Transform>().Select(t => t.name.Replace("(Clone)", "")).ToArray();
         }
 
         [Fact]
@@ -109,7 +83,7 @@ namespace Game.Tests
                 game.Server.AddUser(Device.Phone.Login);
                 EnterHall(game);
                 Assert.Equal(new[] { "Welcome" }, Popups());
-                Assert.Null(Commands.Click("PlayButton"));
+                Click("PlayButton");
                 Assert.Equal(PositionOf("angel"), Text("SlotPosition"));
                 Assert.Empty(Popups());
             }
@@ -160,29 +134,29 @@ namespace Game.Tests
             using (var game = new TestGame())
             {
                 EnterHall(game);
-                Assert.Null(Commands.Click("CloseButton"));
+                Click("CloseButton");
                 Assert.Equal("LeftControl is disabled", Commands.Click("LeftControl"));
                 var first = GameObject.Find("Grid").transform.Cast<Transform>().First(t => t.GetComponent<SlotItemCenterOnClick>().ItemIndex == 0).name;
-                Assert.True(Visible(first + "/DownloadButton"));
-                Assert.Null(Commands.Click("RightControl"));
+                Assert.True(Shown(first + "/DownloadButton"));
+                Click("RightControl");
                 Assert.Equal("2/25", Text("SlotPosition"));
-                Assert.Null(Commands.Click("Grid/columbus"));
+                Click("Grid/columbus");
                 Assert.Equal(PositionOf("columbus"), Text("SlotPosition"));
                 Assert.Equal("3", Text("columbus/Locked/RequiredLevel"));
-                Assert.Null(Commands.Click("Grid/bookofra"));
+                Click("Grid/bookofra");
                 Assert.Equal(PositionOf("bookofra"), Text("SlotPosition"));
-                Assert.True(Visible("bookofra/DownloadButton"));
-                Assert.False(Visible("bookofra/New"));
+                Assert.True(Shown("bookofra/DownloadButton"));
+                Assert.False(Shown("bookofra/New"));
                 System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(AsyncHttpClient.GetSlotPath("bookofra")));
                 System.IO.File.WriteAllText(AsyncHttpClient.GetSlotPath("bookofra"), "bundle");
-                Assert.Null(Commands.Click("RightControl"));
-                Assert.Null(Commands.Click("LeftControl"));
-                Assert.True(Visible("bookofra/New"));
-                Assert.Null(Commands.Click("Grid/resident"));
+                Click("RightControl");
+                Click("LeftControl");
+                Assert.True(Shown("bookofra/New"));
+                Click("Grid/resident");
                 Assert.Equal("25/25", Text("SlotPosition"));
                 Assert.Equal("RightControl is disabled", Commands.Click("RightControl"));
-                Assert.Null(Commands.Click("Grid/fruit"));
-                Assert.Null(Commands.Click("fruit/Soon"));
+                Click("Grid/fruit");
+                Click("fruit/Soon");
                 Assert.Equal(new[] { "FollowSlot" }, Popups());
                 Assert.Equal("Fruit Cocktail", Text("FollowSlot(Clone)/SlotTitle"));
             }
@@ -211,9 +185,9 @@ namespace Game.Tests
                 PopupManager.Close("RateUs");
                 Engine.Step();
                 Assert.Equal(new[] { "Logout" }, Popups());
-                Assert.Null(Commands.Click("Logout(Clone)/CloseButton"));
+                Click("Logout(Clone)/CloseButton");
                 Assert.Equal(new[] { "FirstRegisterWelcome" }, Popups());
-                Assert.Null(Commands.Click("CloseButton"));
+                Click("CloseButton");
                 Assert.Empty(Popups());
             }
         }
@@ -227,7 +201,7 @@ namespace Game.Tests
                 Engine.PressKey(KeyCode.Escape);
                 Engine.Step();
                 Assert.Equal(new[] { "Logout" }, Popups());
-                Assert.Null(Commands.Click("QuitButton"));
+                Click("QuitButton");
                 Assert.True(Engine.QuitRequested);
             }
         }

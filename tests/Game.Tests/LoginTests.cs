@@ -4,7 +4,6 @@ using System.Net;
 using System.Text;
 using Core.Server;
 using Core.Server.Handlers;
-using Core.Server.Handlers.Real;
 using Core.Server.Request;
 using Core.Server.Response;
 using UnityEngine.Hosting;

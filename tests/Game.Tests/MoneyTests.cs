@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.Hosting;
 using UnitySlot;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -26,18 +27,9 @@ namespace Game.Tests
         {
             var user = game.Server.AddUser(Device.Phone.Login);
             setUp?.Invoke(user);
-            game.Start();
-            Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall" && IAPManager.Instance.Initialized && !PopupManager.IsPopupOpened("SystemPreloader")));
-            Engine.Run(0.5f);
-            PopupManager.CloseAllPopups();
-            PopupManager.ClearPreviousList();
-            Engine.Step();
+            EnterHall(game, closePopups: true);
+            Assert.True(IAPManager.Instance.Initialized);
             return user;
-        }
-
-        private static void Click(string path)
-        {
-            Assert.Null(Commands.Click(path));
         }
 
         /// <summary>
@@ -47,16 +39,6 @@ namespace Game.Tests
         {
             Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened(popup), 10));
             Engine.Step();
-        }
-
-        private static string Text(string path)
-        {
-            return Commands.Find(path).GetComponent<UILabel>().text;
-        }
-
-        private static string[] Popups()
-        {
-            return PopupManager.Instance.transform.Cast<Transform>().Select(t => t.name.Replace("(Clone)", "")).ToArray();
         }
 
         private static string[] Toasts()
@@ -226,7 +208,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Commands.Find("FreeMoneyButton") != null, 5));
                 Click("FreeMoneyButton");
                 Assert.Null(Commands.Find("FreeMoneyButton"));
-                Assert.True(game.RunUntil(() => Commands.Find("BonusLabel(Clone)/Sum")?.GetComponent<UILabel>().text == "500", 10));
+                Assert.True(game.RunUntil(() => Text("BonusLabel(Clone)/Sum") == "500", 10));
                 Assert.Equal("50 000", Text("TopBar/CoinLabel"));
                 Assert.True(game.RunUntil(() => Text("TopBar/CoinLabel") == "50 500", 10));
                 Assert.Equal(50500, user.Balance);

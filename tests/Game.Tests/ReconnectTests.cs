@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Hosting;
 using UnitySlot;
 using Xunit;
-using static Game.Tests.SocialTests;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -49,7 +49,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterHall(game);
+                EnterHall(game, closePopups: true);
                 game.Server.CloseSessions();
                 Engine.SendApplicationFocus(true);
                 Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("RuptureSession")));

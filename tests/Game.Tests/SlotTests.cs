@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -7,6 +8,7 @@ using UnityEngine;
 using UnityEngine.Hosting;
 using UnitySlot;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -21,18 +23,27 @@ namespace Game.Tests
         internal static readonly int[] ThreeScatters = { 10, 1, 2, 3, 10, 4, 5, 6, 10, 1, 2, 3, 4, 5, 6 };
         internal static readonly int[] ThreeNines = { 9, 1, 2, 3, 9, 4, 5, 6, 9, 1, 2, 3, 4, 5, 6 };
         internal static readonly int[] FiveNines = { 9, 1, 2, 9, 3, 4, 9, 5, 6, 9, 7, 8, 9, 1, 2 };
+        internal static readonly int[] FiveTens = { 10, 1, 2, 10, 3, 4, 10, 5, 6, 10, 7, 8, 10, 1, 2 };
 
         internal static SlotController Slot => CommonHelper.SlotController;
 
         internal static CurrentGameState Round => GameState.CurrentGame;
 
-        internal static void Click(string name) => Assert.Null(Commands.Click(name));
-
-        internal static bool Shown(string path) => Commands.Find(path) != null;
+        internal static GameServer.GameDef Def(string id) => GameServer.Server.Games.First(g => g.Id == id);
 
         internal static GameServer.Play Server(TestGame game, string id) => game.Server.GetUser(Device.Phone.Login).Plays[id];
 
         internal static int Requests(TestGame game, string path) => game.Server.RequestLog.Count(call => call.StartsWith("POST " + path));
+
+        /// <summary>
+        /// How many times the game asked for the sound clip, counting the log from its line from.
+        /// </summary>
+        internal static int Sounds(TestGame game, string clip, int from = 0)
+        {
+            lock (game.Log) return game.Log.Skip(from).Count(line => line.EndsWith("[AudioController] Play " + clip));
+        }
+
+        internal static bool Played(TestGame game, string clip, int from = 0) => Sounds(game, clip, from) > 0;
 
         /// <summary>
         /// Logs in, puts the slot's bundle on disk and plays its tile from the hall (or, for a
@@ -62,56 +73,124 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Spins (on the given symbols) and plays the round out, picking in any bonus game that
-        /// opens, until the spin button is back.
+        /// Enters the game from the hall for a player of its level.
         /// </summary>
-        internal static void Spin(TestGame game, params int[] symbols)
+        internal static void EnterAtItsLevel(TestGame game, string id)
+        {
+            game.Server.AddUser(Device.Phone.Login).Level = Def(id).MinLevel;
+            Enter(game, id);
+        }
+
+        /// <summary>
+        /// Spins (on the given symbols) and plays the round out, each frame calling watch if given.
+        /// </summary>
+        internal static void Spin(TestGame game, int[] symbols = null, Action watch = null)
         {
             Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled));
-            if (symbols.Length > 0)
+            if (symbols != null)
             {
                 game.Server.QueueSymbols(symbols);
             }
             Click("SpinButton");
-            Settle(game);
+            Settle(game, watch);
         }
 
-        internal static void Settle(TestGame game)
+        /// <summary>
+        /// Runs until the spin button is back, each frame calling watch if given; in a bonus game
+        /// that opens, touches the pick touched longest ago, a pause apart.
+        /// </summary>
+        internal static void Settle(TestGame game, Action watch = null)
         {
-            while (true)
+            var touched = new Dictionary<UIButton, int>();
+            for (var n = 0; n < 30; n++)
             {
-                Assert.True(game.RunUntil(() => Slot.spinButton.isEnabled || Pick() != null, 600));
+                Assert.True(game.RunUntil(() =>
+                {
+                    watch?.Invoke();
+                    return Slot.spinButton.isEnabled || Picks().Any();
+                }, 900));
                 if (Slot.spinButton.isEnabled)
                 {
                     return;
                 }
-                Click(Player.Screen.PathOf(Pick().transform));
+                var pick = Picks().OrderBy(button => touched.TryGetValue(button, out var last) ? last : -1).First();
+                touched[pick] = n;
+                Click(Player.Screen.PathOf(pick.transform));
                 game.RunUntil(() => false, 4);
             }
+            Assert.Fail("The bonus game did not end");
         }
 
         /// <summary>
-        /// A pick the open bonus screen takes now.
+        /// The picks the open bonus screen takes now.
         /// </summary>
-        private static UIButton Pick()
+        private static IEnumerable<UIButton> Picks()
         {
-            return Slot.GetComponentsInChildren<UIButton>().FirstOrDefault(button => Player.Screen.PathOf(button.transform).Contains("/BonusGame/")
+            return Slot.GetComponentsInChildren<UIButton>().Where(button => Player.Screen.PathOf(button.transform).Contains("/BonusGame/")
                 && button.isEnabled && button.GetComponent<Collider>().enabled);
         }
 
         /// <summary>
-        /// The bonus game's win is the server's, counted into the win field, the reels back; the
-        /// take adds it.
+        /// Takes the win: the balance is the server's.
+        /// </summary>
+        internal static void Take(TestGame game)
+        {
+            Commands.Click("TakeButton");
+            Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+        }
+
+        /// <summary>
+        /// The round's win is the server's, shown in the win field, and taken into the balance;
+        /// no script has failed.
+        /// </summary>
+        internal static void AssertWinTaken(TestGame game, string id)
+        {
+            Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
+            Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
+            Take(game);
+            lock (game.Log) Assert.DoesNotContain(game.Log, line => line.StartsWith("[Exception]"));
+        }
+
+        /// <summary>
+        /// The bonus game is over, the reels back, its win the server's, counted into the win
+        /// field and taken.
         /// </summary>
         internal static void BackToTheReels(TestGame game, string id)
         {
             Assert.True(Shown(id + "(Clone)/MainGame"));
             Assert.False(Shown("BonusGame"));
             Assert.Empty(Round.CurrentSuperGames);
-            Assert.Equal(Server(game, id).Risk, Round.TotalWinScore);
-            Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
-            Commands.Click("TakeButton");
-            Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+            AssertWinTaken(game, id);
+        }
+
+        /// <summary>
+        /// Opens the risk game on the round's win, its step limit set to one, and makes the pick
+        /// (path screen/button) once it shows, calling shown first if given, until the screen
+        /// closes; returns the win risked.
+        /// </summary>
+        internal static double Double(TestGame game, string pick, Action shown = null)
+        {
+            foreach (var step in Slot.GetComponentsInChildren<RiskStepController>(true))
+            {
+                step.MaxDoublesCount = 1;
+            }
+            var win = Round.TotalWinScore;
+            Click("DoubleButton");
+            Assert.True(game.RunUntil(() => Shown(pick)));
+            shown?.Invoke();
+            game.RunUntil(() => false, 1);
+            Click(pick);
+            Assert.True(game.RunUntil(() => !Shown(pick.Substring(0, pick.LastIndexOf('/'))), 20));
+            Engine.Step();
+            return win;
+        }
+
+        /// <summary>
+        /// The component at the end of the path in the slot, shown or not.
+        /// </summary>
+        internal static T Part<T>(string path) where T : Component
+        {
+            return Slot.GetComponentsInChildren<T>(true).Single(part => Player.Screen.PathOf(part.transform).EndsWith(path));
         }
 
         internal static string[] Reels()
@@ -122,7 +201,7 @@ namespace Game.Tests
         [Fact]
         public void ASlotIsDownloadedFromTheHallAndUpdatedWhenTheServerHasANewVersion()
         {
-            var gnome = GameServer.Server.Games.First(g => g.Id == "gnome");
+            var gnome = Def("gnome");
             using (var game = new TestGame())
             {
                 game.Start();
@@ -135,7 +214,7 @@ namespace Game.Tests
                 Assert.False(User.IsSlotDownloaded("gnome"));
 
                 Click("gnome/DownloadButton");
-                Assert.Equal("Gnome", GameObject.Find("DownloadSlot(Clone)/Title").GetComponent<UILabel>().text);
+                Assert.Equal("Gnome", Text("DownloadSlot(Clone)/Title"));
                 Click("DownloadSlot(Clone)/DownloadButton");
                 Assert.True(game.RunUntil(() => User.IsSlotDownloaded("gnome") && !Shown("gnome/ProgressBar")));
                 Assert.Contains(game.Log, line => line.Contains("Downloading percent 100%"));
@@ -172,7 +251,7 @@ namespace Game.Tests
                 Assert.Equal("gnome", Round.Game);
                 Assert.Equal(GameServer.Server.BetsFor(1), SessionData.Instance.Bets);
                 Assert.Same(Slot.transform, Slot.SlotReelsManager.GetSlotInfo().transform.parent);
-                Assert.Equal("21", GameObject.Find("InfoBar/Lines").GetComponent<UILabel>().text);
+                Assert.Equal("21", Text("InfoBar/Lines"));
                 Click("BackButton");
                 Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall"));
             }
@@ -186,16 +265,14 @@ namespace Game.Tests
                 Enter(game, "gnome");
                 var coins = User.Coins;
                 Spin(game, LineTwoWin);
-                var win = GameServer.Server.Games.First(g => g.Id == "gnome").Pays[5][3];
+                var win = Def("gnome").Pays[5][3];
                 Assert.Equal(LineTwoWin.Select(s => "gnome_" + s), Reels());
                 Assert.Equal(coins - 21, User.Coins);
-                Assert.Equal("2", GameObject.Find("InfoBox/Win/LineNumber").GetComponent<UILabel>().text);
-                Assert.Equal(StringUtil.FormatMoney(win), GameObject.Find("InfoBox/Win/LineScore").GetComponent<UILabel>().text);
+                Assert.Equal("2", Text("InfoBox/Win/LineNumber"));
+                Assert.Equal(StringUtil.FormatMoney(win), Text("InfoBox/Win/LineScore"));
                 Assert.Equal((ulong)win, CommonHelper.SlotMenuInfoBar.Win);
-                game.RunUntil(() => Shown("InfoBox/Risk"), 3);
-                Assert.True(Shown("InfoBox/Risk"));
-                Click("TakeButton");
-                Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+                Assert.True(game.RunUntil(() => Shown("InfoBox/Risk"), 3));
+                Take(game);
                 Assert.Equal(coins - 21 + (long)win, User.Coins);
 
                 game.Server.InjectFault("/mobile/game/spin/", 500, "INTERNAL_ERROR", "down");
@@ -255,10 +332,7 @@ namespace Game.Tests
                 Assert.All(Recorder.Wilds, wild => Assert.Equal(11, wild));
                 Assert.Contains("ShowWinLinesCompletedMessage", Recorder.Messages);
                 Assert.False(Shown("FreeSpinsTop") || Shown("FreeSpinsCenter"));
-                Assert.Equal(Server(game, "angel").Risk, Round.TotalWinScore);
-                Assert.Equal((ulong)Round.TotalWinScore, CommonHelper.SlotMenuInfoBar.Win);
-                Click("TakeButton");
-                Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+                AssertWinTaken(game, "angel");
                 Spin(game);
                 Assert.Equal("CloseFreeSpinMessage", Recorder.Messages[Recorder.Messages.LastIndexOf("SpinMessage") - 1]);
             }
@@ -303,22 +377,14 @@ namespace Game.Tests
             using (var game = new TestGame())
             {
                 Enter(game, "angel");
-                Slot.GetComponentsInChildren<RiskStepController>(true).First().MaxDoublesCount = 1;
                 for (var won = false; !won;)
                 {
                     Spin(game, LineTwoWin);
-                    var win = Round.TotalWinScore;
-                    Click("DoubleButton");
-                    Assert.True(game.RunUntil(() => Shown("RedBlackGame/RedButton")));
-                    Assert.Equal("1", GameObject.Find("RedBlackGame/Step/StepLabel").GetComponent<UILabel>().text);
-                    Click("RedButton");
-                    Assert.True(game.RunUntil(() => !Shown("RedBlackGame"), 10));
-                    Engine.Step();
+                    var win = Double(game, "RedBlackGame/RedButton", () => Assert.Equal("1", Text("RedBlackGame/Step/StepLabel")));
                     won = Round.IsDoubleWin;
                     Assert.Equal(won ? win * 2 : 0, Round.TotalWinScore);
                     Assert.Equal(won, Slot.takeButton.isEnabled && !Slot.doubleButton.isEnabled);
-                    Commands.Click("TakeButton");
-                    Assert.Equal(game.Server.GetUser(Device.Phone.Login).Balance, User.Coins);
+                    Take(game);
                 }
             }
         }

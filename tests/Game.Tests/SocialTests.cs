@@ -2,10 +2,10 @@ using System.Linq;
 using Core.Server;
 using MintSocial;
 using Player;
-using UnityEngine;
 using UnityEngine.Hosting;
 using UnitySlot;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -14,25 +14,6 @@ namespace Game.Tests
     /// </summary>
     public class SocialTests
     {
-        internal static void EnterHall(TestGame game)
-        {
-            game.Start();
-            Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall" && !PopupManager.IsPopupOpened("SystemPreloader")));
-            PopupManager.CloseAllPopups();
-            PopupManager.ClearPreviousList();
-            Engine.Step();
-        }
-
-        internal static void Click(string name)
-        {
-            Assert.Null(Commands.Click(name));
-        }
-
-        internal static string Text(string name)
-        {
-            return Commands.Find(name)?.GetComponent<UILabel>().text;
-        }
-
         internal static void SignIn(TestGame game)
         {
             PopupManager.Open("Authorization");
@@ -50,7 +31,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterHall(game);
+                EnterHall(game, closePopups: true);
                 Click("InfoButton");
                 Click("OkAuthButton");
                 Assert.True(game.RunUntil(() => User.MergedReferences.Contains("ok")));
@@ -77,7 +58,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterHall(game);
+                EnterHall(game, closePopups: true);
                 SignIn(game);
                 Assert.True(SocialProfile.IsSessionValid(Provider.ODNOKLASSNIKI));
                 Assert.Contains(game.Server.RequestLog, c => c.StartsWith("POST /mobile/users/merge-profile"));
@@ -91,7 +72,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterHall(game);
+                EnterHall(game, closePopups: true);
                 var other = game.Server.AddUser("other-device");
                 other.ProfileRefs["ok"] = "500100";
                 SignIn(game);
@@ -135,7 +116,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterHall(game);
+                EnterHall(game, closePopups: true);
                 Click("InfoButton");
                 Assert.Equal(StringUtil.FormatUserID(User.ID), Text("IDLabel"));
                 Assert.Equal("Версия [b]1.0.0[-]", Text("BuildVersionLabel"));
@@ -145,7 +126,7 @@ namespace Game.Tests
                 Assert.Equal("sound_off", Commands.Find("VolumeButton").GetComponent<UI2DSprite>().sprite2D.name);
 
                 game.Restart();
-                EnterHall(game);
+                EnterHall(game, closePopups: true);
                 Click("InfoButton");
                 Assert.Equal(new[] { false, false, false }, new[] { "MusicToggle", "SoundToggle", "NotificationToggle" }.Select(t => Commands.Find(t).GetComponent<UIToggle>().value));
                 Assert.False(GamePrefs.GetBool("isShowNotification", true));
@@ -162,7 +143,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterHall(game);
+                EnterHall(game, closePopups: true);
                 SignIn(game);
                 var bonus = GameServer.Server.BonusValues;
                 var coins = User.Coins;
@@ -202,7 +183,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                EnterHall(game);
+                EnterHall(game, closePopups: true);
                 Assert.Equal(OneSignal.PlayerId, GamePrefs.GetString("oneSignalID"));
                 Assert.Equal(User.ID.ToString(), OneSignal.Tags["User_ID"]);
 

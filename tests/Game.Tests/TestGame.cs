@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Hosting;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -70,6 +71,44 @@ namespace Game.Tests
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+    }
+
+    /// <summary>
+    /// What a test does and reads on the player's screen, as a person would.
+    /// </summary>
+    internal static class Ui
+    {
+        /// <summary>
+        /// Starts the program and waits for the hall: its carousel placed and its load chain
+        /// done; with closePopups, its automatic popups closed and forgotten.
+        /// </summary>
+        public static void EnterHall(TestGame game, bool closePopups = false)
+        {
+            game.Start();
+            Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall" && !string.IsNullOrEmpty(Text("SlotPosition"))
+                && !PopupManager.IsPopupOpened("SystemPreloader")));
+            Engine.Run(0.5f);
+            if (closePopups)
+            {
+                PopupManager.CloseAllPopups();
+                PopupManager.ClearPreviousList();
+                Engine.Step();
+            }
+        }
+
+        public static void Click(string path) => Assert.Null(Player.Commands.Click(path));
+
+        public static string Text(string path) => Player.Commands.Find(path)?.GetComponent<UILabel>().text;
+
+        public static bool Shown(string path) => Player.Commands.Find(path) != null;
+
+        /// <summary>
+        /// The names of the open popups.
+        /// </summary>
+        public static string[] Popups()
+        {
+            return PopupManager.Instance.transform.Cast<Transform>().Select(t => t.name.Replace("(Clone)", "")).ToArray();
         }
     }
 
