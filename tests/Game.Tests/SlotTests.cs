@@ -377,8 +377,9 @@ namespace Game.Tests
             using (var game = new TestGame())
             {
                 Enter(game, "angel");
-                for (var won = false; !won;)
+                for (var (won, tries) = (false, 0); !won; tries++)
                 {
+                    Assert.True(tries < 10);
                     Spin(game, LineTwoWin);
                     var win = Double(game, "RedBlackGame/RedButton", () => Assert.Equal("1", Text("RedBlackGame/Step/StepLabel")));
                     won = Round.IsDoubleWin;
@@ -395,8 +396,9 @@ namespace Game.Tests
             using (var game = new TestGame())
             {
                 Enter(game, "gnome");
-                for (var taken = false; !taken;)
+                for (var (taken, tries) = (false, 0); !taken; tries++)
                 {
+                    Assert.True(tries < 10);
                     Spin(game, LineTwoWin);
                     Click("DoubleButton");
                     var cards = Slot.GetComponentsInChildren<FiveCardsRiskController>().Single().Cards;

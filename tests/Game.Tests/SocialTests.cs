@@ -59,6 +59,13 @@ namespace Game.Tests
             using (var game = new TestGame())
             {
                 EnterHall(game, closePopups: true);
+                SocialSettings.LoginSucceeds = false;
+                PopupManager.Open("Authorization");
+                Click("OkAuthButton");
+                Assert.True(game.RunUntil(() => Toasted("Ошибка авторизации, попробуйте позже.")));
+                Assert.False(SocialProfile.IsSessionValid(Provider.ODNOKLASSNIKI));
+                PopupManager.CloseAllPopups();
+                SocialSettings.LoginSucceeds = true;
                 SignIn(game);
                 Assert.True(SocialProfile.IsSessionValid(Provider.ODNOKLASSNIKI));
                 Assert.Contains(game.Server.RequestLog, c => c.StartsWith("POST /mobile/users/merge-profile"));

@@ -59,6 +59,8 @@ namespace MintSocial
     {
         private const string Avatar = "http://127.0.0.1/avatar.png";
 
+        public static bool LoginSucceeds = true;
+        public static string LoginError = "Authorization failed";
         public static UserProfile Profile = new UserProfile("500100", "Иван", "Петров", "ivan.petrov", "ivan.petrov@mail.test", Avatar);
         public static List<UserProfile> Friends = new List<UserProfile>
         {
@@ -78,7 +80,12 @@ namespace MintSocial
     {
         public static void Login(Provider provider, Action onSuccess, Action<string> onError)
         {
-            UnityEngine.Debug.Log("MintSocial: login " + provider);
+            UnityEngine.Debug.Log("MintSocial: login " + provider + (SocialSettings.LoginSucceeds ? "" : " failed: " + SocialSettings.LoginError));
+            if (!SocialSettings.LoginSucceeds)
+            {
+                onError?.Invoke(SocialSettings.LoginError);
+                return;
+            }
             SocialSettings.Sessions.Add(provider);
             onSuccess?.Invoke();
         }
