@@ -57,6 +57,8 @@ public class PrepareApplication : BaseController
         LogUtil.D(this, "Logged in, loading " + NEXT_SCENE);
         if (PopupManager.Instance != null)
         {
+            PopupManager.Close("LostConnection");
+            PopupManager.Close("RuptureSession");
             PopupManager.CloseAllPopups();
         }
         SceneManager.LoadScene(NEXT_SCENE);

@@ -359,7 +359,8 @@ public class SlotController : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes the last win and the bet of a paid spin; too little money opens NotEnoughMoney. After
+    /// Takes the last win and the bet of a paid spin; too little money opens NotEnoughMoney (once a
+    /// launch) or, with no coins left, Bankrupt, through the special offer's rules. After
     /// a series of free spins that the server has ended, the game's count of them is closed.
     /// </summary>
     private bool Pay()
@@ -369,7 +370,14 @@ public class SlotController : MonoBehaviour
         if (User.Coins < total)
         {
             autoplay = false;
-            PopupManager.Open("NotEnoughMoney");
+            if (User.Coins <= 0)
+            {
+                SpecialOfferController.ShowBankruptPopup(true);
+            }
+            else
+            {
+                SpecialOfferController.ShowNotEnoughMoneyPopup();
+            }
             return false;
         }
         if (freeSpinsEnded)

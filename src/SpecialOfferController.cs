@@ -127,7 +127,7 @@ public class SpecialOfferController : MonoBehaviour
 
     private void ChangeGameContainerCollider(bool showOffer)
     {
-        if(Application.loadedLevelName == "Slotmenu")
+        if(Application.loadedLevelName == "slotMenu")
         {
             LogUtil.D(this, "Is slot menu => " + true);
             if (GameContainer == null)

@@ -106,7 +106,6 @@ namespace GameServer
             listener = null;
             if (l != null && l.IsListening)
             {
-                l.Stop();
                 l.Close();
             }
         }

@@ -303,30 +303,51 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AtZeroCoinsTheBankruptCoinBlinksAndTheMoneyPopupsOpen()
+        public void AtZeroCoinsTheBankruptCoinBlinksAndASpinOpensBankruptAndTooLittleMoneyOpensNotEnoughMoneyOnceALaunch()
         {
             using (var game = new TestGame())
             {
-                var user = Enter(game, u => u.Balance = 0);
+                var user = game.Server.AddUser(Device.Phone.Login);
+                user.Balance = 0;
+                SlotTests.Enter(game, "gnome");
                 Assert.Equal("Банкрот", Text("TopBar/CoinLabel"));
                 Assert.NotNull(Commands.Find("BankruptCoin/Background"));
                 Assert.True(Commands.Find("TopBar/Blink").GetComponent<UI2DSpriteAnimation>().isPlaying);
+                Click("SpinButton");
+                Assert.Equal(new[] { "Bankrupt" }, Popups());
+                PopupManager.CloseAllPopups();
 
-                Assert.True(SpecialOfferController.ShowNotEnoughMoneyPopup());
-                Assert.False(SpecialOfferController.ShowNotEnoughMoneyPopup());
+                user.Balance = 1;
+                ServerHelper.GetUserData();
+                Assert.True(game.RunUntil(() => Text("TopBar/CoinLabel") == "1"));
+                Engine.Step();
+                Assert.Null(Commands.Find("BankruptCoin/Background"));
+                Click("SpinButton");
                 Assert.Equal(new[] { "NotEnoughMoney" }, Popups());
                 Click("NotEnoughMoney(Clone)/CashboxButton");
                 Assert.Equal(new[] { "NotEnoughMoney", "Cashbox" }, Popups());
                 PopupManager.CloseAllPopups();
-                SpecialOfferController.ShowBankruptPopup(true);
-                Assert.Equal(new[] { "Bankrupt" }, Popups());
+                Click("SpinButton");
+                Assert.Empty(Popups());
                 Assert.Equal(2, GamePrefs.GetInt("funBankruptShowCount", 0));
+            }
+        }
 
-                user.Balance = 1000;
-                Engine.SendApplicationFocus(true);
-                Assert.True(game.RunUntil(() => Text("TopBar/CoinLabel") == "1 000"));
-                Engine.Step();
-                Assert.Null(Commands.Find("BankruptCoin/Background"));
+        [Fact]
+        public void AtZeroCoinsAfterTwoBankruptciesTheLimitedOfferOpensInTheSlotAndNarrowsTheGameArea()
+        {
+            using (var game = new TestGame())
+            {
+                var user = game.Server.AddUser(Device.Phone.Login);
+                user.Balance = 0;
+                user.Level = 5;
+                GamePrefs.Add("funBillingVisit", true);
+                GamePrefs.Add("funBankruptShowCount", 2);
+                SlotTests.Enter(game, "gnome");
+                Click("SpinButton");
+                Assert.Equal(new[] { "SpecialOffer" }, Popups());
+                Assert.NotNull(Commands.Find("TopBar/Sale(Clone)"));
+                Assert.Equal(380, Commands.Find("GameContainer").GetComponent<BoxCollider>().size.y);
             }
         }
 

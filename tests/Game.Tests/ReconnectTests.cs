@@ -77,6 +77,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall"));
 
                 Assert.True(game.RunUntil(() => !PopupManager.IsPopupOpened("SystemPreloader")));
+                Assert.False(PopupManager.IsPopupOpened("LostConnection"));
                 game.Server.Stop();
                 Engine.SendApplicationFocus(true);
                 Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("LostConnection")));
