@@ -17,6 +17,8 @@ namespace Player
             var seed = 1;
             var data = "data";
             string server = null;
+            var soon = "";
+            long? coins = null;
             for (var i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
@@ -26,6 +28,9 @@ namespace Player
                     case "--data": data = args[i + 1]; break;
                     case "--server": server = args[i + 1]; break;
                     case "--login": Device.Phone.Login = args[i + 1]; break;
+                    case "--soon": soon = args[i + 1]; break;
+                    case "--coins": coins = long.Parse(args[i + 1]); break;
+                    case "--social-login": MintSocial.SocialSettings.LoginSucceeds = args[i + 1] != "fail"; break;
                     default: Console.Error.WriteLine("Unknown option " + args[i]); return 2;
                 }
             }
@@ -33,6 +38,8 @@ namespace Player
             if (server == null)
             {
                 gameServer = new GameServer.Server(port, seed);
+                gameServer.Soon.UnionWith(soon.Split(',', StringSplitOptions.RemoveEmptyEntries));
+                gameServer.WelcomeCoins = coins ?? gameServer.WelcomeCoins;
                 var started = DateTime.UtcNow;
                 gameServer.Clock = () => started.AddSeconds(Time.realtimeSinceStartup);
                 gameServer.Start();

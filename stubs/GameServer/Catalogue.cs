@@ -49,6 +49,12 @@ namespace GameServer
         /// <summary>How long a special offer lasts, in milliseconds.</summary>
         public long SpecialDuration { get; set; } = 24 * 3600 * 1000;
 
+        /// <summary>The coins a new user gets, the "start" bonus.</summary>
+        public long WelcomeCoins { get; set; } = BonusValues["start"];
+
+        /// <summary>The games listed as coming soon (State 2).</summary>
+        public HashSet<string> Soon { get; } = new HashSet<string>();
+
         public static int StatusOf(long points)
         {
             int s = 1;
@@ -67,13 +73,13 @@ namespace GameServer
             Map("GET", "/mobile/products/list", AnyAuth, c => Listing(c, "products", Products, new object[0]));
             Map("GET", "/mobile/products/bonuses", AnyAuth, c => Listing(c, "bonusProducts", BonusProducts, new object[0]));
             Map("GET", "/mobile/products/specials", AnyAuth, c => new JObject(Listing(c, "specials", Specials, new object[0])) { ["duration"] = SpecialDuration });
-            Map("GET", "/mobile/bonuses/list", AnyAuth, c => Listing(c, "bonuses", BonusValues, new JObject()));
+            Map("GET", "/mobile/bonuses/list", AnyAuth, c => Listing(c, "bonuses", BonusValues.ToDictionary(b => b.Key, b => b.Key == "start" ? WelcomeCoins : b.Value), new JObject()));
             Map("GET", "/mobile/statuses/list", AnyAuth, c => Listing(c, "statuses",
                 StatusNames.Select((n, i) => new { name = n, id = i + 1, points = StatusThresholds[i] }), new object[0]));
             Map("GET", "/mobile/config/ftp", AnyAuth, c => new { value = BaseUrl + "/slots/" });
             Map("GET", "/mobile/slots/enabled", AnyAuth, c => new
             {
-                items = Games.Select(g => new { title = g.Title, name = g.Id, level = g.MinLevel, state = g.State, version = g.Version })
+                items = Games.Select(g => new { title = g.Title, name = g.Id, level = g.MinLevel, state = Soon.Contains(g.Id) ? 2 : g.State, version = g.Version })
             });
             Map("GET", "/slots/", NoAuth, Bundle);
             Map("POST", "/mobile/purchase/handle", AnyAuth, Purchase);

@@ -108,7 +108,7 @@ namespace GameServer
             new GameDef { Id = "sizzlinghotdeluxe", Title = "Sizzling Hot Deluxe", MinLevel = 2, Symbols = 8, Scatter = 8 },
             new GameDef { Id = "columbus", Title = "Columbus", MinLevel = 3, Symbols = 12, Scatter = 10, ScatterGroup = new[] { 10, 11, 12 }, FreeSpins = 10, FreeWilds = new[] { 10, 11, 12 },
                 Pays = GameDef.Paytable("100 20 5|100 25 5|150 40 10|150 40 10|150 40 10|250 75 15 5|500 100 25 5|1000 200 50 5|5000 1000 100 10|50 10 2||") },
-            new GameDef { Id = "fruit", Title = "Fruit Cocktail", MinLevel = 1, Scatter = 10, FreeSpins = 2, Supers = new[] { (9, "preDesignedBonus") }, State = 2 },
+            new GameDef { Id = "fruit", Title = "Fruit Cocktail", MinLevel = 1, Scatter = 10, FreeSpins = 2, Supers = new[] { (9, "preDesignedBonus") } },
             new GameDef { Id = "luckylady", Title = "Lucky Lady", MinLevel = 4, Symbols = 13, Scatter = 13, FreeSpins = 15,
                 Pays = GameDef.Paytable("100 25 5 2|100 25 5|100 25 5|100 25 5|125 50 10|125 50 10|250 75 15|250 75 15|400 100 20|750 125 25 2|750 125 25 2|9000 2500 250 10|500 20 5 2") },
             new GameDef { Id = "bananas", Title = "Bananas", MinLevel = 5, Symbols = 13, Scatter = 13, FreeSpins = 45 },

@@ -82,7 +82,7 @@ namespace GameServer
         {
             if (users.ContainsKey(login)) throw Conflict("USER_ALREADY_EXISTS");
             var now = Clock();
-            var user = new User { Id = 1000001 + users.Count, Login = login, Password = Secret(12), Balance = BonusValues["start"], BonusDue = now };
+            var user = new User { Id = 1000001 + users.Count, Login = login, Password = Secret(12), Balance = WelcomeCoins, BonusDue = now };
             user.Gifts.Add(new Gift { Uuid = Uuid(), SocialId = "system", Date = Millis(now) });
             users.Add(login, user);
             return user;

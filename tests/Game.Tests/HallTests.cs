@@ -133,6 +133,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
+                game.Server.Soon.Add("fruit");
                 EnterHall(game);
                 Click("CloseButton");
                 Assert.Equal("LeftControl is disabled", Commands.Click("LeftControl"));

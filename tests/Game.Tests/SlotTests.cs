@@ -46,21 +46,15 @@ namespace Game.Tests
         internal static bool Played(TestGame game, string clip, int from = 0) => Sounds(game, clip, from) > 0;
 
         /// <summary>
-        /// Logs in, puts the slot's bundle on disk and plays its tile from the hall (or, for a
-        /// slot not yet in the hall, loads it as the tile would).
+        /// Logs in, puts the slot's bundle on disk and plays its tile from the hall.
         /// </summary>
-        internal static void Enter(TestGame game, string id, bool fromHall = true)
+        internal static void Enter(TestGame game, string id)
         {
             game.Start();
             Assert.True(game.RunUntil(() => GameObject.Find("SlotsList/Grid/" + id) != null));
             game.RunUntil(() => false, 1);
             Directory.CreateDirectory(Path.GetDirectoryName(AsyncHttpClient.GetSlotPath(id)));
             File.WriteAllBytes(AsyncHttpClient.GetSlotPath(id), new byte[4096]);
-            if (!fromHall)
-            {
-                GamePrefs.Add("selectedSlot", id);
-                UnitySlot.Loader.LoadSlot();
-            }
             for (var tries = 0; tries < 5 && Engine.ActiveScene != "slotMenu"; tries++)
             {
                 Commands.Click("SlotsList/Grid/" + id);
@@ -343,7 +337,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                Enter(game, "fruit", false);
+                Enter(game, "fruit");
                 Spin(game, ThreeNines);
                 Assert.Contains("BonusMessage", Recorder.Messages);
                 Assert.True(Recorder.Messages.Count(m => m == "BonusSpinMessage") > 0);

@@ -150,6 +150,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
+                game.Server.Soon.Add("fruit");
                 EnterHall(game, closePopups: true);
                 SignIn(game);
                 var bonus = GameServer.Server.BonusValues;
