@@ -92,11 +92,28 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// Retries when .NET's managed listener on Linux throws ArgumentNullException because a client
+        /// connected the instant it bound (dotnet/corefx#35191); the socket that the failed listener
+        /// left bound is freed by its finalizer first.
+        /// </summary>
         public void Start()
         {
-            listener = new HttpListener();
-            listener.Prefixes.Add(BaseUrl + "/");
-            listener.Start();
+            for (int attempt = 1; ; attempt++)
+            {
+                listener = new HttpListener();
+                listener.Prefixes.Add(BaseUrl + "/");
+                try
+                {
+                    listener.Start();
+                    break;
+                }
+                catch (ArgumentNullException) when (attempt < 5)
+                {
+                    GC.Collect();
+                    GC.WaitForPendingFinalizers();
+                }
+            }
             Task.Run(() => Loop(listener));
         }
 

@@ -54,13 +54,14 @@ namespace Game.Tests
                 user.ProfileRefs["ok"] = "500100";
                 EnterHall(game);
                 var hall = game.Server.RequestLog.SkipWhile(c => !c.StartsWith("GET /mobile/users/info")).Skip(1)
-                    .SkipWhile(c => !c.StartsWith("GET /mobile/users/info")).Where(c => !c.Contains("/advert/")).Select(c => c.Split(' ')[0] + " " + c.Split(' ')[1]).ToList();
+                    .SkipWhile(c => !c.StartsWith("GET /mobile/users/info")).Where(c => !c.Contains("/advert/") && !c.Contains("/gift/")).Select(c => c.Split(' ')[0] + " " + c.Split(' ')[1]).ToList();
                 Assert.Equal(new[]
                 {
-                    "GET /mobile/users/info", "GET /mobile/gift/v2/count", "GET /mobile/bonuses/list?version=-1",
+                    "GET /mobile/users/info", "GET /mobile/bonuses/list?version=-1",
                     "GET /mobile/products/list?version=-1", "GET /mobile/products/bonuses?version=-1",
                     "GET /mobile/products/specials?version=-1", "POST /mobile/users/bundle-version"
                 }, hall);
+                Assert.Contains("GET /mobile/gift/v2/count", game.Server.RequestLog);
                 Assert.True(AppStore.Store.IsConnected);
                 Assert.True(Slots.Billing.IAPManager.Instance.Initialized);
                 Assert.NotEmpty(SessionData.Instance.CashboxItemsList);

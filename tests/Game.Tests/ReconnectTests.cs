@@ -78,9 +78,15 @@ namespace Game.Tests
 
                 Assert.True(game.RunUntil(() => !PopupManager.IsPopupOpened("SystemPreloader")));
                 Assert.False(PopupManager.IsPopupOpened("LostConnection"));
+                // The player closes the welcome, so the hall's re-init reopens nothing from the history.
+                PopupManager.CloseAllPopups();
+                PopupManager.ClearPreviousList();
                 game.Server.Stop();
                 Engine.SendApplicationFocus(true);
                 Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("LostConnection")));
+                // The hall's own login retry (Init's failure path) gives up before the server is back,
+                // else it and the reconnect each open a session and the one kept may be the stale one.
+                Engine.Run(0.5f);
                 game.Server.Start();
                 var before = game.Server.Requests;
                 Click("ReconnectButton");
