@@ -142,6 +142,7 @@ namespace GameServer
                 {
                     break;
                 }
+                ctx.Response.StatusCode = 503; // what a request cut off by Stop gets instead of the listener's empty 200
                 _ = Task.Run(() => Handle(ctx));
             }
         }
