@@ -66,6 +66,8 @@ namespace Island
 		private void OnEnable()
 		{
 			IsIdle	= true;
+			// A later round starts with no ending part, so an idle action finishing ends nothing.
+			CurrentAnimation	= null;
 			// While idle, the meat and big shadow show and the small shadow is hidden.
 			if(Meat != null) Meat.SetActive(true);
 			if(BigShadow != null) BigShadow.SetActive(true);

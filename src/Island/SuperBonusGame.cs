@@ -34,8 +34,8 @@ namespace Island
 		//======================================================================
 		public void LineSelected(int id)
 		{
-			// Drops further picks while a request is pending. Win and fail clear the flag, while
-			// an error leaves the round instead.
+			// Drops further picks while a request is pending. Win and fail clear the flag, and so
+			// does the round shown again after an error or a lost connection left it.
 			if(Waiting)
 				return;
 
@@ -68,6 +68,7 @@ namespace Island
 		private void OnEnable()
 		{
 			// Resets every time the round is shown again, not only the first time.
+			Waiting	= false;
 			EventReset();
 		}
 

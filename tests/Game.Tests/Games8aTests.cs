@@ -93,6 +93,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void IslandsLinesRoundWaitsForItsPickAfterAnIdleManAndPlaysAgainAfterALostConnection()
+        {
+            using (var game = new TestGame())
+            {
+                EnterAtItsLevel(game, "island");
+                Spin(game, ThreeNines);
+                Part<Island.SBGManAnimator>("Line0/Man").IdleActionAnimations.Add(new AnimationSequence { Sprites = { Sprite.Create("Idle") } });
+                game.Server.QueueSymbols(ThreeNines);
+                Click("SpinButton");
+                Assert.True(game.RunUntil(() => Shown("SuperBonus/Line0")));
+                game.RunUntil(() => false, 12);
+                Assert.True(Shown("SuperBonus/Line0"));
+
+                game.Server.Stop();
+                Click("SuperBonus/Line1");
+                Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("LostConnection")));
+                game.Server.Start();
+                Click("ReconnectButton");
+                Assert.True(game.RunUntil(() => !Shown("island(Clone)/BonusGame") && !PopupManager.IsOpenedPopupExist()));
+                var doors = Requests(game, "/mobile/game/door/island");
+                Spin(game, ThreeNines);
+                Assert.Equal(doors + 1, Requests(game, "/mobile/game/door/island"));
+            }
+        }
+
+        [Fact]
         public void AlcatrazShowsItsLinesPlaysItsRocksAndRaftAndRisksOnRedOrBlack()
         {
             using (var game = new TestGame())
