@@ -170,10 +170,11 @@ namespace SweetLife
 
                     Invoke("PlayWinSound", 1.5f);
 
-                    // Door stage: score animation at 2 s and door at 8 s; the 2.3 s
-                    // PrepareNextChoice still runs and restarts idle.
+                    // Door stage: score animation at 2 s and door at 8 s, with no next pick
+                    // before it.
                     if(UnitySlot.GameState.BonusGame.StartDoorGame)
                     {
+                        CancelInvoke("PrepareNextChoice");
                         CancelInvoke("ProcessIdle");
                         Invoke("StartScoreAnimation", 2.0f);
                         Invoke("LoadDoor", 8f);

@@ -81,6 +81,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SweetLifesBearPeepsNoMoreFromTheDoorsStartToItsLoad()
+        {
+            using (var game = Start("sweetlife"))
+            {
+                var peeped = false;
+                game.Server.QueuePicks(3, 0, 5, 2, 10, 4);
+                Spin(game, FiveNines, () => peeped |= Requests(game, "/mobile/game/safe/sweetlife") == 5 && Shown("Beehives/BearPeeps"));
+                Assert.Equal(1, Requests(game, "/mobile/game/door/sweetlife"));
+                Assert.False(peeped);
+            }
+        }
+
+        [Fact]
         public void MonkeyAnimatesItsSpinsPullsTheRopesThenPicksATableAndPlaysTheFiveCards()
         {
             using (var game = Start("monkey"))

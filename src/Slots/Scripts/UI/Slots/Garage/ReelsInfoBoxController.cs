@@ -30,6 +30,7 @@ namespace Slots.Scripts.UI.Slots.Garage
         private bool showTakeOrWin;
 
         private ExecuteOnTime timer;
+        private Coroutine animate2Locks;
 
         private void OnEnable()
         {
@@ -66,7 +67,8 @@ namespace Slots.Scripts.UI.Slots.Garage
 
         public void SpinMessage()
         {
-            StopCoroutine(Animate2Locks());
+            if (animate2Locks != null)
+                StopCoroutine(animate2Locks);
             SoundManager.Instance.Stop("main:win:iconkey2");
             CommonHelper.SlotController.SlotReelsManager.AnimateBonusCells(false);
             // A spin started from the gamble view drops straight to idle instead of showing the
@@ -108,7 +110,7 @@ namespace Slots.Scripts.UI.Slots.Garage
                 if (timer != null)
                     timer.Stop();
                 BonusGameKeys.IncSuperKeyCounter(); 
-                StartCoroutine(Animate2Locks());    
+                animate2Locks = StartCoroutine(Animate2Locks());    
             }
             else if (CommonHelper.SlotMenuInfoBar != null && CommonHelper.SlotMenuInfoBar.Win != 0 && GameState.CurrentGame.CurrentSuperGames.Count == 0)
                 SetState(State.Double); 
