@@ -147,6 +147,7 @@ namespace Sharky
             bigWinTextGameObject.SetActive(false);
             bigWin.text                                 = string.Empty;
             freespinFullCount                           = 0;
+            boatPoints.Clear();
             foreach (var icon in winningOverlay)
             {
                 icon.HideChestScore();
@@ -658,7 +659,7 @@ namespace Sharky
             if (info.line != 0)
             {
                 // The sound name depends on the match length, e.g. a 4-symbol win plays "win:4".
-                string name = info.winLinesCount.ToString();
+                string name = Mathf.Abs(info.winLinesCount).ToString();
                 name = "win:" + name;
                 SoundManager.Instance.Play(name);
             }

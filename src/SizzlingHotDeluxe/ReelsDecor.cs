@@ -178,10 +178,10 @@ namespace SizzlingHotDeluxe {
             ShowScore(info.amount);
             transparentBack.SetActive(true);
 
-            string s = info.winLinesCount.ToString( );
+            string s = Mathf.Abs(info.winLinesCount).ToString( );
             // Two symbols play the same sound as three. Other counts map directly, for example 4
-            // gives "win4".
-            if (info.winLinesCount == 2)
+            // gives "win4"; a count from the right plays as its length.
+            if (Mathf.Abs(info.winLinesCount) == 2)
             {
               s = "3";
             }

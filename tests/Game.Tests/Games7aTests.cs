@@ -207,6 +207,33 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void SharkysFreeSpinsCutByALostConnectionLeaveNoBoatToTheNextOnes()
+        {
+            using (var game = new TestGame())
+            {
+                EnterAtItsLevel(game, "sharky");
+                int Boats() => Slot.GetComponentsInChildren<Animator>().Count(a => a.name == "Boat" && a.currentStateName == "boat_sitting");
+                game.Server.QueueSymbols(1, 10, 2, 3, 11, 4, 5, 6, 1, 1, 2, 3, 4, 5, 6);
+                Click("SpinButton");
+                Assert.True(game.RunUntil(() => Boats() == 1));
+                game.Server.Stop();
+                Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("LostConnection")));
+                game.Server.Start();
+                Click("ReconnectButton");
+                Assert.True(game.RunUntil(() => !PopupManager.IsOpenedPopupExist() && Slot.spinButton.isEnabled));
+
+                game.Server.QueueSymbols(1, 2, 3, 10, 11, 4, 5, 6, 1, 1, 2, 3, 4, 5, 6);
+                for (var n = 0; n < 25; n++)
+                {
+                    game.Server.QueueSymbols(Grid(1, 2, 3));
+                }
+                var most = 0;
+                Spin(game, null, () => most = Math.Max(most, Boats()));
+                Assert.Equal(1, most);
+            }
+        }
+
         /// <summary>
         /// A paytable row as the games' pages show it: five, four, three (and two) in a row, times
         /// the lines for a scatter.
