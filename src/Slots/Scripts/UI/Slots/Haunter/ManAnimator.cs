@@ -38,6 +38,8 @@ namespace Slots.Scripts.UI.Slots.Haunter {
         }
 
         public void SpinStartMessage() {
+            // A pending return to Idle from the last win would override the spin pose.
+            base.StopAllCoroutines();
             // Range(2, 5) yields 2 to 4, which is one of Spin1, Spin2 or Spin3.
             this.SetState((ManAnimator.State)UnityEngine.Random.Range(2, 5));
         }

@@ -46,6 +46,7 @@ namespace Slots.Scripts.UI.Slots.Haunter
             this.SetState(ManDoubleAnimator.State.Win);
             this.cloudAnimator.gameObject.SetActive(true);
             this.cloudAnimator.SetInteger("state", 2);
+            base.StopAllCoroutines();
             base.StartCoroutine(this.AniAfterWin());
             SoundManager.Instance.Play("risk:win");
         }
@@ -56,6 +57,7 @@ namespace Slots.Scripts.UI.Slots.Haunter
             this.SetState(ManDoubleAnimator.State.Win);
             this.cloudAnimator.gameObject.SetActive(true);
             this.cloudAnimator.SetInteger("state", 1);
+            base.StopAllCoroutines();
             base.StartCoroutine(this.AniAfterWin());
         }
 
@@ -66,14 +68,15 @@ namespace Slots.Scripts.UI.Slots.Haunter
             this.SetState(ManDoubleAnimator.State.Win);
             this.cloudAnimator.gameObject.SetActive(true);
             this.cloudAnimator.SetInteger("state", 3);
+            base.StopAllCoroutines();
             base.StartCoroutine(this.AniAfterWin());
             SoundManager.Instance.Play("risk:forward");
         }
 
         /// <summary>
         /// After 3.5 s in total, the character returns to a random spin pose and the cloud is
-        /// hidden. Each call starts its own coroutine, so overlapping calls each reset the state
-        /// when they finish.
+        /// hidden. Each call stops the coroutine of the one before, so only the latest result
+        /// resets the state.
         /// </summary>
         private IEnumerator AniAfterWin() {
             yield return new WaitForSeconds(0.5f);

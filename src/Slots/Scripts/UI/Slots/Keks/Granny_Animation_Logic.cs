@@ -55,14 +55,14 @@ namespace Slots.Scripts.UI.Slots.Keks
 		}
 		
 		public void WinMessage () {
-			// A roll of 0 or 67 matches no branch, so nothing new plays on those values.
+			// Each roll from 0 to 99 plays one of the three animations.
 			int whichAnimationSelect = Random.Range(0, 100);
 		
-			if (whichAnimationSelect > 0 && whichAnimationSelect <= 33) {
+			if (whichAnimationSelect >= 0 && whichAnimationSelect <= 33) {
 				Play_Animation_Finger();
 			}else if (whichAnimationSelect > 33 && whichAnimationSelect <= 66) {
 				Play_Animation_Platok();
-			}else if (whichAnimationSelect > 67 && whichAnimationSelect <= 100) {
+			}else if (whichAnimationSelect > 66 && whichAnimationSelect <= 100) {
 				Play_Animation_Sleep();
 			}
 		}

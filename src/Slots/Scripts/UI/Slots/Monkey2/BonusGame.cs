@@ -64,6 +64,7 @@ namespace Slots.Scripts.UI.Slots.Monkey2
 			base.Init();
 			openedRopesCounter = 0;
 			selectedRope = -1;
+			selectedPlace = -1;
 
 			bonusStages[0].SetActive(true);
 			bonusStages[1].SetActive(false);

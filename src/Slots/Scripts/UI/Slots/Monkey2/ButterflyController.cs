@@ -65,7 +65,7 @@ namespace Slots.Scripts.UI.Slots.Monkey2
                 // 70 of the 100 values keep the butterfly on the right.
                 if (val < 70)
                 {
-                    SetState((int)State.Idle1Right, (int)State.Idle1Right, 0.5f);
+                    SetState((int)State.IdleRight, (int)State.Idle1Right, 0.5f);
                 }
                 else
                 {
