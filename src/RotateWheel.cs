@@ -146,7 +146,7 @@ public class RotateWheel : MonoBehaviour
 
     /// <summary>
     /// Tween completion calls this by name through "oncomplete"; it clears IsPlaying, which the
-    /// pointer and controller read as stopped.
+    /// pointer and controller read as stopped, and readies the last step for the next spin.
     /// </summary>
     private void SetStartValue()
     {
@@ -154,6 +154,8 @@ public class RotateWheel : MonoBehaviour
         IsPlaying = false;
         IsSlowStop = false;
         IsStartStop = false;
+        IsLastStep = false;
+        IsStartLastStep = false;
     }
 
     private void SetStartPosition()

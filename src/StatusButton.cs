@@ -39,7 +39,7 @@ public class StatusButton : MonoBehaviour {
         }
 
         // One-shot flag: it is cleared before the animation runs so it fires a single time.
-        if (SessionData.Instance.IsNewStatusAnimate) {
+        if (SessionData.Instance.IsNewStatusAnimate && changeStatusAnimation != null) {
             SessionData.Instance.IsNewStatusAnimate = false;
             changeStatusAnimation.ChangeStatus();
             CurrentStatus = User.CurrentStatus;

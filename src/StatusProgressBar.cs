@@ -27,13 +27,13 @@ public class StatusProgressBar : MonoBehaviour
 
 	void Update ()
 	{
-		// Only current and next points are re-read each frame; the previous threshold keeps its
-		// value from Start.
+		// The points are re-read when they change, the previous threshold with them.
 		if (_currentStatusPoints != UnitySlot.User.CurrentStatusPoints ||
 			_nextStatusPoints != UnitySlot.User.NextStatusPoints) 
 		{
 			_currentStatusPoints = UnitySlot.User.CurrentStatusPoints;
 			_nextStatusPoints = UnitySlot.User.NextStatusPoints;
+			_prevStatusPoints = UnitySlot.User.PreviousStatusPoints;
 		}
 
 		if (_pointsLabel.text != GetLabelText())

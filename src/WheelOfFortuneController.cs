@@ -118,7 +118,10 @@ public class WheelOfFortuneController : MonoBehaviour
     {
         var alpha = TweenAlpha.Begin(WinFlash.gameObject, 1f, 1f);
         alpha.AddOnFinished(new EventDelegate.Callback(HideWinFlash));
-        audioController.Play();
+        if (audioController != null)
+        {
+            audioController.Play();
+        }
     }
 
     private void HideWinFlash()
@@ -209,9 +212,8 @@ public class WheelOfFortuneController : MonoBehaviour
         {
             if (step > list.Count - 1)
             {
-                // Indexes past the end map back by subtracting the list length once, e.g. step 7
-                // with 5 items gives 2; a step of twice the length or more goes out of range.
-                step = Mathf.Abs(step - list.Count);
+                // Indexes past the end wrap around, e.g. step 7 with 5 items gives 2.
+                step = step % list.Count;
             }
             reward = list[step];
         }

@@ -11,12 +11,12 @@ namespace UnitySlot
 
 		public void Select()
 		{
-			ServerHelper.DoorBonusGameRequest(RequestHandler, () => {});
+			ServerHelper.DoorBonusGameRequest(RequestHandler, RequestHandler);
 		}
 
 		private void RequestHandler()
 		{
-			// Checked first, so an errored response raises neither win nor fail.
+			// A failed request sets IsError and comes here too, so it raises neither win nor fail.
 			if(GameState.CurrentGame.IsError)
 			{
 				EventError();

@@ -222,7 +222,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                Enter(game);
+                var user = Enter(game);
                 Click("TopBar/StatusButton");
                 Opened(game, "StatusShortInfo");
                 Assert.Equal("0/1 000", Text("PointsLabel"));
@@ -250,6 +250,36 @@ namespace Game.Tests
                 Assert.DoesNotContain("NewStatus", Popups());
                 Assert.True(game.RunUntil(() => button.GetComponent<UISprite>().spriteName == "status_silver"));
                 Assert.True(game.RunUntil(() => button.transform.localScale == Vector3.one));
+
+                PopupManager.CloseAllPopups();
+                user.StatusPoints = 24000;
+                Click("TopBar/StatusButton");
+                Opened(game, "StatusShortInfo");
+                Click("CashboxButton");
+                Click("Item_1");
+                Click("BuyButton");
+                Opened(game, "NewStatus");
+                Assert.Equal((28999 - 25000) / 75000f, Commands.Find("StatusProgressBar").GetComponent<UIProgressBar>().value, 3);
+            }
+        }
+
+        [Fact]
+        public void AStatusButtonWithoutAnAnimationLeavesTheNewStatusAnimationToTheOneWithIt()
+        {
+            using (new TestGame())
+            {
+                var buttons = new[] { false, true }.Select(animated =>
+                {
+                    var node = Build.Node("StatusButton");
+                    node.AddComponent<UIButton>();
+                    var button = node.AddComponent<StatusButton>();
+                    button.statusButtonSetting = new System.Collections.Generic.List<StatusButtonSetting>();
+                    button.changeStatusAnimation = animated ? node.AddComponent<ChangeStatusAnimation>() : null;
+                    return button;
+                }).ToArray();
+                Engine.Step();
+                SessionData.Instance.IsNewStatusAnimate = true;
+                Assert.True(Engine.RunUntil(() => buttons[1].transform.localScale.x < 1, 1));
             }
         }
 
@@ -472,6 +502,24 @@ namespace Game.Tests
                     var sector = wheel.RewardLabelList.First(l => l.text == StringUtil.FormatMoney(prize));
                     Assert.Equal(270, Mathf.Repeat(sector.transform.localEulerAngles.z + stop, 360), 3);
                 }
+                foreach (var prize in new[] { 5000d, 20000d })
+                {
+                    wheel.Basis.StartPlay();
+                    Engine.Run(2);
+                    wheel.Basis.StopPlay((float)angle.Invoke(wheel, new object[] { prize }));
+                    Assert.True(Engine.RunUntil(() => wheel.Basis.IsAnimatedStopped(), 30));
+                    var sector = wheel.RewardLabelList.First(l => l.text == StringUtil.FormatMoney(prize));
+                    Assert.Equal(270, Mathf.Repeat(sector.transform.localEulerAngles.z + wheel.Basis.transform.localEulerAngles.z, 360), 1);
+                }
+
+                PopupManager.CloseAllPopups();
+                Engine.Step();
+                SessionData.Instance.WheelOfFortuneItems = GameServer.Server.Prizes.Take(5).ToList();
+                PopupManager.Open("WheelOfFortune");
+                Engine.Step();
+                wheel = Commands.Find("WheelOfFortune(Clone)").GetComponent<WheelOfFortuneController>();
+                Assert.Equal(16, wheel.RewardLabelList.Count(l => l.text != ""));
+                Assert.Equal(new[] { 13 }, wheel.RewardLabelList.Select((l, i) => l.text == "4 000" ? i : -1).Where(i => i >= 0));
             }
         }
     }

@@ -434,6 +434,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheDoorGameRaisesItsErrorWhenItsRequestFails()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game, closePopups: true);
+                var door = Build.Node("DoorGame").AddComponent<DoorGame>();
+                var errors = 0;
+                door.EventError += () => errors++;
+                game.Server.Stop();
+                door.Select();
+                Assert.True(game.RunUntil(() => errors == 1, 10));
+            }
+        }
+
+        [Fact]
         public void ALevelReachedByASpinUpdatesTheBetsAndOpensTheLevelPopup()
         {
             using (var game = new TestGame())
