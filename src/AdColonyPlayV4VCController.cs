@@ -50,12 +50,20 @@ public class AdColonyPlayV4VCController : MonoBehaviour {
 	private bool IsServerAvailableVideo = false;
 	private bool IsAdColonyAvailable = false;
 	private string AdColonyCurrentZoneId;
+	private static AdColonyPlayV4VCController instance;
 
 	#endregion
 
 	#region Unity life circle
 
 	void Awake() {
+		// The lobby's copy goes when a controller already lives, so the AdColony events have one
+		// subscriber.
+		if (instance != null) {
+			Destroy(gameObject);
+			return;
+		}
+		instance = this;
 		// Keeps this object and its coroutines alive across scene loads, which is why each loop
 		// checks the active scene name first.
 		DontDestroyOnLoad(this);

@@ -248,6 +248,8 @@ namespace Game.Tests
                 Assert.Equal("21", Text("InfoBar/Lines"));
                 Click("BackButton");
                 Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall"));
+                Engine.Step();
+                Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(AdColonyPlayV4VCController)));
             }
         }
 
