@@ -105,7 +105,7 @@ public class CumulativeBonus : MonoBehaviour
     void UpdateTimer()
     {
         // IsGetWheel keeps this to one request per payout cycle; SetStartValue clears it when a
-        // bonus is taken.
+        // bonus below the top step is taken.
         if (TIME_TO_GET_WHEEL_OF_FORTUNE > remainingTime && currentStep == MAX_STEP && !IsGetWheel)
         {
             IsGetWheel = true;
@@ -330,7 +330,7 @@ public class CumulativeBonus : MonoBehaviour
 		// Snapshot of the balance before payout; the final coin sets startCoins + sum.
 		startCoins = User.Coins;
         isBonusLabelAnimationComplete = false;
-        IsGetWheel = false;
+        IsGetWheel = currentStep == MAX_STEP;
 	}
 
 	void CreateCoin ()

@@ -420,8 +420,8 @@ public class ReelsDecor : MonoBehaviour
         var reels = GameState.CurrentGame.ReelSymbols;
         if (reels != null)
         {
-            // A count mismatch or a null is only reported. The coroutine still runs the animation
-            // and the copy.
+            // A count mismatch or a null is only reported. The coroutine still runs the animation,
+            // and a null keeps the last symbols.
             if (reels.Count != (REELS_NUM * 3))
             {
                 Bugsnag.Notify(new NullReferenceException($"ReelSymbols count is {reels.Count} : last server response:{GameState.CurrentGame.LastResponse}"));
@@ -432,8 +432,11 @@ public class ReelsDecor : MonoBehaviour
             Bugsnag.Notify(new NullReferenceException($"ReelSymbols is null: last server response:{GameState.CurrentGame.LastResponse}"));
         }
         yield return StartCoroutine(PlayPreSpinAnimation());
-        symbols.Clear();
-        symbols.AddRange(GameState.CurrentGame.ReelSymbols);
+        if (GameState.CurrentGame.ReelSymbols != null)
+        {
+            symbols.Clear();
+            symbols.AddRange(GameState.CurrentGame.ReelSymbols);
+        }
     }
 
     [SerializeField] CustomSlotAnimation preSpinResultAnimation;

@@ -119,7 +119,7 @@ public class SpecialOfferContentController : MonoBehaviour
             int currentDay = DateTime.Now.DayOfYear;
             int index;
             
-            if (lastCalcDay != currentDay)
+            if (lastCalcDay != currentDay || GamePrefs.GetInt("funOfferItemIndex", 0) >= itemsArray.Length)
             {
                 var low = 0;
                 var high = itemsArray.Count() - 1;

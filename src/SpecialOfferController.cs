@@ -108,8 +108,8 @@ public class SpecialOfferController : MonoBehaviour
             funSaleTopBarPrefab = Resources.Load("Prefabs/Common/Sale") as GameObject;
         }
 
-        // A new button instance is created each time this runs. The link keeps only the most
-        // recent one, which is the one HideLimitedOfferPopup destroys.
+        // A shown button is replaced, so the link keeps the one HideLimitedOfferPopup destroys.
+        NGUITools.Destroy(funSalePrefabLink);
         funSalePrefabLink = NGUITools.AddChild(FunTopBarContainer, funSaleTopBarPrefab);
         funSalePrefabLink.transform.localPosition = funSaleTopBarPrefabPosition;
         
@@ -153,9 +153,8 @@ public class SpecialOfferController : MonoBehaviour
 
     public static void ShowBankruptPopup(bool isShowOfferIfNeed)
     {
-        // IsShowLimitedOffer is evaluated first and updates stored state even when
-        // isShowOfferIfNeed is false.
-        if (IsShowLimitedOffer(true) && isShowOfferIfNeed)
+        // IsShowLimitedOffer updates stored state, so it is asked only when the offer may show.
+        if (isShowOfferIfNeed && IsShowLimitedOffer(true))
         {
             Instance.BroadcastMessage("ShowLimitedOfferPopup", true);
         }
