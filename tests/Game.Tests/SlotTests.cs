@@ -248,6 +248,8 @@ namespace Game.Tests
                 Assert.Equal("21", Text("InfoBar/Lines"));
                 Click("BackButton");
                 Assert.True(game.RunUntil(() => Engine.ActiveScene == "Gamehall"));
+                Engine.Step();
+                Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(AdColonyPlayV4VCController)));
             }
         }
 
@@ -430,6 +432,21 @@ namespace Game.Tests
                 Assert.Contains("BonusMessage", Recorder.Messages);
                 Assert.True(Requests(game, "/mobile/game/safe/gnome") > 0);
                 BackToTheReels(game, "gnome");
+            }
+        }
+
+        [Fact]
+        public void TheDoorGameRaisesItsErrorWhenItsRequestFails()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game, closePopups: true);
+                var door = Build.Node("DoorGame").AddComponent<DoorGame>();
+                var errors = 0;
+                door.EventError += () => errors++;
+                game.Server.Stop();
+                door.Select();
+                Assert.True(game.RunUntil(() => errors == 1, 10));
             }
         }
 
