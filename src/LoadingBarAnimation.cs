@@ -18,6 +18,7 @@ public class LoadingBarAnimation : MonoBehaviour
 		// At 0.4 per second, an empty bar fills in 2.5 s.
 		var delta = Time.deltaTime * 0.4f;
 		if (_growing) {
+			User.AddExperiens(5L * User.Level);
 			_progressBar.value += delta;
 		} else {
 			_progressBar.value -= delta;

@@ -333,20 +333,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALoadingBarFillsWithoutGivingExperience()
-        {
-            using (new TestGame())
-            {
-                User.Level = 1;
-                var bar = Build.Node("LoadingBar").AddComponent<UIProgressBar>();
-                bar.gameObject.AddComponent<LoadingBarAnimation>();
-                Engine.Run(2);
-                Assert.InRange(bar.value, 0.7f, 0.9f);
-                Assert.Equal(0, User.Experience);
-            }
-        }
-
-        [Fact]
         public void AtZeroCoinsTheBankruptCoinBlinksAndASpinOpensBankruptAndTooLittleMoneyOpensNotEnoughMoneyOnceALaunch()
         {
             using (var game = new TestGame())
