@@ -578,7 +578,7 @@ public class GameHallController : BaseController
     private void ShowReconnectPopup()
     {
         // Retry reloads user data and restarts the chain only while IAP is not initialized. A
-        // failure during retry has no handler, so no new prompt appears.
+        // failure during retry shows the prompt again.
         NativeDialogs.Instance.ShowMessageBox(string.Empty, "Возникли проблемы при обращении к серверу", new string[] { "Повторить" }, false, buttonText => 
             {
                 ServerHelper.GetUserData(
@@ -592,7 +592,8 @@ public class GameHallController : BaseController
                                 SetBonusesItems();
                             }
                         });
-                    },null
+                    },
+                    (exception) => ShowReconnectPopup()
                 );
             });
     }

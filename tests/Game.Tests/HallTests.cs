@@ -123,6 +123,9 @@ namespace Game.Tests
                 EnterHall(game);
                 Assert.Equal("Возникли проблемы при обращении к серверу", NativeDialogs.Current.Message);
                 Assert.Null(SessionData.Instance.CashboxItemsList);
+                game.Server.InjectFault("/mobile/users/info", 500, "INTERNAL_ERROR", "down");
+                Assert.True(NativeDialogs.Answer("Повторить"));
+                Assert.True(game.RunUntil(() => NativeDialogs.Current != null));
                 Assert.True(NativeDialogs.Answer("Повторить"));
                 Assert.True(game.RunUntil(() => SessionData.Instance.CashboxItemsList != null));
                 Assert.Null(NativeDialogs.Current);
