@@ -146,6 +146,10 @@ public class SlotsList : MonoBehaviour
 
         var currentSlotId = GamePrefs.GetString("selectedSlotId", string.Empty);
         var slotItemIndex = GamePrefs.GetInt("selectedSlotIndex", 0);
+        if (slotItemIndex >= slots.Count)
+        {
+            slotItemIndex = 0;
+        }
         // A saved id takes priority over the saved index and is matched case-insensitively; on a
         // match the index comes from that item's ItemIndex.
         if (!string.IsNullOrEmpty(currentSlotId))
@@ -247,7 +251,7 @@ public class SlotsList : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        if (_rootScrollView != null && _rootScrollView.centerOnChild != null)
+        if (_rootScrollView != null && _rootScrollView.centerOnChild != null && _rootScrollView.centerOnChild.centeredObject != null)
         {
             int centernedIndex =
                 _rootScrollView.centerOnChild.centeredObject.GetComponent<SlotItemCenterOnClick>().ItemIndex;

@@ -31,6 +31,8 @@ namespace Game.Tests
                 var user = game.Server.AddUser(Device.Phone.Login);
                 user.Balance = 1234567;
                 user.BonusDue = DateTime.UtcNow.AddMinutes(5);
+                // A slot index saved when the list was longer.
+                GamePrefs.Add("selectedSlotIndex", 30);
                 EnterHall(game);
                 Assert.Equal("1 234 567", Text("TopBar/CoinLabel"));
                 Assert.Equal("1 уровень", Text("TopBar/LevelLabel"));
@@ -41,6 +43,7 @@ namespace Game.Tests
                 Assert.Equal(GameServer.Server.Games.OrderBy(g => g.Id).Select(g => g.Id), tiles.Select(t => t.name).OrderBy(n => n));
                 Assert.Equal(GameServer.Server.Games.Select(g => g.MinLevel).OrderBy(l => l), tiles.Select(t => t.GetComponent<SlotItemActions>().SlotInfo.MinLevel));
                 Assert.Equal("1/25", Text("SlotPosition"));
+                lock (game.Log) Assert.DoesNotContain(game.Log, line => line.StartsWith("[Exception]"));
             }
         }
 
