@@ -267,11 +267,14 @@ public class SlotItemActions : MonoBehaviour
         SessionData.Instance.DownloadSlots(
         SlotInfo, delegate(WebException e)
         {
+            Loom.DispatchToMainThread(() =>
+            {
             PhoneUtils.ShowToast("Произошла ошибка во время загрузки. Попробуйте позже.", true);
             // A failed download removes the slot's data, so it has to be downloaded again.
             User.DeleteSlot(SlotInfo.Id);
             LogUtil.E(this, string.Format("Download slot error: {0}", e.StackTrace));
 
+            this.ProgressBar.SetActive(false);
             if (IsUpdateSlot)
             {
                 UpdateButton.SetActive(true);
@@ -282,6 +285,7 @@ public class SlotItemActions : MonoBehaviour
             }
 
             isDownloading = false;
+            });
         },
         delegate
         {
@@ -387,9 +391,10 @@ public class SlotItemActions : MonoBehaviour
                     exception =>
                     {
                         LogUtil.D(this, "Failed user data = " + exception.Message);
+                        Loom.DispatchToMainThread(() => PopupManager.CloseSystemPopup());
                     });
                 obtainBetsHandler.DoRequest();
-                // The slot loads only after bets arrive; on error it is only logged.
+                // The slot loads only after bets arrive; on error the preloader is closed.
                 return;
             }
         }

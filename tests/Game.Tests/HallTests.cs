@@ -136,6 +136,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFailedGameStateOnPlayClosesThePreloader()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game, closePopups: true);
+                Engine.Run(10);
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(AsyncHttpClient.GetSlotPath("gnome")));
+                System.IO.File.WriteAllBytes(AsyncHttpClient.GetSlotPath("gnome"), new byte[4096]);
+                game.Server.InjectFault("/mobile/game/state", 500, "INTERNAL_ERROR", "down");
+                Engine.Run(1);
+                Click("Grid/gnome");
+                Assert.True(game.RunUntil(() => game.Server.RequestLog.Any(c => c.StartsWith("GET /mobile/game/state/gnome")), 5));
+                Assert.True(game.RunUntil(() => !PopupManager.IsPopupOpened("SystemPreloader"), 5));
+                Assert.Equal("Gamehall", Engine.ActiveScene);
+            }
+        }
+
+        [Fact]
         public void TheCarouselMovesAndItsTilesShowTheirState()
         {
             using (var game = new TestGame())

@@ -205,6 +205,7 @@ namespace Game.Tests
                 Click("DownloadSlot(Clone)/DownloadButton");
                 Assert.True(game.RunUntil(() => Device.Phone.Toasts.Contains("Произошла ошибка во время загрузки. Попробуйте позже.")));
                 Assert.True(Shown("gnome/DownloadButton"));
+                Assert.False(Shown("gnome/ProgressBar"));
                 Assert.False(User.IsSlotDownloaded("gnome"));
 
                 Click("gnome/DownloadButton");
