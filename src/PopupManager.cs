@@ -223,7 +223,7 @@ public class PopupManager : MonoBehaviour
 	{
 		if (startDepth > MAX_DEPTH_LEVEL)
 		{
-			for(; startDepth >= MAX_DEPTH_LEVEL; startDepth -= DEPTH_STEP)
+			for(; startDepth > MAX_DEPTH_LEVEL; startDepth -= DEPTH_STEP)
 				;
 		}
 

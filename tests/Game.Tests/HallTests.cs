@@ -201,8 +201,12 @@ namespace Game.Tests
                 Assert.Equal(new[] { "Logout", "RateUs" }, Popups());
                 var depths = PopupManager.Instance.transform.Cast<Transform>().Select(t => t.GetComponent<UIWidget>().depth).ToArray();
                 Assert.Equal(new[] { 0, 100 }, depths);
+                // A widget of RateUs drawn at 199 in its prefab, on its layer.
+                var top = Commands.Find("RateUs(Clone)").GetComponentsInChildren<UIWidget>().Last();
+                top.depth = 299;
                 PopupManager.OpenSystemPopup();
                 Assert.Equal(400, Commands.Find("SystemPreloader(Clone)").GetComponent<UIWidget>().depth);
+                Assert.Equal(299, top.depth);
                 PopupManager.CloseSystemPopup();
 
                 PopupManager.CloseAllPopups();
