@@ -7,9 +7,7 @@ public class BackButton : MonoBehaviour
 
 	void Update()
 	{
-		// GetKey stays true while Escape is held, so navigation may run on several frames in a
-		// row.
-		if (Input.GetKey (KeyCode.Escape)) 
+		if (Input.GetKeyDown (KeyCode.Escape)) 
 		{ 
 			GoToGamehall ();
 		} 

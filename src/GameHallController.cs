@@ -97,9 +97,7 @@ public class GameHallController : BaseController
             BonusCashboxSticker.SetActive(SessionData.Instance.IsBonusCashboxEnabled);
         }
 
-        // GetKey is true on every frame the key is held, so the logout popup is reopened each
-        // frame until the key is released.
-        if(Input.GetKey (KeyCode.Escape))
+        if(Input.GetKeyDown (KeyCode.Escape))
         {
             PopupManager.CloseAllPopups();
             PopupManager.Open(ClientPopup.Logout.ToString());

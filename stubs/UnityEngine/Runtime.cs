@@ -91,6 +91,9 @@ namespace UnityEngine
     {
         /// <summary>True during the frame after Engine.PressKey.</summary>
         public static bool GetKey(KeyCode key) { return Engine.KeysDown.Contains(key); }
+
+        /// <summary>True during that frame unless the key was also held the frame before.</summary>
+        public static bool GetKeyDown(KeyCode key) { return Engine.KeysDown.Contains(key) && !Engine.KeysBefore.Contains(key); }
     }
 
     public static class Application

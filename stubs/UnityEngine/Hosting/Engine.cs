@@ -36,6 +36,7 @@ namespace UnityEngine.Hosting
         internal const float FixedDeltaTime = 0.02f;
         private static double fixedAccumulator;
         internal static HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
+        internal static HashSet<KeyCode> KeysBefore = new HashSet<KeyCode>();
         private static HashSet<KeyCode> keysPending = new HashSet<KeyCode>();
 
         /// <summary>Folder for PlayerPrefs.json.</summary>
@@ -145,6 +146,7 @@ namespace UnityEngine.Hosting
             DeltaTime = FrameTime * TimeScale;
             Now += DeltaTime;
             RealNow += FrameTime;
+            KeysBefore = KeysDown;
             KeysDown = keysPending;
             keysPending = new HashSet<KeyCode>();
             Live.RemoveAll(b => b.destroyed);
@@ -204,6 +206,7 @@ namespace UnityEngine.Hosting
             TimeScale = 1f;
             DeltaTime = UnscaledDeltaTime = 0f;
             KeysDown = new HashSet<KeyCode>();
+            KeysBefore = new HashSet<KeyCode>();
             keysPending = new HashSet<KeyCode>();
             OpenedUrls.Clear();
             QuitRequested = false;
