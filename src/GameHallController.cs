@@ -97,9 +97,7 @@ public class GameHallController : BaseController
             BonusCashboxSticker.SetActive(SessionData.Instance.IsBonusCashboxEnabled);
         }
 
-        // GetKey is true on every frame the key is held, so the logout popup is reopened each
-        // frame until the key is released.
-        if(Input.GetKey (KeyCode.Escape))
+        if(Input.GetKeyDown (KeyCode.Escape))
         {
             PopupManager.CloseAllPopups();
             PopupManager.Open(ClientPopup.Logout.ToString());
@@ -578,7 +576,7 @@ public class GameHallController : BaseController
     private void ShowReconnectPopup()
     {
         // Retry reloads user data and restarts the chain only while IAP is not initialized. A
-        // failure during retry has no handler, so no new prompt appears.
+        // failure during retry shows the prompt again.
         NativeDialogs.Instance.ShowMessageBox(string.Empty, "Возникли проблемы при обращении к серверу", new string[] { "Повторить" }, false, buttonText => 
             {
                 ServerHelper.GetUserData(
@@ -592,7 +590,8 @@ public class GameHallController : BaseController
                                 SetBonusesItems();
                             }
                         });
-                    },null
+                    },
+                    (exception) => ShowReconnectPopup()
                 );
             });
     }

@@ -31,6 +31,8 @@ namespace Game.Tests
                 var user = game.Server.AddUser(Device.Phone.Login);
                 user.Balance = 1234567;
                 user.BonusDue = DateTime.UtcNow.AddMinutes(5);
+                // A slot index saved when the list was longer.
+                GamePrefs.Add("selectedSlotIndex", 30);
                 EnterHall(game);
                 Assert.Equal("1 234 567", Text("TopBar/CoinLabel"));
                 Assert.Equal("1 уровень", Text("TopBar/LevelLabel"));
@@ -41,6 +43,7 @@ namespace Game.Tests
                 Assert.Equal(GameServer.Server.Games.OrderBy(g => g.Id).Select(g => g.Id), tiles.Select(t => t.name).OrderBy(n => n));
                 Assert.Equal(GameServer.Server.Games.Select(g => g.MinLevel).OrderBy(l => l), tiles.Select(t => t.GetComponent<SlotItemActions>().SlotInfo.MinLevel));
                 Assert.Equal("1/25", Text("SlotPosition"));
+                lock (game.Log) Assert.DoesNotContain(game.Log, line => line.StartsWith("[Exception]"));
             }
         }
 
@@ -123,9 +126,30 @@ namespace Game.Tests
                 EnterHall(game);
                 Assert.Equal("Возникли проблемы при обращении к серверу", NativeDialogs.Current.Message);
                 Assert.Null(SessionData.Instance.CashboxItemsList);
+                game.Server.InjectFault("/mobile/users/info", 500, "INTERNAL_ERROR", "down");
+                Assert.True(NativeDialogs.Answer("Повторить"));
+                Assert.True(game.RunUntil(() => NativeDialogs.Current != null));
                 Assert.True(NativeDialogs.Answer("Повторить"));
                 Assert.True(game.RunUntil(() => SessionData.Instance.CashboxItemsList != null));
                 Assert.Null(NativeDialogs.Current);
+            }
+        }
+
+        [Fact]
+        public void AFailedGameStateOnPlayClosesThePreloader()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game, closePopups: true);
+                Engine.Run(10);
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(AsyncHttpClient.GetSlotPath("gnome")));
+                System.IO.File.WriteAllBytes(AsyncHttpClient.GetSlotPath("gnome"), new byte[4096]);
+                game.Server.InjectFault("/mobile/game/state", 500, "INTERNAL_ERROR", "down");
+                Engine.Run(1);
+                Click("Grid/gnome");
+                Assert.True(game.RunUntil(() => game.Server.RequestLog.Any(c => c.StartsWith("GET /mobile/game/state/gnome")), 5));
+                Assert.True(game.RunUntil(() => !PopupManager.IsPopupOpened("SystemPreloader"), 5));
+                Assert.Equal("Gamehall", Engine.ActiveScene);
             }
         }
 
@@ -177,8 +201,12 @@ namespace Game.Tests
                 Assert.Equal(new[] { "Logout", "RateUs" }, Popups());
                 var depths = PopupManager.Instance.transform.Cast<Transform>().Select(t => t.GetComponent<UIWidget>().depth).ToArray();
                 Assert.Equal(new[] { 0, 100 }, depths);
+                // A widget of RateUs drawn at 199 in its prefab, on its layer.
+                var top = Commands.Find("RateUs(Clone)").GetComponentsInChildren<UIWidget>().Last();
+                top.depth = 299;
                 PopupManager.OpenSystemPopup();
                 Assert.Equal(400, Commands.Find("SystemPreloader(Clone)").GetComponent<UIWidget>().depth);
+                Assert.Equal(299, top.depth);
                 PopupManager.CloseSystemPopup();
 
                 PopupManager.CloseAllPopups();
