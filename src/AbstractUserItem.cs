@@ -48,8 +48,8 @@ public abstract class AbstractUserItem : MonoBehaviour
         {
             LogUtil.D(string.Format("Trying load avatar for [{0}] url [{1}]", Name, AvatarLink));
 
-            // Stub or "system" links, an enabled avatar, or an existing texture all skip loading
-            // and only show the placeholder sprite.
+            // Stub or "system" links, an enabled avatar, or an existing texture all skip loading;
+            // the placeholder sprite is shown only while no texture is loaded.
             if (AvatarLink != null && 
                 !AvatarLink.Contains("stub_50x50.gif") && 
                 !AvatarLink.Contains("system") && 
@@ -72,13 +72,20 @@ public abstract class AbstractUserItem : MonoBehaviour
                     SetAvatarsState();
 
                     // A placeholder sprite is shown while LoadImage fills the Avatar texture. The
-                    // next pass picks up the image from the cache.
+                    // next pass finds the texture and hides the placeholders.
                     StartCoroutine(ImageDownloader.Instance.LoadImage(Avatar, GetTempDefaultAvatar(), AvatarLink));
                 }
             }
             else
             {
-                SetAvatarsState();
+                if (Avatar.mainTexture == null)
+                {
+                    SetAvatarsState();
+                }
+                else
+                {
+                    HideDefaultAvatars();
+                }
                 yield break;
             }
 

@@ -61,6 +61,10 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Rows("GetGiftsContainer/Scroll/Table").Length == 2));
                 Assert.Equal(new[] { "Фортуна", "Мария" }, Names("GetGiftsContainer/Scroll/Table"));
                 Assert.True(Shown(Rows("GetGiftsContainer/Scroll/Table")[0], "SystemAvatar"));
+                var maria = Rows("GetGiftsContainer/Scroll/Table")[1];
+                Assert.True(game.RunUntil(() => maria.Find("Avatar").GetComponent<UITexture>().enabled));
+                Engine.Run(1);
+                Assert.False(maria.Find("DefaultAvatar").GetComponent<UISprite>().enabled);
                 var coins = User.Coins;
                 Click("CollectButton");
                 Assert.True(game.RunUntil(() => Rows("GetGiftsContainer/Scroll/Table").Length == 1));
