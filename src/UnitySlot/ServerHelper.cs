@@ -746,7 +746,7 @@ Loom.DispatchToMainThread(() =>
                                 {
                                     // After the merge the profile is reloaded, so MergedReferences
                                     // and the gift count reflect the merged account. A failed
-                                    // reload never closes the system popup here.
+                                    // reload closes the system popup and completes all the same.
                                     GetUserData(resp =>
                                         Loom.DispatchToMainThread(() =>
                                         {
@@ -757,7 +757,14 @@ Loom.DispatchToMainThread(() =>
                                                mergeCompleteAction();
                                             }
                                         }, false, true),
-                                    null);
+                                    error =>
+                                        {
+                                            PopupManager.CloseSystemPopup();
+                                            if (mergeCompleteAction != null)
+                                            {
+                                               mergeCompleteAction();
+                                            }
+                                        });
                                 }, false, true));
                         mergeHandler.AddErrorListener(exception =>
                                 Loom.DispatchToMainThread(() =>

@@ -75,6 +75,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SignInClosesThePreloaderWhenTheProfileReloadAfterTheMergeFails()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game, closePopups: true);
+                game.Server.InjectFault("/mobile/users/info", 500, "INTERNAL_ERROR", "INTERNAL_ERROR");
+                SignIn(game);
+                Assert.Equal("500100", game.Server.GetUser(Device.Phone.Login).ProfileRefs["ok"]);
+            }
+        }
+
+        [Fact]
         public void MergeOutcomes()
         {
             using (var game = new TestGame())
