@@ -87,6 +87,7 @@ public class GiftsCommunity : UnityEngine.MonoBehaviour {
 	// Показ приглашения "КЛАССМЕЙТЫ(прежнее название Одноклассники)"
 	public void AddOKFollowInvite() {
 		PopupManager.OpenSystemPopup();
+		IsSystemPopupShowed = true;
 		StartCoroutine(WaitAndInvokeAction.Instance.WaitAndInvoke(() =>
 		{
 			if (joinGroup != null) {

@@ -204,6 +204,7 @@ public class InviteSocialFriendsController: MonoBehaviour
             SocialProfile.Invite(provider, userList.ToArray(), inviteMessage, () => {
                 SendResultToServer(userList, provider);
             }, (String error) => {
+                PopupManager.CloseSystemPopup();
                 PhoneUtils.ShowToast("Произошла ошибка, попробуйте позже.");
             });
         }

@@ -133,6 +133,10 @@ public class MergeAccountController : BaseController
 
             handler.DoRequest();
         }
+        else
+        {
+            PopupManager.CloseSystemPopup();
+        }
     }
 
     private void SetUserNameLabel()

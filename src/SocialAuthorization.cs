@@ -93,6 +93,7 @@ public class SocialAuthorization : MonoBehaviour
         // With a valid VK session the logout popup opens instead of a login.
         if (SocialProfile.IsSessionValid(Provider.VKONTAKTE))
         {
+            SessionData.Instance.LogoutSocialType = Core.Server.SocialType.Vk;
             PopupManager.Open("SocialLogout");
         }
         else

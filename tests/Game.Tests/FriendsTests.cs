@@ -80,6 +80,11 @@ namespace Game.Tests
 
                 Click("CommunityTab");
                 Assert.NotNull(Commands.Find("GiftsCommunity/OkFollowButton"));
+                Object.Destroy(Commands.Find("GiftsCommunity").GetComponent<JoinToSocialNetworkGroup>());
+                Engine.Step();
+                Click("OkFollowButton");
+                Assert.True(PopupManager.IsPopupOpened("SystemPreloader"));
+                Assert.True(game.RunUntil(() => !PopupManager.IsPopupOpened("SystemPreloader"), 4));
             }
         }
 

@@ -50,6 +50,11 @@ namespace Game.Tests
                 Assert.Equal("Setting", PopupManager.GetOpenedPopupName());
                 Engine.Step();
                 Assert.NotNull(Commands.Find("OkAuth/OkAuthButton"));
+
+                SocialProfile.Login(Provider.VKONTAKTE, null, null);
+                Click("VkAuthButton");
+                Click("LogoutButton");
+                Assert.False(SocialProfile.IsSessionValid(Provider.VKONTAKTE));
             }
         }
 
@@ -121,7 +126,11 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Toasted("Данная учетная запись ранее была объединена.")));
                 Assert.False(PopupManager.IsPopupOpened("MergeAccounts"));
 
+                PopupManager.Open("MergeAccounts");
                 SocialProfile.Logout(Provider.ODNOKLASSNIKI);
+                Click("MergeButton");
+                Assert.False(PopupManager.IsPopupOpened("SystemPreloader"));
+                PopupManager.CloseAllPopups();
                 PopupManager.Open("Authorization");
                 Click("OkAuthButton");
                 Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("MergedAlready")));
