@@ -22,6 +22,7 @@ public class AddGplusOne : MonoBehaviour {
 		LogUtil.D (this,"AddGplus | source: " + source);
 		switch (this.source) {
 		case "Gifts":
+		case "InviteFriends":
 			EventTracker.SimpleAction ("GPLUS_INVITE_CONFIRM");
 			break;
 		case "GooglePlusRate":
@@ -43,6 +44,7 @@ public class AddGplusOne : MonoBehaviour {
 		if (result.Equals("success")) {
 
 			switch (source) {
+			case "Gifts":
 			case "InviteFriends":
 				EventTracker.SimpleAction ("GPLUS_INVITE_PLUS1");
 				break;

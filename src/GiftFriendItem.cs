@@ -163,7 +163,7 @@ public class GiftFriendItem : AbstractUserItem
     }
 
     /// <summary>
-    /// If BonusLabelAnimation is null the action never runs, so the row stays in place.
+    /// Without BonusLabelAnimation the action runs at once.
     /// </summary>
     private void StartLabelAnimation(System.Action action)
     {
@@ -196,6 +196,10 @@ public class GiftFriendItem : AbstractUserItem
             {
                 action();
             }
+        }
+        else if(action != null)
+        {
+            action();
         }
     }
 

@@ -97,9 +97,10 @@ public class GiftsController : UnityEngine.MonoBehaviour {
 		CloseAllTabs();
 		CommunityTab.SetActive(false);
 		CommunityActiveTab.SetActive(true);
-		// Only the Android community container is shown; CloseAllTabs has already hidden the iOS
-		// one.
-		CommunityAndroidContainer.SetActive(true);
+		// The iOS user agent shows the iOS community container, any other the Android one.
+		bool isIos = Core.Server.SessionData.Instance.UserAgentHeaderVal.Equals("ios");
+		CommunityAndroidContainer.SetActive(!isIos);
+		CommunityIOSContainer.SetActive(isIos);
 		Core.Server.SessionData.Instance.InviteFriendsPopupActiveTab = "Community";
 	}
 

@@ -172,7 +172,7 @@ public class JoinToSocialNetworkGroup : MonoBehaviour
 
                     if (response.Reward > 0)
                     {
-                        EventTracker.ResourceFlowEvent(ResourceFlowType.Source, response.Reward, "group", "ok");
+                        EventTracker.ResourceFlowEvent(ResourceFlowType.Source, response.Reward, "group", socialType == Core.Server.SocialType.Vk ? "vk" : "ok");
                     }
 
                     PopupManager.CloseSystemPopup();

@@ -33,7 +33,7 @@ public class SettingsController : MonoBehaviour
     {
         // The notification toggle is kept in sync with the session every frame, because it can
         // change outside this screen.
-        if (notificationCheckbox.GetComponent<UIToggle>() != null && notificationCheckbox.GetComponent<UIToggle>().value != SessionData.Instance.IsShowNotification)
+        if (notificationCheckbox != null && notificationCheckbox.GetComponent<UIToggle>() != null && notificationCheckbox.GetComponent<UIToggle>().value != SessionData.Instance.IsShowNotification)
         {
             notificationCheckbox.GetComponent<UIToggle>().value = SessionData.Instance.IsShowNotification;
         }
@@ -54,7 +54,7 @@ public class SettingsController : MonoBehaviour
 
         //sound
         if (soundCheckbox != null)
-            soundCheckbox.GetComponent<UIToggle>().startsActive = sessionData.IsPlaySound;
+            soundCheckbox.GetComponent<UIToggle>().value = sessionData.IsPlaySound;
 
         // notification
         if (notificationCheckbox != null)

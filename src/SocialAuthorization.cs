@@ -107,6 +107,10 @@ public class SocialAuthorization : MonoBehaviour
             },
             (string Error) =>
             {
+                if (!Error.ToLower().Contains("close"))
+                {
+                    PhoneUtils.ShowToast("Ошибка авторизации, попробуйте позже.", false);
+                }
             });
         }
     }

@@ -107,8 +107,9 @@ public class InviteController : UnityEngine.MonoBehaviour {
 	public void ShowCommunityContainer() {
 		HideAllContainers();
 		Core.Server.SessionData.Instance.InviteFriendsPopupActiveTab = "Community";
-		CommunityAndroidContainer.SetActive(true);
-		CommunityIOSContainer.SetActive(false);
+		bool isIos = Core.Server.SessionData.Instance.UserAgentHeaderVal.Equals("ios");
+		CommunityAndroidContainer.SetActive(!isIos);
+		CommunityIOSContainer.SetActive(isIos);
 	}
 
 	public void ShowMaillingContainer() {
