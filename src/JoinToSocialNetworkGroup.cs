@@ -44,6 +44,7 @@ public class JoinToSocialNetworkGroup : MonoBehaviour
             }
             else
             {
+                PopupManager.CloseSystemPopup();
                 PhoneUtils.ShowToast("Произошла ошибка, попробуйте позже.", false);
             }
         }
@@ -60,6 +61,7 @@ public class JoinToSocialNetworkGroup : MonoBehaviour
                     }
                     else
                     {
+                        PopupManager.CloseSystemPopup();
                         PhoneUtils.ShowToast("Произошла ошибка, попробуйте позже.", false);
                     }
                 },
@@ -74,6 +76,7 @@ public class JoinToSocialNetworkGroup : MonoBehaviour
                     }
                     else
                     {
+                        PopupManager.CloseSystemPopup();
                         PhoneUtils.ShowToast("Ошибка авторизации, попробуйте позже.", false);
                     }
                 });

@@ -188,6 +188,10 @@ namespace Game.Tests
                 Click("InviteFriendsButton");
                 Click("CommunityTab");
                 Assert.Equal("OkFollowButton is disabled", Commands.Click("OkFollowButton"));
+                SocialSettings.LoginSucceeds = false;
+                Click("VkFollowButton");
+                Assert.True(game.RunUntil(() => Toasted("Ошибка авторизации, попробуйте позже.") && !PopupManager.IsPopupOpened("SystemPreloader"), 2));
+                SocialSettings.LoginSucceeds = true;
                 Click("VkFollowButton");
                 Assert.True(game.RunUntil(() => User.Coins == coins + bonus["like_ok"] + bonus["like_vk"]));
                 Device.Phone.Toasts.Clear();
