@@ -44,6 +44,7 @@ public class JoinToSocialNetworkGroup : MonoBehaviour
             }
             else
             {
+                PopupManager.CloseSystemPopup();
                 PhoneUtils.ShowToast("Произошла ошибка, попробуйте позже.", false);
             }
         }
@@ -60,6 +61,7 @@ public class JoinToSocialNetworkGroup : MonoBehaviour
                     }
                     else
                     {
+                        PopupManager.CloseSystemPopup();
                         PhoneUtils.ShowToast("Произошла ошибка, попробуйте позже.", false);
                     }
                 },
@@ -74,6 +76,7 @@ public class JoinToSocialNetworkGroup : MonoBehaviour
                     }
                     else
                     {
+                        PopupManager.CloseSystemPopup();
                         PhoneUtils.ShowToast("Ошибка авторизации, попробуйте позже.", false);
                     }
                 });
@@ -172,7 +175,7 @@ public class JoinToSocialNetworkGroup : MonoBehaviour
 
                     if (response.Reward > 0)
                     {
-                        EventTracker.ResourceFlowEvent(ResourceFlowType.Source, response.Reward, "group", "ok");
+                        EventTracker.ResourceFlowEvent(ResourceFlowType.Source, response.Reward, "group", socialType == Core.Server.SocialType.Vk ? "vk" : "ok");
                     }
 
                     PopupManager.CloseSystemPopup();

@@ -93,6 +93,7 @@ public class SocialAuthorization : MonoBehaviour
         // With a valid VK session the logout popup opens instead of a login.
         if (SocialProfile.IsSessionValid(Provider.VKONTAKTE))
         {
+            SessionData.Instance.LogoutSocialType = Core.Server.SocialType.Vk;
             PopupManager.Open("SocialLogout");
         }
         else
@@ -106,6 +107,10 @@ public class SocialAuthorization : MonoBehaviour
             },
             (string Error) =>
             {
+                if (!Error.ToLower().Contains("close"))
+                {
+                    PhoneUtils.ShowToast("Ошибка авторизации, попробуйте позже.", false);
+                }
             });
         }
     }

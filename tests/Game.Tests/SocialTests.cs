@@ -50,6 +50,11 @@ namespace Game.Tests
                 Assert.Equal("Setting", PopupManager.GetOpenedPopupName());
                 Engine.Step();
                 Assert.NotNull(Commands.Find("OkAuth/OkAuthButton"));
+
+                SocialProfile.Login(Provider.VKONTAKTE, null, null);
+                Click("VkAuthButton");
+                Click("LogoutButton");
+                Assert.False(SocialProfile.IsSessionValid(Provider.VKONTAKTE));
             }
         }
 
@@ -71,6 +76,18 @@ namespace Game.Tests
                 Assert.Contains(game.Server.RequestLog, c => c.StartsWith("POST /mobile/users/merge-profile"));
                 Assert.Equal("500100", User.ProfileReferences["ok"]);
                 Assert.False(PopupManager.IsOpenedPopupExist());
+            }
+        }
+
+        [Fact]
+        public void SignInClosesThePreloaderWhenTheProfileReloadAfterTheMergeFails()
+        {
+            using (var game = new TestGame())
+            {
+                EnterHall(game, closePopups: true);
+                game.Server.InjectFault("/mobile/users/info", 500, "INTERNAL_ERROR", "INTERNAL_ERROR");
+                SignIn(game);
+                Assert.Equal("500100", game.Server.GetUser(Device.Phone.Login).ProfileRefs["ok"]);
             }
         }
 
@@ -109,7 +126,11 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Toasted("Данная учетная запись ранее была объединена.")));
                 Assert.False(PopupManager.IsPopupOpened("MergeAccounts"));
 
+                PopupManager.Open("MergeAccounts");
                 SocialProfile.Logout(Provider.ODNOKLASSNIKI);
+                Click("MergeButton");
+                Assert.False(PopupManager.IsPopupOpened("SystemPreloader"));
+                PopupManager.CloseAllPopups();
                 PopupManager.Open("Authorization");
                 Click("OkAuthButton");
                 Assert.True(game.RunUntil(() => PopupManager.IsPopupOpened("MergedAlready")));
@@ -167,6 +188,10 @@ namespace Game.Tests
                 Click("InviteFriendsButton");
                 Click("CommunityTab");
                 Assert.Equal("OkFollowButton is disabled", Commands.Click("OkFollowButton"));
+                SocialSettings.LoginSucceeds = false;
+                Click("VkFollowButton");
+                Assert.True(game.RunUntil(() => Toasted("Ошибка авторизации, попробуйте позже.") && !PopupManager.IsPopupOpened("SystemPreloader"), 2));
+                SocialSettings.LoginSucceeds = true;
                 Click("VkFollowButton");
                 Assert.True(game.RunUntil(() => User.Coins == coins + bonus["like_ok"] + bonus["like_vk"]));
                 Device.Phone.Toasts.Clear();
