@@ -186,9 +186,9 @@ public class MultiplierReel : MonoBehaviour
         float max = Mathf.NegativeInfinity;
         float prev = float.NaN;
 
-        // Finds the smallest gap between neighbouring icons and the lowest and highest positions,
-        // skipping the first icon. Then it widens the range by half a gap on each side so an icon
-        // wraps once it is fully out of view.
+        // Finds the smallest gap between neighbouring icons and the lowest and highest positions.
+        // Then it widens the range by half a gap on each side so an icon wraps once it is fully
+        // out of view.
         for (int i = 0; i < reel4Icons.Count; i++)
         {
             float pos = reel4Icons[i].localPosition.y;
@@ -201,17 +201,18 @@ public class MultiplierReel : MonoBehaviour
             {
                 if (float.IsNaN(delta))
                 {
-                    delta = pos - prev;
+                    delta = Mathf.Abs(pos - prev);
                 }
                 else
                 {
-                    delta = Mathf.Min(delta, pos - prev);
+                    delta = Mathf.Min(delta, Mathf.Abs(pos - prev));
                 }
-           
-                min = Mathf.Min(min, pos);
-                max = Mathf.Max(max, pos);
+
+                prev = pos;
             }
 
+            min = Mathf.Min(min, pos);
+            max = Mathf.Max(max, pos);
         }
 
         min = min - delta / 2f;

@@ -142,7 +142,13 @@ namespace Game.Tests
             using (var game = new TestGame())
             {
                 EnterAtItsLevel(game, "secretelixir");
-                Spin(game, Scatters(12, 3));
+                var gap = float.MaxValue;
+                Spin(game, Scatters(12, 3), () =>
+                {
+                    var ys = GameObject.Find("Reels/Reel4").transform.Cast<Transform>().Select(icon => icon.localPosition.y).OrderBy(y => y).ToList();
+                    gap = Mathf.Min(gap, ys.Zip(ys.Skip(1), (a, b) => b - a).Min());
+                });
+                Assert.True(gap > 0.5f, "the bottles of the fifth reel overlap while it scrolls for the free games");
                 Spin(game, Grid("5,1,3,5,2,4,5,3,1,1,4,2,5,1,3"));
                 Assert.Equal(Def("secretelixir").Pays[5][3] * 5, Round.LinesScore[2]);
                 Assert.Equal(new[] { "x5", "x5", "x5", "5:multiplier" }, new[] { 0, 3, 6 }.Select(cell => Sprite("Cell" + cell + "/multiplierRenderer")).Append(Sprite("Cell12/Animation")));
