@@ -62,8 +62,7 @@ namespace Pirate
 
         private void ResetState()
         {
-            // Despite its name this shows the box; ChoiceIsMade hides it.
-            this.infoBox.SetActive(true);
+            this.infoBox.SetActive(false);
         }
     }
 }

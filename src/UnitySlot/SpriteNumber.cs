@@ -183,7 +183,7 @@ namespace UnitySlot
         void RenameAndRepos(int incCount, bool scaling = true)
         {
             float scale = 1;
-            int newCountChars = incCount + numbers.Length - firstCountNumbers;
+            int newCountChars = numbers.Length - firstCountNumbers;
             int countChars =  firstCountNumbers + newCountChars;
 
             int indexLastNumber = numbers.Length - 1;
@@ -223,9 +223,9 @@ namespace UnitySlot
                 {
                     // Each slot shifts right by one spacing per group gap before it, with groups
                     // counted from the right. For example, 5 slots give 5 % 3 = 2, so slots 0 and
-                    // 1 shift by 0 and slots 2 to 4 by 1.
+                    // 1 shift by 0 and slots 2 to 4 by 1; 6 slots shift slots 0 to 2 by 0.
                     int moduleCountChars = numbers.Length % 3;
-                    pos.x += ((i + 3 - moduleCountChars) / 3) * deltaX;
+                    pos.x += ((i + (3 - moduleCountChars) % 3) / 3) * deltaX;
                 }
 
                 numbers[i].transform.localPosition = pos;

@@ -155,9 +155,18 @@ namespace Game.Tests
                 Assert.InRange(Requests(game, "/mobile/game/superChests/pirate"), 1, 5);
                 AssertWinTaken(game, "pirate");
 
+                Click("BetButton");
+                Click("BetButton");
                 Spin(game, LineTwoWin);
-                Risk(game, "DoubleGame/RedButton", () => Assert.Equal((ulong)Round.TotalWinScore * 2,
-                    Commands.Find("DoubleGame/InfoBox/Value").GetComponent<SpriteNumber>().Value));
+                Risk(game, "DoubleGame/RedButton", () =>
+                {
+                    var value = Commands.Find("DoubleGame/InfoBox/Value");
+                    Assert.Equal((ulong)Round.TotalWinScore * 2, value.GetComponent<SpriteNumber>().Value);
+                    var digits = value.transform.Cast<Transform>().ToList();
+                    Assert.Equal(3, digits.Count);
+                    Assert.All(digits, digit => Assert.Equal(0.25f, digit.localScale.x));
+                    Assert.Equal(0f, digits.Sum(digit => digit.localPosition.x), 3);
+                });
                 Assert.True(game.RunUntil(() => Played(game, "risk:win") || Played(game, "risk:lose"), 3));
             }
         }
