@@ -88,6 +88,7 @@ public class FullSpriteCardController : AbstractCardController
 
 	public override void ResetState()
 	{
+		openCard = false;
 		CardRenderer.sprite = Back;
 	}
 

@@ -137,6 +137,9 @@ namespace BigRobbery
                     winningOverlay[neededDir].PlayWinClip(symbol);
                     winningOverlay[neededDir].Show();
                 }
+            }
+            for (int i = 0; i < symbols.Count; i++)
+            {
                 if (symbols[i] == Key)
                 {
                     if (symbols.Count(x => x == Key) > 1)

@@ -55,7 +55,7 @@ namespace BookOfRa {
             oneTwoThree.text = rewardInfo.GetInfoLabel(1, bet, lines);
             fourFive.text = rewardInfo.GetInfoLabel(4, bet, lines);
             six.text = rewardInfo.GetInfoLabel(6, bet, lines);
-            seven.text = rewardInfo.GetInfoLabel(6, bet, lines);
+            seven.text = rewardInfo.GetInfoLabel(7, bet, lines);
             eight.text = rewardInfo.GetInfoLabel(8, bet, lines);
             nine.text = rewardInfo.GetInfoLabel(9, bet, lines);
             scatter.text = rewardInfo.GetInfoLabel(10, bet, lines);

@@ -273,7 +273,7 @@ namespace BookOfRa {
                     }
                 }
 
-                LinePlay(info.winLinesCount, symbol - 1);
+                LinePlay(Mathf.Abs(info.winLinesCount), symbol - 1);
             }
         }
 
@@ -373,17 +373,18 @@ namespace BookOfRa {
 
             List<Sprite> icons = new List<Sprite>(bookIcons);
 
-            // The shown sprite is removed from the pool and the previous one is put back, so the
-            // same icon never shows twice in a row. The pool holds bookIcons.Count entries at each
-            // pick.
+            // The shown sprite is left out of the pool for the pick and put back after it, so the
+            // same icon never shows twice in a row.
             for(int i=0; i < 10; i++) {
 
-                if(bookIco.sprite != null) {
-                    icons.Add(bookIco.sprite);
-                }
+                Sprite shown = bookIco.sprite;
+                icons.Remove(shown);
 
-                bookIco.sprite = icons[UnityEngine.Random.Range(0, bookIcons.Count)];
-                icons.Remove(bookIco.sprite);
+                bookIco.sprite = icons[UnityEngine.Random.Range(0, icons.Count)];
+
+                if(shown != null) {
+                    icons.Add(shown);
+                }
 
                 SoundManager.Instance.Play("bonus:book:choicesym");
 

@@ -111,10 +111,11 @@ namespace UnitySlot
                     CurrentSpriteNumber = SpritesData.Count - 1;
                     return;
                 }
+                // Turns round at the second frame so the first frame is not shown twice.
                 if (Loop && PingPong)
                 {
                     Revert = false;
-                    CurrentSpriteNumber = 0;
+                    CurrentSpriteNumber = 1;
                     return;
                 }
                 IsPlaying = false;
@@ -157,6 +158,7 @@ namespace UnitySlot
                 (Sprite x, Sprite y) => (string.Compare(x.name, y.name))
             );
             IsPlaying = true;
+            Revert = false;
             CurrentSpriteNumber = 0;
             SpriteRenderer.sprite = SpritesData[CurrentSpriteNumber];
             NextFrameCountdown = 1.0f / FPS;
