@@ -25,13 +25,13 @@ public class BlinkAlpha : MonoBehaviour
 	void Show()
 	{
 		tweenObject = TweenAlpha.Begin(this.gameObject, BlinkSpeed, 1f);
-		tweenObject.AddOnFinished(Hide);
+		EventDelegate.Add(tweenObject.onFinished, Hide, true);
 	}
 	
 	void Hide()
 	{
 		tweenObject = TweenAlpha.Begin(this.gameObject, BlinkSpeed, 0f);
-		tweenObject.AddOnFinished(Show);
+		EventDelegate.Add(tweenObject.onFinished, Show, true);
 	}
 
 }

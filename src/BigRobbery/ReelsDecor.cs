@@ -127,7 +127,7 @@ namespace BigRobbery
 
         void PlayWinAnimation(WMWinInfo info)
         {
-            for (int i = 0; i < reelsNum; i++)
+            for (int i = 0; i < symbols.Count; i++)
             {
                 // A negative winLinesCount still covers its absolute number of reels.
                 if (i < Mathf.Abs(info.winLinesCount))
@@ -137,9 +137,6 @@ namespace BigRobbery
                     winningOverlay[neededDir].PlayWinClip(symbol);
                     winningOverlay[neededDir].Show();
                 }
-            }
-            for (int i = 0; i < symbols.Count; i++)
-            {
                 if (symbols[i] == Key)
                 {
                     if (symbols.Count(x => x == Key) > 1)

@@ -14,6 +14,9 @@ public class EventDelegate
     [NonSerialized] private Callback mCachedCallback;
     [NonSerialized] private bool mRawDelegate;
 
+    /// <summary>Removed from a tween's onFinished once it has run.</summary>
+    public bool oneShot;
+
     public EventDelegate(Callback call)
     {
         Set(call);
@@ -113,14 +116,14 @@ public class EventDelegate
     }
 
     /// <summary>Adds the callback unless the list already holds it.</summary>
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot = false)
     {
         if (list == null) return null;
         foreach (EventDelegate d in list)
         {
             if (d != null && d.Equals(callback)) return d;
         }
-        var del = new EventDelegate(callback);
+        var del = new EventDelegate(callback) { oneShot = oneShot };
         list.Add(del);
         return del;
     }

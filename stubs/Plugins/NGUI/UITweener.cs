@@ -24,7 +24,7 @@ public abstract class UITweener : MonoBehaviour
     private void Start() { Update(); }
 
     /// <summary>Advances on the unscaled frame clock; past its end the tween samples the end value,
-    /// disables itself and runs onFinished (the delegates stay).</summary>
+    /// disables itself and runs onFinished (the delegates stay, but the one-shot ones).</summary>
     protected virtual void Update()
     {
         mFactor += amountPerDelta * Time.unscaledDeltaTime;
@@ -42,7 +42,7 @@ public abstract class UITweener : MonoBehaviour
         List<EventDelegate> finished = onFinished;
         onFinished = new List<EventDelegate>();
         EventDelegate.Execute(finished);
-        foreach (EventDelegate ed in finished) EventDelegate.Add(onFinished, ed);
+        foreach (EventDelegate ed in finished) if (!ed.oneShot) EventDelegate.Add(onFinished, ed);
         current = before;
     }
 
