@@ -508,7 +508,7 @@ public class ReelsDecor : MonoBehaviour
         {
             transparentBack.SetActive(true);
         }
-        // The win sound number is the scatter count for scatter wins and the line's winLinesCount
+        // The win sound number is the scatter count for scatter wins and the line's length
         // otherwise.
         if (info.winLinesCount == 0)
         {
@@ -516,7 +516,7 @@ public class ReelsDecor : MonoBehaviour
         }
         else
         {
-            PlayWinSound(info.winLinesCount);
+            PlayWinSound(Mathf.Abs(info.winLinesCount));
         }
     }
 

@@ -226,7 +226,7 @@ namespace Bananas
 			}
 
 			ApplyWinInfo(info);
-			SoundManager.Instance.Play("win:" + info.winLinesCount.ToString());
+			SoundManager.Instance.Play("win:" + Mathf.Abs(info.winLinesCount).ToString());
 
 		}
 

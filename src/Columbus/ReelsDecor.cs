@@ -235,7 +235,7 @@ namespace Columbus
 				CommonHelper.SlotMenuInfoBar.Win = this.totalScore;
 			}
 			this.ApplyWinInfo(info);
-			SoundManager.Instance.Play("win:" + info.winLinesCount);
+			SoundManager.Instance.Play("win:" + Mathf.Abs(info.winLinesCount));
 		}
 
 		/// <summary>

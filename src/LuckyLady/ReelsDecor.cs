@@ -275,9 +275,9 @@ namespace LuckyLady {
 			totalScore += info.amount;
 			ShowScore(info.amount);
 			transparentBack.SetActive(true);
-			string soundName = info.winLinesCount.ToString();
+			string soundName = Mathf.Abs(info.winLinesCount).ToString();
 			// A 2-symbol win has no sound of its own and uses the 3-symbol sound.
-			if (info.winLinesCount == 2) {
+			if (Mathf.Abs(info.winLinesCount) == 2) {
 				soundName = "3";
 			}
 			soundName = "win" + soundName;

@@ -207,7 +207,7 @@ namespace OliversBar
 
             if (info.line != 0)
             {
-                string sound = info.winLinesCount.ToString();
+                string sound = Mathf.Abs(info.winLinesCount).ToString();
                 sound = "win:" + sound;
                 SoundManager.Instance.Play(sound);
             }

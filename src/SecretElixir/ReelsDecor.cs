@@ -234,7 +234,7 @@ namespace SecretElixir
             
             if (info.line != 0)
             {
-                string winSound = info.winLinesCount.ToString();
+                string winSound = Mathf.Abs(info.winLinesCount).ToString();
                 winSound = "win:" + winSound;
                 SoundManager.Instance.Play(winSound);
             }

@@ -89,8 +89,8 @@ namespace Slots.Scripts.UI.Slots.Dolphins.ReelsState {
 				currentShowWinLine = 0;
 			}
 
-			// The scatter win always plays win3; a line win plays the clip for its winLinesCount.
-			var winIndex = info.line == -1 ? 3 : info.winLinesCount;
+			// The scatter win always plays win3; a line win plays the clip for its length.
+			var winIndex = info.line == -1 ? 3 : Mathf.Abs(info.winLinesCount);
 			var clipName = "main:win" + winIndex;
 			UnitySlot.SoundManager.Instance.Play(clipName);
 		}
