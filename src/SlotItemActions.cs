@@ -269,22 +269,22 @@ public class SlotItemActions : MonoBehaviour
         {
             Loom.DispatchToMainThread(() =>
             {
-            PhoneUtils.ShowToast("Произошла ошибка во время загрузки. Попробуйте позже.", true);
-            // A failed download removes the slot's data, so it has to be downloaded again.
-            User.DeleteSlot(SlotInfo.Id);
-            LogUtil.E(this, string.Format("Download slot error: {0}", e.StackTrace));
+                PhoneUtils.ShowToast("Произошла ошибка во время загрузки. Попробуйте позже.", true);
+                // A failed download removes the slot's data, so it has to be downloaded again.
+                User.DeleteSlot(SlotInfo.Id);
+                LogUtil.E(this, string.Format("Download slot error: {0}", e.StackTrace));
 
-            this.ProgressBar.SetActive(false);
-            if (IsUpdateSlot)
-            {
-                UpdateButton.SetActive(true);
-            }
-            else
-            {
-                DownloadButton.SetActive(true);
-            }
+                this.ProgressBar.SetActive(false);
+                if (IsUpdateSlot)
+                {
+                    UpdateButton.SetActive(true);
+                }
+                else
+                {
+                    DownloadButton.SetActive(true);
+                }
 
-            isDownloading = false;
+                isDownloading = false;
             });
         },
         delegate
