@@ -22,16 +22,16 @@ namespace Slots.Scripts.UI.Slots.Dolphins {
             info.line = -1;
             info.Risk = false;
 
-            var list = new List<int>();
+            var scatters = new List<int>();
             // Scans only the first 15 cells; ReelSymbols must hold at least that many or the
             // indexer throws.
             for (int i = 0; i < SYMBOLS_COUNT; i++) {
                 if (UnitySlot.GameState.CurrentGame.ReelSymbols[i] == SCATTER_SYMBOL) {
-                    list.Add(i);
+                    scatters.Add(i);
                 }
             }
 
-            info.symbols = list.ToArray();
+            info.symbols = scatters.ToArray();
             info.winLinesCount = info.symbols.Length;
             return info;
         }

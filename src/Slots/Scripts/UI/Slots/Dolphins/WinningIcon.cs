@@ -31,12 +31,12 @@ namespace Slots.Scripts.UI.Slots.Dolphins
             this.back.gameObject.SetActive(true);
             // The name must end in "row:col" plus one more character, e.g. "...0:3)" gives "0:3".
             // Names shorter than 4 characters throw, and a part that fails to parse stays 0.
-            var sname = this.name.Substring(this.name.Length - 4, 3);
-            var arr = sname.Split(':');
+            var rowCol = this.name.Substring(this.name.Length - 4, 3);
+            var rowColParts = rowCol.Split(':');
             int row = 0;
-            int.TryParse(arr[0], out row);
+            int.TryParse(rowColParts[0], out row);
             int col = 0;
-            int.TryParse(arr[1], out col);
+            int.TryParse(rowColParts[1], out col);
             const float defaultWidth = 1F / 6.6F;
             const float defaultHeidth = 1F / 3.9F;
             Vector2 Offset = Vector2.one;

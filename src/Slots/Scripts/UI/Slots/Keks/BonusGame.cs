@@ -148,12 +148,12 @@ namespace Slots.Scripts.UI.Slots.Keks
                 ovenPrizes[selOven].Value = (ulong)GameState.BonusGame.Coef;
                 for (int i = 0; i < ovenPrizes.Length; ++i)
                 {
-                    ulong digit = ovenPrizes[i].Value;
-                    if (ovenPrizes[i].gameObject.activeSelf && digit > 0)
+                    ulong coef = ovenPrizes[i].Value;
+                    if (ovenPrizes[i].gameObject.activeSelf && coef > 0)
                     {
                         // Spreads the count-down over a fixed time: a prize of 5 ticks every 1.7/5
                         // = 0.34 s, a prize of 2 every 0.35 s.
-                        float time = (digit > 3 ? 1.7f : 0.7f) / digit;
+                        float time = (coef > 3 ? 1.7f : 0.7f) / coef;
                         while (ovenPrizes[i].Value > 0)
                         {
                             ovenPrizes[i].Value--;
@@ -192,10 +192,10 @@ namespace Slots.Scripts.UI.Slots.Keks
                 {
                     for (int i = 0; i < ovenPrizes.Length; ++i)
                     {
-                        ulong digit = ovenPrizes[i].Value;
-                        if (ovenPrizes[i].gameObject.activeSelf && digit > 0)
+                        ulong coef = ovenPrizes[i].Value;
+                        if (ovenPrizes[i].gameObject.activeSelf && coef > 0)
                         {
-                            float time = (digit > 3 ? 1.7f : 0.7f) / digit;
+                            float time = (coef > 3 ? 1.7f : 0.7f) / coef;
                             while (ovenPrizes[i].Value > 0)
                             {
                                 ovenPrizes[i].Value--;
@@ -265,7 +265,7 @@ namespace Slots.Scripts.UI.Slots.Keks
             stage2WinPrize.gameObject.SetActive(true);
             stage2WinPrize.Value = (ulong)GameState.BonusGame.Coef;
             yield return new WaitForSeconds(1.0f);
-            ulong digit = stage2WinPrize.Value;
+            ulong coef = stage2WinPrize.Value;
             while (stage2WinPrize.Value > 0)
             {
                 stage2WinPrize.Value--;
@@ -273,7 +273,7 @@ namespace Slots.Scripts.UI.Slots.Keks
                 CommonHelper.SlotMenuInfoBar.Win += (ulong)(GameState.CurrentGame.Bet * GameState.CurrentGame.Lines);
                 // Spreads the count-down over about one second in total, e.g. a coefficient of 4
                 // ticks every 0.25 s.
-                yield return new WaitForSeconds(1.0f/digit);
+                yield return new WaitForSeconds(1.0f/coef);
             }
             yield return new WaitForSeconds(1.0f);
             CommonHelper.SlotController.BonusGameEnded();
@@ -426,16 +426,16 @@ namespace Slots.Scripts.UI.Slots.Keks
         private void GrannyPlayAni(int ani)
         {
             granny.SetInteger("state", ani);
-            int i = 0;
+            int bottomState = 0;
             if (ani == 1)
             {
-                i = 1;
+                bottomState = 1;
             }
             if (ani == 3)
             {
-                i = 3;
+                bottomState = 3;
             }
-            grannyBottom.SetInteger("state", i);
+            grannyBottom.SetInteger("state", bottomState);
         }
 
         private void SetGranny2Pos(int index)

@@ -144,13 +144,13 @@ namespace Slots.Scripts.UI.Slots.Monkey2
             if (winCount < 0)
                 winCount = -winCount;
 
-            Vector3 sumTransfor = new Vector3(0.176f, 0.0f, 0.0f);
+            Vector3 prizePosition = new Vector3(0.176f, 0.0f, 0.0f);
             // Five icons with a prize of nine or more digits move the prize left to 0.1.
             if (winCount == 5 && info.amount.ToString().Length >= 9)
             {
-                sumTransfor = new Vector3(0.1f, sumTransfor.y, sumTransfor.z);
+                prizePosition = new Vector3(0.1f, prizePosition.y, prizePosition.z);
             }
-            winPrize.transform.localPosition = sumTransfor;
+            winPrize.transform.localPosition = prizePosition;
 
             // More icons means smaller parts. A count of 4 scales the prize to 0.9 and the icons
             // to 0.8. A count of 5 uses 0.8 and 0.7.

@@ -92,43 +92,43 @@ namespace Slots.Scripts.UI.Slots.Resident
 			{
 				mans[i].gameObject.SetActive(false);
 			}
-			for (int j = 0; j < safes.Length; j++)
+			for (int i = 0; i < safes.Length; i++)
 			{
-				safes[j].SetInteger("state", 0);
+				safes[i].SetInteger("state", 0);
 			}
-			for (int k = 0; k < stuffInSafe.Length; k++)
+			for (int i = 0; i < stuffInSafe.Length; i++)
 			{
-				stuffInSafe[k].gameObject.SetActive(true);
+				stuffInSafe[i].gameObject.SetActive(true);
 			}
 			openedSafes = new bool[safes.Length];
-			for (int l = 0; l < openedSafes.Length; l++)
+			for (int i = 0; i < openedSafes.Length; i++)
 			{
-				openedSafes[l] = false;
+				openedSafes[i] = false;
 			}
-			for (int m = 0; m < safes.Length; m++)
+			for (int i = 0; i < safes.Length; i++)
 			{
-				safes[m].SetInteger("state", 0);
-				safes[m].SetBool("lose", false);
+				safes[i].SetInteger("state", 0);
+				safes[i].SetBool("lose", false);
 			}
 			selectedSafe = -1;
-			for (int n = 0; n < safePrizes.Length; n++)
+			for (int i = 0; i < safePrizes.Length; i++)
 			{
-				safePrizes[n].gameObject.SetActive(false);
+				safePrizes[i].gameObject.SetActive(false);
 			}
-			for (int num = 0; num < doors.Length; num++)
+			for (int i = 0; i < doors.Length; i++)
 			{
-				doors[num].SetActive(true);
+				doors[i].SetActive(true);
 			}
 			State2SetManPosition(0);
 			hearts[0].gameObject.SetActive(false);
 			hearts[1].gameObject.SetActive(false);
-			for (int num2 = 0; num2 < doorWinPrizes.Length; num2++)
+			for (int i = 0; i < doorWinPrizes.Length; i++)
 			{
-				doorWinPrizes[num2].gameObject.SetActive(false);
+				doorWinPrizes[i].gameObject.SetActive(false);
 			}
-			for (int num3 = 0; num3 < doorWinTables.Length; num3++)
+			for (int i = 0; i < doorWinTables.Length; i++)
 			{
-				doorWinTables[num3].SetActive(false);
+				doorWinTables[i].SetActive(false);
 			}
 			currentStage = 0;
 			// Starts from the win already on the info bar, so bonus winnings add to it.
@@ -139,39 +139,39 @@ namespace Slots.Scripts.UI.Slots.Resident
 			if (safePrizesStartPos == null)
 			{
 				safePrizesStartPos = new List<Vector3>();
-				for (int num4 = 0; num4 < safePrizes.Length; num4++)
+				for (int i = 0; i < safePrizes.Length; i++)
 				{
-					Vector3 item = default(Vector3);
-					item.x = safePrizes[num4].transform.localPosition.x;
-					item.y = safePrizes[num4].transform.localPosition.y;
-					item.z = safePrizes[num4].transform.localPosition.z;
-					safePrizesStartPos.Add(item);
+					Vector3 startPos = default(Vector3);
+					startPos.x = safePrizes[i].transform.localPosition.x;
+					startPos.y = safePrizes[i].transform.localPosition.y;
+					startPos.z = safePrizes[i].transform.localPosition.z;
+					safePrizesStartPos.Add(startPos);
 				}
 			}
 			else
 			{
-				for (int num5 = 0; num5 < safePrizesStartPos.Count; num5++)
+				for (int i = 0; i < safePrizesStartPos.Count; i++)
 				{
-					safePrizes[num5].transform.localPosition = safePrizesStartPos[num5];
+					safePrizes[i].transform.localPosition = safePrizesStartPos[i];
 				}
 			}
 			if (doorStartPos == null)
 			{
 				doorStartPos = new List<Vector3>();
-				for (int num6 = 0; num6 < doors.Length; num6++)
+				for (int i = 0; i < doors.Length; i++)
 				{
-					Vector3 item2 = default(Vector3);
-					item2.x = doors[num6].transform.localPosition.x;
-					item2.y = doors[num6].transform.localPosition.y;
-					item2.z = doors[num6].transform.localPosition.z;
-					doorStartPos.Add(item2);
+					Vector3 startPos = default(Vector3);
+					startPos.x = doors[i].transform.localPosition.x;
+					startPos.y = doors[i].transform.localPosition.y;
+					startPos.z = doors[i].transform.localPosition.z;
+					doorStartPos.Add(startPos);
 				}
 			}
 			else
 			{
-				for (int num7 = 0; num7 < doorStartPos.Count; num7++)
+				for (int i = 0; i < doorStartPos.Count; i++)
 				{
-					doors[num7].transform.localPosition = doorStartPos[num7];
+					doors[i].transform.localPosition = doorStartPos[i];
 				}
 			}
 			// Must run last: it reads currentStage and openedSafes, which are reset above.
@@ -471,17 +471,17 @@ namespace Slots.Scripts.UI.Slots.Resident
 				if (timer > 5f)
 				{
 					timer = 0f;
-					IList<int> list = new List<int>();
+					IList<int> blinkCandidates = new List<int>();
 					for (int i = 0; i < safes.Length; i++)
 					{
 						if (!openedSafes[i] && selectedSafe != i)
 						{
-							list.Add(i);
+							blinkCandidates.Add(i);
 						}
 					}
-					if (list.Count > 0)
+					if (blinkCandidates.Count > 0)
 					{
-						int index = list[Random.Range(0, list.Count)];
+						int index = blinkCandidates[Random.Range(0, blinkCandidates.Count)];
 						StartCoroutine(StartBlinkSafe(index));
 					}
 				}

@@ -36,19 +36,19 @@ namespace Slots.Scripts.UI.Slots.Resident
 		private void DoubleNextStepMessage()
 		{
 			UILabel[] array = winPrizes;
-			foreach (UILabel uILabel in array)
+			foreach (UILabel prizeLabel in array)
 			{
 				// Next prize is twice the current total win, followed by " ?".
-				uILabel.text = StringUtil.FormatMoney((ulong)UnitySlot.GameState.CurrentGame.TotalWinScore * 2uL) + " ?";
+				prizeLabel.text = StringUtil.FormatMoney((ulong)UnitySlot.GameState.CurrentGame.TotalWinScore * 2uL) + " ?";
 			}
 		}
 
 		public override void ResetState()
 		{
 			UILabel[] array = winPrizes;
-			foreach (UILabel uILabel in array)
+			foreach (UILabel prizeLabel in array)
 			{
-				uILabel.text = StringUtil.FormatMoney((ulong)UnitySlot.GameState.CurrentGame.TotalWinScore * 2uL) + " ?";
+				prizeLabel.text = StringUtil.FormatMoney((ulong)UnitySlot.GameState.CurrentGame.TotalWinScore * 2uL) + " ?";
 			}
 			waitForPlayer.SetActive(true);
 			showWhenLoss.SetActive(false);

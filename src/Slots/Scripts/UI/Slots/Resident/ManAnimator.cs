@@ -86,8 +86,8 @@ namespace Slots.Scripts.UI.Slots.Resident
 		{
 			AnimatorStateInfo currentAnimatorStateInfo = manAnimator.GetCurrentAnimatorStateInfo(0);
 			// The integer part of normalizedTime counts completed loops of the current clip.
-			int num = (int)currentAnimatorStateInfo.normalizedTime;
-			if (state == State.FindDocument && num >= photoAfterLoops)
+			int completedLoops = (int)currentAnimatorStateInfo.normalizedTime;
+			if (state == State.FindDocument && completedLoops >= photoAfterLoops)
 			{
 				// AniPhoto sets PhotoDocument at once, so this starts only once per wait.
 				StartCoroutine(AniPhoto());

@@ -16,8 +16,8 @@ namespace Slots.Scripts.UI.Slots.Resident
 			{
 				// Face cards only; each suit has three sprites, so value minus 10 gives 1 to 3 and
 				// index 0 is the plain corner.
-				int num = 0 + 3 * (int)card.Suit + ((int)card.Value - 10);
-				CardTopRight2Part.sprite = TopRight2CornerSprites[num];
+				int spriteIndex = 0 + 3 * (int)card.Suit + ((int)card.Value - 10);
+				CardTopRight2Part.sprite = TopRight2CornerSprites[spriteIndex];
 			}
 			else
 			{

@@ -27,8 +27,8 @@ namespace Slots.Scripts.UI.Slots.Dolphins.ReelsState {
 
             // args[0] must be a boxed int; the count of lines to show, with lines 0 to count-1
             // turned on.
-            var state = (int)args[0];
-            ShowLine(state);
+            var lineCount = (int)args[0];
+            ShowLine(lineCount);
         }
 
         /// <summary>
