@@ -99,8 +99,7 @@ namespace Slots.Scripts.UI.Slots.Haunter
             } else {
                 // On a losing cap, the coefficients already revealed are paid out one unit at a
                 // time before the bonus ends. The reveal waits for that to finish.
-                Coroutine dec = StartCoroutine(this.DecrementCapsValue());
-                yield return dec;
+                yield return StartCoroutine(DecrementCapsValue());
             }
             yield return new WaitForSeconds(1f);
             if (this.BonusIsOver(false)) {
@@ -119,7 +118,7 @@ namespace Slots.Scripts.UI.Slots.Haunter
                     // Each cap's payout lasts about 1.7 s when its coefficient is above 3 and 0.7
                     // s otherwise. A coefficient of 5 gives 0.34 s per unit, and 2 gives 0.35 s.
                     // The coef > 0 check keeps the divisor non-zero.
-                    float time = (coef > 3ul ? 1.7f : 0.7f) / (float)coef;
+                    float time = (coef > 3ul ? 1.7f : 0.7f) / coef;
                     while (this.CapsCoeffs[i].Value > 0ul) {
                         // Each unit lowers both counters and adds Bet * Lines credits to the info
                         // bar. A coefficient of 4 with bet 2 on 5 lines adds 40.
@@ -168,7 +167,7 @@ namespace Slots.Scripts.UI.Slots.Haunter
                 WinValue.Value--;
                 SoundManager.Instance.Play("move:num:bns");
                 CommonHelper.SlotMenuInfoBar.Win += (ulong)(GameState.CurrentGame.Bet * GameState.CurrentGame.Lines);
-                yield return new WaitForSeconds(3f / (float)coef);
+                yield return new WaitForSeconds(3f / coef);
             }
             this.bonusOverCollider.enabled = !bonusIsOver;
             yield return new WaitForSeconds(bonusIsOver ? 1.5f : 1.5f);
@@ -195,12 +194,12 @@ namespace Slots.Scripts.UI.Slots.Haunter
             if (this.currentStage == 0) {
                 // If the request fails, the bonus ends at once. In stage 1 the tick sound, started
                 // when that stage began, is stopped as well.
-                base.RequestGameStep(ServerHelper.SafeBonusGameRequest, new Action<BonusGameState>(this.OnServerRequestResponse), delegate {
+                RequestGameStep(ServerHelper.SafeBonusGameRequest, OnServerRequestResponse, delegate {
                     CommonHelper.SlotController.BonusGameEnded();
                 });
                 return;
             }
-            base.RequestGameStep(ServerHelper.DoorBonusGameRequest, new Action<BonusGameState>(this.OnServerRequestResponse), delegate {
+            RequestGameStep(ServerHelper.DoorBonusGameRequest, OnServerRequestResponse, delegate {
                 SoundManager.Instance.Stop("bonus:stage2:tiktak");
                 CommonHelper.SlotController.BonusGameEnded();
             });

@@ -175,8 +175,7 @@ namespace Slots.Scripts.UI.Slots.Monkey2
 					yield return new WaitForSeconds(1.0f);
 					// Waiting on the nested coroutine keeps SetupForWaiting from switching stage
 					// before the count ends.
-					Coroutine dec = StartCoroutine(DecrementRopesScoreValue());
-					yield return dec;
+					yield return StartCoroutine(DecrementRopesScoreValue());
 				}
 				else
 				{
@@ -204,8 +203,7 @@ namespace Slots.Scripts.UI.Slots.Monkey2
 				{
 					yield return new WaitForSeconds(1.0f);
 
-					Coroutine dec = StartCoroutine(DecrementRopesScoreValue());
-					yield return dec;
+					yield return StartCoroutine(DecrementRopesScoreValue());
 					yield return new WaitForSeconds(0.5f);
 				}
 
@@ -223,8 +221,7 @@ namespace Slots.Scripts.UI.Slots.Monkey2
 				ropePrizes[selRope].gameObject.SetActive(ropePrizes[selRope].Value != 0);
 
 				yield return new WaitForSeconds(1.0f);
-				Coroutine dec = StartCoroutine(DecrementRopesScoreValue());
-				yield return dec;
+				yield return StartCoroutine(DecrementRopesScoreValue());
 
 				yield return new WaitForSeconds(0.5f);
 

@@ -210,8 +210,7 @@ namespace Slots.Scripts.UI.Slots.Resident
 
 				// On a loss, prizes still showing in opened safes are counted into the win before
 				// the bonus ends.
-				var openSafes = StartCoroutine (OpenSafes ());
-				yield return openSafes;
+				yield return StartCoroutine (OpenSafes ());
 				yield return new WaitForSeconds (1f);
 
 				CommonHelper.SlotController.BonusGameEnded();
@@ -232,8 +231,7 @@ namespace Slots.Scripts.UI.Slots.Resident
 				mans[3 - actualMan].gameObject.SetActive(false);
 				if (openedSafesCounter == safes.Length)
 				{
-					var openSafes = StartCoroutine (OpenSafes ());
-					yield return openSafes;
+					yield return StartCoroutine (OpenSafes ());
 					yield return new WaitForSeconds (1f);
 				}
 				SetupForWaiting();
@@ -262,8 +260,7 @@ namespace Slots.Scripts.UI.Slots.Resident
 				// SetupForWaiting switches to the door stage.
 				if (openedSafesCounter == safes.Length)
 				{
-					var openSafes = StartCoroutine (OpenSafes());
-					yield return openSafes;
+					yield return StartCoroutine (OpenSafes());
 					yield return new WaitForSeconds (1f);
 				}
 				SetupForWaiting();

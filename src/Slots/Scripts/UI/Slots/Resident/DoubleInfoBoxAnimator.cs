@@ -35,8 +35,7 @@ namespace Slots.Scripts.UI.Slots.Resident
 
 		private void DoubleNextStepMessage()
 		{
-			UILabel[] array = winPrizes;
-			foreach (UILabel prizeLabel in array)
+			foreach (UILabel prizeLabel in winPrizes)
 			{
 				// Next prize is twice the current total win, followed by " ?".
 				prizeLabel.text = StringUtil.FormatMoney((ulong)UnitySlot.GameState.CurrentGame.TotalWinScore * 2uL) + " ?";
@@ -45,8 +44,7 @@ namespace Slots.Scripts.UI.Slots.Resident
 
 		public override void ResetState()
 		{
-			UILabel[] array = winPrizes;
-			foreach (UILabel prizeLabel in array)
+			foreach (UILabel prizeLabel in winPrizes)
 			{
 				prizeLabel.text = StringUtil.FormatMoney((ulong)UnitySlot.GameState.CurrentGame.TotalWinScore * 2uL) + " ?";
 			}
