@@ -85,9 +85,9 @@ namespace Slots.Scripts.UI.Slots.Garage
             // Does nothing while a super game is pending.
             if (GameState.CurrentGame.CurrentSuperGames.Count > 0)
                 return;
-            var countLockSymbols = GameState.CurrentGame.ReelSymbols.FindAll(i => i == 9).Count;
+            var countLockSymbols = GameState.CurrentGame.ReelSymbols.FindAll(i => i == BonusGameKeys.SYMBOL_INDEX).Count;
             
-            // Two symbols of value 9 mark the game as not done until Animate2Locks sets IsDone
+            // Two key-game symbols mark the game as not done until Animate2Locks sets IsDone
             // back to true.
             if (countLockSymbols == 2 )
                 GameState.CurrentGame.IsDone = false;
@@ -102,7 +102,7 @@ namespace Slots.Scripts.UI.Slots.Garage
             if (GameState.CurrentGame.WinLines.Count > 0)
                 yield return new WaitForSeconds(0.9f);
 
-            var countLockSymbols = GameState.CurrentGame.ReelSymbols.FindAll(i => i == 9).Count;
+            var countLockSymbols = GameState.CurrentGame.ReelSymbols.FindAll(i => i == BonusGameKeys.SYMBOL_INDEX).Count;
             if (countLockSymbols == 2)
             {
                 // Cancels the gamble offer queued by WinMessage. showTakeOrWin stays set, so

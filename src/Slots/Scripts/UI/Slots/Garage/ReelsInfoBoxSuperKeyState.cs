@@ -14,15 +14,15 @@ namespace Slots.Scripts.UI.Slots.Garage {
 		    for (var i = 0; i < arrows.Length; i++) {
 		        arrows[i].gameObject.SetActive(i < BonusGameKeys.DoubleKeysCounter);
 		        arrows[i].GetComponent<Renderer>().enabled = true;
-		        if (BonusGameKeys.DoubleKeysCounter < 9) {
+		        if (BonusGameKeys.DoubleKeysCounter < BonusGameKeys.DOUBLE_KEYS_FOR_SUPER_KEY) {
 		            arrows[i].enabled = i + 1 == BonusGameKeys.DoubleKeysCounter;
 		        }
 		        else {
-		            arrows[i].enabled = i + 1 == 9;
+		            arrows[i].enabled = i + 1 == BonusGameKeys.DOUBLE_KEYS_FOR_SUPER_KEY;
 		        }
 				}
 
-			backForSuperKey.sprite = BonusGameKeys.DoubleKeysCounter >= 9 ? backForSuperKeyInfo[1] : backForSuperKeyInfo[0];
+			backForSuperKey.sprite = BonusGameKeys.DoubleKeysCounter >= BonusGameKeys.DOUBLE_KEYS_FOR_SUPER_KEY ? backForSuperKeyInfo[1] : backForSuperKeyInfo[0];
 
 		}
 	}
