@@ -77,8 +77,7 @@ namespace Core.Server
         {
             get
             {
-                var defaultValue = true;
-                var notificationActive = GamePrefs.GetBool("isShowNotification", defaultValue);
+                var notificationActive = GamePrefs.GetBool("isShowNotification", true);
 
                 if (notificationActive)
                 {

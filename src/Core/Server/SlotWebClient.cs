@@ -49,8 +49,7 @@ namespace Core.Server
 			WebResponse response;
 			try
 			{
-				WebResponse response2 = base.GetWebResponse(request, result);
-				response = response2;
+				response = base.GetWebResponse(request, result);
 			}
 			catch (WebException ex)
 			{
@@ -70,8 +69,7 @@ namespace Core.Server
 			WebResponse response;
 			try
 			{
-				WebResponse response2 = base.GetWebResponse(request);
-				response = response2;
+				response = base.GetWebResponse(request);
 			}
 			catch (WebException ex)
 			{

@@ -36,8 +36,7 @@ namespace Core.Server.Handlers
 		/// </summary>
 		protected override BillingResponse Deserialize(JObject o)
 		{
-			BillingResponse list = new BillingResponse(o);
-			return list;
+			return new BillingResponse(o);
 		}
 	}
 }

@@ -30,8 +30,7 @@ namespace Core.Server.Handlers
 		/// </summary>
 		protected override BindSocialInfoResponse Deserialize(JObject o)
 		{
-			BindSocialInfoResponse list = new BindSocialInfoResponse(o);
-			return list;
+			return new BindSocialInfoResponse(o);
 		}
 	}
 }

@@ -20,14 +20,10 @@ namespace Core.Server.Handlers
 
 		public override string GetUrl()
 		{
-			string url = string.Empty;
-
 			// -1 is used when no version has been stored yet. For example, the first call requests
 			// "/mobile/products/bonuses?version=-1".
 			int version = GamePrefs.GetInt("bonusCashboxItemVersion", -1);
-			url = string.Format(METHOD_URL, "bonuses", version);
-
-			return url;
+			return string.Format(METHOD_URL, "bonuses", version);
 		}
 
 		public override RequestType GetRequestType()
@@ -37,8 +33,7 @@ namespace Core.Server.Handlers
 
 		protected override BonusCashboxItemsResponse Deserialize(JObject o)
 		{
-			BonusCashboxItemsResponse list = new BonusCashboxItemsResponse(o);
-			return list;
+			return new BonusCashboxItemsResponse(o);
 		}
 	}
 }

@@ -8,7 +8,6 @@ namespace Core.Server.Response
 		public FreeGameResponse(JObject o)
 			: base(o)
 		{
-			var jResultSpin = JsonUtil.GetJObject(o, "spinData");
 			// The lists start empty, so a missing key gives an empty list rather than null.
 			FgScores = new List<int>();
 
@@ -21,9 +20,7 @@ namespace Core.Server.Response
 					FgScores.Add((int)JsonUtil.GetInt(o, "fgScores"));
 				else
 				{
-					var freeScoresTemp = new List<int>();
-					freeScoresTemp = JsonUtil.JarrayToList<int>(o, "fgScores");
-					FgScores.AddRange(freeScoresTemp);
+					FgScores.AddRange(JsonUtil.JarrayToList<int>(o, "fgScores"));
 				}
 			}
 			FreeLines = JsonUtil.JarrayToList<int>(o, "freeLines");
@@ -37,9 +34,7 @@ namespace Core.Server.Response
 					WildPositions.Add((int)JsonUtil.GetInt(o, "wildPositions"));
 				else
 				{
-					var wildsTemp = new List<int>();
-					wildsTemp = JsonUtil.JarrayToList<int>(o, "wildPositions");
-					WildPositions.AddRange(wildsTemp);
+					WildPositions.AddRange(JsonUtil.JarrayToList<int>(o, "wildPositions"));
 				}
 			}
 		}
