@@ -415,13 +415,13 @@ namespace Core.Server
         /// the success callback, so after an error it stays started but not finished. Any of the
         /// three handlers may be null.
         /// </summary>
-        public void DownloadSlots(SlotInfo SlotInfo, Action<System.Net.WebException> errorHandler, Action loadedAction, System.Net.DownloadProgressChangedEventHandler downloadProgressAction)
+        public void DownloadSlots(SlotInfo slotInfo, Action<System.Net.WebException> errorHandler, Action loadedAction, System.Net.DownloadProgressChangedEventHandler downloadProgressAction)
         {
-            this.SetSlotInfoState(SlotInfo.Id, true, false);
-            AsyncHttpClient.DownloadSlot(SlotInfo.URL,
-                            SlotInfo.Id,
+            SetSlotInfoState(slotInfo.Id, true, false);
+            AsyncHttpClient.DownloadSlot(slotInfo.URL,
+                            slotInfo.Id,
                             e => { if (errorHandler != null) errorHandler(e); },
-                            () => { this.SetSlotInfoState(SlotInfo.Id, true, true); if (loadedAction != null) loadedAction(); },
+                            () => { SetSlotInfoState(slotInfo.Id, true, true); if (loadedAction != null) loadedAction(); },
                             (s, e) => { if (downloadProgressAction != null) downloadProgressAction(s, e); });
 
         }
@@ -503,10 +503,10 @@ namespace Core.Server
         /// </summary>
         private List<SlotInfo> GetDefaultSlotList()
         {
-            var jsonObject = JsonUtil.DeserializeFromFile<SlotVariables>("variables");
+            var variables = JsonUtil.DeserializeFromFile<SlotVariables>("variables");
 
-            if (jsonObject != null)
-                return jsonObject.Slots;
+            if (variables != null)
+                return variables.Slots;
 
             return new List<SlotInfo>();
         }

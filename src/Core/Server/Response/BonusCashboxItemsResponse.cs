@@ -16,11 +16,11 @@ namespace Core.Server.Response
 		public long Version
 		{
 			// Reads -1 until a version has been stored.
-			get { return GamePrefs.GetInt(GetType(), -1);}
-			set { GamePrefs.Add(GetType(), (int)value); }
+			get { return GamePrefs.GetInt(GetVersionKey(), -1);}
+			set { GamePrefs.Add(GetVersionKey(), (int)value); }
 		}
 
-		string GetType()
+		string GetVersionKey()
 		{
 			return "bonusCashboxItemVersion";
 		}
