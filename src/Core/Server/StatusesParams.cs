@@ -76,7 +76,7 @@ namespace Core.Server
 		/// </summary>
 		public bool IsHighest()
 		{
-			return Number == 6;
+			return Number == (int)StatusType.Diamond;
 		}
 
 		/// <summary>
