@@ -83,8 +83,8 @@ namespace Bananas
 
 		void Start()
 		{
-			var go = GameObject.FindGameObjectWithTag("SlotContainer");
-			slotInfo = go.GetComponent<CurrentSlotInfo>();
+			var slotContainer = GameObject.FindGameObjectWithTag("SlotContainer");
+			slotInfo = slotContainer.GetComponent<CurrentSlotInfo>();
 			HideAllFrames(true);
 		}
 
@@ -252,10 +252,10 @@ namespace Bananas
 			// Three or more symbol 13 award 45 spins, added both to the remaining count and to the
 			// series total. first is set only when no free spins are running.
 			var scatterCount = reelSymbols.Count(x => x == 13);
-			int num = (scatterCount >= 3) ? 45 : 0;
-			first = (freespin == 0 && num > 0);
-			this.freespin += num;
-			freespinFullCount += num;
+			int awardedSpins = (scatterCount >= 3) ? 45 : 0;
+			first = (freespin == 0 && awardedSpins > 0);
+			freespin += awardedSpins;
+			freespinFullCount += awardedSpins;
 
 			// A retrigger on the last spin clears both flags, so the series goes on with neither
 			// the intro nor the end animation.

@@ -35,15 +35,15 @@ namespace BigRobbery
                 return;
 
             block = true;
-            var num = doors.IndexOf(door);
-            doorColliders[num].enabled = false;
+            var doorIndex = doors.IndexOf(door);
+            doorColliders[doorIndex].enabled = false;
             SoundManager.Instance.Play("select");
             ServerHelper.DoorBonusGameRequest(() =>
             {
                 if (GameState.BonusGame.Score > 0)
                 {
                     door.Play("Open");
-                    coefs[num].text = GameState.BonusGame.Coef.ToString();
+                    coefs[doorIndex].text = GameState.BonusGame.Coef.ToString();
                     CommonHelper.SlotMenuInfoBar.Win += (ulong)GameState.BonusGame.Score;
                     winScoreLabel.text = CommonHelper.SlotMenuInfoBar.Win.ToString();
                     SoundManager.Instance.Play("reward");

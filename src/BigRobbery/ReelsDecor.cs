@@ -132,10 +132,10 @@ namespace BigRobbery
                 // A negative winLinesCount still covers its absolute number of reels.
                 if (i < Mathf.Abs(info.winLinesCount))
                 {
-                    var neededDir = info.symbols[i];
-                    var symbol = GameState.CurrentGame.ReelSymbols[neededDir];
-                    winningOverlay[neededDir].PlayWinClip(symbol);
-                    winningOverlay[neededDir].Show();
+                    var cellIndex = info.symbols[i];
+                    var symbol = GameState.CurrentGame.ReelSymbols[cellIndex];
+                    winningOverlay[cellIndex].PlayWinClip(symbol);
+                    winningOverlay[cellIndex].Show();
                 }
                 if (symbols[i] == Key)
                 {

@@ -98,7 +98,7 @@ namespace BigRobbery
             CommonHelper.SlotMenuInfoBar.Win += (ulong)GameState.BonusGame.Score;
         }
 
-        void OpenVault(int num)
+        void OpenVault(int vaultIndex)
         {
             // Blocks new picks until the current vault has finished, so only one request is open
             // at a time.
@@ -109,19 +109,19 @@ namespace BigRobbery
             // Starts from the info-bar win so the end screens show the total of the whole bonus.
             winScore = CommonHelper.SlotMenuInfoBar.Win;
             step++;
-            vaultColliders[num].enabled = false;
+            vaultColliders[vaultIndex].enabled = false;
             SoundManager.Instance.Play("select");
             Action postFinish = () =>
             {
-                vaultDoors[num].Play("Open");
+                vaultDoors[vaultIndex].Play("Open");
                 SoundManager.Instance.Play("open");
                 if (GameState.BonusGame.StartDoorGame)
                 {
                     // A key sends play to the door round after 2 s; the vault stays blocked.
                     winScore += (ulong)GameState.BonusGame.Score;
-                    coefs[num].text = GameState.BonusGame.Coef.ToString();
-                    Keys[num].SetActive(true);
-                    medalNum = num;
+                    coefs[vaultIndex].text = GameState.BonusGame.Coef.ToString();
+                    Keys[vaultIndex].SetActive(true);
+                    medalNum = vaultIndex;
                     Invoke("SetMedal", 1f);
                     Invoke("StartDoorGame", 2f);
                 }
@@ -129,9 +129,9 @@ namespace BigRobbery
                     if (GameState.BonusGame.Score != 0)
                 {
                     winScore += (ulong)GameState.BonusGame.Score;
-                    coefs[num].text = GameState.BonusGame.Coef.ToString();
-                    Moneys[num].SetActive(true);
-                    medalNum = num;
+                    coefs[vaultIndex].text = GameState.BonusGame.Coef.ToString();
+                    Moneys[vaultIndex].SetActive(true);
+                    medalNum = vaultIndex;
                     Invoke("SetMedal", 1f);
 
                     // Five vaults in all; after the fifth pick the game ends instead of
@@ -146,7 +146,7 @@ namespace BigRobbery
                     pistol = false;
                     // Vault 4, the last one, is shot at by the second bandit, the others by the
                     // first.
-                    if (num < 4)
+                    if (vaultIndex < 4)
                     {
                         bandit1.Play("Shoot");
                         bandit2.Play("Idle");
@@ -158,14 +158,14 @@ namespace BigRobbery
                     }
                     if (UnityEngine.Random.value > 0.5f)
                     {
-                        Detectives[num].gameObject.SetActive(true);
-                        Detectives[num].Play("dead");
+                        Detectives[vaultIndex].gameObject.SetActive(true);
+                        Detectives[vaultIndex].Play("dead");
                         detective = true;
                     }
                     else
                     {
-                        Policemans[num].gameObject.SetActive(true);
-                        Policemans[num].Play("dead");
+                        Policemans[vaultIndex].gameObject.SetActive(true);
+                        Policemans[vaultIndex].Play("dead");
                         detective = false;
                     }
                     if (step < 5)
@@ -180,14 +180,14 @@ namespace BigRobbery
                     // flip.
                     if (detective)
                     {
-                        Policemans[num].gameObject.SetActive(true);
-                        Policemans[num].Play("catch");
+                        Policemans[vaultIndex].gameObject.SetActive(true);
+                        Policemans[vaultIndex].Play("catch");
                         Invoke("PolicemanCatch", 3f);
                     }
                     else
                     {
-                        Detectives[num].gameObject.SetActive(true);
-                        Detectives[num].Play("catch");
+                        Detectives[vaultIndex].gameObject.SetActive(true);
+                        Detectives[vaultIndex].Play("catch");
                         Invoke("DetectiveCatch", 3f);
                     }
                 }

@@ -12,10 +12,10 @@ namespace BigRobbery
         [SerializeField] SpriteRenderer icon;
 
 
-        public void Set(SlotAnimationPlayer iconA)
+        public void Set(SlotAnimationPlayer iconPlayer)
         {
-            iconAnimationPlayer = iconA;
-            icon = iconA.GetComponent<SpriteRenderer>();
+            iconAnimationPlayer = iconPlayer;
+            icon = iconPlayer.GetComponent<SpriteRenderer>();
         }
 
         /// <summary>

@@ -142,8 +142,8 @@ namespace BookOfRa {
 
         void Start() {
 
-            GameObject _slotContainer = GameObject.FindGameObjectWithTag("SlotContainer");
-            slotInfo = _slotContainer.GetComponent<CurrentSlotInfo>();
+            GameObject slotContainer = GameObject.FindGameObjectWithTag("SlotContainer");
+            slotInfo = slotContainer.GetComponent<CurrentSlotInfo>();
 
             bookIco.sprite = null;
             bookLabel.text = string.Empty;
@@ -210,26 +210,26 @@ namespace BookOfRa {
                 // cells. info.symbols holds cell indices.
                 if(i < Mathf.Abs(info.winLinesCount)) {
 
-                    int sym = info.symbols[i];
-                    int symbol = GameState.CurrentGame.ReelSymbols[sym];
+                    int cellIndex = info.symbols[i];
+                    int symbol = GameState.CurrentGame.ReelSymbols[cellIndex];
 
                     // In the bonus, cells with the expanding symbol use the free-game clip.
                     if(freespin > 0 || last) {
 
                         if(symbol == wildSymbol) {
-                            winningOverlay[sym].PlayFreeGameClip(symbol);
+                            winningOverlay[cellIndex].PlayFreeGameClip(symbol);
                         }
                         else {
-                            winningOverlay[sym].PlayWinClip(symbol);
+                            winningOverlay[cellIndex].PlayWinClip(symbol);
                         }
                     }
                     else {
-                        winningOverlay[sym].PlayWinClip(symbol);
+                        winningOverlay[cellIndex].PlayWinClip(symbol);
                     }
 
 
 
-                    winningOverlay[sym].Show();
+                    winningOverlay[cellIndex].Show();
                 }
 
             }
@@ -478,9 +478,9 @@ namespace BookOfRa {
                 // linesIndex is a 15-bit cell mask, and bit i set means cell i is on the line.
                 // Ascending order puts the cells in reel order. The first five are read, so each
                 // mask needs at least five bits set.
-                int pos = slotInfo.linesIndex[freeLine - 1];
+                int lineMask = slotInfo.linesIndex[freeLine - 1];
                 for(int i=0; i < 15; i++) {
-                    if((((1 << i) & pos)) != 0) {
+                    if((((1 << i) & lineMask)) != 0) {
                         line.Add(i);
                     }
                 }

@@ -124,22 +124,22 @@ namespace Columbus
 		
 		public void StopReelMessage(Int32 key)
 		{
-			Boolean flag = true;
-			// Reel i holds ReelSymbols[3i..3i+2]. flag stays true only if reel key and every
+			Boolean scatterOnReels = true;
+			// Reel i holds ReelSymbols[3i..3i+2]. scatterOnReels stays true only if reel key and every
 			// second reel below it show a symbol 10-12. For example, key 4 checks reels 4, 2 and
 			// 0.
-			for (Int32 i = key; flag && i >= 0; i -= 2)
+			for (Int32 i = key; scatterOnReels && i >= 0; i -= 2)
 			{
-				flag = GameState.CurrentGame.ReelSymbols.GetRange(3 * i, 3).Any((Int32 x) => x > 9
+				scatterOnReels = GameState.CurrentGame.ReelSymbols.GetRange(3 * i, 3).Any((Int32 x) => x > 9
 				                                                                             && x < 13);
 			}
-			String name = "reel:stop";
-			if (flag)
+			String clipName = "reel:stop";
+			if (scatterOnReels)
 			{
 				// The scatter sound is chosen by the index of the reel that stopped.
-				name = "scatter:" + key;
+				clipName = "scatter:" + key;
 			}
-			SoundManager.Instance.Play(name);
+			SoundManager.Instance.Play(clipName);
 		}
 		
 		private void MaxBetMessage()
@@ -492,15 +492,15 @@ namespace Columbus
 			{
 				line.enabled = false;
 			}
-			foreach (WinningIcon i in this.winningOverlay)
+			foreach (WinningIcon overlay in this.winningOverlay)
 			{
 				if (full)
 				{
-					i.Hide();
+					overlay.Hide();
 				}
 				else
 				{
-					i.HideFrame();
+					overlay.HideFrame();
 				}
 			}
 		}

@@ -164,14 +164,14 @@ namespace FairyLand2 {
         #endregion
 
 
-        private void SelectLeaf(int num) {
+        private void SelectLeaf(int leafNum) {
             // Colliders are disabled first, so a second pick on this line is blocked while the
             // jump and request are pending.
             lines[currentLine].Deactivate();
             StopCoroutine(idleMove);
             this.moveRightTrail.SetActive(false);
             this.moveLeftTrail.SetActive(false);
-            StartCoroutine(Move(num));
+            StartCoroutine(Move(leafNum));
         }
 
 
@@ -223,9 +223,9 @@ namespace FairyLand2 {
                     yield break;
                 }
                 maxFrameDelta *= sign;
-                Vector3 pos2 = leafTransform.localPosition;
-                pos2.x += maxFrameDelta;
-                leafTransform.localPosition = pos2;
+                Vector3 nextPos = leafTransform.localPosition;
+                nextPos.x += maxFrameDelta;
+                leafTransform.localPosition = nextPos;
             }
         }
 

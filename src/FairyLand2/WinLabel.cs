@@ -26,9 +26,9 @@ namespace FairyLand2 {
         /// <summary>
         /// Both labels start hidden, and Animate reveals only coef.
         /// </summary>
-        public void Show(string scoef) {
-            coef.text = scoef;
-            xbet.text = scoef + "xBet";
+        public void Show(string coefText) {
+            coef.text = coefText;
+            xbet.text = coefText + "xBet";
             xbet.gameObject.SetActive(false);
             coef.gameObject.SetActive(false);
 
