@@ -302,8 +302,7 @@ namespace Bananas
 		{
 			if (first && !last)
 			{
-				Coroutine current = StartCoroutine(FirstFreeSpinAnimation());
-				yield return current;
+				yield return StartCoroutine(FirstFreeSpinAnimation());
 			}
 			else
 			{
@@ -316,8 +315,7 @@ namespace Bananas
 
 				if (currentLast)
 				{
-					Coroutine current2 = StartCoroutine(AnimateEndFreeGame());
-					yield return current2;
+					yield return StartCoroutine(AnimateEndFreeGame());
 				}
 			}
 
@@ -407,8 +405,7 @@ namespace Bananas
 				winLinesInfo.Clear();
 				CommonHelper.SlotController.SlotLinesManager.ResetState();
 				StartCoroutine(OverrideInfoBar());
-				Coroutine coroutine = StartCoroutine(FreeSpin());
-				yield return coroutine;
+				yield return StartCoroutine(FreeSpin());
 			}
 			else
 			{

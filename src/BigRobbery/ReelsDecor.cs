@@ -157,9 +157,7 @@ namespace BigRobbery
             // Line 0 stands for the non-line key win and has no "win:N" sound.
             if (info.line != 0)
             {
-                var clipName = Mathf.Abs(info.winLinesCount).ToString();
-                clipName = "win:" + clipName;
-                SoundManager.Instance.Play(clipName);
+                SoundManager.Instance.Play("win:" + Mathf.Abs(info.winLinesCount).ToString());
             }
 
 

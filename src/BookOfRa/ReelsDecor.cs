@@ -337,8 +337,7 @@ namespace BookOfRa {
 
             yield return new WaitForSeconds(0.8f);
 
-            Coroutine bookAnimate = StartCoroutine(BookAnimate());
-            yield return bookAnimate;
+            yield return StartCoroutine(BookAnimate());
 
             yield return new WaitForSeconds(0.7f);
 
@@ -563,8 +562,7 @@ namespace BookOfRa {
             // The first spin of a bonus plays only the intro. Later spins expand reels and count
             // free lines.
             if(first && !last) {
-                Coroutine firstFreeSpinAnimation = StartCoroutine(FirstFreeSpinAnimation());
-                yield return firstFreeSpinAnimation;
+                yield return StartCoroutine(FirstFreeSpinAnimation());
             }
             else {
 
@@ -602,15 +600,12 @@ namespace BookOfRa {
 
                 yield return new WaitForSeconds(0.5f);
 
-                Coroutine animateWildReels = StartCoroutine(AnimateWildReels(sym));
-                yield return animateWildReels;
+                yield return StartCoroutine(AnimateWildReels(sym));
 
-                Coroutine animateFreeLines = StartCoroutine(AnimateFreeLines(sym, freelines, fgscores));
-                yield return animateFreeLines;
+                yield return StartCoroutine(AnimateFreeLines(sym, freelines, fgscores));
 
                 if(currentLast) {
-                    Coroutine animateEndFreeGame = StartCoroutine(AnimateEndFreeGame());
-                    yield return animateEndFreeGame;
+                    yield return StartCoroutine(AnimateEndFreeGame());
                 }
             }
 
@@ -711,8 +706,7 @@ namespace BookOfRa {
 
                 StartCoroutine(OverrideInfoBar());
 
-                Coroutine spin = StartCoroutine(FreeSpin());
-                yield return spin;
+                yield return StartCoroutine(FreeSpin());
             }
             else {
                 totalScore = 0;

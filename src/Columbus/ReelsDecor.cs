@@ -244,8 +244,7 @@ namespace Columbus
 		/// </summary>
 		private void Update()
 		{
-			Int32 count;
-			count = this.winLinesInfo.Count;
+			Int32 count = winLinesInfo.Count;
 			if (count > 0)
 			{
 				this.time += Time.deltaTime;
@@ -312,8 +311,7 @@ namespace Columbus
 			// Every other spin gets only the 1s pause.
 			if (this.first && !this.last)
 			{
-				Coroutine firstFreeSpinAnimation = base.StartCoroutine(this.FirstFreeSpinAnimation());
-				yield return firstFreeSpinAnimation;
+				yield return StartCoroutine(FirstFreeSpinAnimation());
 			}
 			else
 			{
@@ -326,8 +324,7 @@ namespace Columbus
 					this.last = false;
 				if (currentLast)
 				{
-					Coroutine animateEndFreeGame = this.StartCoroutine(this.AnimateEndFreeGame());
-					yield return animateEndFreeGame;
+					yield return StartCoroutine(AnimateEndFreeGame());
 				}
 			}
 			yield return new WaitForSeconds(1f);
@@ -421,8 +418,7 @@ namespace Columbus
 				CommonHelper.SlotController.SlotLinesManager.ResetState();
 				// Rewrites Win at the end of the frame with the bonus total.
 				StartCoroutine(OverrideInfoBar());
-				Coroutine spin = base.StartCoroutine(this.FreeSpin());
-				yield return spin;
+				yield return StartCoroutine(FreeSpin());
 			}
 			else
 			{
@@ -451,9 +447,8 @@ namespace Columbus
 			{
 				Sprite sprite = this.frames[info.line - 1];
 				int[] symbols = info.symbols;
-				SpriteRenderer lineRenderer = this.lines[info.line - 1];
-				this.currentLine = lineRenderer;
-				lineRenderer.enabled = true;
+				currentLine = lines[info.line - 1];
+				currentLine.enabled = true;
 				for (Int32 i = 0; i < reelsNum; i++)
 				{
 					if (i < Mathf.Abs(info.winLinesCount))

@@ -233,8 +233,7 @@ namespace FairyLand2 {
             float xpos = leafDistance * leafNum;
             // Four gaps take 1 s. With leafDistance 0.85 this is 3.4 units per second.
             float speed = leafDistance * 4F;
-            Coroutine move = StartCoroutine(Move(xpos, speed));
-            yield return move;
+            yield return StartCoroutine(Move(xpos, speed));
             lines[currentLine].SelectLeaf();
             Action bonusResponseHandler = () => {
 				// Score and Coef are read from GameState after the server response. Score 0 means
