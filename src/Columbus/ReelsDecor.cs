@@ -113,13 +113,13 @@ namespace Columbus
 		
 		private void SpinMessage()
 		{
-			this.Reset();
+			Reset();
 			if (freespin <= 0 && !last)
 			{
-				this.infobox.text = this.goodLuckText;
+				infobox.text = goodLuckText;
 			}
 			SoundManager.Instance.Stop("risk:wait");
-			CommonHelper.SlotMenuInfoBar.Win = this.totalScore;
+			CommonHelper.SlotMenuInfoBar.Win = totalScore;
 		}
 		
 		public void StopReelMessage(Int32 key)
@@ -130,7 +130,7 @@ namespace Columbus
 			// 0.
 			for (Int32 i = key; scatterOnReels && i >= 0; i -= 2)
 			{
-				scatterOnReels = GameState.CurrentGame.ReelSymbols.GetRange(3 * i, 3).Any((Int32 x) => x > 9
+				scatterOnReels = GameState.CurrentGame.ReelSymbols.GetRange(rowsNum * i, rowsNum).Any((Int32 x) => x > 9
 				                                                                             && x < 13);
 			}
 			String clipName = "reel:stop";
@@ -162,7 +162,6 @@ namespace Columbus
 				lines[i].enabled = i < count && showLines;
 				linesPl[i].SetActive(i < count);
 			}
-			yield break;
 		}
 		
 		private void SetWildIcon()
@@ -180,12 +179,12 @@ namespace Columbus
 		private List<WMWinInfo> infoList;
 		public void WinSymbolsMessage(List<WMWinInfo> infoList)
 		{
-			this.HideAllFrames(false);
+			HideAllFrames(false);
 			
 			this.infoList = infoList;
 			// Saves the reel symbols that CloseFreeSpinMessage redraws later.
-			this.symbols.Clear();
-			this.symbols.AddRange(GameState.CurrentGame.ReelSymbols);
+			symbols.Clear();
+			symbols.AddRange(GameState.CurrentGame.ReelSymbols);
 		}
 
 		private void PlayWinAnimation(WMWinInfo info)
@@ -222,19 +221,19 @@ namespace Columbus
 		{
 			PlayWinAnimation(info);
 			
-			this.timerActive = true;
-			this.transparentBack.SetActive(true);
-			this.winLinesInfo.Add(info);
+			timerActive = true;
+			transparentBack.SetActive(true);
+			winLinesInfo.Add(info);
 			// The index points at the entry just added, so Update continues cycling from it.
-			this.currentInfoIndex++;
+			currentInfoIndex++;
 			if (info.amount > 0)
 			{
-				this.totalScore += info.amount;
-				this.infobox.text = String.Format(creditsWonText, StringUtil.FormatMoney(info.amount), 
+				totalScore += info.amount;
+				infobox.text = String.Format(creditsWonText, StringUtil.FormatMoney(info.amount), 
 				                                  creditsWord.GetAgreedWord(info.amount));
-				CommonHelper.SlotMenuInfoBar.Win = this.totalScore;
+				CommonHelper.SlotMenuInfoBar.Win = totalScore;
 			}
-			this.ApplyWinInfo(info);
+			ApplyWinInfo(info);
 			SoundManager.Instance.Play("win:" + Mathf.Abs(info.winLinesCount));
 		}
 
@@ -247,13 +246,13 @@ namespace Columbus
 			Int32 count = winLinesInfo.Count;
 			if (count > 0)
 			{
-				this.time += Time.deltaTime;
-				if (this.time >= this.timer)
+				time += Time.deltaTime;
+				if (time >= timer)
 				{
-					this.time = 0f;
-					this.currentInfoIndex++;
-					this.currentInfoIndex %= count;
-					this.ApplyWinInfo(this.winLinesInfo[this.currentInfoIndex]);
+					time = 0f;
+					currentInfoIndex++;
+					currentInfoIndex %= count;
+					ApplyWinInfo(winLinesInfo[currentInfoIndex]);
 				}
 			}
 		}
@@ -264,7 +263,7 @@ namespace Columbus
 			// remaining and the total counts. first is true only when the bonus starts from zero.
 			Int32 count = GameState.CurrentGame.ReelSymbols.Count(x => x > 9 && x < 13);
 			Int32 add = count >= 3 ? 10 : 0;
-			this.first = freespin == 0 && add > 0;
+			first = freespin == 0 && add > 0;
 			freespin += add;
 			freespinFullCount += add;
 			// When the final spin retriggers, both flags are cleared, so neither the end screen
@@ -276,14 +275,14 @@ namespace Columbus
 		private IEnumerator FirstFreeSpinAnimation()
 		{
 			SoundManager.Instance.Play("freespin:start");
-			this.SetWildIcon();
-			this.centerInfoTextObject.SetActive(true);
-			this.centerWinTextObject.SetActive(false);
-			this.centerInfoObject.SetActive(true);
+			SetWildIcon();
+			centerInfoTextObject.SetActive(true);
+			centerWinTextObject.SetActive(false);
+			centerInfoObject.SetActive(true);
 			yield return new WaitForSeconds(2.5f);
-			this.centerInfoObject.SetActive(false);
+			centerInfoObject.SetActive(false);
 		
-			this.topObject.SetActive(true);
+			topObject.SetActive(true);
 			yield return new WaitForSeconds(2f);
 		}
 		private IEnumerator AnimateEndFreeGame()
@@ -291,16 +290,16 @@ namespace Columbus
 			SoundManager.Instance.Play("freespin:end");
 			CommonHelper.SlotController.SlotReelsManager.FillIcons(slotInfo.icons);
 			CommonHelper.SlotController.SlotReelsManager.RedrawReels();
-			this.Reset();
-			this.bigWin.text = StringUtil.FormatMoney(totalScore);
-			this.centerCresditsWordLabel.text = creditsWord.GetAgreedWord(totalScore);
-			this.centerInfoTextObject.SetActive(false);
-			this.centerInfoObject.SetActive(true);
-			this.centerWinTextObject.SetActive(true);
+			Reset();
+			bigWin.text = StringUtil.FormatMoney(totalScore);
+			centerCresditsWordLabel.text = creditsWord.GetAgreedWord(totalScore);
+			centerInfoTextObject.SetActive(false);
+			centerInfoObject.SetActive(true);
+			centerWinTextObject.SetActive(true);
 			yield return new WaitForSeconds(3f);
-			this.topObject.SetActive(false);
-			this.centerInfoObject.SetActive(false);
-			this.bigWin.text = String.Empty;
+			topObject.SetActive(false);
+			centerInfoObject.SetActive(false);
+			bigWin.text = String.Empty;
 			freespinFullCount = 0;
 			totalScore = 0;
 		}
@@ -309,7 +308,7 @@ namespace Columbus
 		{
 			// The start screen plays on the first trigger and the end screen after the final spin.
 			// Every other spin gets only the 1s pause.
-			if (this.first && !this.last)
+			if (first && !last)
 			{
 				yield return StartCoroutine(FirstFreeSpinAnimation());
 			}
@@ -319,9 +318,9 @@ namespace Columbus
 				List<Int32> freelines = new List<Int32>(GameState.FreeGame.FreeLines);
 				// last is cleared before the end screen so a later PostSpin does not show it
 				// again.
-				Boolean currentLast = this.last;
+				Boolean currentLast = last;
 				if(currentLast)
-					this.last = false;
+					last = false;
 				if (currentLast)
 				{
 					yield return StartCoroutine(AnimateEndFreeGame());
@@ -332,10 +331,10 @@ namespace Columbus
 
 		private void OnEnable()
 		{
-			this.Reset();
-			this.infobox.text = this.goodLuckText;
+			Reset();
+			infobox.text = goodLuckText;
 
-			this.StartCoroutine(this.PostEnable());
+			StartCoroutine(PostEnable());
 			SoundManager.Instance.Stop("risk:wait");
 		}
 
@@ -344,39 +343,38 @@ namespace Columbus
 			yield return new WaitForEndOfFrame();
 			yield return new WaitForEndOfFrame();
 			Int32 count = GameState.CurrentGame.Lines;
-			for (Int32 i = 0; i < this.linesPl.Length; i++)
+			for (Int32 i = 0; i < linesPl.Length; i++)
 			{
-				this.linesPl[i].SetActive(i < count);
+				linesPl[i].SetActive(i < count);
 			}
-			yield break;
 		}
 
 		private void Reset()
 		{
-			this.timerActive = false;
-			this.currentInfoIndex = -1;
-			this.winLinesInfo = new List<WMWinInfo>();
-			this.HideAllFrames(true);
-			this.transparentBack.SetActive(false);
+			timerActive = false;
+			currentInfoIndex = -1;
+			winLinesInfo = new List<WMWinInfo>();
+			HideAllFrames(true);
+			transparentBack.SetActive(false);
 		}
 
 		private void SpinStartMessage()
 		{
 			// Saved so ReturnFreeSpinValueBeforeDisconnect can undo this spin's decrement.
-			this.oldFreespin = this.freespin;
-			this.Reset();
-			if (this.freespin > 0)
+			oldFreespin = freespin;
+			Reset();
+			if (freespin > 0)
 			{
-				this.freespin--;
+				freespin--;
 				// Reaching 0 marks this as the final spin. The end screen follows its results.
 				if(freespin == 0)
 					last = true;
 				// With 10 in total and 9 left after the decrement, this shows spin 1 of 10.
-				this.infobox.text = String.Format(this.freespinOfText, freespinFullCount - this.freespin, this.freespinFullCount);
+				infobox.text = String.Format(freespinOfText, freespinFullCount - freespin, freespinFullCount);
 			}
 			else
 			{
-				this.infobox.text = this.goodLuckText;
+				infobox.text = goodLuckText;
 			}
 		}
 
@@ -385,18 +383,18 @@ namespace Columbus
 
 			if (totalScore > 0)
 			{
-				this.infobox.text = String.Format(this.creditsWonText, StringUtil.FormatMoney(totalScore),
+				infobox.text = String.Format(creditsWonText, StringUtil.FormatMoney(totalScore),
 				                                  creditsWord.GetAgreedWord(totalScore));
 			}
 			// Free spins are counted after the win lines. PostSpin then chooses the bonus or the
 			// normal path.
-			this.CalcFreeSpinCount();
-			this.StartCoroutine(this.PostSpin());
+			CalcFreeSpinCount();
+			StartCoroutine(PostSpin());
 		}
 	
 		public void ReturnFreeSpinValueBeforeDisconnect()
 		{
-			this.freespin = this.oldFreespin;
+			freespin = oldFreespin;
 		}
 
 		private IEnumerator PostSpin()
@@ -413,8 +411,8 @@ namespace Columbus
 			// reset every spin.
 			if (freespin > 0 || last)
 			{
-				this.HideAllFrames(true);
-				this.winLinesInfo.Clear();
+				HideAllFrames(true);
+				winLinesInfo.Clear();
 				CommonHelper.SlotController.SlotLinesManager.ResetState();
 				// Rewrites Win at the end of the frame with the bonus total.
 				StartCoroutine(OverrideInfoBar());
@@ -439,13 +437,13 @@ namespace Columbus
 
 		private void ApplyWinInfo(WMWinInfo info)
 		{
-			this.time = 0f;
-			this.HideAllFrames(false);
+			time = 0f;
+			HideAllFrames(false);
 			// A positive line is a 1-based index into frames and lines. Any other value is drawn
 			// as a scatter win using frames[1].
 			if (info.line > 0)
 			{
-				Sprite sprite = this.frames[info.line - 1];
+				Sprite sprite = frames[info.line - 1];
 				int[] symbols = info.symbols;
 				currentLine = lines[info.line - 1];
 				currentLine.enabled = true;
@@ -459,7 +457,7 @@ namespace Columbus
 			}
 			else
 			{
-				Sprite overlayWinFrame = this.frames[1];
+				Sprite overlayWinFrame = frames[1];
 				
 				for (Int32 i = 0; i < GameState.CurrentGame.ReelSymbols.Count; i++)
 				{
@@ -478,16 +476,16 @@ namespace Columbus
 		/// </summary>
 		private void HideAllFrames(Boolean full = false)
 		{
-			if (this.currentLine != null)
+			if (currentLine != null)
 			{
-				this.currentLine.enabled = false;
-				this.currentLine = null;
+				currentLine.enabled = false;
+				currentLine = null;
 			}
-			foreach (SpriteRenderer line in this.lines)
+			foreach (SpriteRenderer line in lines)
 			{
 				line.enabled = false;
 			}
-			foreach (WinningIcon overlay in this.winningOverlay)
+			foreach (WinningIcon overlay in winningOverlay)
 			{
 				if (full)
 				{
