@@ -142,8 +142,8 @@ namespace BookOfRa {
 
         void Start() {
 
-            GameObject _slotContainer = GameObject.FindGameObjectWithTag("SlotContainer");
-            slotInfo = _slotContainer.GetComponent<CurrentSlotInfo>();
+            GameObject slotContainer = GameObject.FindGameObjectWithTag("SlotContainer");
+            slotInfo = slotContainer.GetComponent<CurrentSlotInfo>();
 
             bookIco.sprite = null;
             bookLabel.text = string.Empty;
@@ -210,26 +210,26 @@ namespace BookOfRa {
                 // cells. info.symbols holds cell indices.
                 if(i < Mathf.Abs(info.winLinesCount)) {
 
-                    int sym = info.symbols[i];
-                    int symbol = GameState.CurrentGame.ReelSymbols[sym];
+                    int cellIndex = info.symbols[i];
+                    int symbol = GameState.CurrentGame.ReelSymbols[cellIndex];
 
                     // In the bonus, cells with the expanding symbol use the free-game clip.
                     if(freespin > 0 || last) {
 
                         if(symbol == wildSymbol) {
-                            winningOverlay[sym].PlayFreeGameClip(symbol);
+                            winningOverlay[cellIndex].PlayFreeGameClip(symbol);
                         }
                         else {
-                            winningOverlay[sym].PlayWinClip(symbol);
+                            winningOverlay[cellIndex].PlayWinClip(symbol);
                         }
                     }
                     else {
-                        winningOverlay[sym].PlayWinClip(symbol);
+                        winningOverlay[cellIndex].PlayWinClip(symbol);
                     }
 
 
 
-                    winningOverlay[sym].Show();
+                    winningOverlay[cellIndex].Show();
                 }
 
             }
@@ -337,8 +337,7 @@ namespace BookOfRa {
 
             yield return new WaitForSeconds(0.8f);
 
-            Coroutine bookAnimate = StartCoroutine(BookAnimate());
-            yield return bookAnimate;
+            yield return StartCoroutine(BookAnimate());
 
             yield return new WaitForSeconds(0.7f);
 
@@ -478,9 +477,9 @@ namespace BookOfRa {
                 // linesIndex is a 15-bit cell mask, and bit i set means cell i is on the line.
                 // Ascending order puts the cells in reel order. The first five are read, so each
                 // mask needs at least five bits set.
-                int pos = slotInfo.linesIndex[freeLine - 1];
+                int lineMask = slotInfo.linesIndex[freeLine - 1];
                 for(int i=0; i < 15; i++) {
-                    if((((1 << i) & pos)) != 0) {
+                    if((((1 << i) & lineMask)) != 0) {
                         line.Add(i);
                     }
                 }
@@ -563,8 +562,7 @@ namespace BookOfRa {
             // The first spin of a bonus plays only the intro. Later spins expand reels and count
             // free lines.
             if(first && !last) {
-                Coroutine firstFreeSpinAnimation = StartCoroutine(FirstFreeSpinAnimation());
-                yield return firstFreeSpinAnimation;
+                yield return StartCoroutine(FirstFreeSpinAnimation());
             }
             else {
 
@@ -602,15 +600,12 @@ namespace BookOfRa {
 
                 yield return new WaitForSeconds(0.5f);
 
-                Coroutine animateWildReels = StartCoroutine(AnimateWildReels(sym));
-                yield return animateWildReels;
+                yield return StartCoroutine(AnimateWildReels(sym));
 
-                Coroutine animateFreeLines = StartCoroutine(AnimateFreeLines(sym, freelines, fgscores));
-                yield return animateFreeLines;
+                yield return StartCoroutine(AnimateFreeLines(sym, freelines, fgscores));
 
                 if(currentLast) {
-                    Coroutine animateEndFreeGame = StartCoroutine(AnimateEndFreeGame());
-                    yield return animateEndFreeGame;
+                    yield return StartCoroutine(AnimateEndFreeGame());
                 }
             }
 
@@ -711,8 +706,7 @@ namespace BookOfRa {
 
                 StartCoroutine(OverrideInfoBar());
 
-                Coroutine spin = StartCoroutine(FreeSpin());
-                yield return spin;
+                yield return StartCoroutine(FreeSpin());
             }
             else {
                 totalScore = 0;

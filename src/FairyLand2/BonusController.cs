@@ -164,14 +164,14 @@ namespace FairyLand2 {
         #endregion
 
 
-        private void SelectLeaf(int num) {
+        private void SelectLeaf(int leafNum) {
             // Colliders are disabled first, so a second pick on this line is blocked while the
             // jump and request are pending.
             lines[currentLine].Deactivate();
             StopCoroutine(idleMove);
             this.moveRightTrail.SetActive(false);
             this.moveLeftTrail.SetActive(false);
-            StartCoroutine(Move(num));
+            StartCoroutine(Move(leafNum));
         }
 
 
@@ -223,9 +223,9 @@ namespace FairyLand2 {
                     yield break;
                 }
                 maxFrameDelta *= sign;
-                Vector3 pos2 = leafTransform.localPosition;
-                pos2.x += maxFrameDelta;
-                leafTransform.localPosition = pos2;
+                Vector3 nextPos = leafTransform.localPosition;
+                nextPos.x += maxFrameDelta;
+                leafTransform.localPosition = nextPos;
             }
         }
 
@@ -233,8 +233,7 @@ namespace FairyLand2 {
             float xpos = leafDistance * leafNum;
             // Four gaps take 1 s. With leafDistance 0.85 this is 3.4 units per second.
             float speed = leafDistance * 4F;
-            Coroutine move = StartCoroutine(Move(xpos, speed));
-            yield return move;
+            yield return StartCoroutine(Move(xpos, speed));
             lines[currentLine].SelectLeaf();
             Action bonusResponseHandler = () => {
 				// Score and Coef are read from GameState after the server response. Score 0 means
