@@ -15,8 +15,6 @@ public class AddTopBar : MonoBehaviour
         GameObject topContainer = Resources.Load("Prefabs/Common/TopContainer") as GameObject;
 		LogUtil.D(this, "Get top container...ok");
 
-		float height = funTopBarHeight;
-
 		GameObject g = NGUITools.AddChild(gameObject, topContainer);
 
 		UIWidget TopContainer = g.GetComponent<UIWidget>();
@@ -25,7 +23,7 @@ public class AddTopBar : MonoBehaviour
 		TopContainer.SetAnchor(gameObject);
 
 		// The pixel-based offset relative to topAnchor
-		TopContainer.bottomAnchor.Set(1f, -height);
+		TopContainer.bottomAnchor.Set(1f, -funTopBarHeight);
 
 		// Update the anchors, applying the y offset
 		TopContainer.UpdateAnchors();

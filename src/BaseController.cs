@@ -175,8 +175,7 @@ public abstract class BaseController : MonoBehaviour {
 	protected string EncodeBasicAuthorization(string login, string password) {
 		// For example, login "a" and password "b" give "Basic YTpi". ASCII encoding turns any
 		// non-ASCII character into '?'.
-		string rez = "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes(login + ":" + password));
-		return rez;
+		return "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes(login + ":" + password));
 	}
 
 	#endregion

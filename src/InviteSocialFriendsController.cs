@@ -49,8 +49,7 @@ public class InviteSocialFriendsController: MonoBehaviour
                 SocialFriendsIdList.Clear();
                 if (response.SocialFriendsIdList != null && response.SocialFriendsIdList.Count > 0) {
                     // The response carries only IDs; the profiles are loaded from the social SDK.
-                    List<UserProfile> friendList = SocialProfile.LoadFriendsByIDs(Provider.ODNOKLASSNIKI, response.SocialFriendsIdList);
-                    SocialFriendsIdList = friendList;
+                    SocialFriendsIdList = SocialProfile.LoadFriendsByIDs(Provider.ODNOKLASSNIKI, response.SocialFriendsIdList);
                 }
                 SetLocalFriendsSum();
                 Init(true);
