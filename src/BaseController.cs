@@ -111,7 +111,7 @@ public abstract class BaseController : MonoBehaviour {
 							RegisterUser();
 						}
 						else {
-							LogUtil.W(this, string.Format("Restores password error received: {0}", new object[1] {parseEx.SysName}));
+							LogUtil.W(this, string.Format("Restores password error received: {0}", parseEx.SysName));
 						}
 					}
 				});
@@ -158,7 +158,7 @@ public abstract class BaseController : MonoBehaviour {
 						}
 						break;
 					default :
-						LogUtil.W(this, string.Format("User register error received: {0}", new object[1] {parseEx.SysName}));
+						LogUtil.W(this, string.Format("User register error received: {0}", parseEx.SysName));
 						break;
 					}
 				}

@@ -99,7 +99,7 @@ public class CumulativeBonus : MonoBehaviour
     {
         TimeSpan tSpan = TimeSpan.FromMilliseconds(time);
         // Days are dropped: 90,061,000 ms (1 day 1 h 1 min 1 s) shows as 01:01:01.
-        return string.Format("{0:00}:{1:00}:{2:00}", (int)tSpan.Hours, (int)tSpan.Minutes, (int)tSpan.Seconds);
+        return string.Format("{0:00}:{1:00}:{2:00}", tSpan.Hours, tSpan.Minutes, tSpan.Seconds);
     }
 
     void UpdateTimer()

@@ -68,12 +68,12 @@ public class FiveCardsRiskController : RiskController
 					problemPoint = "DoubleCards";
 				else
 				{
-					cards = string.Join(",", System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Select<int, string>(game.DoubleCards, x => x.ToString())));
+					cards = string.Join(",", game.DoubleCards.Select(x => x.ToString()).ToArray());
 
 					if(Cards == null)
 						problemPoint = "Cards";
 					else
-						problemPoint = System.Linq.Enumerable.ToList(Cards).IndexOf(null).ToString() + " card";
+						problemPoint = Cards.ToList().IndexOf(null).ToString() + " card";
 				}
 			}
 
