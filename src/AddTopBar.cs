@@ -15,9 +15,9 @@ public class AddTopBar : MonoBehaviour
         GameObject topContainer = Resources.Load("Prefabs/Common/TopContainer") as GameObject;
 		LogUtil.D(this, "Get top container...ok");
 
-		GameObject g = NGUITools.AddChild(gameObject, topContainer);
+		GameObject topBar = NGUITools.AddChild(gameObject, topContainer);
 
-		UIWidget TopContainer = g.GetComponent<UIWidget>();
+		UIWidget TopContainer = topBar.GetComponent<UIWidget>();
 
 		// Set anchor
 		TopContainer.SetAnchor(gameObject);

@@ -18,10 +18,10 @@ class BetsList
 	public void loadLastBets()
 	{
 		// With no saved value, the default "0" loads a single zero bet.
-		string str = GamePrefs.GetString ("savedLastBets", "0");
-		if (!str.Equals(string.Empty))
+		string savedBets = GamePrefs.GetString ("savedLastBets", "0");
+		if (!savedBets.Equals(string.Empty))
 		{
-			string[] bets = str.Split(',');
+			string[] bets = savedBets.Split(',');
 			foreach(string  bet in bets)
 			{
 				list.Add(bet);
@@ -42,10 +42,10 @@ class BetsList
 	{
 		int sum = 0;
 
-		string str = GamePrefs.GetString ("savedLastBets", "1");
-		if (!str.Equals(string.Empty))
+		string savedBets = GamePrefs.GetString ("savedLastBets", "1");
+		if (!savedBets.Equals(string.Empty))
 		{
-			string[] bets = str.Split(',');
+			string[] bets = savedBets.Split(',');
 			foreach(string bet in bets)
 				sum += int.Parse(bet);
 		}

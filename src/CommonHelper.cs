@@ -7,9 +7,9 @@ public static class CommonHelper
 		get
 		{
 			// Searches by tag on every read and returns null when no object has the tag.
-			var obj = GameObject.FindGameObjectWithTag("SlotMenuGameContainer");
-			if(obj != null)
-				return obj.GetComponent<SlotController>();
+			var gameContainer = GameObject.FindGameObjectWithTag("SlotMenuGameContainer");
+			if(gameContainer != null)
+				return gameContainer.GetComponent<SlotController>();
 			else
 				return null;
 		}
@@ -19,9 +19,9 @@ public static class CommonHelper
 	{
 		get
 		{
-			var obj = GameObject.FindGameObjectWithTag("InfoBarSlotMenu");
-			if(obj != null)
-				return obj.GetComponent<SlotMenuInfoBar>();
+			var infoBar = GameObject.FindGameObjectWithTag("InfoBarSlotMenu");
+			if(infoBar != null)
+				return infoBar.GetComponent<SlotMenuInfoBar>();
 			else
 				return null;
 		}

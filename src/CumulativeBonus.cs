@@ -342,10 +342,10 @@ public class CumulativeBonus : MonoBehaviour
 		{
             audioController.Play();
 
-			GameObject obj = NGUITools.AddChild (GameObject.Find ("TopBarPanel"), FlyingCoin);
-            obj.GetComponent<UI2DSprite>().depth = 1000;
+			GameObject coin = NGUITools.AddChild (GameObject.Find ("TopBarPanel"), FlyingCoin);
+            coin.GetComponent<UI2DSprite>().depth = 1000;
 			// Coins start at the normal button even though they fly only in the non-mega branch.
-			obj.transform.position = GetBonusButton.transform.position;
+			coin.transform.position = GetBonusButton.transform.position;
 		}
         else {
             isGetBonus = false;

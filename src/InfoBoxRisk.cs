@@ -21,13 +21,13 @@ public class InfoBoxRisk : MonoBehaviour
 
 	public void DoubleNextStepMessage()
 	{
-		var str = StringUtil.FormatMoney(win);
-		current1.text = str;
+		var winText = StringUtil.FormatMoney(win);
+		current1.text = winText;
 		// The next value is double the current win, for example 150 shows 300.
 		next.text = StringUtil.FormatMoney(win*2);
 
 		// The cast to ulong drops any fraction before the word ending is chosen.
 		var ending = word.GetAgreedWord((ulong)win);
-		current2.text = string.Format("{0} {1}", str, ending);
+		current2.text = string.Format("{0} {1}", winText, ending);
 	}
 }
