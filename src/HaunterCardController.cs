@@ -21,23 +21,23 @@ public class HaunterCardController : CardController
 	/// </summary>
 	protected override void mapValues()
 	{
-		this.CardParts[2].sprite = this.BottomCards[(int)this.card.Suit];
-		this.CardParts[0].sprite = this.TopCards[(int)this.card.Suit];
-		if (this.card.Suit == CardSuit.Diamonds)
+		CardParts[2].sprite = BottomCards[(int)card.Suit];
+		CardParts[0].sprite = TopCards[(int)card.Suit];
+		if (card.Suit == CardSuit.Diamonds)
 		{
-			this.CardParts[1].sprite = this.CenterYellowCards[(int)this.card.Value - 2];
+			CardParts[1].sprite = CenterYellowCards[(int)card.Value - 2];
 		}
-		else if (this.card.Suit == CardSuit.Hearts)
+		else if (card.Suit == CardSuit.Hearts)
 		{
-			this.CardParts[1].sprite = this.CenterGreenCards[(int)this.card.Value - 2];
+			CardParts[1].sprite = CenterGreenCards[(int)card.Value - 2];
 		}
-		else if (this.card.Suit == CardSuit.Spades)
+		else if (card.Suit == CardSuit.Spades)
 		{
-			this.CardParts[1].sprite = this.CenterBlueCards[(int)this.card.Value - 2];
+			CardParts[1].sprite = CenterBlueCards[(int)card.Value - 2];
 		}
-		else if (this.card.Suit == CardSuit.Clubs)
+		else if (card.Suit == CardSuit.Clubs)
 		{
-			this.CardParts[1].sprite = this.CenterRedCards[(int)this.card.Value - 2];
+			CardParts[1].sprite = CenterRedCards[(int)card.Value - 2];
 		}
 	}
 }

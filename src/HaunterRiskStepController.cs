@@ -10,11 +10,11 @@ public class HaunterRiskStepController : RiskStepController
 		base.DoubleNextStepMessage();
 		// Only the current step's number is shown, so step 1 shows element 0. Steps past the end
 		// of the array leave the display as it was.
-		if (this.step - 1 < this.stepNumbers.Length)
+		if (step - 1 < stepNumbers.Length)
 		{
-			for (int i = 0; i < this.stepNumbers.Length; i++)
+			for (int i = 0; i < stepNumbers.Length; i++)
 			{
-				this.stepNumbers[i].SetActive(i == this.step - 1);
+				stepNumbers[i].SetActive(i == step - 1);
 			}
 		}
 	}
