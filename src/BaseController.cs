@@ -111,7 +111,7 @@ public abstract class BaseController : MonoBehaviour {
 							RegisterUser();
 						}
 						else {
-							LogUtil.W(this, string.Format("Restores password error received: {0}", new object[1] {parseEx.SysName}));
+							LogUtil.W(this, string.Format("Restores password error received: {0}", parseEx.SysName));
 						}
 					}
 				});
@@ -158,7 +158,7 @@ public abstract class BaseController : MonoBehaviour {
 						}
 						break;
 					default :
-						LogUtil.W(this, string.Format("User register error received: {0}", new object[1] {parseEx.SysName}));
+						LogUtil.W(this, string.Format("User register error received: {0}", parseEx.SysName));
 						break;
 					}
 				}
@@ -175,8 +175,7 @@ public abstract class BaseController : MonoBehaviour {
 	protected string EncodeBasicAuthorization(string login, string password) {
 		// For example, login "a" and password "b" give "Basic YTpi". ASCII encoding turns any
 		// non-ASCII character into '?'.
-		string rez = "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes(login + ":" + password));
-		return rez;
+		return "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes(login + ":" + password));
 	}
 
 	#endregion

@@ -99,7 +99,7 @@ public class CumulativeBonus : MonoBehaviour
     {
         TimeSpan tSpan = TimeSpan.FromMilliseconds(time);
         // Days are dropped: 90,061,000 ms (1 day 1 h 1 min 1 s) shows as 01:01:01.
-        return string.Format("{0:00}:{1:00}:{2:00}", (int)tSpan.Hours, (int)tSpan.Minutes, (int)tSpan.Seconds);
+        return string.Format("{0:00}:{1:00}:{2:00}", tSpan.Hours, tSpan.Minutes, tSpan.Seconds);
     }
 
     void UpdateTimer()
@@ -342,10 +342,10 @@ public class CumulativeBonus : MonoBehaviour
 		{
             audioController.Play();
 
-			GameObject obj = NGUITools.AddChild (GameObject.Find ("TopBarPanel"), FlyingCoin);
-            obj.GetComponent<UI2DSprite>().depth = 1000;
+			GameObject coin = NGUITools.AddChild (GameObject.Find ("TopBarPanel"), FlyingCoin);
+            coin.GetComponent<UI2DSprite>().depth = 1000;
 			// Coins start at the normal button even though they fly only in the non-mega branch.
-			obj.transform.position = GetBonusButton.transform.position;
+			coin.transform.position = GetBonusButton.transform.position;
 		}
         else {
             isGetBonus = false;
