@@ -48,13 +48,13 @@ namespace UnitySlot
 			            );
 		}
 
-		protected void SetEnableColliders(bool flag)
+		protected void SetEnableColliders(bool enable)
 		{
 			// The colliders array must be assigned, but its null entries are skipped.
 			for(int i = 0; i<colliders.Length; i++)
 			{
 				if(colliders[i] != null)
-					colliders[i].enabled = flag;
+					colliders[i].enabled = enable;
 			}
 		}
 	}

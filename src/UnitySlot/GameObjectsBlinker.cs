@@ -48,9 +48,9 @@ namespace UnitySlot
 			timer = Time.time;
 		}
 
-		private void Show(bool flag)
+		private void Show(bool enableFirst)
 		{
-			nowEnableFlag = flag;
+			nowEnableFlag = enableFirst;
 			if (blinkShow != null)
 				blinkShow.SetActive(nowEnableFlag);
 			if (blinkHide != null)

@@ -72,17 +72,17 @@ namespace UnitySlot
             ResetAnimation();
         }
 
-        void AnimateRandom(string[] arr)
+        void AnimateRandom(string[] triggers)
         {
             // With an empty array nothing plays and the idle time is not moved.
-            if (arr.Length < 1) return;
+            if (triggers.Length < 1) return;
 
             ResetAnimation();
 
-            // Integer Random.Range excludes the maximum, so every index of arr can be picked and
-            // none is out of range.
-            var rnd = Random.Range(0, arr.Length);
-            _anim.SetTrigger(arr[rnd]);
+            // Integer Random.Range excludes the maximum, so every index of triggers can be picked
+            // and none is out of range.
+            var rnd = Random.Range(0, triggers.Length);
+            _anim.SetTrigger(triggers[rnd]);
 
             // Integer Range(7, 8) always returns 7, so the next idle comes exactly 7 s later.
             nextIdleTime = Time.time + Random.Range(7, 8);

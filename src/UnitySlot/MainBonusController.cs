@@ -37,10 +37,10 @@ public class MainBonusController : MonoBehaviour
 	    {
 	        // Games are matched by GameObject name against the keyword. Non-matching games are
 	        // deactivated, and if several match, the last one is initialised.
-	        bool flag = superGames[i] != null && superGames[i].name == name;
+	        bool isChosen = superGames[i] != null && superGames[i].name == name;
 	        if (superGames[i] != null)
-	            superGames[i].gameObject.SetActive(flag);
-	        if (flag)
+	            superGames[i].gameObject.SetActive(isChosen);
+	        if (isChosen)
 	        {
 	            playIndex = i;
 	        }

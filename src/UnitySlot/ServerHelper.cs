@@ -619,10 +619,10 @@ Loom.DispatchToMainThread(() =>
                         if (Debug.isDebugBuild)
                         {
                             var credentialLogin = GamePrefs.GetString("credentialLogin");
-                            var obj = GameObject.Find("DebugLogin");
-                            if (obj != null)
+                            var debugLogin = GameObject.Find("DebugLogin");
+                            if (debugLogin != null)
                             {
-                                obj.GetComponent<UILabel>().text = credentialLogin;
+                                debugLogin.GetComponent<UILabel>().text = credentialLogin;
                             }
                         }
 
@@ -667,9 +667,9 @@ Loom.DispatchToMainThread(() =>
                         }
                         // Only the four known bonus keys are mapped; any other key is ignored.
                         if(response.ObtainedBonuses != null && response.ObtainedBonuses.Count > 0){
-                            foreach (var k in response.ObtainedBonuses)
+                            foreach (var bonus in response.ObtainedBonuses)
                             {
-                                switch(k)
+                                switch(bonus)
                                 {
                                     case "likeVK":
                                         session.IsVkFollowBonusObtained = true;

@@ -163,19 +163,19 @@ namespace UnitySlot
                 }
             }
 
-            SpriteRenderer[] arr = new SpriteRenderer[numbers.Length + incCount];
+            SpriteRenderer[] resizedNumbers = new SpriteRenderer[numbers.Length + incCount];
 
             for (int i = 0; i < newNumbers.Length; i ++)
             {
-                arr[i] = newNumbers[i];
+                resizedNumbers[i] = newNumbers[i];
             }
 
-            for (int i = newNumbers.Length; i < arr.Length; i ++)
+            for (int i = newNumbers.Length; i < resizedNumbers.Length; i ++)
             {
-                arr[i] = numbers[i - newNumbers.Length];
+                resizedNumbers[i] = numbers[i - newNumbers.Length];
             }
 
-            numbers = arr;
+            numbers = resizedNumbers;
 
             RenameAndRepos(incCount, scalingIfGreaterNumbers);
         }
