@@ -405,7 +405,7 @@ Loom.DispatchToMainThread(() =>
             GameState.BonusGame.Clear();
 
             var emptyRequest = new BonusSafeRequest();
-            var spinHandler = new BonusSafeHandler(emptyRequest).AddOkListener(response =>
+            var safeHandler = new BonusSafeHandler(emptyRequest).AddOkListener(response =>
 Loom.DispatchToMainThread(() =>
                 {
                     GameState.CurrentGame.LastResponse = response.Origin;
@@ -435,7 +435,7 @@ Loom.DispatchToMainThread(() =>
                     }
                 }, false, true));
 
-            spinHandler.AddErrorListener(exception =>
+            safeHandler.AddErrorListener(exception =>
 Loom.DispatchToMainThread(() =>
                 {
                     GameState.CurrentGame.IsDone = true;
@@ -447,7 +447,7 @@ Loom.DispatchToMainThread(() =>
                     GameState.CurrentGame.LastResponse = ExcToString(exception);
                 }, false, true));
 
-            spinHandler.DoRequest();
+            safeHandler.DoRequest();
         }
 
         public static void Door2BonusGameRequest(Action callback, Action errorCallback)
@@ -870,8 +870,8 @@ Loom.DispatchToMainThread(() =>
 
         public static void GetCumulativeBonus(Action action, Action errorAction, bool isScheduleNotification = true)
         {
-            var request = new CumulativeBonusHandler();
-            request.AddOkListener(response =>
+            var handler = new CumulativeBonusHandler();
+            handler.AddOkListener(response =>
                 Loom.DispatchToMainThread(() =>
                 {
                     LogUtil.D("Success  get cumulative bonus request");
@@ -884,7 +884,7 @@ Loom.DispatchToMainThread(() =>
                         action();
                     }
                 }, false, true));
-            request.AddErrorListener(exception =>
+            handler.AddErrorListener(exception =>
                 Loom.DispatchToMainThread(() =>
                 {
                     if (errorAction != null)
@@ -892,7 +892,7 @@ Loom.DispatchToMainThread(() =>
                         errorAction();
                     }
                 }, false, true));
-            request.DoRequest();
+            handler.DoRequest();
         }
 
         public static void GetFtpUrl()
@@ -968,14 +968,14 @@ Loom.DispatchToMainThread(() =>
         public static void UpdateBundleVersion()
         {
             var version = SessionData.Instance.BundleVersion;
-            var request = new SendBundleVersionHandler(new BundleVersionRequest(version)).
+            var handler = new SendBundleVersionHandler(new BundleVersionRequest(version)).
                 AddOkListener(response =>
                 Loom.DispatchToMainThread(() =>
                 {
                     LogUtil.D(String.Format("Bundle version [{0}] sended", version));
                 }, false, true));
 
-            request.DoRequest();
+            handler.DoRequest();
         }
     }
 }
