@@ -523,8 +523,7 @@ Loom.DispatchToMainThread(() =>
 
         private static void SetTempUserBalance(BaseResponse response)
         {
-            var session = SessionData.Instance;
-            session.TempUserBalance = response.Balance;
+            SessionData.Instance.TempUserBalance = response.Balance;
         }
 
         private static void SetTempUserLevelAndExp(BaseResponse response)
@@ -538,8 +537,7 @@ Loom.DispatchToMainThread(() =>
 
         private static void SetTempUserStatus(BaseResponse response)
         {
-            var session = SessionData.Instance;
-            session.TempUserStatus = response.Status;
+            SessionData.Instance.TempUserStatus = response.Status;
         }
 
         private static void SetNewLevelData(SpinResponse response)

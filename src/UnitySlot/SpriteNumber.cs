@@ -148,7 +148,7 @@ namespace UnitySlot
                 {
                     // New slots are clones of slot 0. They go to the front of the array, because
                     // digits are right-aligned in it.
-                    GameObject number = (GameObject)Instantiate(numbers[0].gameObject);
+                    GameObject number = Instantiate(numbers[0].gameObject);
                     number.transform.parent = transform;
                     number.transform.localScale = Vector3.one;
                     newNumbers[i] = number.GetComponent<SpriteRenderer>();
