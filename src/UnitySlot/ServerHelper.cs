@@ -405,7 +405,7 @@ Loom.DispatchToMainThread(() =>
             GameState.BonusGame.Clear();
 
             var emptyRequest = new BonusSafeRequest();
-            var spinHandler = new BonusSafeHandler(emptyRequest).AddOkListener(response =>
+            var safeHandler = new BonusSafeHandler(emptyRequest).AddOkListener(response =>
 Loom.DispatchToMainThread(() =>
                 {
                     GameState.CurrentGame.LastResponse = response.Origin;
@@ -435,7 +435,7 @@ Loom.DispatchToMainThread(() =>
                     }
                 }, false, true));
 
-            spinHandler.AddErrorListener(exception =>
+            safeHandler.AddErrorListener(exception =>
 Loom.DispatchToMainThread(() =>
                 {
                     GameState.CurrentGame.IsDone = true;
@@ -447,7 +447,7 @@ Loom.DispatchToMainThread(() =>
                     GameState.CurrentGame.LastResponse = ExcToString(exception);
                 }, false, true));
 
-            spinHandler.DoRequest();
+            safeHandler.DoRequest();
         }
 
         public static void Door2BonusGameRequest(Action callback, Action errorCallback)
@@ -523,8 +523,7 @@ Loom.DispatchToMainThread(() =>
 
         private static void SetTempUserBalance(BaseResponse response)
         {
-            var session = SessionData.Instance;
-            session.TempUserBalance = response.Balance;
+            SessionData.Instance.TempUserBalance = response.Balance;
         }
 
         private static void SetTempUserLevelAndExp(BaseResponse response)
@@ -538,8 +537,7 @@ Loom.DispatchToMainThread(() =>
 
         private static void SetTempUserStatus(BaseResponse response)
         {
-            var session = SessionData.Instance;
-            session.TempUserStatus = response.Status;
+            SessionData.Instance.TempUserStatus = response.Status;
         }
 
         private static void SetNewLevelData(SpinResponse response)
@@ -619,10 +617,10 @@ Loom.DispatchToMainThread(() =>
                         if (Debug.isDebugBuild)
                         {
                             var credentialLogin = GamePrefs.GetString("credentialLogin");
-                            var obj = GameObject.Find("DebugLogin");
-                            if (obj != null)
+                            var debugLogin = GameObject.Find("DebugLogin");
+                            if (debugLogin != null)
                             {
-                                obj.GetComponent<UILabel>().text = credentialLogin;
+                                debugLogin.GetComponent<UILabel>().text = credentialLogin;
                             }
                         }
 
@@ -667,9 +665,9 @@ Loom.DispatchToMainThread(() =>
                         }
                         // Only the four known bonus keys are mapped; any other key is ignored.
                         if(response.ObtainedBonuses != null && response.ObtainedBonuses.Count > 0){
-                            foreach (var k in response.ObtainedBonuses)
+                            foreach (var bonus in response.ObtainedBonuses)
                             {
-                                switch(k)
+                                switch(bonus)
                                 {
                                     case "likeVK":
                                         session.IsVkFollowBonusObtained = true;
@@ -870,8 +868,8 @@ Loom.DispatchToMainThread(() =>
 
         public static void GetCumulativeBonus(Action action, Action errorAction, bool isScheduleNotification = true)
         {
-            var request = new CumulativeBonusHandler();
-            request.AddOkListener(response =>
+            var handler = new CumulativeBonusHandler();
+            handler.AddOkListener(response =>
                 Loom.DispatchToMainThread(() =>
                 {
                     LogUtil.D("Success  get cumulative bonus request");
@@ -884,7 +882,7 @@ Loom.DispatchToMainThread(() =>
                         action();
                     }
                 }, false, true));
-            request.AddErrorListener(exception =>
+            handler.AddErrorListener(exception =>
                 Loom.DispatchToMainThread(() =>
                 {
                     if (errorAction != null)
@@ -892,7 +890,7 @@ Loom.DispatchToMainThread(() =>
                         errorAction();
                     }
                 }, false, true));
-            request.DoRequest();
+            handler.DoRequest();
         }
 
         public static void GetFtpUrl()
@@ -968,14 +966,14 @@ Loom.DispatchToMainThread(() =>
         public static void UpdateBundleVersion()
         {
             var version = SessionData.Instance.BundleVersion;
-            var request = new SendBundleVersionHandler(new BundleVersionRequest(version)).
+            var handler = new SendBundleVersionHandler(new BundleVersionRequest(version)).
                 AddOkListener(response =>
                 Loom.DispatchToMainThread(() =>
                 {
                     LogUtil.D(String.Format("Bundle version [{0}] sended", version));
                 }, false, true));
 
-            request.DoRequest();
+            handler.DoRequest();
         }
     }
 }

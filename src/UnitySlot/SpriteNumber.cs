@@ -148,7 +148,7 @@ namespace UnitySlot
                 {
                     // New slots are clones of slot 0. They go to the front of the array, because
                     // digits are right-aligned in it.
-                    GameObject number = (GameObject)Instantiate(numbers[0].gameObject);
+                    GameObject number = Instantiate(numbers[0].gameObject);
                     number.transform.parent = transform;
                     number.transform.localScale = Vector3.one;
                     newNumbers[i] = number.GetComponent<SpriteRenderer>();
@@ -163,19 +163,19 @@ namespace UnitySlot
                 }
             }
 
-            SpriteRenderer[] arr = new SpriteRenderer[numbers.Length + incCount];
+            SpriteRenderer[] resizedNumbers = new SpriteRenderer[numbers.Length + incCount];
 
             for (int i = 0; i < newNumbers.Length; i ++)
             {
-                arr[i] = newNumbers[i];
+                resizedNumbers[i] = newNumbers[i];
             }
 
-            for (int i = newNumbers.Length; i < arr.Length; i ++)
+            for (int i = newNumbers.Length; i < resizedNumbers.Length; i ++)
             {
-                arr[i] = numbers[i - newNumbers.Length];
+                resizedNumbers[i] = numbers[i - newNumbers.Length];
             }
 
-            numbers = arr;
+            numbers = resizedNumbers;
 
             RenameAndRepos(incCount, scalingIfGreaterNumbers);
         }
