@@ -44,8 +44,8 @@ public class NewLevelController : MonoBehaviour
 	Sprite GetSlotIcon()
 	{
 		// Loads every sprite under cache/<NextSlotName> and uses the first one.
-		UnityEngine.Object[] l = Resources.LoadAll(string.Format("cache/{0}", SessionData.Instance.NextSlotName), typeof(Sprite));
-		return (Sprite)l[0];
+		UnityEngine.Object[] sprites = Resources.LoadAll(string.Format("cache/{0}", SessionData.Instance.NextSlotName), typeof(Sprite));
+		return (Sprite)sprites[0];
 	}
 
 	double GetMaxBet()

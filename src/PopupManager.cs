@@ -127,7 +127,7 @@ public class PopupManager : MonoBehaviour
 				LogEvent(popupName);
 
 				openedPopupName = popupName;
-				GameObject g = NGUITools.AddChild(gameObject, popup);
+				GameObject instance = NGUITools.AddChild(gameObject, popup);
 
 				//Dictionary set node in last element
 				if (!PreviousPopupList.Contains(popupName) && popupName != "SystemPreloader" && popupName != "FirstOpenNewYearCashbox")
@@ -135,7 +135,7 @@ public class PopupManager : MonoBehaviour
 					PreviousPopupList.Add(popupName);
 				}
 
-				OpenedPopup.Add(popupName, g);
+				OpenedPopup.Add(popupName, instance);
 
 				// Check Depth
 				SetAllPopupsDepth();
@@ -167,7 +167,7 @@ public class PopupManager : MonoBehaviour
 
 		foreach (KeyValuePair<string, GameObject> pair in OpenedPopup)
 		{
-			var g = pair.Value;
+			var popup = pair.Value;
 			string key = pair.Key;
 			int depthStep = topDepth;
 
@@ -178,15 +178,15 @@ public class PopupManager : MonoBehaviour
 				depthStep = (OpenedPopup.Count + 1);
 			}
 			
-			if (g != null)
+			if (popup != null)
 			{
-				UIWidget widget = g.GetComponent<UIWidget>();
+				UIWidget widget = popup.GetComponent<UIWidget>();
 				if(widget != null)
 				{
 					SetDepth(widget, depthStep);
 				}
 
-				SetChildDepth(g, depthStep);
+				SetChildDepth(popup, depthStep);
 
 				topDepth++;
 			}

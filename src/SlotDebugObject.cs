@@ -7,8 +7,8 @@ public class SlotDebugObject : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-		var obj = GameObject.FindGameObjectWithTag("SlotMenuGameContainer");
-		if (obj != null)
+		var slotMenuGameContainer = GameObject.FindGameObjectWithTag("SlotMenuGameContainer");
+		if (slotMenuGameContainer != null)
 			DestroyImmediate(this.gameObject);
 		else
 			LogUtil.D("Running in debug mode. Object would be deleted when slot will be loaded into slotmenu.");

@@ -334,9 +334,9 @@ public class SlotItemActions : MonoBehaviour
     private void ShowInstallErrorDialog(long notEnoughSize)
     {
         // 300 KB margin added to the size shown to the user.
-        long MB = 1024*300;
+        long margin = 1024*300;
 
-        double not_enough = (double)(notEnoughSize + MB) / 1024.0 / 1024.0;
+        double not_enough = (double)(notEnoughSize + margin) / 1024.0 / 1024.0;
 
         string message = string.Format("На Вашем устройстве недостаточно места для завершения установки, пожалуйста, освободите \"{0} Мб\" и перезапустите приложение.", not_enough);
 

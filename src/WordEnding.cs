@@ -23,24 +23,24 @@ public class WordEnding : MonoBehaviour
 	/// </summary>
 	private string Agree (ulong i)
 	{
-		ulong num = i % 10;
+		ulong lastDigit = i % 10;
 
-		switch (num)
+		switch (lastDigit)
 		{
 			case 1:
 			{
-				if (i % 100 != 11) return this.end1;
+				if (i % 100 != 11) return end1;
 				break;
 			}
 			case 2:
 			case 3:
 			case 4:
 			{
-				var num2 = i % 100;
-				if (num2 <= 20 && num2 >= 10) break;
-				return this.end2;
+				var lastTwoDigits = i % 100;
+				if (lastTwoDigits <= 20 && lastTwoDigits >= 10) break;
+				return end2;
 			}
 		}
-		return this.end0;
+		return end0;
 	}
 }
