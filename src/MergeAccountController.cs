@@ -86,7 +86,7 @@ public class MergeAccountController : BaseController
             MergeAccountRequest request = new MergeAccountRequest(sId, mergeSocialType, convtoken);
             var handler = new MergeAccountHandler(request)
 
-                .AddOkListener(new Action<InviteSocialFriendsResponse>((InviteSocialFriendsResponse response) =>
+                .AddOkListener(response =>
                 {
                     // Success handling runs on the main thread; the popup closes whether or not
                     // reloading user data succeeds.
@@ -105,9 +105,9 @@ public class MergeAccountController : BaseController
                                             this.CloseMergeAccountPopup();
                                         });
                                 });
-                }));
+                });
 
-            handler.AddErrorListener(new Action<Exception>((Exception exception) => Loom.DispatchToMainThread(() =>
+            handler.AddErrorListener(exception => Loom.DispatchToMainThread(() =>
                 {
                     PopupManager.CloseSystemPopup();
 
@@ -129,7 +129,7 @@ public class MergeAccountController : BaseController
                     {
                         PhoneUtils.ShowToast("Возникла ошибка, попробуйте позже.", false);
                     }
-                })));
+                }));
 
             handler.DoRequest();
         }

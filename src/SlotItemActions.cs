@@ -196,7 +196,7 @@ public class SlotItemActions : MonoBehaviour
                 NewSlot.SetActive(SlotInfo.NewSlot);
             }
 
-            if ((bool)LockedSprite && !SlotInfo.ComingSoon)
+            if (LockedSprite && !SlotInfo.ComingSoon)
             {
                 LockedSprite.gameObject.SetActive(isSlotLocked);
                 RequiredLevel.text = SlotInfo.MinLevel.ToString();
@@ -336,7 +336,7 @@ public class SlotItemActions : MonoBehaviour
         // 300 KB margin added to the size shown to the user.
         long margin = 1024*300;
 
-        double not_enough = (double)(notEnoughSize + margin) / 1024.0 / 1024.0;
+        double not_enough = (notEnoughSize + margin) / 1024.0 / 1024.0;
 
         string message = string.Format("На Вашем устройстве недостаточно места для завершения установки, пожалуйста, освободите \"{0} Мб\" и перезапустите приложение.", not_enough);
 

@@ -86,7 +86,7 @@ public class TopBar : MonoBehaviour
 	public void RefreshCoinsWithAnimate (long oldCoins, long newCoins, float FillTime = 0.5f)
 	{
 		// Changes under 100 coins fill in 0.15 s. For example, 1000 to 1050 counts up quickly.
-		if(100f > Mathf.Abs(Convert.ToInt64(oldCoins - newCoins)))
+		if(100f > Mathf.Abs(oldCoins - newCoins))
 		{
 			FillTime = 0.15f;
 		}

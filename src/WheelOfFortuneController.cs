@@ -117,7 +117,7 @@ public class WheelOfFortuneController : MonoBehaviour
     private void ShowWinFlash()
     {
         var alpha = TweenAlpha.Begin(WinFlash.gameObject, 1f, 1f);
-        alpha.AddOnFinished(new EventDelegate.Callback(HideWinFlash));
+        alpha.AddOnFinished(HideWinFlash);
         if (audioController != null)
         {
             audioController.Play();
@@ -128,7 +128,7 @@ public class WheelOfFortuneController : MonoBehaviour
     {
         Debug.Log("HideWinFlash");
         var alpha = TweenAlpha.Begin(WinFlash.gameObject, 1f, 0f);
-        alpha.AddOnFinished(new EventDelegate.Callback(HideWheel));
+        alpha.AddOnFinished(HideWheel);
     }
 
     /// <summary>
