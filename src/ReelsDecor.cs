@@ -250,8 +250,7 @@ public class ReelsDecor : MonoBehaviour
             // Deferred to the end of the frame, so the top bar is written after the lines-manager
             // reset.
             DoWithDelay(new WaitForEndOfFrame(), OverrideInfoBar);
-            var spin = StartCoroutine(FreeSpin());
-            yield return spin;
+            yield return StartCoroutine(FreeSpin());
         }
         else
         {
@@ -268,16 +267,14 @@ public class ReelsDecor : MonoBehaviour
         if (first && !last)
         {
             PlayStartFreespinSound();
-            var firstFreeSpinAnimation = StartCoroutine(FirstFreeSpinAnimation());
-            yield return firstFreeSpinAnimation;
+            yield return StartCoroutine(FirstFreeSpinAnimation());
         }
         else if (last)
         {
             last = false;
             PlayEndFreespinSound();
             Reset();
-            var animateEndFreeGame = StartCoroutine(AnimateEndFreeGame());
-            yield return animateEndFreeGame;
+            yield return StartCoroutine(AnimateEndFreeGame());
             // Cleared only after AnimateEndFreeGame, which displays these values.
             freespinFullCount = 0;
             totalScore = 0;
