@@ -381,7 +381,7 @@ public class SlotItemActions : MonoBehaviour
                     {
                         session.Bets = response.Bets;
                         // The server default bet is used only when no positive one is set yet.
-                        var changeDefaultBet = false || session.DefaultBet <= 0;
+                        var changeDefaultBet = session.DefaultBet <= 0;
                         session.DefaultBet = changeDefaultBet ? response.DefaultBet : session.DefaultBet;
                         session.ExpMultiplier = response.ExpMultiplier;
                         Loader.LoadSlot();
