@@ -196,7 +196,7 @@ public class SlotItemActions : MonoBehaviour
                 NewSlot.SetActive(SlotInfo.NewSlot);
             }
 
-            if ((bool)LockedSprite && !SlotInfo.ComingSoon)
+            if (LockedSprite && !SlotInfo.ComingSoon)
             {
                 LockedSprite.gameObject.SetActive(isSlotLocked);
                 RequiredLevel.text = SlotInfo.MinLevel.ToString();
@@ -334,9 +334,9 @@ public class SlotItemActions : MonoBehaviour
     private void ShowInstallErrorDialog(long notEnoughSize)
     {
         // 300 KB margin added to the size shown to the user.
-        long MB = 1024*300;
+        long margin = 1024*300;
 
-        double not_enough = (double)(notEnoughSize + MB) / 1024.0 / 1024.0;
+        double not_enough = (notEnoughSize + margin) / 1024.0 / 1024.0;
 
         string message = string.Format("На Вашем устройстве недостаточно места для завершения установки, пожалуйста, освободите \"{0} Мб\" и перезапустите приложение.", not_enough);
 
@@ -381,7 +381,7 @@ public class SlotItemActions : MonoBehaviour
                     {
                         session.Bets = response.Bets;
                         // The server default bet is used only when no positive one is set yet.
-                        var changeDefaultBet = false || session.DefaultBet <= 0;
+                        var changeDefaultBet = session.DefaultBet <= 0;
                         session.DefaultBet = changeDefaultBet ? response.DefaultBet : session.DefaultBet;
                         session.ExpMultiplier = response.ExpMultiplier;
                         Loader.LoadSlot();
