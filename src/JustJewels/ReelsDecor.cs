@@ -151,20 +151,20 @@ namespace JustJewels {
                 // The absolute value of winLinesCount is how many entries of info.symbols light up
                 // from the start. A count of zero on a real line lights the middle three, entries
                 // 1 to 3.
-                int num = Mathf.Abs(info.winLinesCount);
+                int litCount = Mathf.Abs(info.winLinesCount);
                 if (info.line != 0 && info.winLinesCount == 0) {
                     if (i < 3) {
-                        int num2 = info.symbols[i + 1];
-                        this.winningOverlay[num2].PlayWinClip(this.symbols[num2]);
-                        this.winningOverlay[num2].Show();
+                        int cell = info.symbols[i + 1];
+                        this.winningOverlay[cell].PlayWinClip(this.symbols[cell]);
+                        this.winningOverlay[cell].Show();
                     }
                 } else {
                     var indexes = new List<int>(info.symbols);
-                    if (i < num)
+                    if (i < litCount)
                     {
-                        int num2 = indexes[i];
-                        this.winningOverlay[num2].PlayWinClip(this.symbols[num2]);
-                        this.winningOverlay[num2].Show();
+                        int cell = indexes[i];
+                        this.winningOverlay[cell].PlayWinClip(this.symbols[cell]);
+                        this.winningOverlay[cell].Show();
                     }
                 }
             }
@@ -198,18 +198,18 @@ namespace JustJewels {
             this.totalScore += info.amount;
             this.ShowScore(info.amount);
             this.transparentBack.SetActive(true);
-            int num = Mathf.Abs(info.winLinesCount);
-            string text = num.ToString();
+            int winCount = Mathf.Abs(info.winLinesCount);
+            string soundName = winCount.ToString();
             // The sound key is "win:N", where N is the symbol count with a minimum of 3. For a
             // scatter win it is the number of scatters, so 4 scatters play "win:4".
-            if (num < 3) {
-                text = "3";
+            if (winCount < 3) {
+                soundName = "3";
             }
             else if (info.line == 0 && this.symbols.Any()) {
-                text = this.symbols.Count((int x) => x == Scatter).ToString();
+                soundName = this.symbols.Count((int x) => x == Scatter).ToString();
             }
-            text = "win:" + text;
-            SoundManager.Instance.Play(text);
+            soundName = "win:" + soundName;
+            SoundManager.Instance.Play(soundName);
         }
 
         private void SpinMessage() {
@@ -248,8 +248,8 @@ namespace JustJewels {
         public void StopReelMessage(int key) {
             // Reel key holds symbols 3*key to 3*key+2. A scatter on it plays "scatter:key" instead
             // of the normal stop sound. Reel 4 stops last, so the spin loop ends there.
-            bool flag = GameState.CurrentGame.ReelSymbols.GetRange(3 * key, 3).Count((int x) => x == Scatter) > 0;
-            SoundManager.Instance.Play((!flag) ? "reel:stop" : ("scatter:" + key));
+            bool hasScatter = GameState.CurrentGame.ReelSymbols.GetRange(3 * key, 3).Count((int x) => x == Scatter) > 0;
+            SoundManager.Instance.Play((!hasScatter) ? "reel:stop" : ("scatter:" + key));
             if (key == 4) {
                 SoundManager.Instance.Stop("reel:spin");
             }

@@ -71,10 +71,10 @@ namespace Monkey
 
         void Start()
         {
-            var g = GameObject.FindGameObjectWithTag("InfoBarSlotMenu");
-            if (g != null)
+            var infoBarObject = GameObject.FindGameObjectWithTag("InfoBarSlotMenu");
+            if (infoBarObject != null)
             {
-                bar = g.GetComponent<SlotMenuInfoBar>();
+                bar = infoBarObject.GetComponent<SlotMenuInfoBar>();
             }
         }
 

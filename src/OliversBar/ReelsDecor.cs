@@ -224,8 +224,8 @@ namespace OliversBar
 
         private void Update()
         {
-            int num = this.winLinesInfo.Count;
-            if (num > 0)
+            int count = this.winLinesInfo.Count;
+            if (count > 0)
             {
                 this.time += Time.deltaTime;
                 // Once every second, the display moves to the next winning line and wraps back to
@@ -234,7 +234,7 @@ namespace OliversBar
                 {
                     this.time = 0.0f;
                     ++this.currentInfoIndex;
-                    this.currentInfoIndex = this.currentInfoIndex % num;
+                    this.currentInfoIndex = this.currentInfoIndex % count;
                     this.ApplyWinInfo(this.winLinesInfo[this.currentInfoIndex]);
                 }
             }
@@ -245,12 +245,12 @@ namespace OliversBar
             int count = GameState.CurrentGame.ReelSymbols.Count((int i) => { return i == 15; });
             // Three or more scatters anywhere give 20 free spins; a retrigger adds them to both
             // counters.
-            var num = count >= 3 ? 20 : 0;
+            var newCount = count >= 3 ? 20 : 0;
             // first is true only when the spins start from zero, so the intro plays only at the
             // start of a series.
-            first = freespin == 0 && num > 0;
-            freespin += num;
-            freespinFullCount += num;
+            first = freespin == 0 && newCount > 0;
+            freespin += newCount;
+            freespinFullCount += newCount;
 
             // If the last free spin triggers a new series, the end animation is skipped and the
             // series keeps going.

@@ -103,11 +103,11 @@ namespace Pirate
 
             // linesIndex holds a bitmask of reel cell indices for each 1-based line number; bit i
             // set means cell i (0..14 for 5x3) is on the line.
-            int cur = slotInfo.linesIndex[info.line - 1];
+            int lineMask = slotInfo.linesIndex[info.line - 1];
 
             for (int i = 0; i < 15; ++i)
             {
-                if ((((1 << i) & cur) != 0))
+                if ((((1 << i) & lineMask) != 0))
                 {
                     winLinesToShow.Add(i);
                 }
@@ -115,9 +115,9 @@ namespace Pirate
 
             // WinLinesLength is parallel to WinLines; a negative length means the line pays from
             // right to left.
-            int num = GameState.CurrentGame.WinLines.ToList().IndexOf(info.line);
+            int winIndex = GameState.CurrentGame.WinLines.ToList().IndexOf(info.line);
 
-            int length = GameState.CurrentGame.WinLinesLength[num];
+            int length = GameState.CurrentGame.WinLinesLength[winIndex];
 
             if (length < 0)
             {
@@ -159,7 +159,7 @@ namespace Pirate
 
             // Only the last win line moves on to the bonus or risk panel, after a one-second
             // pause.
-            var last = num == (GameState.CurrentGame.WinLines.Count - 1);
+            var last = winIndex == (GameState.CurrentGame.WinLines.Count - 1);
 
             this.StartCoroutine(this.ShowWinLinesInfo(info, last));
         }

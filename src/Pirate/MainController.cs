@@ -35,8 +35,8 @@ namespace Pirate
 			}
 			var reelSymbols = CurrentGame.ReelSymbols;
 			// Suffix counts symbol 10, floored at 5: three give 5, seven give 7.
-			int num = Mathf.Max(5, reelSymbols.Count((int x) => x == 10));
-			SoundManager.Instance.Play("main:chest:start:" + num);
+			int chestCount = Mathf.Max(5, reelSymbols.Count((int x) => x == 10));
+			SoundManager.Instance.Play("main:chest:start:" + chestCount);
 		}
 		private void StopBarrelStartSound()
 		{

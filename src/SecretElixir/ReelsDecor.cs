@@ -293,13 +293,13 @@ namespace SecretElixir
 
             // Three or more scatters add 12 free spins, both to the ones left and to the total
             // shown in the counter.
-            int val = count >= 3 ? SCATTER : 0;
+            int newCount = count >= 3 ? SCATTER : 0;
 
-            first = freespin == 0 && val > 0;
+            first = freespin == 0 && newCount > 0;
 
-            freespin += val;
+            freespin += newCount;
 
-            freespinFullCount += val;
+            freespinFullCount += newCount;
 
             // A new trigger on the last free spin carries the series on instead of ending it.
             if (last && first)

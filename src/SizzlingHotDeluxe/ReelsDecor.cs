@@ -73,14 +73,14 @@ namespace SizzlingHotDeluxe {
         void Update() {
             // Rotation example: with 3 entries and currentInfoIndex at 2, the next tick wraps to
             // 0.
-            int c = winLinesInfo.Count;
-            if (c > 0) {
+            int count = winLinesInfo.Count;
+            if (count > 0) {
                 time = time + Time.deltaTime;
 
                 if (time >= timer) {
                     time = 0.0f;
                     ++currentInfoIndex;
-                    currentInfoIndex = currentInfoIndex % c;
+                    currentInfoIndex = currentInfoIndex % count;
                     ApplyWinInfo(winLinesInfo[currentInfoIndex]);
                 }
             }
@@ -178,15 +178,15 @@ namespace SizzlingHotDeluxe {
             ShowScore(info.amount);
             transparentBack.SetActive(true);
 
-            string s = Mathf.Abs(info.winLinesCount).ToString( );
+            string soundName = Mathf.Abs(info.winLinesCount).ToString( );
             // Two symbols play the same sound as three. Other counts map directly, for example 4
             // gives "win4"; a count from the right plays as its length.
             if (Mathf.Abs(info.winLinesCount) == 2)
             {
-              s = "3";
+              soundName = "3";
             }
-            s = "win" + s;
-            SoundManager.Instance.Play(s);
+            soundName = "win" + soundName;
+            SoundManager.Instance.Play(soundName);
         }
 
         #region Messages
@@ -276,15 +276,15 @@ namespace SizzlingHotDeluxe {
                 lineScoreObject.gameObject.SetActive(false);
             }
 
-            foreach (SpriteRenderer s in lines) {
-                s.enabled = false;
+            foreach (SpriteRenderer line in lines) {
+                line.enabled = false;
             }
 
-            foreach (WinningIcon o in winningOverlay) {
+            foreach (WinningIcon icon in winningOverlay) {
                 if (full) {
-                    o.Hide();
+                    icon.Hide();
                 } else {
-                    o.HideFrame();
+                    icon.HideFrame();
                 }
             }
         }
