@@ -260,13 +260,12 @@ namespace JustJewels {
             this.HideAllFrames(false);
             if (info.line > 0) {
                 Sprite sprite = this.frames[info.line - 1];
-                int[] symbols = info.symbols;
                 this.currentLine = this.lines[info.line - 1];
                 this.currentLine.enabled = true;
                 if (!this.lineScoreObject.gameObject.activeSelf) {
                     this.lineScoreObject.gameObject.SetActive(true);
                 }
-                var indexes = new List<int>(symbols);
+                var indexes = new List<int>(info.symbols);
                 int frameLineIndex = 0;
                 // The score badge sits on the last lit entry for negative counts, so -2 puts it on
                 // entry 3. A middle-three win puts it on entry 1, and anything else on entry 0.
@@ -314,14 +313,11 @@ namespace JustJewels {
             if (full) {
                 this.lineScoreObject.gameObject.SetActive(false);
             }
-            SpriteRenderer[] array = this.lines;
-            for (int i = 0; i < array.Length; i++) {
-                SpriteRenderer spriteRenderer = array[i];
-                spriteRenderer.enabled = false;
+            for (int i = 0; i < this.lines.Length; i++) {
+                this.lines[i].enabled = false;
             }
-            WinningIcon[] array2 = this.winningOverlay;
-            for (int i = 0; i < array2.Length; i++) {
-                WinningIcon winningIcon = array2[i];
+            for (int i = 0; i < this.winningOverlay.Length; i++) {
+                WinningIcon winningIcon = this.winningOverlay[i];
                 if (full) {
                     winningIcon.Hide();
                 }

@@ -180,8 +180,7 @@ namespace LuckyLady {
 			if (freespin > 0 || last) {
 				HideAllFrames(true);
 				winLinesInfo.Clear();
-				Coroutine showCurrentFreeSpinResult = StartCoroutine(ShowCurrentFreeSpinResult());
-				yield return showCurrentFreeSpinResult;
+				yield return StartCoroutine(ShowCurrentFreeSpinResult());
 			} else {
 				totalScore = 0;
 				if (GameState.CurrentGame.WinLines.Count == 0) {
@@ -194,8 +193,7 @@ namespace LuckyLady {
 		IEnumerator ShowCurrentFreeSpinResult () {
 			
 			if (first && !last)	{
-				Coroutine firstFreeSpinAnimation = StartCoroutine(FirstFreeSpinAnimation());
-				yield return firstFreeSpinAnimation;
+				yield return StartCoroutine(FirstFreeSpinAnimation());
 			} else {
 				// last is cleared before the end animation runs so a later PostSpin does not play
 				// it again.
@@ -204,8 +202,7 @@ namespace LuckyLady {
 					last = false;
 				}
 				if (currentLast) {
-					Coroutine animateEndFreeGame = StartCoroutine(AnimateEndFreeGame());
-					yield return animateEndFreeGame;
+					yield return StartCoroutine(AnimateEndFreeGame());
 				}			
 			}
 		}
@@ -230,8 +227,7 @@ namespace LuckyLady {
 				symbols = GameState.CurrentGame.ReelSymbols;
 				HideAllFrames();
 			} else {
-				Exception exception = new Exception("Luckylady reels is empty: " + GameState.CurrentGame.LastResponse);
-				Bugsnag.Notify(exception);
+				Bugsnag.Notify(new Exception("Luckylady reels is empty: " + GameState.CurrentGame.LastResponse));
 			}
 		}
 		

@@ -404,8 +404,7 @@ namespace OliversBar
                 this.winLinesInfo.Clear();
                 CommonHelper.SlotController.SlotLinesManager.ResetState();
                 this.StartCoroutine(this.OverrideInfoBar());
-                var spin = this.StartCoroutine(this.FreeSpin());
-                yield return spin;
+                yield return this.StartCoroutine(this.FreeSpin());
             }
             else
             {

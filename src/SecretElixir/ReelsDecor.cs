@@ -315,9 +315,7 @@ namespace SecretElixir
 
             SetWildIcon();
 
-            var spec = StartCoroutine(lastReel.Special());
-
-            yield return spec;
+            yield return StartCoroutine(lastReel.Special());
 
             SoundManager.Instance.Play("freegame:music");
 
@@ -356,14 +354,12 @@ namespace SecretElixir
         {
 			if (first && !last)
             {
-               var firstFreeSpinAnimation = StartCoroutine(FirstFreeSpinAnimation());
-               yield return firstFreeSpinAnimation;
+               yield return StartCoroutine(FirstFreeSpinAnimation());
             }
            else if (last)
             {
                  last = false;
-                 var animateEndFreeGame = StartCoroutine(AnimateEndFreeGame());
-                 yield return animateEndFreeGame;
+                 yield return StartCoroutine(AnimateEndFreeGame());
             }
             yield return new WaitForSeconds(1f);
         }
@@ -475,8 +471,7 @@ namespace SecretElixir
 
                 StartCoroutine(OverrideInfoBar());
 
-               	var spin = StartCoroutine(FreeSpin());
-				yield return spin;
+				yield return StartCoroutine(FreeSpin());
             }
             else//Сбрасываем коэффициенты если да конца бесплатных игр
             {

@@ -337,8 +337,7 @@ namespace Sharky
                     lineSymbols.Reverse();
                 }
 
-                int winSymblosCount = winLength;
-                wmWinInfoList.Add(new WMWinInfo{line = line, amount = (ulong) score, symbols = lineSymbols.ToArray(), winLinesCount = winSymblosCount});
+                wmWinInfoList.Add(new WMWinInfo{line = line, amount = (ulong) score, symbols = lineSymbols.ToArray(), winLinesCount = winLength});
             }
             yield return new WaitForSeconds(.5f);
             WinSymbolsMessage(wmWinInfoList);
@@ -439,22 +438,14 @@ namespace Sharky
                     }
                     // Neighbours are tried one after another in a fixed order, top-left to
                     // bottom-right; each SwimTo is awaited so swims never overlap.
-                    Coroutine swim = StartCoroutine(SwimTo(boat, -1, -1));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat, -1, 0));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat, -1, 1));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat,  0, -1));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat,  0, 1));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat,  1, -1));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat,  1, 0));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat,  1, 1));
-                    yield return swim;
+                    yield return StartCoroutine(SwimTo(boat, -1, -1));
+                    yield return StartCoroutine(SwimTo(boat, -1, 0));
+                    yield return StartCoroutine(SwimTo(boat, -1, 1));
+                    yield return StartCoroutine(SwimTo(boat,  0, -1));
+                    yield return StartCoroutine(SwimTo(boat,  0, 1));
+                    yield return StartCoroutine(SwimTo(boat,  1, -1));
+                    yield return StartCoroutine(SwimTo(boat,  1, 0));
+                    yield return StartCoroutine(SwimTo(boat,  1, 1));
                 }                
             }
         }
@@ -500,17 +491,12 @@ namespace Sharky
             // chests.
             if (freespinIsActive)
             {
-                Coroutine newBoat = StartCoroutine(CheckNewBoat());
-                yield return newBoat;
-                Coroutine lostBoat = StartCoroutine(CheckLoseBoat());
-                yield return lostBoat;
-                Coroutine swim = StartCoroutine(SwimToChest());
-                yield return swim;
+                yield return StartCoroutine(CheckNewBoat());
+                yield return StartCoroutine(CheckLoseBoat());
+                yield return StartCoroutine(SwimToChest());
             }
-            Coroutine lines    = StartCoroutine(PlayLines());
-            yield return lines;
-            Coroutine compass  = StartCoroutine(PlayCompas());
-            yield return compass;
+            yield return StartCoroutine(PlayLines());
+            yield return StartCoroutine(PlayCompas());
 
             if (totalScore > 0)
             {
@@ -523,9 +509,8 @@ namespace Sharky
             // and only the intro is awaited.
             if (first)
             {
-                Coroutine newBoat = StartCoroutine(CheckNewBoat());
-                Coroutine firstFreeSpinAnimation = StartCoroutine(FirstFreeSpinAnimation());
-                yield return firstFreeSpinAnimation;
+                StartCoroutine(CheckNewBoat());
+                yield return StartCoroutine(FirstFreeSpinAnimation());
             }
             else
             {
@@ -538,8 +523,7 @@ namespace Sharky
                 }
                 if (currentLast)
                 {
-                    Coroutine animateEndFreeGame = StartCoroutine(AnimateEndFreeGame());
-                    yield return animateEndFreeGame;
+                    yield return StartCoroutine(AnimateEndFreeGame());
                 } 
             }
 
