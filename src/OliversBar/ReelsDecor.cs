@@ -79,7 +79,7 @@ namespace OliversBar
             this.StopAllCoroutines();
             this.CancelInvoke();
             this.HideAllFrames(true);
-            this.infoList = (List<UnitySlot.WMWinInfo>)null;
+            this.infoList = null;
             this.currentInfoIndex = -1;
             this.winLinesInfo = new List<UnitySlot.WMWinInfo>();
             this.timerActive = false;
@@ -230,7 +230,7 @@ namespace OliversBar
                 this.time += Time.deltaTime;
                 // Once every second, the display moves to the next winning line and wraps back to
                 // the start after the last.
-                if ((double)this.time >= (double)this.timer)
+                if (this.time >= this.timer)
                 {
                     this.time = 0.0f;
                     ++this.currentInfoIndex;

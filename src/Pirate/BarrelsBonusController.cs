@@ -127,7 +127,7 @@ namespace Pirate
 			{
 				SoundManager.Instance.Play("bonus:barrel:dice:stop");
 				// The server counts symbols from 1, and this code counts from 0.
-				int symbol = (int)GameState.BonusGame.Symbol - 1;
+				int symbol = GameState.BonusGame.Symbol - 1;
 				lastSymbol = symbol;
 				Animator notActiveDice = rightDice;
 				if (diceAnimator == rightDice)

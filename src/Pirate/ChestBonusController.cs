@@ -223,7 +223,7 @@ namespace Pirate
                             int opened = chestOpened.Count(x => x);
                             // The wait grows by one second per opened chest, e.g. three chests end
                             // the bonus after 3.9 s, so each score animation can finish.
-                            Invoke("BonusEnded", (float)(opened * 1f + 0.9f));
+                            Invoke("BonusEnded", opened * 1f + 0.9f);
                         }
                     },
                 () =>

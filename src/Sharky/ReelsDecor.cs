@@ -320,7 +320,7 @@ namespace Sharky
                 
                 // Bits are read in ascending cell order, which is reel order, so lineSymbols runs
                 // left to right.
-                for (int i = 0;(float)i < reelsSize.x * reelsSize.y; i++)
+                for (int i = 0;i < reelsSize.x * reelsSize.y; i++)
                 {
                     if ((1 << i & pos) != 0)
                     {
