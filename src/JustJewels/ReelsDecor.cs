@@ -147,7 +147,7 @@ namespace JustJewels {
         }
 
         private void PlayWinAnimation(WMWinInfo info) {
-            for (int i = 0; i < 5; i++) {
+            for (int i = 0; i < reelsNum; i++) {
                 // The absolute value of winLinesCount is how many entries of info.symbols light up
                 // from the start. A count of zero on a real line lights the middle three, entries
                 // 1 to 3.
@@ -248,7 +248,7 @@ namespace JustJewels {
         public void StopReelMessage(int key) {
             // Reel key holds symbols 3*key to 3*key+2. A scatter on it plays "scatter:key" instead
             // of the normal stop sound. Reel 4 stops last, so the spin loop ends there.
-            bool hasScatter = GameState.CurrentGame.ReelSymbols.GetRange(3 * key, 3).Count((int x) => x == Scatter) > 0;
+            bool hasScatter = GameState.CurrentGame.ReelSymbols.GetRange(rowsNum * key, rowsNum).Count((int x) => x == Scatter) > 0;
             SoundManager.Instance.Play((!hasScatter) ? "reel:stop" : ("scatter:" + key));
             if (key == 4) {
                 SoundManager.Instance.Stop("reel:spin");
@@ -270,13 +270,13 @@ namespace JustJewels {
                 // The score badge sits on the last lit entry for negative counts, so -2 puts it on
                 // entry 3. A middle-three win puts it on entry 1, and anything else on entry 0.
                 if (info.winLinesCount < 0) {
-                    frameLineIndex = 5 + info.winLinesCount;
+                    frameLineIndex = reelsNum + info.winLinesCount;
                 }
                 if (info.winLinesCount == 0) {
                     frameLineIndex = 1;
                 }
                 this.lineScoreObject.Set(sprite, StringUtil.FormatMoney(info.amount), this.winningOverlay[indexes[frameLineIndex]].transform);
-                for (int i = 0; i < 5; i++) {
+                for (int i = 0; i < reelsNum; i++) {
                     if (i < Mathf.Abs(info.winLinesCount)) {
                         this.winningOverlay[indexes[i]].ShowFrame(sprite);
                     }
@@ -293,7 +293,7 @@ namespace JustJewels {
                 for (int counter = 0; counter < this.symbols.Count; counter++) {
                     // 8 is the Scatter value. Every scatter gets a frame, and the badge sits on
                     // the first one found.
-                    if (this.symbols[counter] == 8) {
+                    if (this.symbols[counter] == Scatter) {
                         this.winningOverlay[counter].ShowFrame(frame);
                         if (first) {
                             first = false;

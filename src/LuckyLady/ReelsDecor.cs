@@ -377,9 +377,9 @@ namespace LuckyLady {
 			if (freespin > 0 || last) {
 				// Converts the incoming index into the overlay's layout by flipping the row within
 				// the reel: index 4 (reel 1, row 1) stays 4, index 3 (reel 1, row 0) becomes 5.
-				int reel = index / 3;
-				int row = 2 - index % 3;
-				index = reel * 3 + row;
+				int reel = index / rowsNum;
+				int row = 2 - index % rowsNum;
+				index = reel * rowsNum + row;
 				
 				winningOverlay [index].HideStar();
 			}

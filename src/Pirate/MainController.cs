@@ -46,7 +46,7 @@ namespace Pirate
 		private void Update()
 		{
 			idleTime += Time.deltaTime;
-			if (idleTime >= 7f)
+			if (idleTime >= idleTimer)
 			{
 				idleTime = 0f;
 				// Integer Range excludes 4: states 0 to 3.

@@ -143,7 +143,7 @@ namespace SecretElixir
             // Checks the three symbols of the stopped reel, key * 3 to key * 3 + 2. A scatter
             // there plays a sound for that reel number.
             bool isScatter = GameState.CurrentGame.ReelSymbols
-                .GetRange(3 * key, 3).Count(x => x == SCATTER) > 0;
+                .GetRange(ROWS_NUM * key, ROWS_NUM).Count(x => x == SCATTER) > 0;
 
             SoundManager.Instance.Play(isScatter ? "scatter:" + key.ToString() : "reel:stop");
         }

@@ -177,8 +177,8 @@ namespace Sharky
             {
                 // Reel key covers the three consecutive indices 3*key..3*key+2, so ReelSymbols is
                 // laid out reel by reel with rowsNum cells per reel (15 cells for 5 reels).
-                bool island = symbols.GetRange(3 * key, rowsNum).Any(x => x == ISLAND);
-                bool ship   = symbols.GetRange(3 * key, rowsNum).Any(x => x == SHIP);
+                bool island = symbols.GetRange(rowsNum * key, rowsNum).Any(x => x == ISLAND);
+                bool ship   = symbols.GetRange(rowsNum * key, rowsNum).Any(x => x == SHIP);
 
                 // Island takes priority over ship, and either replaces the plain stop sound for
                 // that reel.
@@ -380,7 +380,7 @@ namespace Sharky
             
             // Only a chest (symbol 7) can be collected; each collected chest consumes the next
             // entry of fgScores in order.
-            if (symbols[target] != 7)
+            if (symbols[target] != CHEST)
             {
                 yield break;
             }
@@ -424,7 +424,7 @@ namespace Sharky
                     }
                     // A chest directly under a boat is collected first, before any of the eight
                     // neighbours.
-                    if (symbols[boat] == 7)
+                    if (symbols[boat] == CHEST)
                     {
                         yield return new WaitForSeconds(1f);
                         winningOverlay[boat].PlayChest();
