@@ -143,7 +143,7 @@ namespace SecretElixir
             // Checks the three symbols of the stopped reel, key * 3 to key * 3 + 2. A scatter
             // there plays a sound for that reel number.
             bool isScatter = GameState.CurrentGame.ReelSymbols
-                .GetRange(3 * key, 3).Count(x => x == SCATTER) > 0;
+                .GetRange(ROWS_NUM * key, ROWS_NUM).Count(x => x == SCATTER) > 0;
 
             SoundManager.Instance.Play(isScatter ? "scatter:" + key.ToString() : "reel:stop");
         }
@@ -293,13 +293,13 @@ namespace SecretElixir
 
             // Three or more scatters add 12 free spins, both to the ones left and to the total
             // shown in the counter.
-            int val = count >= 3 ? SCATTER : 0;
+            int newCount = count >= 3 ? SCATTER : 0;
 
-            first = freespin == 0 && val > 0;
+            first = freespin == 0 && newCount > 0;
 
-            freespin += val;
+            freespin += newCount;
 
-            freespinFullCount += val;
+            freespinFullCount += newCount;
 
             // A new trigger on the last free spin carries the series on instead of ending it.
             if (last && first)
@@ -315,9 +315,7 @@ namespace SecretElixir
 
             SetWildIcon();
 
-            var spec = StartCoroutine(lastReel.Special());
-
-            yield return spec;
+            yield return StartCoroutine(lastReel.Special());
 
             SoundManager.Instance.Play("freegame:music");
 
@@ -356,14 +354,12 @@ namespace SecretElixir
         {
 			if (first && !last)
             {
-               var firstFreeSpinAnimation = StartCoroutine(FirstFreeSpinAnimation());
-               yield return firstFreeSpinAnimation;
+               yield return StartCoroutine(FirstFreeSpinAnimation());
             }
            else if (last)
             {
                  last = false;
-                 var animateEndFreeGame = StartCoroutine(AnimateEndFreeGame());
-                 yield return animateEndFreeGame;
+                 yield return StartCoroutine(AnimateEndFreeGame());
             }
             yield return new WaitForSeconds(1f);
         }
@@ -475,8 +471,7 @@ namespace SecretElixir
 
                 StartCoroutine(OverrideInfoBar());
 
-               	var spin = StartCoroutine(FreeSpin());
-				yield return spin;
+				yield return StartCoroutine(FreeSpin());
             }
             else//Сбрасываем коэффициенты если да конца бесплатных игр
             {

@@ -177,8 +177,8 @@ namespace Sharky
             {
                 // Reel key covers the three consecutive indices 3*key..3*key+2, so ReelSymbols is
                 // laid out reel by reel with rowsNum cells per reel (15 cells for 5 reels).
-                bool island = symbols.GetRange(3 * key, rowsNum).Any(x => x == ISLAND);
-                bool ship   = symbols.GetRange(3 * key, rowsNum).Any(x => x == SHIP);
+                bool island = symbols.GetRange(rowsNum * key, rowsNum).Any(x => x == ISLAND);
+                bool ship   = symbols.GetRange(rowsNum * key, rowsNum).Any(x => x == SHIP);
 
                 // Island takes priority over ship, and either replaces the plain stop sound for
                 // that reel.
@@ -320,7 +320,7 @@ namespace Sharky
                 
                 // Bits are read in ascending cell order, which is reel order, so lineSymbols runs
                 // left to right.
-                for (int i = 0;(float)i < reelsSize.x * reelsSize.y; i++)
+                for (int i = 0;i < reelsSize.x * reelsSize.y; i++)
                 {
                     if ((1 << i & pos) != 0)
                     {
@@ -337,8 +337,7 @@ namespace Sharky
                     lineSymbols.Reverse();
                 }
 
-                int winSymblosCount = winLength;
-                wmWinInfoList.Add(new WMWinInfo{line = line, amount = (ulong) score, symbols = lineSymbols.ToArray(), winLinesCount = winSymblosCount});
+                wmWinInfoList.Add(new WMWinInfo{line = line, amount = (ulong) score, symbols = lineSymbols.ToArray(), winLinesCount = winLength});
             }
             yield return new WaitForSeconds(.5f);
             WinSymbolsMessage(wmWinInfoList);
@@ -381,7 +380,7 @@ namespace Sharky
             
             // Only a chest (symbol 7) can be collected; each collected chest consumes the next
             // entry of fgScores in order.
-            if (symbols[target] != 7)
+            if (symbols[target] != CHEST)
             {
                 yield break;
             }
@@ -425,7 +424,7 @@ namespace Sharky
                     }
                     // A chest directly under a boat is collected first, before any of the eight
                     // neighbours.
-                    if (symbols[boat] == 7)
+                    if (symbols[boat] == CHEST)
                     {
                         yield return new WaitForSeconds(1f);
                         winningOverlay[boat].PlayChest();
@@ -439,22 +438,14 @@ namespace Sharky
                     }
                     // Neighbours are tried one after another in a fixed order, top-left to
                     // bottom-right; each SwimTo is awaited so swims never overlap.
-                    Coroutine swim = StartCoroutine(SwimTo(boat, -1, -1));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat, -1, 0));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat, -1, 1));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat,  0, -1));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat,  0, 1));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat,  1, -1));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat,  1, 0));
-                    yield return swim;
-                    swim = StartCoroutine(SwimTo(boat,  1, 1));
-                    yield return swim;
+                    yield return StartCoroutine(SwimTo(boat, -1, -1));
+                    yield return StartCoroutine(SwimTo(boat, -1, 0));
+                    yield return StartCoroutine(SwimTo(boat, -1, 1));
+                    yield return StartCoroutine(SwimTo(boat,  0, -1));
+                    yield return StartCoroutine(SwimTo(boat,  0, 1));
+                    yield return StartCoroutine(SwimTo(boat,  1, -1));
+                    yield return StartCoroutine(SwimTo(boat,  1, 0));
+                    yield return StartCoroutine(SwimTo(boat,  1, 1));
                 }                
             }
         }
@@ -500,17 +491,12 @@ namespace Sharky
             // chests.
             if (freespinIsActive)
             {
-                Coroutine newBoat = StartCoroutine(CheckNewBoat());
-                yield return newBoat;
-                Coroutine lostBoat = StartCoroutine(CheckLoseBoat());
-                yield return lostBoat;
-                Coroutine swim = StartCoroutine(SwimToChest());
-                yield return swim;
+                yield return StartCoroutine(CheckNewBoat());
+                yield return StartCoroutine(CheckLoseBoat());
+                yield return StartCoroutine(SwimToChest());
             }
-            Coroutine lines    = StartCoroutine(PlayLines());
-            yield return lines;
-            Coroutine compass  = StartCoroutine(PlayCompas());
-            yield return compass;
+            yield return StartCoroutine(PlayLines());
+            yield return StartCoroutine(PlayCompas());
 
             if (totalScore > 0)
             {
@@ -523,9 +509,8 @@ namespace Sharky
             // and only the intro is awaited.
             if (first)
             {
-                Coroutine newBoat = StartCoroutine(CheckNewBoat());
-                Coroutine firstFreeSpinAnimation = StartCoroutine(FirstFreeSpinAnimation());
-                yield return firstFreeSpinAnimation;
+                StartCoroutine(CheckNewBoat());
+                yield return StartCoroutine(FirstFreeSpinAnimation());
             }
             else
             {
@@ -538,8 +523,7 @@ namespace Sharky
                 }
                 if (currentLast)
                 {
-                    Coroutine animateEndFreeGame = StartCoroutine(AnimateEndFreeGame());
-                    yield return animateEndFreeGame;
+                    yield return StartCoroutine(AnimateEndFreeGame());
                 } 
             }
 
