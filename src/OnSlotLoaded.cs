@@ -4,8 +4,8 @@ public class OnSlotLoaded : MonoBehaviour
 {
 	void Awake()
 	{	
-		// -1 is SleepTimeout.NeverSleep, which keeps the screen on.
-		Screen.sleepTimeout = -1;
+		// Keeps the screen on.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		GameObject gameContainer = GameObject.FindGameObjectWithTag("SlotMenuGameContainer");
 		if (gameContainer != null) 
